@@ -1,0 +1,23 @@
+using com.ibm.team.foundation.dtos;
+namespace com.ibm.team.filesystem.client.rest.parameters {
+  /// <summary>Data structure for handeling simple and hierarchical create baseline dilemmas</summary>	
+  [RestServiceName( "com.ibm.team.filesystem.client.rest.parameters.ParmsCreateBaselineDilemmaHandler")]
+  public class ParmsCreateBaselineDilemmaHandler : IParameterWrapper 
+  {
+    
+    /// <summary>parent resolution instruction for the conflicted configurations dilemma</summary>
+    public string conflictedConfigurationsDirection;
+    
+    /// <summary>parent resolution instruction for the conflicted configurations in subcomponents dilemma</summary>
+    public string conflictedConfigurationsInSubcomponentsDirection;
+    
+    /// <summary>parent resolution instruction for the active change sets in subcomponents dilemma</summary>
+    public string activeChangeSetsInSubcomponentsDirection;
+    
+    /// <summary>parent resolution instruction for the inaccessible configurations in subcomponents dilemma</summary>
+    public string inaccessibleConfigurationsInSubcomponentsDirection;
+    
+    /// <summary>parent resolution instruction for the not found configurations in subcomponents dilemma</summary>
+    public string notFoundConfigurationsInSubcomponentsDirection;
+  }
+}

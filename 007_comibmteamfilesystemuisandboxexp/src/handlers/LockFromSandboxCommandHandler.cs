@@ -1,0 +1,97 @@
+using System;
+using System.Collections.Generic;
+
+
+
+using System.Windows.Controls;
+using System.Windows.Input;
+
+using com.ibm.team.foundation.ui.forms;
+using com.ibm.team.foundation.ui.dialogs;
+
+using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
+using com.ibm.team.foundation.ui;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.scm.client.content;
+using com.ibm.team.foundation.core;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.foundation.ui.operationrunner;
+using com.ibm.team.scm.ui.util;
+
+
+
+
+
+namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
+{
+    /// <summary>
+    /// Locks every selected sandbox item, without regard to share root or sync state.
+    /// </summary>
+    internal class LockFromSandboxCommandHandler : SandboxAbstractCommandHandler
+    {
+        string sandbox;
+        TreeView parentTreeView;
+        
+        public LockFromSandboxCommandHandler(TreeView parentUI) : base(parentUI, SandboxExplorerCommands.Lock) 
+        {
+            // The sandbox path is captured once, at construction.
+            this.sandbox = SyncCache.Instance.GetCopyFileArea();
+            parentTreeView = parentUI;
+        }
+
+
+
+        protected override void PerformExecute(object sender, ExecutedRoutedEventArgs e)
+        {
+            object treeObj = e.Parameter;            
+            IList<string> paths = new List<string>();
+
+            if (treeObj is CustomTreeView)
+            {
+                CustomTreeView view = (CustomTreeView)treeObj;
+
+                List<object> selectedFiles = view.GetSelectedItems();
+
+                // Only SandboxTreeItems with a SandboxItemWrapper handle contribute a path; an
+                // empty list is still passed on to the lock call.
+                foreach (object obj in selectedFiles)
+                {
+                    if (obj is SandboxTreeItem)
+                    {
+                        SandboxTreeItem item = obj as SandboxTreeItem;
+                        object itemHandle = item.Handle;
+                        if (itemHandle is SandboxItemWrapper)
+                        {
+                            SandboxItemWrapper wrapper = itemHandle as SandboxItemWrapper;
+                            string path = GetSandboxItemPath(wrapper, sandbox);
+                            paths.Add(path);                            
+                        }
+
+                    }
+                    
+                } 
+            
+                LockUnlockUtility.LockResources(paths);
+            }
+        }
+
+        public override string ActionTitle
+        {
+            get
+            {
+                return "LockSandboxItem";
+            }
+        }
+
+        protected override string ErrorMessage
+        {
+            get
+            {
+                return String.Format(SandboxExplorerResources.LOCK_FAILED_MESSAGE, sandbox);                
+            }
+        }
+
+    }
+}

@@ -1,0 +1,91 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+
+using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
+using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.scm.client.content;
+using com.ibm.team.scm.common.util;
+using com.ibm.team.scm.ui.util;
+using com.ibm.team.scm.common.events;
+using com.ibm.team.scm.client;
+using com.ibm.team.foundation.common.text;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.foundation.ui.forms;
+using System.Windows.Controls;
+using com.ibm.team.foundation.ui;
+
+namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
+{
+    /// <summary>
+    /// Removes the selected sandbox items from the ignore list under a single share root.
+    /// </summary>
+    public class RemoveFromIgnoreListSandboxCommandHandler : SandboxAbstractCommandHandler
+    {
+        string sandbox;
+        TreeView parentTreeView;
+
+        public RemoveFromIgnoreListSandboxCommandHandler(TreeView parentUI) : base(parentUI, SandboxExplorerCommands.RemoveFromIgnore) 
+        {
+            // The sandbox path is captured once, at construction.
+            this.sandbox = SyncCache.Instance.GetCopyFileArea();
+            parentTreeView = parentUI;
+        }
+
+
+
+
+        protected override void PerformExecute(object sender, ExecutedRoutedEventArgs e)
+        {
+            object treeObj = e.Parameter;            
+            IList<string> paths = new List<string>();
+
+            if (treeObj is CustomTreeView)
+            {
+                CustomTreeView view = (CustomTreeView)treeObj;
+
+                List<object> selectedFiles = view.GetSelectedItems();
+
+                foreach (object obj in selectedFiles)
+                {
+                    if (obj is SandboxTreeItem)
+                    {
+                        SandboxTreeItem item = obj as SandboxTreeItem;
+                        object itemHandle = item.Handle;
+                        if (itemHandle is SandboxItemWrapper)
+                        {
+                            SandboxItemWrapper wrapper = itemHandle as SandboxItemWrapper;
+                            string path = GetSandboxItemPath(wrapper, sandbox);
+                            paths.Add(path);                            
+                        }
+
+                    }
+                    
+                } 
+            
+                // The share root comes from the first collected path only, so every selected item
+                // is treated as under that root; paths[0] throws if nothing usable was selected.
+                string shareRoot = SandboxUtil.GetShareRoot(paths[0]);
+                IgnoreUnignoreUtility.Unignore(sandbox, shareRoot, paths);
+            }
+        }
+
+        public override string ActionTitle
+        {
+            get
+            {                
+                return SandboxExplorerConstants.REMOVE_FROM_IGNORE_ACTION;
+            }
+        }
+
+        protected override string ErrorMessage
+        {
+            get
+            {
+                return String.Format(SandboxExplorerResources.REMOVE_FROM_IGNORE_FAILED_MESSAGE, sandbox);                
+            }
+        }
+
+    }
+}

@@ -1,0 +1,14 @@
+using System;
+using com.ibm.team.repository.common.transport;
+using com.ibm.team.foundation.dtos;
+using com.ibm.team.foundation.dtos.envelopes;
+
+namespace com.ibm.team.build.service.rest {
+	//interface to access all build related OpenAPIs on a particular build result
+	public interface IBuildContentRestService {
+		/// <summary>
+		/// Returns the whole content as one byte array, unlike the streaming file content service.
+		/// </summary>
+		byte[] getcontent(String parms);
+	}
+}

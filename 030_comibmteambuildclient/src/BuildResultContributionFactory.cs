@@ -1,0 +1,11 @@
+using DTOs;
+
+namespace com.ibm.team.build.client {
+    /// <summary>
+    /// Holds nothing except an empty constructor.
+    /// </summary>
+    class BuildResultContributionFactory {
+        public BuildResultContributionFactory() { }
+
+    }
+}

@@ -1,0 +1,33 @@
+using System;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.serialize;
+using com.ibm.team.repository.common.util;
+using com.ibm.team.workitem.client;
+using com.ibm.team.workitem.common;
+using com.ibm.team.workitem.common.expression;
+using com.ibm.team.workitem.common.model;
+using com.ibm.team.workitem.common.model.query;
+using ArrayList = System.Collections.ArrayList;
+using Exception = System.Exception;
+using String = System.String;
+using Type = System.Type;
+using Wrapper = com.ibm.team.foundation.core.wrappers.Wrapper;
+using com.ibm.team.process.common;
+using com.ibm.team.process.common.advice;
+using com.ibm.team.process.common.advice.runtime;
+
+namespace com.ibm.team.workitem.ui.explorer.attributes
+{
+    /// <summary>
+    /// Represents a Severity
+    /// </summary>
+    public class Severity : Literal
+    {
+        /// <summary>
+        /// "internalSeverity" ties this value to the severity sort order in
+        /// PresentationPropertiesMap and must match the attribute id.
+        /// </summary>
+        public Severity(String identifier, String displayName, Uri iconURL, ProjectAreaWorkingCopy pwc) : base(identifier, "internalSeverity", displayName, iconURL, pwc) { }
+        
+    }
+}

@@ -1,0 +1,41 @@
+using System;
+using com.ibm.team.RTC.NET.diagnostic;
+using System.Collections.Generic;
+using System.Diagnostics;
+using com.ibm.team.plans.data;
+
+namespace com.ibm.team.plans.util
+{
+    /// <summary>
+    /// Orders items of the same Type by SortAttribute, using culture-sensitive string comparison.
+    /// </summary>
+    class PlansTreeItemsComparator : IComparer<PlansTreeViewItem>
+    {
+        /// <summary>
+        /// Compares 2 PlansTreeViewItem objects
+        /// </summary>
+        /// <param name="x">First item to be compared</param>
+        /// <param name="y">Second item to be compared</param>
+        /// <returns>Number representing if the first item is greater than, less than, or equal to the other item</returns>
+        public int Compare(PlansTreeViewItem x, PlansTreeViewItem y)
+        {
+            try
+            {
+                // Items of different types compare as equal, so this ordering is meaningful only
+                // within one type.
+                if (x.Type == y.Type)
+                {
+                    return String.Compare(x.SortAttribute, y.SortAttribute);
+                }
+
+                // We should never get to this point
+                return 0;
+            }
+            catch (Exception e)
+            {
+                RTCTrace.Msg(TraceLevel.Warning, e);
+                return 0;
+            }
+        }
+    }
+}

@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository;
+
+namespace com.ibm.team.build {
+
+	/// <summary>
+	/// Reference to a build activities record, identified only by the inherited handle fields.
+	/// </summary>
+	[DataContract( Namespace="com.ibm.team.build")]
+	public class BuildActivitiesHandle : SimpleItemHandle, IBuildActivitiesHandle
+	{
+	}
+}

@@ -1,0 +1,12 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository;
+
+namespace com.ibm.team.build {
+    /// <summary>
+    /// Handle-only form of a test suite contribution, with no fields of its own.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.build")]
+    public class JUnitTestSuiteContributionHandle : SimpleItemHandle, IJUnitTestSuiteContributionHandle {
+
+    }
+}

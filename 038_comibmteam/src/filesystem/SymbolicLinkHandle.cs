@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+namespace com.ibm.team.filesystem {
+	/// <summary>
+	/// Type-only handle; it carries only what ItemHandle carries.
+	/// </summary>
+	[DataContract(Namespace="com.ibm.team.filesystem")]
+	public class SymbolicLinkHandle : com.ibm.team.scm.VersionableHandle, ISymbolicLinkHandle {
+	}
+}

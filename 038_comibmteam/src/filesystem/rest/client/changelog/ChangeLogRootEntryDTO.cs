@@ -1,0 +1,30 @@
+using com;
+using com.ibm;
+using com.ibm.team;
+using com.ibm.team.filesystem;
+using com.ibm.team.filesystem.dto;
+using com.ibm.team.filesystem.rest.client;
+using com.ibm.team.filesystem.rest.client.changeset;
+using com.ibm.team.filesystem.rest.client.changelog;
+using com.ibm.team.scm;
+using com.ibm.team.scm.dto;
+using com.ibm.team.scm.dto2;
+using System.Runtime.Serialization;
+
+namespace com.ibm.team.filesystem.rest.client.changelog
+{
+   /// <summary>
+   /// Top entry naming the repository the log came from.
+   /// </summary>
+   [DataContract(Namespace="com.ibm.team.filesystem.rest.client.changelog")]
+   public class ChangeLogRootEntryDTO : global::com.ibm.team.filesystem.rest.client.changelog.ChangeLogEntryDTO
+   {
+      [DataMember(Name="repositoryId", Order=1)]
+      public string RepositoryId { get; set; }
+      
+      [DataMember(Name="repositoryUri", Order=2)]
+      public string RepositoryUri { get; set; }
+   }
+   
+
+}

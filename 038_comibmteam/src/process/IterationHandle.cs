@@ -1,0 +1,13 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository;
+
+namespace com.ibm.team.process
+{
+    /// <summary>
+    /// Reference-only form of an iteration, with no members beyond those of AuditableHandle.
+    /// </summary>
+    [DataContract(Namespace = "com.ibm.team.process")]
+    public class IterationHandle : com.ibm.team.repository.AuditableHandle, IIterationHandle
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using System.Runtime.Serialization;
+
+namespace com.ibm.team.repository
+{
+    [DataContract(Namespace="com.ibm.team.repository")]
+    public class ContributorGroupHandle : AuditableHandle, IContributorGroupHandle
+    {
+    }
+}

@@ -1,0 +1,19 @@
+namespace com.ibm.team.repository
+{
+    using System.Runtime.Serialization;
+    using com.ibm.team.repository.dtos;
+    
+    
+    /// <summary>
+    /// Key and value pair with a string value; its wire names match MediumStringExtensionEntry.
+    /// </summary>
+    [DataContractAttribute(Namespace="com.ibm.team.repository")]
+    public class StringExtensionEntry : Value
+    {
+        [DataMemberAttribute(Name="key", Order=1)]
+        public string Key { get; set; }
+        [DataMemberAttribute(Name="value", Order=2)]
+        public string Value { get; set; }
+    }
+
+}

@@ -1,0 +1,15 @@
+namespace com.ibm.team.repository.service.@internal.dto
+{
+    using System.Runtime.Serialization;
+    using com.ibm.team.repository.dtos;
+    
+    
+    /// <summary>
+    /// status of consumer registration
+    /// </summary> 
+    [DataContractAttribute(Namespace="http:///repository_DTO/dto.ecore")]
+    public class ConsumerRegistrationStatus : Value
+    {
+    }
+
+}

@@ -1,0 +1,27 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.nl;
+using com.ibm.team.repository.common.service;
+using com.ibm.team.repository.common.transport;
+using com.ibm.team.repository.dto;
+using com.ibm.team.repository.dtos;
+using com.ibm.team.repository.service.dto;
+
+namespace com.ibm.team.repository.service.@internal.dto { 
+  /// <summary>
+  /// A role identified by ItemId, the same ids listed in RoleAssignmentDTO.RoleItemIds.
+  /// </summary>
+  [DataContract(Namespace="http://repository_DTO/dto.ecore")]
+  public class RoleDTO : global::com.ibm.team.repository.dtos.Value {
+    [DataMember(Name="itemId", Order=1)]
+    public string ItemId {
+      get;
+      set;
+    }
+    [DataMember(Name="name", Order=2)]
+    public string Name {
+      get;
+      set;
+    }
+  }
+}

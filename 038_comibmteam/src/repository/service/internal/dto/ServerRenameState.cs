@@ -1,0 +1,18 @@
+using System.Runtime.Serialization;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.nl;
+using com.ibm.team.repository.common.service;
+using com.ibm.team.repository.common.transport;
+using com.ibm.team.repository.dto;
+using com.ibm.team.repository.dtos;
+using com.ibm.team.repository.service.dto;
+
+namespace com.ibm.team.repository.service.@internal.dto { 
+  /// <summary>
+  /// Declares no members, so it serializes as an empty element and only its type identity reaches
+  /// the peer.
+  /// </summary>
+  [DataContract(Namespace="http:///repository_DTO/dto.ecore")]
+  public class ServerRenameState : global::com.ibm.team.repository.dtos.Value {
+  }
+}

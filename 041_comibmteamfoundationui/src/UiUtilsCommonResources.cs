@@ -1,0 +1,16 @@
+using com.ibm.team.foundation.ui.resources;
+
+namespace com.ibm.team.foundation.ui
+{
+    /// <summary>
+    /// Exposes a shared message as a static field.
+    /// </summary>
+    public static class UiUtilsCommonResources
+    {
+        /// <summary>
+        /// Read once when the class is first used; later changes to the resource culture are not
+        /// reflected.
+        /// </summary>
+        public static readonly string Operation_in_progress = UiUtilsResources.Operation_in_progress_message;
+    }
+}

@@ -1,0 +1,36 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+using com.ibm.team.foundation.core.tracing;
+
+namespace com.ibm.team.foundation.ui.contributionloader {
+    class ContributionsAssemblyLoader {
+
+        /// <summary>
+        /// Loads every DLL under the component's contribution folder, including subfolders. The
+        /// list is empty when no folder is found.
+        /// </summary>
+        public static List<Assembly> LoadContributions( string componentName ) {
+
+            List<Assembly> assemblies = new List<Assembly>();
+
+            string contributionLocation = ContributionsUtil.GetContributionsLocation(componentName);
+
+			if (!(string.IsNullOrEmpty(contributionLocation)) && Directory.Exists(contributionLocation)) {
+
+				string[] files = Directory.GetFiles(contributionLocation, "*.dll", SearchOption.AllDirectories);
+
+				foreach (string file in files) {
+					// A file that fails to load throws out of this method and stops loading the
+					// rest.
+					Assembly assembly = Assembly.LoadFrom(file);
+					assemblies.Add(assembly);
+				}
+			}
+
+            return assemblies;
+        }
+
+    }
+}

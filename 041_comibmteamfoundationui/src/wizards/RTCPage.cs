@@ -1,0 +1,76 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace com.ibm.team.foundation.ui.wizards
+{
+    public partial class RTCPage : Page, IWizardNavigation, ITopPanelAction
+    {
+        protected WizardController Controller { get; set; }
+
+        public RTCPage()
+        {
+            // Used as the size of the hosting NavigationWindow when this is the first page it
+            // shows.
+            this.WindowHeight = 400;
+            this.WindowWidth = 500;
+            this.ShowsNavigationUI = false;
+            this.SetResourceReference(RTCPage.BackgroundProperty, System.Windows.SystemColors.ControlBrushKey);
+            this.SnapsToDevicePixels = true;
+        }
+
+        public RTCPage(string windowTitle, WizardController wizardController)
+            : this()
+        {
+            this.WindowTitle = windowTitle;
+            Controller = wizardController;
+        }
+
+        public RTCPage(WizardController wizardController)
+            : this()
+        {
+            Controller = wizardController;
+        }
+
+        #region IWizardNavigation members
+
+        public virtual void GoBack()
+        {
+            // NavigationService is null while the page is not hosted in a navigator, and the call
+            // is then skipped.
+            if (this.NavigationService != null)
+            {
+                this.NavigationService.GoBack();
+            }
+        }
+
+        public virtual void GoNext()
+        {
+            if (this.NavigationService != null)
+            {
+                // The controller decides which page follows this one.
+                this.NavigationService.Navigate(Controller.CreateNextPage(this));
+            }
+        }
+
+        public virtual void Cancel()
+        {
+            // Canceling reports the controller's current WizardData along with the Canceled
+            // result.
+            if (Controller != null)
+            {
+                Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Canceled, Controller.WizardData));
+            }
+        }
+
+        #endregion
+
+        #region ITopPanelAction members
+
+        public virtual void OnHyperLinkClick()
+        {
+
+        }
+
+        #endregion
+    }
+}

@@ -1,0 +1,26 @@
+using com.ibm.team.workitem.common.wrapper;
+using com.ibm.team.foundation.ui.registry;
+using com.ibm.team.foundation.ui.contributionloader;
+using com.ibm.team.workitem.ui.widgets.wrappers;
+using com.ibm.team.foundation.ui.selection;
+using com.ibm.team.scm.workitem.handlers;
+
+
+namespace com.ibm.team.scm.workitem.menucontributions
+{
+    /// <summary>
+    /// Used only for its constructor's side effect; it registers for WorkItemWrapper but adds no
+    /// menu items.
+    /// </summary>
+    class SandboxChangedEventSubscriber : MenuContributionExtension
+    {
+
+        public SandboxChangedEventSubscriber() :
+            base(typeof(WorkItemWrapper))
+        {
+            // The handler is created and not stored; whatever keeps it alive is inside
+            // CurrentSandboxChangedHandler.
+            new CurrentSandboxChangedHandler();
+        }
+    }
+}

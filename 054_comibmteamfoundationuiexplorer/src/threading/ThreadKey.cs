@@ -1,0 +1,12 @@
+namespace com.ibm.team.foundation.ui.explorer.threading
+{
+    /// <summary>
+    /// Each value names one dedicated UI thread kept by UIThreadManager.
+    /// </summary>
+    public enum ThreadKey
+    {
+        RtcShellNotification,
+        RtcContextMenu,
+        Desktop
+    }
+}

@@ -1,0 +1,35 @@
+using System.Windows;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.auth;
+using com.ibm.team.scm.common.dto;
+using com.ibm.team.scm.ui.historyview;
+using com.ibm.team.scm.ui.historyview.view;
+using com.ibm.team.scm.ui.historyview.standalone;
+using com.ibm.team.scm.ui.utils;
+using com.ibm.team.repository.common.client;
+using com.ibm.team.process.client;
+using com.ibm.team.foundation.common.text;
+using com.ibm.team.foundation.common;
+using com.ibm.team.scm.ui.MessageBox;
+using com.ibm.team.repository.client.login;
+using com.ibm.team.repository.common.web;
+using System.Windows.Forms;
+using MessageBox = com.ibm.team.scm.ui.MessageBox.MessageBox;
+using MessageBoxImage = System.Windows.MessageBoxImage;
+using MessageBoxResult = System.Windows.MessageBoxResult;
+using MessageBoxButton = System.Windows.MessageBoxButton;
+using com.ibm.team.foundation.common.commandline;
+using com.ibm.team.scm.ui.historyview.view.webbrowser;
+
+namespace com.ibm.team.scm.ui.historyview.standalone
+{
+    /// <summary>
+    /// Follows the usual event-handler shape: sender is the raising object and args carries the
+    /// document details. As a multicast delegate it can hold several handlers added with +=, and an
+    /// invocation runs them in the order they were attached.
+    /// </summary>
+    public delegate void OpenDocumentHandler(object sender, DocumentArgs args);
+}

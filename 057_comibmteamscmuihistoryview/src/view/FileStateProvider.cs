@@ -1,0 +1,24 @@
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository;
+using com.ibm.team.repository.common;
+
+namespace com.ibm.team.scm.ui.historyview.view
+{
+    interface IFileStateProvider {
+        string GetFileState(ITeamRepository rep, IProgressMonitor monitor);
+    }
+    /// <summary>
+    /// Returns a state id that is already known, without contacting the repository, and marks the
+    /// monitor done at once.
+    /// </summary>
+    public class SimpleFileStateProvider : IFileStateProvider {
+        private readonly string fileStateId;
+        public SimpleFileStateProvider(string fileStateId) {
+            this.fileStateId = fileStateId;
+        }
+        public string GetFileState(ITeamRepository rep, IProgressMonitor monitor) {
+            ProgressMonitorUtil.Done(monitor);
+            return fileStateId;
+        }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using com.ibm.team.foundation.ui.explorer.utils;
+
+namespace com.ibm.team.explorer.scm.workitems.util
+{
+    sealed class ImageCollection : ExplorerImageCollection
+    {
+        public static String RELATEDARTIFACTS_MENUICON = "related-artifact-menu.ico"; //$NON-NLS-1$
+        public static String RELATEDWORKITEMS_MENUICON = "related-workitem-menu.ico"; //$NON-NLS-1$
+        /// <summary>
+        /// Hides the inherited DELIVER_MENUICON with `new`, reusing the SCM UI collection's icon
+        /// name so both menus show the same icon.
+        /// </summary>
+        public new static String DELIVER_MENUICON = com.ibm.team.explorer.scm.ui.util.ImageCollection.DELIVER_MENUICON;
+    }
+}

@@ -1,0 +1,17 @@
+namespace com.ibm.team.workitem.rest {
+using com.ibm.team.foundation.dtos;
+
+
+
+using com.ibm.team.workitem.common.model;
+
+public class ParmsGetAttributes : IParameterWrapper {
+	public string projectAreaItemId;
+	public string filter;
+	/// <summary>
+	/// iconsOnly narrows the response to icon data.
+	/// </summary>
+	public bool? iconsOnly;
+	public string attributeType;
+}
+}

@@ -1,0 +1,12 @@
+namespace com.ibm.team.workitem.rest {
+using com.ibm.team.foundation.dtos;
+
+
+
+public class ParmsGetWorkItemCategories : IParameterWrapper {
+	/// <summary>
+	/// Scoped to a single project area.
+	/// </summary>
+	public string projectAreaItemId;
+}
+}

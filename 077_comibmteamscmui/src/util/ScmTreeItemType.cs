@@ -1,0 +1,18 @@
+namespace com.ibm.team.scm.ui.util
+{
+    /// <summary>
+    /// DEFAULT is first, so a zero-initialised item has this kind.
+    /// </summary>
+    public enum ScmTreeItemType
+    {
+        DEFAULT,
+        PROJECT_AREA,
+        WORKSPACE,
+        STREAMS,
+        STREAM,
+        STREAM_NOT_CONNECTED,
+        COMPONENT,
+        WORKSPACE_GROUP,
+        COMPONENT_FOLDER
+    }
+}

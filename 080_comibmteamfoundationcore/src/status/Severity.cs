@@ -1,0 +1,21 @@
+namespace com.ibm.team.foundation.core.status
+{
+    /// <summary>
+    /// Severity of the state of the system. Severity can me used by a monitoring component
+    /// to determine course of an action in monitoring the system. For example, if a component
+    /// reports a state is in ERROR, a monitoring system can take an email notification action
+    /// to the controller. Instead, if the component's state is INFO, the monitoring device
+    /// can take no action. There are various other reasons, this enumeration has been put to use.
+    /// Please refer to the project net.jazz.web.foundation.core for its utilization.
+    /// </summary>
+    public enum Severity
+    {
+        /// <summary>
+        /// Values start at 1 and go up with severity, so ordering comparisons work.
+        /// </summary>
+        OK = 1,
+        INFO = 2,
+        WARNING = 3,
+        ERROR = 4
+    }
+}

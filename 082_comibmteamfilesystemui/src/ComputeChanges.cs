@@ -1,0 +1,13 @@
+namespace com.ibm.team.filesystem.ui
+{
+    /// <summary>
+    /// How changes are to be computed: remote, local, both, or automatic.
+    /// </summary>
+    public enum ComputeChanges
+    {
+        REMOTE,
+        LOCAL_REMOTE,
+        LOCAL,
+        AUTOMATIC
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace com.ibm.team.msscci.trayapplication
+{
+    public interface ICommandHandler
+    {
+        void HandleCommand(IDictionary<string, string> properties);
+    }
+}
