@@ -3,16 +3,9 @@ using System;using System.Collections.Generic;namespace com.ibm.team.filesystem.
 /// Client-level interface to the filesystem
 /// It lets callers invoke FS rest API calls, using DTO inputs and outputs
 /// </summary>
-public class FilesystemClient
+public partial class FilesystemClient
 {
 	/// <exclude />
-	public static FilesystemClient DefaultInstance
-	{
-		// Resolved through FSInstanceScope on every read instead of being held in a field of this
-		// class.
-		get { return com.ibm.team.filesystem.client.FSInstanceScope.GetInstance<com.ibm.team.filesystem.client.FilesystemClient>(); }
-	}
-
 	/// <summary>
 	/// Lists the repositories known to the filesystem
 	/// </summary>
@@ -606,15 +599,5 @@ public class FilesystemClient
 		}
 	}
 
-	/// <summary>
-	/// Outgoing change status as defined by change sets
-	/// </summary>
-	public enum SyncStatus {
-		/// <summary>
-		/// The underlying values follow declaration order, from 0 for Unresolved to 4 for
-		/// Suspended. Reordering changes any value that was cast or stored as a number.
-		/// </summary>
-		Unresolved,Conflict,Outgoing,Incoming,Suspended
-	}
 }
 }
