@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.foundation.core.operationrunner
 {
