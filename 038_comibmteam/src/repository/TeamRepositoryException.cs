@@ -82,7 +82,7 @@ namespace com.ibm.team.repository {
                 {
                     details.Add(new com.ibm.team.foundation.core.exception.ExceptionDetail(com.ibm.team.foundation.dtos.resources.DTOResources.TeamRepositoryException_section_original_stacktrace, OriginalStackTrace));
                 }
-                return details.ToArray();
+                return System.Linq.Enumerable.ToArray(details);
             }
         }
     }

@@ -6,8 +6,6 @@ using System.Xml.Serialization;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.json;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// Carries only the change set identifiers of one baseline as strings. DataContractSerializer

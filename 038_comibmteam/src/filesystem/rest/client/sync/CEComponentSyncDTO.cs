@@ -4,8 +4,6 @@ using com.ibm.team.repository.dtos;
 using System.Xml.Serialization;
 using com.ibm.team.filesystem.rest.client.patch;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.repository.client.impl;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.common;
 using com.ibm.team.filesystem.rest.client.locks;
 namespace com.ibm.team.filesystem.rest.client.sync{

@@ -4,10 +4,8 @@ using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.repository.client;
 using System.Xml.Serialization;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// Groups component identifiers into added, changed and removed lists. Each list stays null when

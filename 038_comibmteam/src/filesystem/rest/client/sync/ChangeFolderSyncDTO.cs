@@ -2,8 +2,6 @@ using System.Runtime.Serialization;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.client.json;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// One folder node of a change tree. Changes holds the file changes directly under Path, while

@@ -1,13 +1,11 @@
 using System.Runtime.Serialization;
 using com.ibm.team.filesystem.rest.client.patch;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 using System.Xml.Serialization;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// One change set as seen during synchronization. The Order values fix the element order for XML,

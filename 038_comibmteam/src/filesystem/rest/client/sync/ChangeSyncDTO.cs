@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using com.ibm.team.repository.client.impl;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.dtos;

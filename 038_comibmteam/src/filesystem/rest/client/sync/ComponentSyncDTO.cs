@@ -5,9 +5,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.filesystem.rest.client.patch;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// Full synchronization state of one component across local, incoming-target and outgoing-target

@@ -1,11 +1,9 @@
 using System.Xml.Serialization;
 using com.ibm.team.filesystem.rest.client.patch;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.repository.client;
 using System.Runtime.Serialization;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// One server-side conflict on a versionable. ConflictType gives the overall direction, and

@@ -2,8 +2,6 @@ using System.Runtime.Serialization;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.client.json;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// One category/value section of a description. The Value property shares its name with the base

@@ -1,7 +1,5 @@
 using System.Runtime.Serialization;
-using com.ibm.team.repository.client.impl;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 namespace com.ibm.team.filesystem.rest.client.sync{

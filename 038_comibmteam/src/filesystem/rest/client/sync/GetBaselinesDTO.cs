@@ -3,8 +3,6 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.json;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// Result of a baseline query: workspace history entries plus repository baselines.

@@ -3,8 +3,6 @@ using System.Xml.Serialization;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.json;
-using com.ibm.team.repository.client.impl;
 namespace com.ibm.team.filesystem.rest.client.sync{
 /// <summary>
 /// One locally detected change in a sandbox. The addition, attributes, content, deletion and move

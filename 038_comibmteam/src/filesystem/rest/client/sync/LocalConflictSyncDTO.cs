@@ -1,8 +1,6 @@
 using System.Runtime.Serialization;
 using System.Xml.Serialization;
-using com.ibm.team.repository.client.impl;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.client.json;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 namespace com.ibm.team.filesystem.rest.client.sync{

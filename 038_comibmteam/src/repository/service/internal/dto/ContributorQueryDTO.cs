@@ -1,11 +1,7 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.nl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.dto;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.service.dto;
 
 namespace com.ibm.team.repository.service.@internal.dto { 
   /// <summary>
@@ -14,7 +10,7 @@ namespace com.ibm.team.repository.service.@internal.dto {
   /// existing clients.
   /// </summary>
   [DataContract(Namespace="http://repository_DTO/dto.ecore")]
-  public class ContributorQueryDTO : global::com.ibm.team.repository.common.service.Virtual {
+  public class ContributorQueryDTO : global::com.ibm.team.repository.Virtual {
     [DataMember(Name="contributors", Order=1)]
     public global::com.ibm.team.repository.service.@internal.dto.ContributorDTO[] Contributors {
       get;

@@ -2,12 +2,8 @@ using System;
 using System.Runtime.Serialization;
 using System.ComponentModel;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.nl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.dto;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.service.dto;
 
 namespace com.ibm.team.repository.service.@internal.dto { 
   /// <summary>

@@ -1,11 +1,7 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.nl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.dto;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.service.dto;
 
 namespace com.ibm.team.repository.service.@internal.dto { 
   /// <summary>
@@ -13,7 +9,7 @@ namespace com.ibm.team.repository.service.@internal.dto {
   /// here.
   /// </summary>
   [DataContract(Namespace="http:///repository_DTO/dto.ecore")]
-  public class ExternalUserDTO : global::com.ibm.team.repository.service.dto.RepoItem {
+  public class ExternalUserDTO : RepoItem {
     [DataMember(Name="userId", Order=1)]
     public string UserId {
       get;

@@ -1,11 +1,7 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.nl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.dto;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.service.dto;
 
 namespace com.ibm.team.repository.service.@internal.dto { 
   /// <summary>

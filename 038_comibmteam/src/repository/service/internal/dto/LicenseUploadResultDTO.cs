@@ -1,11 +1,7 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.nl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.dto;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.service.dto;
 
 namespace com.ibm.team.repository.service.@internal.dto { 
   /// <summary>
@@ -25,7 +21,7 @@ namespace com.ibm.team.repository.service.@internal.dto {
       set;
     }
     [DataMember(Name="policy", Order=3)]
-    public global::com.ibm.team.repository.service.@internal.dto.LicenseTypeDTO Policy {
+    public global::com.ibm.team.repository.LicenseTypeDTO Policy {
       get;
       set;
     }

@@ -1,11 +1,7 @@
 using System.Runtime.Serialization;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.nl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.dto;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.service.dto;
 
 namespace com.ibm.team.repository.service.@internal.dto { 
   /// <summary>
@@ -35,7 +31,7 @@ namespace com.ibm.team.repository.service.@internal.dto {
       set;
     }
     [DataMember(Name="secretType", Order=5)]
-    public global::com.ibm.team.repository.service.@internal.dto.OAuthSecretType SecretType {
+    public global::com.ibm.team.repository.OAuthSecretType SecretType {
       get;
       set;
     }

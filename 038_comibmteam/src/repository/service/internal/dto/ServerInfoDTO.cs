@@ -1,12 +1,8 @@
 using System;
 using System.Runtime.Serialization;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.nl;
-using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.dto;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.service.dto;
 
 namespace com.ibm.team.repository.service.@internal.dto { 
   /// <summary>
@@ -93,7 +89,7 @@ namespace com.ibm.team.repository.service.@internal.dto {
     /// A nested contract object, null when the element is absent.
     /// </summary>
     [DataMember(Name="serverState", Order=15)]
-    public global::com.ibm.team.repository.service.@internal.dto.ServerStateDTO ServerState {
+    public global::com.ibm.team.repository.ServerStateDTO ServerState {
       get;
       set;
     }
