@@ -1,14 +1,10 @@
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.transport.http;
-using com.ibm.team.repository.common.web;
 using com.ibm.team.foundation.core.web;
-using com.ibm.team.repository.common.web.link;
-using com.ibm.team.repository.parameters;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.foundation.httpclient;
 
 namespace com.ibm.team.repository.service.rest
 {

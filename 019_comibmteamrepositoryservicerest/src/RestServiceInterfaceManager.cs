@@ -22,7 +22,7 @@ namespace com.ibm.team.repository.service.rest
 			this.acquireCookieContainer = acquireCookieContainer;
 			// One cache serves every getter below and is keyed only by the requested interface
 			// type.
-			this.serviceInterfaces = new Dictionary<Type, object>();
+			this.serviceInterfaces = new Dictionary<System.Type, object>();
 		}
 
 		/// <summary>
@@ -468,7 +468,7 @@ namespace com.ibm.team.repository.service.rest
 		}
 
 		private readonly ITeamRepository repository;
-		private readonly IDictionary<Type, object> serviceInterfaces;
+		private readonly IDictionary<System.Type, object> serviceInterfaces;
 		private readonly RepositoryRestInvocationProxy.AcquireCookieContainer acquireCookieContainer;
 	}
 
@@ -481,7 +481,7 @@ namespace com.ibm.team.repository.service.rest
 		public WebRequestServiceInterfaceManager(WebConnectionInfo webConnectionInfo,
 			WebRestInvocationProxy.AcquireCookieContainer acquireCookieContainer)
 		{
-			this.serviceInterfaces = new Dictionary<Type, object>();
+			this.serviceInterfaces = new Dictionary<System.Type, object>();
 			this.webConnectionInfo = webConnectionInfo;
 			this.acquireCookieContainer = acquireCookieContainer;
 		}
@@ -509,7 +509,7 @@ namespace com.ibm.team.repository.service.rest
 		}
 
 		private readonly WebConnectionInfo webConnectionInfo;
-		private readonly IDictionary<Type, object> serviceInterfaces;
+		private readonly IDictionary<System.Type, object> serviceInterfaces;
 		private readonly WebRestInvocationProxy.AcquireCookieContainer acquireCookieContainer;
 	}
 }

@@ -1,24 +1,9 @@
-using com.ibm.team.repository.common.serialize;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.common.json.converter;
-using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.common.web;
-using com.ibm.team.repository.common.web.link;
-using com.ibm.team.repository.common.web.operation;
-using com.ibm.team.repository.common.icu;
-using com.ibm.team.repository.common.themes;
-using com.ibm.team.repository.common.provider.tunnel;
-using com.ibm.team.repository.common.query.ast.datatype;
 using com.ibm.team.foundation.core.operationrunner;
   
 using com.ibm.team.calm.foundation.rest.dto;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.repository.common.json.converter.jsr310;
-using com.ibm.team.repository.common.json.converter.support;
-using com.ibm.team.repository.common.json.version;
-using com.ibm.team.repository.common.query.ast;
 using System.Xml.Schema;
  
 using com.ibm.team.repository.service.@internal.dto;

@@ -31,7 +31,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
         {
             BuildResultDeleteInvocationProxy restProxy = new BuildResultDeleteInvocationProxy(typeof(T), repository, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
             return (T)TransparentProxy;
         }
@@ -41,7 +41,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// </summary>
         /// <param name="myType">The type of the interface.</param>
         /// <param name="repository"></param>
-        internal BuildResultDeleteInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
+        internal BuildResultDeleteInvocationProxy(System.Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
             : base(myType, repository, acquireCookieContainer)
         {
         }
@@ -80,7 +80,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         private static String EvaluateSuffix(IMethodMessage mc, String resultUUID)
         {
             String suffix;
-            Object[] customAttributes = mc.MethodBase.GetCustomAttributes(false);
+            object[] customAttributes = mc.MethodBase.GetCustomAttributes(false);
             foreach (Attribute attribute in customAttributes)
             {
                 if (attribute is RestServiceNameAttribute)

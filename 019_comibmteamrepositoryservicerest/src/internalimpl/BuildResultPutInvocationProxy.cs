@@ -23,12 +23,12 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
         {
             BuildResultPutInvocationProxy restProxy = new BuildResultPutInvocationProxy(typeof(T), repository, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
             return (T)TransparentProxy;
         }
 
-        internal BuildResultPutInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
+        internal BuildResultPutInvocationProxy(System.Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
             : base(myType, repository, acquireCookieContainer)
         {
         }
@@ -63,7 +63,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         {
             jsonString = string.Empty;
 
-            Object arg0 = mc.GetArg(0);
+            object arg0 = mc.GetArg(0);
             uuid = arg0 as string;
 
             int index = 1;
@@ -106,7 +106,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         private static String EvaluateSuffix(IMethodMessage mc, String resultUuid)
         {
             String suffix;
-            Object[] customAttributes = mc.MethodBase.GetCustomAttributes(false);
+            object[] customAttributes = mc.MethodBase.GetCustomAttributes(false);
             foreach (Attribute attribute in customAttributes)
             {
                 if (attribute is RestServiceNameAttribute)

@@ -32,7 +32,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
         {
             BuildUrlInvocationProxy restProxy = new BuildUrlInvocationProxy(typeof(T), repository, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
             return (T)TransparentProxy;
         }
@@ -43,7 +43,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// <param name="myType">The type of the interface.</param>
         /// <param name="repository"></param>
         /// <param name="acquireCookieContainer"></param>
-        internal BuildUrlInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
+        internal BuildUrlInvocationProxy(System.Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
             : base(myType, repository, acquireCookieContainer)
         {
         }

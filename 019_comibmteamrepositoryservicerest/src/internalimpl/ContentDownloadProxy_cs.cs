@@ -25,12 +25,12 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
         {
             ContentDownloadProxy restProxy = new ContentDownloadProxy(typeof(T), repository, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
             return (T)TransparentProxy;
         }
 
-        internal ContentDownloadProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer) 
+        internal ContentDownloadProxy(System.Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer) 
             : base(myType, repository, acquireCookieContainer)
         {}
 
@@ -45,7 +45,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// </summary>
         protected static IBytesReporter GetBytesReporter(IMethodMessage mc)
         {
-            foreach (Object arg in mc.Args)
+            foreach (object arg in mc.Args)
             {
                 if (arg is IBytesReporter)
                 {

@@ -45,7 +45,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         public static T CreateServerRestProxy<T>(WebConnectionInfo webConnectionInfo, AcquireCookieContainer acquireCookieContainer)
 		{
             FeedRestInvocationProxy restProxy = new FeedRestInvocationProxy(typeof(T), webConnectionInfo, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
 			return (T)TransparentProxy;
 		}
@@ -81,12 +81,12 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             }            
 
             FeedRestInvocationProxy restProxy = new FeedRestInvocationProxy(typeof(T), repository, connectionInfo, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
             return (T)TransparentProxy;
         }
 
-        internal FeedRestInvocationProxy(Type myType, WebConnectionInfo webConnectionInfo, AcquireCookieContainer acquireCookieContainer)
+        internal FeedRestInvocationProxy(System.Type myType, WebConnectionInfo webConnectionInfo, AcquireCookieContainer acquireCookieContainer)
 			: base(myType, webConnectionInfo, acquireCookieContainer)
         {
         }
@@ -110,7 +110,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 return String.Empty;
             }
 
-            Type parmType = (Type)methodParms[0].ParameterType;
+            System.Type parmType = (System.Type)methodParms[0].ParameterType;
 
             //funnel into request exception
             if (!(typeof(IParameterWrapper).IsAssignableFrom(parmType)))
@@ -128,7 +128,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             }
 
             FieldInfo fieldInfo = parmFields[0];
-            Object field = fieldInfo.GetValue(arg);
+            object field = fieldInfo.GetValue(arg);
             if (field != null)
             {
                 String fieldString = field.ToString();
@@ -173,7 +173,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// <summary>
         /// Feeds are returned as raw bytes; parsing is left to the caller.
         /// </summary>
-        protected override Object ProcessResponse(IMethodMessage mc, Byte[] response)
+        protected override object ProcessResponse(IMethodMessage mc, Byte[] response)
         {
             return response;
         }

@@ -31,7 +31,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         {
             // Returns a remoting transparent proxy; calls on T are routed through this instance.
             ModeledRestInvocationProxy restProxy = new ModeledRestInvocationProxy(typeof(T), repository, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
             return (T)TransparentProxy;
         }
@@ -42,7 +42,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// <param name="myType">The type of the interface.</param>
         /// <param name="repository"></param>
         /// <param name="acquireCookieContainer"></param>
-        internal ModeledRestInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
+        internal ModeledRestInvocationProxy(System.Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
             : base(myType, repository, acquireCookieContainer)
         {
         }

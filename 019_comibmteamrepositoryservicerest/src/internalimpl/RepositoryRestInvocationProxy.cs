@@ -60,7 +60,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// <param name="myType">The type of the interface.</param>
         /// <param name="repository">The repository the service belongs to</param>
         /// <param name="acquireCookieContainer">Optional method used to acquire the cookies of the repository's session</param>
-        protected RepositoryRestInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
+        protected RepositoryRestInvocationProxy(System.Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
             : base(myType)
         {
             this.repository = repository;

@@ -31,7 +31,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
 		protected readonly WebConnectionInfo webConnectionInfo;
 		protected readonly AcquireCookieContainer acquireCookieContainer;
 
-        protected WebRestInvocationProxy(Type myType, WebConnectionInfo webConnectionInfo, AcquireCookieContainer acquireCookieContainer)
+        protected WebRestInvocationProxy(System.Type myType, WebConnectionInfo webConnectionInfo, AcquireCookieContainer acquireCookieContainer)
 			: base(myType)
 		{
             // Set the acquire cookie delegate
@@ -155,7 +155,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// <param name="chain"></param>
         /// <param name="sslPolicyErrors"></param>
         /// <returns></returns>
-        private static bool ServerCertificateValidationCallback(Object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
+        private static bool ServerCertificateValidationCallback(object sender, X509Certificate certificate, X509Chain chain, SslPolicyErrors sslPolicyErrors)
         {
             // Accepts only certificates with no policy errors, so name mismatches and untrusted
             // chains fail the request.
@@ -177,7 +177,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         /// Create a proxy to represent a rest service.
         /// </summary>
         /// <param name="myType">The type of the interface.</param>
-        public WebRestInvocationProxy(Type myType)
+        public WebRestInvocationProxy(System.Type myType)
             : base(myType)
         {
         }

@@ -18,7 +18,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl.jazzhub
         /// </summary>
         /// <param name="myType">The type of the interface.</param>
         /// <param name="repository"></param>
-        public JazzHubRestInvocationProxy(Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
+        public JazzHubRestInvocationProxy(System.Type myType, ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
             : base(myType, repository, acquireCookieContainer)
         {
         }
@@ -26,7 +26,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl.jazzhub
         public static T CreateServerRestProxy<T>(ITeamRepository repository, AcquireCookieContainer acquireCookieContainer)
         {
             JazzHubRestInvocationProxy restProxy = new JazzHubRestInvocationProxy(typeof(T), repository, acquireCookieContainer);
-            Object TransparentProxy = restProxy.GetTransparentProxy();
+            object TransparentProxy = restProxy.GetTransparentProxy();
 
             return (T)TransparentProxy;
         }

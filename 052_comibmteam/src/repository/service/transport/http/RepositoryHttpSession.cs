@@ -13,7 +13,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.encryption;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.foundation.core.exception;
-using com.ibm.team.repository.common.data;
 using com.ibm.team.repository.service.transport.http.resources;
 using System.Diagnostics;
 
