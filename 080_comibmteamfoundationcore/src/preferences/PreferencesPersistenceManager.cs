@@ -7,7 +7,6 @@ using System.Diagnostics.CodeAnalysis;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.client;
-using com.ibm.team.foundation.core.exceptionhandler;
 using com.ibm.team.foundation.core.io;
 using Microsoft.Win32;
 

@@ -16,6 +16,15 @@ namespace com.ibm.team.foundation.core.status
         OK = 1,
         INFO = 2,
         WARNING = 3,
-        ERROR = 4
+        ERROR = 4,
+
+        // Other spellings the callers use for the same severities.
+        INFORMATION = INFO,
+        information = INFO,
+        WARN = WARNING,
+        Warning = WARNING,
+        warning = WARNING,
+        Error = ERROR,
+        error = ERROR
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.rest.internalimpl;

@@ -3,17 +3,12 @@ using System.Net.Security;
 using System.Security.Cryptography.X509Certificates;
 
 using com.ibm.team.repository.service.rest;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.service.rest.client;
 using com.ibm.team.repository.client.internalimpl.jazzhub;
 using com.ibm.team.repository.client.resources;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.internalimpl;
 using com.ibm.team.repository.common.util;
 using System.Resources;
-using com.ibm.team.foundation.common.internalimpl;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.service.rest.receive;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
 

@@ -4,20 +4,13 @@ namespace com.ibm.team.repository.client.internalimpl
     using System.Diagnostics;
     using com.ibm.team.foundation.core.locking;
     using com.ibm.team.foundation.core.operationrunner;
-    using com.ibm.team.foundation.webclient.client.authentication.api;
     using com.ibm.team.RTC.NET.diagnostic;
     using com.ibm.team.repository.client;
-    using com.ibm.team.repository.client.exception;
     using com.ibm.team.repository.client.resources;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.common.exception;
     using System.Security.Authentication;
     using System.Net.Sockets;
-    using com.ibm.team.repository.client.internalimpl.exceptionImpl;
-    using com.ibm.team.repository.transport.client;
-    using com.ibm.team.repository.common.registry;
-    using com.ibm.team.repository.client.internalimpl.cache;
-    using com.ibm.team.repository.client.@internal.handlemanager;
 
     /// <summary>
     /// Holds one server connection and drives sign-in and sign-out through State and ErrorState.
@@ -160,8 +153,6 @@ namespace com.ibm.team.repository.client.internalimpl
                     return "Logging In";
                 case TeamRepositoryState.LOGGING_OUT:
                     return "Logging Out";
-                case TeamRepositoryState.LOGIN_PHASE1:
-                    return "Login Phase 1";
             }
 
             return "Unknown State";

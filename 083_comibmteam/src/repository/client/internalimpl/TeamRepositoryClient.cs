@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System;
 using com.ibm.team.foundation.service.cachemanager;
-using com.ibm.team.repository.common.@internal.rest.client.login;
-using com.ibm.team.repository.common.login;
 using com.ibm.team.repository.common;
 using System.Net.NetworkInformation;
 using com.ibm.team.repository.client.resources;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.common.status;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.process.client;

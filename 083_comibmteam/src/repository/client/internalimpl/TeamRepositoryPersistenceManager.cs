@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.foundation.core.encryption;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.data;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.repository.client.internalimpl {

@@ -1,8 +1,6 @@
 using System;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.services;
 using com.ibm.team.foundation.core.locking;
 using com.ibm.team.repository.client.resources;
 using com.ibm.team.repository.common.exception;

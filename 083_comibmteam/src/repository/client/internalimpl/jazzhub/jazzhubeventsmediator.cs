@@ -113,7 +113,7 @@ namespace com.ibm.team.repository.client.internalimpl.jazzhub
                     try
                     {
                         // Jazzhub user may have been logged out by a previous event during this processing if connection error etc. occurred
-                        if (jazzHubConnection.ErrorState == TeamRepositoryErrorState.LOGGED_IN)
+                        if (jazzHubConnection.State == TeamRepositoryState.LOGGED_IN)
                         {
                             // Each handler gets its own event args object.
                             d.DynamicInvoke(this, new RepositoryOperationEventArgs(jazzHubConnection));
@@ -160,13 +160,13 @@ namespace com.ibm.team.repository.client.internalimpl.jazzhub
                         {
                             // A handler that runs after an earlier one logged the connection out
                             // is skipped.
-                            if (repository.ErrorState == TeamRepositoryErrorState.LOGGED_IN)
+                            if (repository.State == TeamRepositoryState.LOGGED_IN)
                             {
                                 RepositoryOperationEventArgs eventArgs = new RepositoryOperationEventArgs(repository, new SubProgressMonitor(monitor, 1));
                                 d.DynamicInvoke(this, eventArgs);
                                 // Once a handler has taken the connection out of LOGGED_IN, the
                                 // remaining handlers are not run at all.
-                                if (repository.ErrorState != TeamRepositoryErrorState.LOGGED_IN)
+                                if (repository.State != TeamRepositoryState.LOGGED_IN)
                                 {
                                     break;
                                 }

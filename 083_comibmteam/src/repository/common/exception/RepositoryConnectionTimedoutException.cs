@@ -1,0 +1,13 @@
+namespace com.ibm.team.repository.common.exception
+{
+    /// <summary>
+    /// The server did not answer within the connection timeout.
+    /// </summary>
+    public class RepositoryConnectionTimedoutException : RepositoryConnectionException
+    {
+        public RepositoryConnectionTimedoutException(string message, ITeamRepository repository)
+            : base(message, repository)
+        {
+        }
+    }
+}

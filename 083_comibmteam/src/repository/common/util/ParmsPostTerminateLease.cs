@@ -1,0 +1,11 @@
+using com.ibm.team.foundation.dtos;
+
+namespace com.ibm.team.repository.common.util
+{
+    /// <summary>
+    /// Names the floating license lease to end. The client makes no call that takes it, so it carries no fields yet.
+    /// </summary>
+    public class ParmsPostTerminateLease : IParameterWrapper
+    {
+    }
+}
