@@ -1,5 +1,6 @@
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.transport;
+using com.ibm.team.repository.common.util;
 using com.ibm.team.foundation.core.operationrunner;
   
 using com.ibm.team.calm.foundation.rest.dto;

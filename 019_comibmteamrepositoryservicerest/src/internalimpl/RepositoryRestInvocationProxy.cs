@@ -11,6 +11,7 @@ using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.service;
 using com.ibm.team.repository.common.events;
+using com.ibm.team.repository.common.exception;
 using com.ibm.team.repository.service.resources;
 using com.ibm.team.RTC.NET.diagnostic;
 
