@@ -195,11 +195,15 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             {
                 if (ex is RestTransportException)
                 {
-                    TransportErrorEventMediator.DefaultInstance.RaiseIOError(repository);
+                    TransportErrorEventMediator.DefaultInstance.RaiseIOError(repository, ex);
+                }
+                else if (ex is ProxyAuthenticationRequiredException)
+                {
+                    TransportErrorEventMediator.DefaultInstance.RaiseProxyAuthRequiredError(repository, ex);
                 }
                 else if (isUnAuthorizedRequest && repository.State == TeamRepositoryState.LOGGED_IN && !reauthenticating)
                 {
-                    TransportErrorEventMediator.DefaultInstance.RaiseAuthRequiredError(repository);
+                    TransportErrorEventMediator.DefaultInstance.RaiseAuthRequiredError(repository, ex);
 
                     if (!rs.IsRetry && !rs.RequestCanceled)
                     {
