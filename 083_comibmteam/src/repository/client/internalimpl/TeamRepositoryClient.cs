@@ -375,13 +375,13 @@ namespace com.ibm.team.repository.client.internalimpl
             ITeamRepository[] repositories = null;
             lock (repositoryLock)
             {
-                System.Collections.Generic.ICollection<Object> repositoryCollection = repositoryCache.GetAllObjects();
+                System.Collections.Generic.ICollection<object> repositoryCollection = repositoryCache.GetAllObjects();
 
                 // The snapshot is copied under the lock, so callers can iterate it while other
                 // threads add or remove repositories.
                 repositories = new ITeamRepository[repositoryCollection.Count];
                 int index = 0;
-                foreach (Object repository in repositoryCollection)
+                foreach (object repository in repositoryCollection)
                 {
                     repositories[index++] = repository as ITeamRepository;
                 }
