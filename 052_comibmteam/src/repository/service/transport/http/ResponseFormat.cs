@@ -7,6 +7,17 @@ namespace com.ibm.team.repository.service.transport.http
         /// Names match the Accept values "text/json" and "text/plain".
         /// </summary>
         TEXT_JSON,
-        TEXT_PLAIN
+        TEXT_PLAIN,
+
+        /// <summary>
+        /// The name the login requests use for plain text.
+        /// </summary>
+        TEXT = TEXT_PLAIN,
+
+        /// <summary>
+        /// For requests whose reply body is not read (login steps); like TEXT_JSON, it asks for
+        /// "text/json".
+        /// </summary>
+        XML
     }
 }
