@@ -1,13 +1,10 @@
 using System.Collections.Generic;
 using System;
 using com.ibm.team.foundation.service.cachemanager;
-using com.ibm.team.repository.common.@internal.rest.client.login;
-using com.ibm.team.repository.common.login;
 using com.ibm.team.repository.common;
 using System.Net.NetworkInformation;
 using com.ibm.team.repository.client.resources;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.common.status;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.process.client;
@@ -378,13 +375,13 @@ namespace com.ibm.team.repository.client.internalimpl
             ITeamRepository[] repositories = null;
             lock (repositoryLock)
             {
-                System.Collections.Generic.ICollection<Object> repositoryCollection = repositoryCache.GetAllObjects();
+                System.Collections.Generic.ICollection<object> repositoryCollection = repositoryCache.GetAllObjects();
 
                 // The snapshot is copied under the lock, so callers can iterate it while other
                 // threads add or remove repositories.
                 repositories = new ITeamRepository[repositoryCollection.Count];
                 int index = 0;
-                foreach (Object repository in repositoryCollection)
+                foreach (object repository in repositoryCollection)
                 {
                     repositories[index++] = repository as ITeamRepository;
                 }
