@@ -3,6 +3,7 @@ namespace com.ibm.team.repository {
     /// Exception raised for failures of calls to the team server, carrying the HTTP status, request
     /// address and the server's own exception type and stack trace when they are known.
     /// </summary>
+    [System.Serializable]
     public class TeamRepositoryException : com.ibm.team.foundation.core.exception.CoreException {
         /// <summary>
         /// Message-only form; every remote field is left null, so Details reports none of them.

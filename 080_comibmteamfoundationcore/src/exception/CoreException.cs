@@ -7,6 +7,7 @@ namespace com.ibm.team.foundation.core.exception
     /// An exception that carries a Status: its message is the status message, and the error
     /// dialogs take the severity from the status and list the Details.
     /// </summary>
+    [System.Serializable]
     public class CoreException : Exception
     {
         public CoreException(Status status)

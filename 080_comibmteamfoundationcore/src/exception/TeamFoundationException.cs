@@ -6,6 +6,7 @@ namespace com.ibm.team.foundation.core.exception
     /// <summary>
     /// A failure of the client's own services, such as the preference store or the caches.
     /// </summary>
+    [System.Serializable]
     public class TeamFoundationException : CoreException
     {
         public TeamFoundationException(string message)

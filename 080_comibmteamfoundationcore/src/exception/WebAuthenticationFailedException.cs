@@ -7,6 +7,7 @@ namespace com.ibm.team.foundation.core.exception
     /// valid credentials. ServerUrl names the server, so the user can be asked for credentials
     /// for it.
     /// </summary>
+    [System.Serializable]
     public class WebAuthenticationFailedException : Exception
     {
         public WebAuthenticationFailedException(string serverUrl)

@@ -8,6 +8,7 @@ namespace com.ibm.team.foundation.service
     /// or the local endpoint is not running. The client treats it as an I/O error of the
     /// repository.
     /// </summary>
+    [System.Serializable]
     public class RestTransportException : TeamRepositoryException
     {
         public RestTransportException(string message)

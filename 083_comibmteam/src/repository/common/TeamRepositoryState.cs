@@ -50,7 +50,6 @@ namespace com.ibm.team.repository.common
         CONFIGURED = LOGGED_IN,
         REMEMBERED = LOGGED_IN,
         PublicAPI = LOGGED_IN,
-        LICENSED_COMPATIBLE = LOGGED_IN,
 
         /// <summary>
         /// A sign-out is running.
@@ -79,5 +78,11 @@ namespace com.ibm.team.repository.common
         LOGIN_REQUIRED = AUTHENTICATION_REQUIRED,
         LoginRequired = AUTHENTICATION_REQUIRED,
         TIMED_OUT = AUTHENTICATION_REQUIRED,
+
+        /// <summary>
+        /// Signed in, and the server confirmed a licence compatible with this client. Only a
+        /// licence check sets it; none runs here, so a repository never reaches this state.
+        /// </summary>
+        LICENSED_COMPATIBLE = 6,
     }
 }

@@ -3,6 +3,7 @@ namespace com.ibm.team.repository.common.exception
     /// <summary>
     /// The server or the client certificate store rejected the credentials.
     /// </summary>
+    [System.Serializable]
     public class AuthenticationFailedException : RepositoryConnectionException
     {
         public AuthenticationFailedException(ITeamRepository repository)

@@ -4,6 +4,7 @@ namespace com.ibm.team.repository.common.exception
     /// The repository has no valid session: the user must sign in (again) before the call can be
     /// made.
     /// </summary>
+    [System.Serializable]
     public class AuthenticationRequiredException : RepositoryConnectionException
     {
         public AuthenticationRequiredException(ITeamRepository repository)

@@ -3,6 +3,7 @@ namespace com.ibm.team.repository.common.exception
     /// <summary>
     /// The proxy between client and server asks for credentials (HTTP 407).
     /// </summary>
+    [System.Serializable]
     public class ProxyAuthenticationRequiredException : RepositoryConnectionException
     {
         public ProxyAuthenticationRequiredException(ITeamRepository repository)

@@ -6,6 +6,7 @@ namespace com.ibm.team.repository.common.exception
     /// A sign-in or a call could not be completed on a repository's connection. Repository names
     /// the repository concerned.
     /// </summary>
+    [System.Serializable]
     public class RepositoryConnectionException : TeamRepositoryException
     {
         public RepositoryConnectionException(string message, ITeamRepository repository)

@@ -6,6 +6,7 @@ namespace com.ibm.team.repository.common.exception
     /// An item names a repository (by URI or id) that is not among the client's connections.
     /// The message names the repository and the connections that are known.
     /// </summary>
+    [System.Serializable]
     public class UnknownRepositoryException : TeamRepositoryException
     {
         public UnknownRepositoryException(string repositoryUriOrId, ITeamRepository[] knownRepositories)
