@@ -95,6 +95,7 @@ namespace com.ibm.team.repository.common
 
         protected ConnectionInformation()
         {
+            Name = string.Empty;
             AuthType = AuthenticationType.BASIC;
             ConnectionTimeout = DEFAULT_TIMEOUT;
         }
@@ -140,7 +141,8 @@ namespace com.ibm.team.repository.common
         }
 
         /// <summary>
-        /// The name the user gave the connection, or null.
+        /// The name the user gave the connection; empty when none was given (the preferences
+        /// store no null value).
         /// </summary>
         public string Name { get; set; }
 

@@ -6,6 +6,11 @@ namespace com.ibm.team.repository.common
     /// </summary>
     public class ServerInformation
     {
+        public ServerInformation()
+        {
+            StateId = string.Empty;
+        }
+
         /// <summary>
         /// The server version, e.g. "6.0.4".
         /// </summary>
@@ -25,7 +30,7 @@ namespace com.ibm.team.repository.common
         public bool IsDatabaseAvailable { get; set; }
 
         /// <summary>
-        /// Changes when the server is renamed.
+        /// Changes when the server is renamed. Empty until the server reported one.
         /// </summary>
         public string StateId { get; set; }
 

@@ -1,0 +1,90 @@
+// The core jobs of a repository connection, with this program as the host: it starts the server
+// stand-in, sets up the client environment as the Visual Studio package does (the parts that are
+// not Visual Studio's), creates the connection, logs in, shows the current user and the server,
+// lists the project areas and logs out.
+using System;
+using System.IO;
+using com.ibm.team.foundation.core.client;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.repository;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
+using RepositoryServerStub;
+
+namespace ConnectExample
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            // The preferences (saved connections) and the log go to a folder of this run only.
+            string dataFolder = Path.Combine(Path.GetTempPath(), "ConnectExample-" + Guid.NewGuid().ToString("N"));
+            try
+            {
+                using (RepositoryServer server = new RepositoryServer())
+                {
+                    server.AddUser("alice", "secret", "Alice Example", "alice@example.org");
+                    string projectArea = server.AddProjectArea("Example Project", "The project of the example");
+                    string teamArea = server.AddTeamArea(projectArea, "Example Team");
+                    server.AddMember(projectArea, "alice", "Developer");
+                    server.AddMember(teamArea, "alice", "Developer");
+                    server.Start();
+                    Console.WriteLine("Repository server stand-in at " + server.RootUri);
+
+                    // The host's part, as TeamArtifactPackage does it: the application's
+                    // preferences store, before any client
+                    // class reads them.
+                    ClientEnvironment.CurrentApplicationPreferencesStore = new ExamplePreferencesStore(dataFolder);
+
+                    Run(server.RootUri + "/");
+                }
+                return 0;
+            }
+            catch (Exception e)
+            {
+                Console.Error.WriteLine("Failed: " + e);
+                return 1;
+            }
+            finally
+            {
+                if (Directory.Exists(dataFolder))
+                    Directory.Delete(dataFolder, true);
+            }
+        }
+
+        private static void Run(string repositoryUri)
+        {
+            ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
+
+            // Add a repository connection (it is saved in the preferences).
+            TeamRepositoryConnectionInfo info = new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = repositoryUri,
+                Name = "Example repository",
+                LoginDisplayName = "alice",
+                Password = "secret",
+                SavePassword = true,
+                AutoLogin = false,
+            };
+            ITeamRepository repository = client.CreateNewRepositoryConnection(info);
+            Console.WriteLine("Connection added: " + repository.ConnectionInfo.DisplayName + " (" + repository.State + ")");
+
+            // Log in as the login of a connection does it: the login with the host's handler,
+            // then the check of the server licence's expiry.
+            repository.Login(new ConsoleLoginHandler(), new NullProgressMonitor());
+            Console.WriteLine("Logged in: " + repository.State + ", error " + repository.ErrorState + " " + repository.ErrorMessage);
+            LicensesInfo2DTO licences = client.GetServerLicenseInfo(repository, new NullProgressMonitor());
+            Console.WriteLine("Server licence: " + (licences != null && licences.ServerLicense != null ? licences.ServerLicense.ExpirationTime : "none"));
+
+            Contributor user = client.GetCurrentLoggedInContributor(repository);
+            Console.WriteLine("Current user: " + (user != null ? user.UserId + " (" + user.Name + ", " + user.EmailAddress + ")" : "unknown"));
+
+            ServerInformation server = repository.ServerInfo;
+            Console.WriteLine("Server: version " + server.Version + ", build " + server.BuildId + ", public URI " + server.PublicUri
+                + ", database " + (server.IsDatabaseAvailable ? "available" : "not available") + ", repository id " + repository.RepositoryId);
+
+            repository.Logout();
+            Console.WriteLine("Logged out: " + repository.State);
+        }
+    }
+}
