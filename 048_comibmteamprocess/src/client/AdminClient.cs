@@ -3,6 +3,7 @@ using com.ibm.team.process.common;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.client.resources;
 using com.ibm.team.repository.common;
+using com.ibm.team.repository.common.util;
 using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.service.rest.internalimpl;

@@ -1,4 +1,5 @@
 using com.ibm.team.repository.common.transport;
+using com.ibm.team.repository.common.util;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.vs.service;
 using com.ibm.team.foundation.core.operationrunner;

@@ -56,12 +56,12 @@ namespace com.ibm.team.process.client.internalimpl
         /// </summary>
         public String GetSecurityRootServiceURL(IProgressMonitor monitor)
         {
-            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.SECURITY_ROOT);
+            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.PROCESS_SECURITY);
         }
 
         public String GetProjectAreaServiceURL(IProgressMonitor monitor)
         {
-            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.PROCESS_AREA_ADMINISTRATION);
+            return GetServiceURI(JFSXMLParserUtil.JFSServiceNames.PROJECT_AREA);
         }
 
         public String GetOperationServiceURL(IProgressMonitor monitor)
@@ -87,7 +87,7 @@ namespace com.ibm.team.process.client.internalimpl
 
         public String GetOperationReportServiceURL(IProgressMonitor monitor)
         {
-            JFSXMLParserUtil.JFSServiceNames JFSServiceName = JFSXMLParserUtil.JFSServiceNames.OPERATION_REPORTS;
+            JFSXMLParserUtil.JFSServiceNames JFSServiceName = JFSXMLParserUtil.JFSServiceNames.OPERATION_REPORT_SERVICE;
             String URI = GetCachedData(JFSServiceName);
             if (String.IsNullOrEmpty(URI))
             {

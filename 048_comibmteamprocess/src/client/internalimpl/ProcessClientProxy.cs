@@ -7,6 +7,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest;
 using com.ibm.team.vs.service;
 using com.ibm.team.vs.@internal.service.dto;
+using ParmsUUID = com.ibm.team.repository.common.util.ParmsUUID;
 
 namespace com.ibm.team.process.client.internalimpl
 {
