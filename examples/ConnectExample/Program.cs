@@ -3,9 +3,15 @@
 // not Visual Studio's), creates the connection, logs in, shows the current user and the server,
 // lists the project areas and logs out.
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.foundation.core.tracing;
+using com.ibm.team.process;
+using com.ibm.team.process.client;
+using com.ibm.team.process.common;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -31,10 +37,12 @@ namespace ConnectExample
                     server.Start();
                     Console.WriteLine("Repository server stand-in at " + server.RootUri);
 
-                    // The host's part, as TeamArtifactPackage does it: the application's
-                    // preferences store, before any client
-                    // class reads them.
+                    // The host's part, as TeamArtifactPackage does it where it is not Visual
+                    // Studio's: the application's preferences store before any client class
+                    // reads it, then the log.
                     ClientEnvironment.CurrentApplicationPreferencesStore = new ExamplePreferencesStore(dataFolder);
+                    Logger log = Logger.DefaultInstance;
+                    Process.GetCurrentProcess().EnableRaisingEvents = true;
 
                     Run(server.RootUri + "/");
                 }
@@ -64,17 +72,20 @@ namespace ConnectExample
                 LoginDisplayName = "alice",
                 Password = "secret",
                 SavePassword = true,
-                AutoLogin = false,
             };
             ITeamRepository repository = client.CreateNewRepositoryConnection(info);
-            Console.WriteLine("Connection added: " + repository.ConnectionInfo.DisplayName + " (" + repository.State + ")");
+            Console.WriteLine("Connection added: " + repository.ConnectionInfo.DisplayName + " -> " + repository.ConnectionInfo.RepositoryURI);
 
-            // Log in as the login of a connection does it: the login with the host's handler,
-            // then the check of the server licence's expiry.
+            // Log in as a connection's login does it: the login with the host's login handler,
+            // then, after a clean login, the check of the server licence's expiry.
             repository.Login(new ConsoleLoginHandler(), new NullProgressMonitor());
-            Console.WriteLine("Logged in: " + repository.State + ", error " + repository.ErrorState + " " + repository.ErrorMessage);
+            if (repository.State != TeamRepositoryState.LOGGED_IN || repository.ErrorState != TeamRepositoryErrorState.NO_ERROR)
+                throw new InvalidOperationException("Not logged in: " + repository.ErrorMessage);
+            Console.WriteLine("Logged in as " + repository.ConnectionInfo.LoginDisplayName);
             LicensesInfo2DTO licences = client.GetServerLicenseInfo(repository, new NullProgressMonitor());
-            Console.WriteLine("Server licence: " + (licences != null && licences.ServerLicense != null ? licences.ServerLicense.ExpirationTime : "none"));
+            Console.WriteLine("Server licence: " + (licences != null && licences.ServerLicense != null
+                ? "expires " + licences.ServerLicense.ExpirationTime
+                : "none reported, no expiry warning"));
 
             Contributor user = client.GetCurrentLoggedInContributor(repository);
             Console.WriteLine("Current user: " + (user != null ? user.UserId + " (" + user.Name + ", " + user.EmailAddress + ")" : "unknown"));
@@ -83,8 +94,14 @@ namespace ConnectExample
             Console.WriteLine("Server: version " + server.Version + ", build " + server.BuildId + ", public URI " + server.PublicUri
                 + ", database " + (server.IsDatabaseAvailable ? "available" : "not available") + ", repository id " + repository.RepositoryId);
 
+            IProcessClient processClient = ProcessFactory.GetProcessClient();
+            List<ProjectAreaWorkingCopy> projectAreas = processClient.GetAllProjectAreas(repository, new NullProgressMonitor());
+            Console.WriteLine("Project areas: " + projectAreas.Count);
+            foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
+                Console.WriteLine("  " + projectArea.DTO.Name + (string.IsNullOrEmpty(projectArea.DTO.Summary) ? "" : ": " + projectArea.DTO.Summary));
+
             repository.Logout();
-            Console.WriteLine("Logged out: " + repository.State);
+            Console.WriteLine("Logged out: " + (repository.State == TeamRepositoryState.LOGGED_OUT ? "yes" : "no"));
         }
     }
 }

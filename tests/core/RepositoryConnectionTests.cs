@@ -51,12 +51,14 @@ namespace Tests.core
             get { return server.RootUri + "/"; }
         }
 
-        private ITeamRepository AddConnection(string password, bool autoLogin = false)
+        private ITeamRepository AddConnection(string password, bool autoLogin = false,
+            ConnectionInformation.AuthenticationType authType = ConnectionInformation.AuthenticationType.BASIC)
         {
             ITeamRepository repository = client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
             {
                 RepositoryURI = RepositoryUri,
                 Name = "Stand-in",
+                AuthType = authType,
                 LoginDisplayName = "alice",
                 Password = password,
                 SavePassword = true,
@@ -99,10 +101,12 @@ namespace Tests.core
             Assert.Equal("False", SavedConnection(RepositoryUri).GetAttribute("autologin"));
         }
 
-        [Fact]
-        public void LoginReadsTheCurrentUserTheServerAndItsLicence()
+        [Theory]
+        [InlineData(ConnectionInformation.AuthenticationType.BASIC)]
+        [InlineData(ConnectionInformation.AuthenticationType.FORM)]
+        public void LoginReadsTheCurrentUserTheServerAndItsLicence(ConnectionInformation.AuthenticationType authType)
         {
-            ITeamRepository repository = AddConnection("secret");
+            ITeamRepository repository = AddConnection("secret", authType: authType);
             ScriptedUser user = new ScriptedUser();
 
             repository.Login(user, new NullProgressMonitor());
@@ -113,6 +117,9 @@ namespace Tests.core
             Assert.Equal(1, server.SessionCount);
             Assert.Contains(repository, client.GetConnectedTeamRepositories());
             Assert.Equal(server.RepositoryId, repository.RepositoryId);
+            // Basic credentials open the session with the first request; the form login posts them.
+            Assert.Equal(authType == ConnectionInformation.AuthenticationType.FORM,
+                server.Requests.Any(r => r.HttpMethod == "POST" && r.Path == "j_security_check" && r.StatusCode == 200));
 
             Contributor current = client.GetCurrentLoggedInContributor(repository);
             Assert.NotNull(current);
