@@ -20,11 +20,14 @@ namespace Tests.core
     /// </summary>
     public sealed class NextStart : MarshalByRefObject
     {
+        /// <summary>The user, who is asked nothing: the saved credentials are used.</summary>
+        private readonly ScriptedUser user = new ScriptedUser();
+
         /// <summary>
         /// Returns, for the connection of <paramref name="repositoryUri"/>: whether it was loaded,
         /// its auto-login and save-password flags, its password, its state and error state after
-        /// the automatic login, the current user, the expiry check's result, its state after the
-        /// logout.
+        /// the automatic login, the current user, the expiry check's result, how often the user
+        /// was asked for credentials, its state after the logout.
         /// </summary>
         public string[] AutologinAll(string preferencesFolder, string repositoryUri)
         {
@@ -52,22 +55,23 @@ namespace Tests.core
             result.Add(repository.ConnectionInfo.Password);
             result.Add(repository.State == TeamRepositoryState.LOGGED_IN ? "LOGGED_IN" : ((int)repository.State).ToString());
             result.Add(repository.ErrorState == TeamRepositoryErrorState.NO_ERROR ? "NO_ERROR" : repository.ErrorState + " " + repository.ErrorMessage);
-            Contributor user = client.GetCurrentLoggedInContributor(repository);
-            result.Add(user != null ? user.UserId : null);
+            Contributor current = client.GetCurrentLoggedInContributor(repository);
+            result.Add(current != null ? current.UserId : null);
             string check;
             result.Add(expiry.TryGetValue(repository, out check) ? check : null);
+            result.Add("asked " + user.Challenges);
             repository.Logout();
             result.Add(repository.State == TeamRepositoryState.LOGGED_OUT ? "LOGGED_OUT" : ((int)repository.State).ToString());
             return result.ToArray();
         }
 
         /// <summary>The login with the saved credentials (no one is asked), then the expiry check.</summary>
-        private static string PerformLogin(ITeamRepository repository, IProgressMonitor monitor)
+        private string PerformLogin(ITeamRepository repository, IProgressMonitor monitor)
         {
             monitor = ProgressMonitorUtil.BeginWork(monitor, "Login", 100);
             try
             {
-                repository.Login(new ScriptedUser(), new SubProgressMonitor(monitor, 60));
+                repository.Login(user, new SubProgressMonitor(monitor, 60));
                 if (repository.State != TeamRepositoryState.LOGGED_IN || repository.ErrorState != TeamRepositoryErrorState.NONE)
                     return null;
                 LicensesInfo2DTO licences = TeamPlatform.GetTeamRepositoryClient().GetServerLicenseInfo(repository, new SubProgressMonitor(monitor, 10));

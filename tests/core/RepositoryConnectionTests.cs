@@ -169,12 +169,9 @@ namespace Tests.core
         [Fact]
         public void SavedConnectionIsLoggedInAutomaticallyAtTheNextStart()
         {
-            ITeamRepository repository = AddConnection("secret", autoLogin: true);
-            AddedConnectionIsLoggedInAfterRestart(repository);
-        }
+            AddConnection("secret", autoLogin: true);
+            Assert.Empty(server.Requests);
 
-        private void AddedConnectionIsLoggedInAfterRestart(ITeamRepository repository)
-        {
             // The next start of the program: a new application domain, where nothing of this one
             // is loaded, reads the saved connections from the same preferences folder.
             AppDomain next = AppDomain.CreateDomain("next start", null, new AppDomainSetup
@@ -187,7 +184,7 @@ namespace Tests.core
                 NextStart start = (NextStart)next.CreateInstanceAndUnwrap(typeof(NextStart).Assembly.FullName, typeof(NextStart).FullName);
                 string[] result = start.AutologinAll(ClientTestEnvironment.DataFolder, RepositoryUri);
 
-                Assert.Equal(new[] { "loaded", "True", "True", "secret", "LOGGED_IN", "NO_ERROR", "alice", "no licence warning", "LOGGED_OUT" }, result);
+                Assert.Equal(new[] { "loaded", "True", "True", "secret", "LOGGED_IN", "NO_ERROR", "alice", "no licence warning", "asked 0", "LOGGED_OUT" }, result);
             }
             finally
             {
