@@ -25,14 +25,23 @@ namespace com.ibm.team.process.client.internalimpl
         private static ProcessClient instance = null;
         private static object lockInstance = new object();
 
-        private readonly ConnectedProjectAreaRegistry registry;
+        /// <summary>
+        /// Null until the saved connections are restored (see Initialize).
+        /// </summary>
+        private ConnectedProjectAreaRegistry registry;
+
+        private ProcessClient()
+        {
+        }
 
         /// <summary>
         /// The registry restores the saved connections first (reading each area from its
         /// repository when that repository is logged in); only then are the repository events
-        /// followed.
+        /// followed. The instance is published before this runs, so a listener of the events the
+        /// registry raises meanwhile gets this client (seeing no connected project areas yet)
+        /// rather than starting a second one.
         /// </summary>
-        private ProcessClient()
+        private void Initialize()
         {
             registry = new ConnectedProjectAreaRegistry(this);
 
@@ -51,6 +60,7 @@ namespace com.ibm.team.process.client.internalimpl
                     if (instance == null)
                     {
                         instance = new ProcessClient();
+                        instance.Initialize();
                     }
                 }
                 return instance;
@@ -117,6 +127,8 @@ namespace com.ibm.team.process.client.internalimpl
         public List<ProjectAreaWorkingCopy> GetConnectedProjectAreas(ITeamRepository selectedRepository, bool hideArchived)
         {
             List<ProjectAreaWorkingCopy> result = new List<ProjectAreaWorkingCopy>();
+            if (registry == null)
+                return result;
             List<ProjectAreaWorkingCopy> connected = registry.GetProjectAreas();
             lock (connected)
             {
