@@ -174,7 +174,7 @@ namespace com.ibm.team.foundation.service.jsondeserializer
                 }
                 foreach (Type type in types)
                 {
-                    if (type.IsAbstract || type.IsInterface || !Attribute.IsDefined(type, typeof(DataContractAttribute), false))
+                    if (type.IsAbstract || type.IsInterface || !HasDataContract(type))
                     {
                         continue;
                     }
@@ -243,6 +243,22 @@ namespace com.ibm.team.foundation.service.jsondeserializer
                 }
             }
             return result;
+        }
+
+        /// <summary>
+        /// A type whose attributes can't be read here (one names an assembly that isn't present,
+        /// such as a WPF or shell assembly under Mono) is no data contract this index can use.
+        /// </summary>
+        private static bool HasDataContract(Type type)
+        {
+            try
+            {
+                return Attribute.IsDefined(type, typeof(DataContractAttribute), false);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
         }
 
         private static bool IsDataContract(Type type)
