@@ -10,12 +10,14 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.vs.@internal.service.dto;
 using RepositoryServerStub;
+using Tests.core;
 using Xunit;
 
 namespace Tests.process
 {
     // The process jobs "list project areas" and "open a project area and its team areas", through
     // the process client the program gets from ProcessFactory, against the server stand-in.
+    [Collection(RepositoryClientCollection.Name)]
     public class ProcessClientTests : IDisposable
     {
         private readonly RepositoryServer server = new RepositoryServer();
