@@ -1,7 +1,7 @@
 // The core jobs of a repository connection, with this program as the host: it starts the server
 // stand-in, sets up the client environment as the Visual Studio package does (the parts that are
 // not Visual Studio's), creates the connection, logs in, shows the current user and the server,
-// lists the project areas and logs out.
+// lists the project areas with their team areas and logs out.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -98,7 +98,11 @@ namespace ConnectExample
             List<ProjectAreaWorkingCopy> projectAreas = processClient.GetAllProjectAreas(repository, new NullProgressMonitor());
             Console.WriteLine("Project areas: " + projectAreas.Count);
             foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
+            {
                 Console.WriteLine("  " + projectArea.DTO.Name + (string.IsNullOrEmpty(projectArea.DTO.Summary) ? "" : ": " + projectArea.DTO.Summary));
+                foreach (TeamAreaWorkingCopy teamArea in processClient.GetTeamAreaHierarchyForProjectArea(projectArea, new NullProgressMonitor()))
+                    Console.WriteLine("    team area " + teamArea.Name);
+            }
 
             repository.Logout();
             Console.WriteLine("Logged out: " + (repository.State == TeamRepositoryState.LOGGED_OUT ? "yes" : "no"));
