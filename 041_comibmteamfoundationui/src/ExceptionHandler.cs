@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.core.events;
 using com.ibm.team.repository;
 using com.ibm.team.RTC.NET.diagnostic;

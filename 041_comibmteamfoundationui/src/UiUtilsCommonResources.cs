@@ -12,5 +12,10 @@ namespace com.ibm.team.foundation.ui
         /// reflected.
         /// </summary>
         public static readonly string Operation_in_progress = UiUtilsResources.Operation_in_progress_message;
+
+        /// <summary>
+        /// The prompt of the error report while no entry is selected.
+        /// </summary>
+        public static readonly string SelectEntryToShowError = UiUtilsResources.SelectEntryToShowError;
     }
 }

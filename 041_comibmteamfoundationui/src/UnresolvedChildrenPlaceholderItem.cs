@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
-using com.ibm.team.foundation.util;
 using com.ibm.team.foundation.ui.resources;
 
 namespace com.ibm.team.foundation.ui

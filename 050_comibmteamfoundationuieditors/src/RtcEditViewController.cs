@@ -8,7 +8,6 @@ using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.editor;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.foundation.ui.commands.framework;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.editors.resources;
 using com.ibm.team.foundation.ui.operationrunner;

@@ -33,7 +33,7 @@ namespace AboutHelpApplication
             ShellPrefs = RTCShellPreferencesManager.DefaultInstance.GetShellPreferences();
             Instance = Handler.DefaultInstance;
             // Any mode other than basic selects the advanced item.
-            if (ClientEnvironment.ModeOfOperation.Equals(com.ibm.team.foundation.core.client.ModeOfOperation.BASIC_MODE))
+            if (ClientEnvironment.ModeOfOperation.Equals(com.ibm.team.foundation.core.client.ModeOfOperation.Basic))
             {
                 ModeComboBox.SelectedItem = BasicComboItem;
             }

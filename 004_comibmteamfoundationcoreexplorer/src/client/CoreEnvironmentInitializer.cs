@@ -16,7 +16,7 @@ namespace com.ibm.team.foundation.core.explorer.client
             try
             {
                 System.Threading.Monitor.Enter(LockInstance);
-                ClientEnvironment.ClientContext = ClientContext.ShellClientContext;
+                ClientEnvironment.ClientContext = ClientContext.SHELL;
 
                 //The platform needs to initialize with the winexplorer install regsitry information
                 if (ClientEnvironment.CurrentApplicationInstallRegistry == null || !(ClientEnvironment.CurrentApplicationInstallRegistry is WinExplorerInstallRegistryProvider))

@@ -623,7 +623,7 @@ namespace com.ibm.team.foundation.core.explorer.preferences
 
         public void StoreExternalCompareEditor()
         {
-            ExternalCompareToolPreferences bctool = shellPrefs.ExternalCompareToolPreferences;
+            com.ibm.team.foundation.core.preferences.ExternalCompareToolPreferences bctool = shellPrefs.ExternalCompareToolPreferences;
 
             UserPreference userPreference = new UserPreference(SHELLPREFERENCE, KEY_USEEXTERNALEDITOR);
             userPreference.Put(VALUE, bctool.UseExternalEditor.ToString());
@@ -973,7 +973,7 @@ namespace com.ibm.team.foundation.core.explorer.preferences
             return shellPrefs.CheckInPoliciesPreferences;
         }
 
-        public ExternalCompareToolPreferences GetExternalEditorPreferences()
+        public com.ibm.team.foundation.core.preferences.ExternalCompareToolPreferences GetExternalEditorPreferences()
         {
             return shellPrefs.ExternalCompareToolPreferences;
         }

@@ -16,7 +16,7 @@ namespace com.ibm.team.foundation.core.explorer.preferences
         /// Each group is created at construction, so the members read here and in PrettyPrint are
         /// never null unless a caller replaces them.
         /// </summary>
-        public ExternalCompareToolPreferences ExternalCompareToolPreferences = new ExternalCompareToolPreferences();
+        public com.ibm.team.foundation.core.preferences.ExternalCompareToolPreferences ExternalCompareToolPreferences = new com.ibm.team.foundation.core.preferences.ExternalCompareToolPreferences();
         public CheckInPolicies CheckInPoliciesPreferences = new CheckInPolicies();
         public SourceControlPreferences SourceControlPreferences = new SourceControlPreferences();
         public GeneralPreferences GeneralPreferences = new GeneralPreferences();

@@ -4,14 +4,12 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Data;
 using System.Windows.Media;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.repository.common.services;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 

@@ -32,7 +32,13 @@ namespace com.ibm.team.foundation.ui.util
             CLIENT_SERVER_CONNECTION_ERROR,
             WINDOWS_EXPLORER,
             JAZZHUB,
-            NONE
+            NONE,
+
+            // Other spellings callers use for the pages above.
+            HelpMain = MAIN_PAGE,
+            rtcdebugview = LOG_VIEW,
+            PendingChanges = PENDING_CHANGES,
+            TeamAdvisor = TEAM_ADVISOR
         };
 
         public static void ShowRTCHelp(HelpPage page)

@@ -51,6 +51,14 @@ namespace com.ibm.team.foundation.ui.client {
 			return new HiddenProgressViewer();
 		}
 
+		public IProgressViewer GetNonModalStatusViewer( DependencyObject parent, string title, System.Windows.Controls.TextBlock statusMessageBar ) {
+			return new HiddenProgressViewer();
+		}
+
+		public bool OpenGraphicalBaselineInternally {
+			get { return false; }
+		}
+
 		public IntPtr GetDialogOwnerHwnd() {
 			return IntPtr.Zero;
 		}

@@ -70,7 +70,7 @@ namespace com.ibm.team.foundation.ui.dialogs
             MessageBoxResult[] buttons,
             MessageBoxResult defaultButton,
             MessageBoxResult closeResult) :
-            this(parent, title, messageDetails, icon, buttons, defaultButton, closeResult, null)
+            this(parent, title, messageDetails, icon, buttons, defaultButton, closeResult, (string[]) null)
         {
         }
 

@@ -5,7 +5,6 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Windows.Media;
-using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.core.exception;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.core.tracing;

@@ -73,7 +73,7 @@ namespace com.ibm.team.foundation.ui.dialogs
             switch (severity)
             {
                 case Severity.WARNING: image = UiUtilsImageCollection.GetImage("Warning.gif"); break;
-                case Severity.INFO: image = UiUtilsImageCollection.GetImage("info.gif"); break;
+                case Severity.SUCCESS: image = UiUtilsImageCollection.GetImage("info.gif"); break;
                 // Any severity other than WARNING or INFO, including errors, uses the error icon.
                 default: image = UiUtilsImageCollection.GetImage("error.gif"); break;
             }

@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using com.ibm.team.foundation.core.udm;
 using com.ibm.team.foundation.ui.resources;
 
 namespace com.ibm.team.foundation.ui.labels

@@ -1074,6 +1074,15 @@ namespace com.ibm.team.foundation.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Select an entry to see its error..
+        /// </summary>
+        internal static string SelectEntryToShowError {
+            get {
+                return ResourceManager.GetString("SelectEntryToShowError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Select an existing change request.
         /// </summary>
         internal static string SelectExistingCR {

@@ -76,6 +76,12 @@ namespace com.ibm.team.foundation.ui.search
         }
 
         /// <summary>
+        /// A pinned view keeps its results: the host then shows a new search in another search
+        /// window. A view starts unpinned.
+        /// </summary>
+        public bool IsPinned { get; set; }
+
+        /// <summary>
         /// Sets InitialPage to the default message
         /// </summary>
         public void SetInitialPage() 

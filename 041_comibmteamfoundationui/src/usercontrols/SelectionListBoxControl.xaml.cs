@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
-using TestClientHarness.OAuth;
 using System.Windows.Media.Effects;
 
 namespace com.ibm.team.foundation.ui.usercontrols

@@ -1,6 +1,5 @@
 namespace com.ibm.team.foundation.ui.wizards
 {
-    using com.ibm.team.scm.client;
 
     /// <summary>
     /// Navigation handler that ignores every wizard button, for use when there is nowhere to

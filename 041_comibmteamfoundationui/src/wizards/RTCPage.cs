@@ -52,6 +52,16 @@ namespace com.ibm.team.foundation.ui.wizards
             }
         }
 
+        public virtual void Finish()
+        {
+            // Finishing reports the controller's current WizardData along with the Finished
+            // result; pages that complete the wizard with other data override this.
+            if (Controller != null)
+            {
+                Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, Controller.WizardData));
+            }
+        }
+
         public virtual void Cancel()
         {
             // Canceling reports the controller's current WizardData along with the Canceled

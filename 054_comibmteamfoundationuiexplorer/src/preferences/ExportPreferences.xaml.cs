@@ -6,7 +6,6 @@ using System.Diagnostics;
 using com.ibm.team.RTC.NET.diagnostic;
 
 using com.ibm.team.foundation.core.explorer.preferences;
-using com.ibm.team.foundation.core.explorer.attribute;
 using com.ibm.team.foundation.ui.explorer.resources;
 
 
@@ -59,7 +58,7 @@ namespace com.ibm.team.foundation.ui.explorer.preferences
             dialog.FileName = string.Empty;
 
             // On Cancel the path box and the action button stay as they were.
-            if (dialog.ShowDialog() == DialogResult.OK)
+            if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK)
             {
                 _File_Location.Text = dialog.FileName;
                 if (!string.IsNullOrEmpty(_File_Location.Text))

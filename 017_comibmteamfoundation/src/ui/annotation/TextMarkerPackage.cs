@@ -7,8 +7,6 @@ using Microsoft.VisualStudio;
 using System.Diagnostics;
 using System.Globalization;
 using com.ibm.team.foundation.ui.annotation.handler;
-using com.ibm.team.foundation.RTC.eclipse;
-using com.ibm.team.rtc.common.scm.Internal;
 using com.ibm.team.RTC.NET.diagnostic;
 using Microsoft.VisualStudio.Utilities;
  

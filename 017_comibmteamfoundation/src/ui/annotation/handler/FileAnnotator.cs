@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using System.Windows.Media;
 using System.Runtime.InteropServices;

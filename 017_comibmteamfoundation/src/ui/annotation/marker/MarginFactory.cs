@@ -7,8 +7,6 @@ using Microsoft.VisualStudio.Text.Formatting;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Text.Outlining;
 using Microsoft.VisualStudio.Text;
-using com.ibm.team.foundation.RTC.eclipse;
-using com.ibm.team.rtc.common.scm.Internal;
 using com.ibm.team.RTC.NET.diagnostic;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Utilities;

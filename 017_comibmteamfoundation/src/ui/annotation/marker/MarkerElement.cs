@@ -13,8 +13,6 @@ using Microsoft.VisualStudio.Text.Formatting;
 using Microsoft.VisualStudio.Text.Editor;
 using Microsoft.VisualStudio.Utilities;
 using System.Windows.Input;
-using com.ibm.team.foundation.RTC.eclipse;
-using com.ibm.team.rtc.common.scm.Internal;
 using Microsoft.VisualStudio.Shell;
 
 namespace com.ibm.team.foundation.ui.annotation.marker

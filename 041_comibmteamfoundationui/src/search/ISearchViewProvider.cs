@@ -1,0 +1,10 @@
+namespace com.ibm.team.foundation.ui.search
+{
+    /// <summary>
+    /// Gives the search view the results of a search are shown in.
+    /// </summary>
+    public interface ISearchViewProvider
+    {
+        SearchView GetSearchView();
+    }
+}
