@@ -241,6 +241,19 @@ namespace com.ibm.team.foundation.ui
 			}
 		}
 
+		public static void DetailedWarning(DependencyObject parent, string title, string message, string details)
+		{
+			try
+			{
+				DetailedMessageDialog dialog = new DetailedMessageDialog(parent, title, message, details, SystemIcons.Warning, BasicMessageDialog.OK, MessageBoxResult.OK);
+				WPFUtil.ShowModalDialog(dialog);
+			}
+			catch (Exception e)
+			{
+				RTCTrace.Msg(TraceLevel.Warning, "Exception creating DetailedWarning dialog " + e);
+			}
+		}
+
 		public static MessageBoxResult DetailedOkCancel(DependencyObject parent, string title, string message, string details, MessageBoxResult defaultResult)
 		{
 			try
