@@ -786,6 +786,15 @@ namespace com.ibm.team.foundation.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Last Refreshed At {0}.
+        /// </summary>
+        internal static string LastRefreshedTimeStampMessage {
+            get {
+                return ResourceManager.GetString("LastRefreshedTimeStampMessage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Link Existing....
         /// </summary>
         internal static string Link_existing {

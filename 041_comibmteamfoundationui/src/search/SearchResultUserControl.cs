@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.search.data;
 
@@ -14,6 +15,14 @@ namespace com.ibm.team.foundation.ui.search
         /// </summary>
         public SearchResultUserControl()
         {
+        }
+
+        /// <summary>
+        /// The time results fetched now are stamped with.
+        /// </summary>
+        public DateTime CurrentTime
+        {
+            get { return DateTime.Now; }
         }
 
         /// <summary> LoadResults

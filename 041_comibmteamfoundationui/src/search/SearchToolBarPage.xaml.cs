@@ -2,6 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using com.ibm.team.foundation.ui.search.Commands;
+using com.ibm.team.foundation.ui.resources;
 using com.ibm.team.foundation.ui.util;
 
 namespace com.ibm.team.foundation.ui.search
@@ -37,6 +38,23 @@ namespace com.ibm.team.foundation.ui.search
             this.rerunSearch.Command = SearchCommands.RerunSearch;
         }
         
+        /// <summary>
+        /// Shows when the results were last refreshed; null hides the note.
+        /// </summary>
+        public void UpdateLastRefreshMessage(string message)
+        {
+            if (message != null)
+            {
+                this.tblock_lastUpdated.Text = string.Format(UiUtilsResources.LastRefreshedTimeStampMessage, message);
+                this.tblock_lastUpdated.Visibility = Visibility.Visible;
+            }
+            else
+            {
+                this.tblock_lastUpdated.Text = null;
+                this.tblock_lastUpdated.Visibility = Visibility.Collapsed;
+            }
+        }
+
         private void helpButton_Click(object sender, RoutedEventArgs e)
         {
             // Opens the search help page directly, without using a routed command.

@@ -8,6 +8,7 @@ using com.ibm.team.foundation.ui.resources;
 using System.Windows.Input;
 using System.Collections.Generic;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.foundation.core.utils;
 
 namespace com.ibm.team.foundation.ui.search
 {
@@ -146,6 +147,22 @@ namespace com.ibm.team.foundation.ui.search
                     LabelContentSet(this, new SearchViewLabelContentArgs(string.Format("{0} - {1}", UiUtilsResources.SearchViewCaption, message)));
                 }
             }
+        }
+
+        /// <summary>
+        /// Notes on the toolbar when the results shown were fetched.
+        /// </summary>
+        public void UpdateRefreshTimeStamp(DateTime time)
+        {
+            toolbarPage.UpdateLastRefreshMessage(DateUtils.FormatTimeToShortTime(time));
+        }
+
+        /// <summary>
+        /// Removes the refresh note, while no results are shown.
+        /// </summary>
+        public void ClearRefreshTimeStamp()
+        {
+            toolbarPage.UpdateLastRefreshMessage(null);
         }
 
         /// <summary>
