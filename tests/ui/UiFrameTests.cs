@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using RTCShellPreferencesManager = com.ibm.team.foundation.core.explorer.preferences.RTCShellPreferencesManager;
+using com.ibm.team.foundation.core.preferences;
+using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.filters;
+using Xunit;
+
+namespace Tests.ui
+{
+    // Logic under the shared UI frame that runs without WPF: how tree nodes and filter menus are
+    // ordered, and how the Explorer host keeps its compare-tool options.
+    public class UiFrameTests
+    {
+        private static TreeItem Node(string name, string groupOrder)
+        {
+            TreeItem item = new TreeItem(name, null, null);
+            item.GroupOrder = groupOrder;
+            return item;
+        }
+
+        [Fact]
+        public void TreeItemsSortByGroupBeforeName()
+        {
+            List<TreeItem> items = new List<TreeItem>
+            {
+                Node("Streams", "2"), Node("beta", ""), Node("Plans", "1"), Node("alpha", ""), Node("Builds", "1")
+            };
+
+            items.Sort(new TreeItemComparator());
+
+            Assert.Equal(new[] { "alpha", "beta", "Builds", "Plans", "Streams" }, items.Select(i => i.Name).ToArray());
+        }
+
+        [Fact]
+        public void TreeItemsSortByTheirSortAttributeNotTheirLabel()
+        {
+            TreeItem renamed = Node("Zeta (3 unresolved)", "");
+            renamed.SortAttribute = "Alpha";
+            List<TreeItem> items = new List<TreeItem> { Node("Beta", ""), renamed };
+
+            items.Sort(new TreeItemComparator());
+
+            Assert.Same(renamed, items[0]);
+        }
+
+        [Fact]
+        public void FiltersOrderBySortOrderWhenBothHaveOneAndOtherwiseByName()
+        {
+            ItemViewerFilter unread = new ItemViewerFilter(null, "unread", "Unread", ItemViewerFilter.GROUP_HIDE, true, null);
+            ItemViewerFilter old = new ItemViewerFilter(null, "old", "Old items", ItemViewerFilter.GROUP_HIDE, false, null);
+            ItemViewerFilter first = new ItemViewerFilter(null, "mine", "Modified by me", ItemViewerFilter.GROUP_DISPLAY, true, 1, null);
+            ItemViewerFilter second = new ItemViewerFilter(null, "all", "All", ItemViewerFilter.GROUP_DISPLAY, true, 2, null);
+
+            List<ItemViewerFilter> byName = new List<ItemViewerFilter> { unread, old };
+            byName.Sort();
+            List<ItemViewerFilter> bySortOrder = new List<ItemViewerFilter> { second, first };
+            bySortOrder.Sort();
+
+            Assert.Equal(new[] { old, unread }, byName);
+            Assert.Equal(new[] { first, second }, bySortOrder);
+            Assert.True(unread.IsFilterEnabled);
+            Assert.False(old.IsFilterEnabled);
+        }
+
+        [Fact]
+        public void ExplorerCompareToolOptionsSurviveStoreAndReload()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), "uiframe-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            string file = Path.Combine(folder, "shell.prefs");
+            // The preferences code also makes its folder under the user's application data;
+            // under Mono that follows XDG_CONFIG_HOME, which keeps it in the scratch folder.
+            string configHome = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", folder);
+            try
+            {
+                RTCShellPreferencesManager manager = new RTCShellPreferencesManager(file);
+                manager.GetRTCShellModePreferences().IsBasicMode = false;
+                manager.StoreShellModePreferences();
+                ExternalCompareToolPreferences compare = manager.GetExternalEditorPreferences();
+                compare.UseExternalEditor = true;
+                compare.ExternalEditorFilterInstruction = ExternalCompareToolPreferences.WHEN_MATCHES_FILTER;
+                compare.ExternalEditorFilter = "*.cs;*.xaml";
+                compare.CompareProperties = ExternalCompareToolPreferences.COMPARE_PROPERTIES_NEVER;
+                manager.StoreExternalCompareEditor();
+
+                // Loading starts from the defaults and applies what was stored.
+                manager.LoadShellPreferences();
+
+                ExternalCompareToolPreferences reloaded = manager.GetExternalEditorPreferences();
+                Assert.True(reloaded.UseExternalEditor);
+                Assert.Equal(ExternalCompareToolPreferences.WHEN_MATCHES_FILTER, reloaded.ExternalEditorFilterInstruction);
+                Assert.Equal("*.cs;*.xaml", reloaded.ExternalEditorFilter);
+                Assert.Equal(ExternalCompareToolPreferences.COMPARE_PROPERTIES_NEVER, reloaded.CompareProperties);
+                Assert.Contains("*.cs;*.xaml", File.ReadAllText(file));
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
+                Directory.Delete(folder, true);
+            }
+        }
+    }
+}
