@@ -1,7 +1,5 @@
 using com.ibm.team.foundation.core.wrappers;
 using System;
-using com.ibm.team.foundation.core.diagnostic;
-using com.ibm.team.foundation.common.util;
 
 namespace com.ibm.team.filesystem.common
 {

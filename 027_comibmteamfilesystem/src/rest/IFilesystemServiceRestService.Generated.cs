@@ -4,7 +4,6 @@ namespace com.ibm.team.filesystem.rest
 
     using com.ibm.team.repository.common.transport;
     using com.ibm.team.foundation.dtos;
-    using com.ibm.team.filesystem.signatures.rest;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.filesystem.rich.rest.dto;
 

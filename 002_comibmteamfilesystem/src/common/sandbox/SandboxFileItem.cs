@@ -2,7 +2,6 @@
 
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using System.IO;
 
 #endregion

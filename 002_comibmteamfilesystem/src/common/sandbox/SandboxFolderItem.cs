@@ -1,5 +1,4 @@
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using System.IO;
 
 namespace com.ibm.team.filesystem.common.sandbox

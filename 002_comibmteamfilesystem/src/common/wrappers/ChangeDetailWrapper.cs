@@ -1,7 +1,6 @@
 #region Using Directives
 
 using System;
-using com.ibm.team.foundation.core.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.scm.common.wrappers;

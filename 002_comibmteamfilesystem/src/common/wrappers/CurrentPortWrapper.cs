@@ -1,7 +1,6 @@
 #region Using Directives
 
 using System;
-using com.ibm.team.foundation.core.diagnostic;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.common.wrappers;
 

@@ -1,11 +1,9 @@
 #region Using Directives
 
-using com.ibm.team.foundation.core.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.wrappers;
 using System;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.foundation.common.query;
 
 #endregion
 

@@ -1,6 +1,5 @@
 #region Using Directives
 
-using com.ibm.team.foundation.core.diagnostic;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;

@@ -1,9 +1,7 @@
 #region Using Directives
 
-using com.ibm.team.foundation.core.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.foundation.common.query;
 using System;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;

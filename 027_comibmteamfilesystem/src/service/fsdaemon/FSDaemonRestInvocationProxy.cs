@@ -31,7 +31,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
             return (T) transparentProxy;
         }
 
-        public FSDaemonRestInvocationProxy(Type myType, DaemonConnection connection) : base(myType)
+        public FSDaemonRestInvocationProxy(System.Type myType, DaemonConnection connection) : base(myType)
         {
             this.connection = connection;
         }

@@ -1,7 +1,6 @@
 namespace com.ibm.team.filesystem.service.rest
 {
     using com.ibm.team.filesystem.client.rest.parameters;
-    using com.ibm.team.filesystem.service.fsdaemon.rest;
     using com.ibm.team.foundation.dtos;
     using System;
     using com.ibm.team.foundation.core.operationrunner;

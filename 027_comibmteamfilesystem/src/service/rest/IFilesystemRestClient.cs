@@ -70,7 +70,7 @@ namespace com.ibm.team.filesystem.service.rest {
         com.ibm.team.filesystem.rest.client.resource.FileLinkTypeInfoDTO[] getSupportedLinkTypes(IProgressMonitor progress);
         com.ibm.team.filesystem.rest.client.resource.ResourceLinksDTO[] getOutgoingLinks(ParmsResourceOutgoingLinksProperties parms, IProgressMonitor progress);
         com.ibm.team.filesystem.rest.client.resource.ResourceIncomingLinksDTO[] getIncomingLinks(ParmsResourceIncomingLinksProperties parms, IProgressMonitor progress);
-        com.ibm.team.filesystem.rest.client.resource.OslcDialog_DTO[] getGlobalConfigurationDialogs(ParmsGlobalConfigurationDialog parms, IProgressMonitor progress);
+        com.ibm.team.calm.foundation.rcp.dto.OslcDialog_DTO[] getGlobalConfigurationDialogs(ParmsGlobalConfigurationDialog parms, IProgressMonitor progress);
         com.ibm.team.filesystem.rest.client.resource.CustomAttributesDTO[] getExtendedProperties(ParmsResourceProperties parms, IProgressMonitor progress);
         /// <summary>
         /// postResourceProperties and postExtendedProperties share both their parameter and result

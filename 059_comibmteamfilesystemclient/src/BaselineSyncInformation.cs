@@ -6,7 +6,7 @@ namespace com.ibm.team.filesystem.client
     /// Plain holder with public fields; every field may be left unset, so readers must allow for
     /// null ids, URIs and sync records.
     /// </summary>
-    public class IncomingBaselineInformation
+    public class BaselineSyncInformation
     {
         public string componentItemId;
         public string baselineItemId;
@@ -21,6 +21,6 @@ namespace com.ibm.team.filesystem.client
         public WorkspaceSyncDTO wkspSyncDTO = null;
         public ComponentSyncDTO compSyncDTO = null;
         public BaselineSyncDTO baselineSyncDTO = null;
-        public IncomingBaselineInformation() { }
+        public BaselineSyncInformation() { }
     }
 }
