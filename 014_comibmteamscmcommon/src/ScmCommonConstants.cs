@@ -14,6 +14,12 @@ namespace com.ibm.team.scm.common {
 		public const string COMPARE_PROPERTIES_ALWAYS = "always";
 		public const string COMPARE_PROPERTIES_NEVER = "never";
 		public const string COMPARE_PROPERTIES_PROMPT = "prompt";
+
+		/// <summary>
+		/// The left-to-right mark, put after names in display formats so that right-to-left text
+		/// does not swallow what follows.
+		/// </summary>
+		public const char LrmUnicodeChar = '\u200E';
 		
 		public const string WORKSPACE_CONTEXT = "Workspace";
 		public const string BASELINE_CONTEXT = "Baseline";

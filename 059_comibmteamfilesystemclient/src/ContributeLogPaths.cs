@@ -1,13 +1,9 @@
 using System;
-using com.ibm.team.repository.transport.client;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.tracing;
-using com.ibm.team.repository.common.@internal.util;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.client;
 using com.ibm.team.filesystem.service.rest;
-using com.ibm.team.filesystem.exceptions;
 
 namespace com.ibm.team.filesystem.client
 {

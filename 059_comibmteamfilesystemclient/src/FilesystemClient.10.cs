@@ -9,12 +9,6 @@ using System.Security.Principal;
 using System.Xml.Serialization;
 using System.Web;
 using com.ibm.team.repository.common;
-using com.ibm.team.filesystem.client._internal.operations;
-using com.ibm.team.filesystem.client.copyfileareas;
-using com.ibm.team.filesystem.cli.core;
-using com.ibm.team.filesystem.cli.core.subcommands;
-using com.ibm.team.filesystem.cli.core._internal;
-using com.ibm.team.filesystem.client.daemon;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.core;
@@ -22,33 +16,18 @@ using com.ibm.team.filesystem.rest.client.dilemma;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.workspace;
 using com.ibm.team.filesystem.service.rest;
-using com.ibm.team.foundation.client;
-using com.ibm.team.foundation.client.util;
-using com.ibm.team.foundation.common;
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.operations;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.offline;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using ibm.team.process;
-using ibm.team.process.client;
-using ibm.team.process.common;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client._internal.rest;
-using com.ibm.team.filesystem.client._internal;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.filesystem.client.rest;
-using com.ibm.team.runtime.client.json;
-using com.ibm.team.foundation.ui.progress;
 using com.ibm.team.filesystem.client.resources;
 
 namespace com.ibm.team.filesystem.client
@@ -182,7 +161,7 @@ namespace com.ibm.team.filesystem.client
         {
             // The mode changes only the progress label; the disconnect call is the same in both
             // modes.
-            String label = ModeOfOperation.WORKSPACE_MODE.Equals(ClientEnvironment.ModeOfOperation) ? FilesystemClientResources.SyncCache_operation_disconnect_workarea : FilesystemClientResources.SyncCache_operation_disconnect_cfa;
+            String label = ModeOfOperation.Basic.Equals(ClientEnvironment.ModeOfOperation) ? FilesystemClientResources.SyncCache_operation_disconnect_workarea : FilesystemClientResources.SyncCache_operation_disconnect_cfa;
             // 10 units before, 80 for the disconnect and 10 in finally, so the total reaches 100
             // even when Disconnect throws.
             monitor = ProgressMonitorUtil.BeginWork(monitor, label, 100);

@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.rest.client.query;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.rest.dto;

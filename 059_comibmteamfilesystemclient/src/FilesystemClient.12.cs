@@ -1,24 +1,14 @@
-using com.ibm.team.repository.client.login;
 
 namespace com.ibm.team.filesystem.client {
     using System;
     using System.Collections.Generic;
     using System.Diagnostics;
-    using com.ibm.team.filesystem.client.rest.core;
-    using com.ibm.team.filesystem.client.rest.helpers;
-    using rest.helpers;
     using System.Diagnostics;
     using common;
-    using common.com.ibm.team.filesystem.common.dto;
-    using com.ibm.team.RTC.NET.exception;
-    using com.ibm.team.filesystem.client.rest.query.results;
     using com.ibm.team.filesystem.client.rest.parameters;
     using com.ibm.team.filesystem.service.rest;
-    using core;
     using com.ibm.team.RTC.NET.diagnostic;
-    using staging;
     using resources;
-    using com.ibm.team.filesystem.client.reporting;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.service;
     using com.ibm.team.scm.common;

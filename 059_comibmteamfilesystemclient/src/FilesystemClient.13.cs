@@ -2,19 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 
-using Com.IBM.Team.FileSystem.Client;
-using com.ibm.team.filesystem.client.compare;
-using com.ibm.team.filesystem.client.pending_changes;
 using com.ibm.team.filesystem.client.resources;
-using com.ibm.team.filesystem.client.rest.compare;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.workitems;
-using com.ibm.team.filesystem.common.workitems;
-using com.ibm.team.filesystem.rest.client.compare;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.rest.client.discard;
-using com.ibm.team.filesystem.rest.client.pending;
-using com.ibm.team.filesystem.rest.client.snapshot;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.workspace;
 using com.ibm.team.filesystem.service.rest;
@@ -26,8 +17,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.editors;
 using com.ibm.team.vs.@internal.service.dto;
-using com.ibm.team.workitem.common.model;
-using com.ibm.vscc.dto;
 
 namespace com.ibm.team.filesystem.client
 {
@@ -656,7 +645,7 @@ namespace com.ibm.team.filesystem.client
         {
 			// The progress message differs in work area mode; the registration itself is the same
 			// in both modes.
-			String messageKey = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.WorkArea) ? 
+			String messageKey = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic) ? 
                 FilesystemClientResources.REGISTERING_CORRUPTION_WORKAREA_LISTENER : 
                 FilesystemClientResources.REGISTERING_CORRUPTION_LISTENER;
 			monitor = ProgressMonitorUtil.BeginWork(monitor, messageKey, 10);

@@ -204,7 +204,7 @@ namespace com.ibm.team.filesystem.client
         /// The sender is passed through to the mediator as given; here it is the cancelled flag of
         /// the unlock result.
         /// </summary>
-        private void InvokeResourceUnlockedEvent(Object sender, List<ResourceUnlockEventArgs.ResourceData> reslist)
+        private void InvokeResourceUnlockedEvent(object sender, List<ResourceUnlockEventArgs.ResourceData> reslist)
         {
             ScmEventMediator.DefaultInstance.OnResourcesUnlocked(sender, reslist);
         }
@@ -478,7 +478,7 @@ namespace com.ibm.team.filesystem.client
         /// </summary>
         /// <param name="parms">the parameter object off of which we get versionable items id, target versionable item id and target repo url</param>
         /// <returns>an array of strings describing the blame of the file</returns>
-        public String[] GetBlame(ParmsGetBlame parms, ITeamRepository repository, IProgressMonitor monitor)
+        public String[] GetBlame(com.ibm.team.filesystem.rest.ParmsGetBlame parms, ITeamRepository repository, IProgressMonitor monitor)
         {
             monitor = ProgressMonitorUtil.BeginWork(monitor, FilesystemClientResources.Annotation_GettingDetails, 10);
             try

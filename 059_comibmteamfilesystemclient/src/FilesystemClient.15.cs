@@ -1,8 +1,5 @@
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.io;
-using com.ibm.team.foundation.common.generic.util;
-using com.ibm.team.foundation.common.generic.wrappers;
-using com.ibm.team.foundation.util;
 using com.ibm.team.filesystem.client.resources;
 using FilesystemRest = com.ibm.team.filesystem.client.rest;
 using com.ibm.team.foundation.core.wrappers;
@@ -10,7 +7,6 @@ using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.resource;
-using com.ibm.team.filesystem.rest.client.resource.conflict;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.client.rest.parameters;
 using System.Diagnostics;
@@ -23,11 +19,7 @@ using System.Collections.Generic;
 using System.IO;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
-using com.ibm.team.rtc.vs;
-using com.ibm.team.repository.common.compatibility;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.mscscc.vs;
 
 namespace com.ibm.team.filesystem.client {
     /// <summary>

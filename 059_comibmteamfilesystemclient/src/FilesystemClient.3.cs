@@ -642,7 +642,7 @@ namespace com.ibm.team.filesystem.client
             com.ibm.team.filesystem.service.rest.IFilesystemRestClient Service = null;
             // The progress label depends on the client's mode of operation. The request sent is
             // the same in either mode.
-            String msg = com.ibm.team.foundation.core.client.ClientEnvironment.ModeOfOperation.Equals(com.ibm.team.foundation.core.client.ModeOfOperation.COLLABORATION)
+            String msg = com.ibm.team.foundation.core.client.ClientEnvironment.ModeOfOperation.Equals(com.ibm.team.foundation.core.client.ModeOfOperation.Basic)
                        ? com.ibm.team.filesystem.client.resources.FilesystemClientResources.SyncCache_operation_set_workarea
                        : com.ibm.team.filesystem.client.resources.FilesystemClientResources.SyncCache_operation_set_cfa;
             monitor = com.ibm.team.foundation.core.operationrunner.ProgressMonitorUtil.BeginWork(monitor, msg, 10);

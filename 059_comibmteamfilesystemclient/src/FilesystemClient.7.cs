@@ -39,7 +39,7 @@ namespace com.ibm.team.filesystem.client
 			{
 				monitor.Worked(10);
 				// Get the workspace
-				WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(repository, workspaceItemId, new SubProgressMonitor(monitor, 40));
+				com.ibm.team.scm.rest.dto.WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(repository, workspaceItemId, new SubProgressMonitor(monitor, 40));
 				// A missing workspace returns null rather than an empty working copy.
 				if (workspaceDTO == null)
 				{
@@ -290,7 +290,7 @@ namespace com.ibm.team.filesystem.client
 			{
 				monitor.Worked(10);
 				// Get the stream
-				WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(projectArea.Parent, workspaceItemId, new SubProgressMonitor(monitor, 30));
+				com.ibm.team.scm.rest.dto.WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(projectArea.Parent, workspaceItemId, new SubProgressMonitor(monitor, 30));
 				if (workspaceDTO == null)
 				{
 					return null;

@@ -13,7 +13,6 @@ using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.repository.client.internalimpl;
-using com.ibm.team.repository.client.op;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.service;
 using com.ibm.team.RTC.NET.diagnostic;

@@ -1,24 +1,12 @@
 using System;
 using System.Collections.Generic;
-using com.ibm.team.filesystem.client.diagnostics;
 using com.ibm.team.filesystem.client.dilemma;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.common.@internal.repo;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.rest.arguments.data;
-using com.ibm.team.repository.common.@internal.util;
-using com.ibm.team.filesystem.client.@internal.filesystem;
-using com.ibm.team.filesystem.@internal.rest.arguments.compare.data;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.filesystem.client.@internal;
-using com.ibm.team.scm.client.rest.@internal;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.filesystem.rest.client.traversal;
 using com.ibm.team.scm.common.wrappers;
 
 namespace com.ibm.team.filesystem.client

@@ -6,6 +6,7 @@ using System.Diagnostics;
 using System.Collections.Generic;
 using System.Linq;
 using StringComparer = System.StringComparer;
+using Object = System.Object;
 
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
@@ -38,7 +39,7 @@ namespace com.ibm.team.filesystem.client
         private Dictionary<String, ComponentSyncDTO> componentId2DTOMap = new Dictionary<String, ComponentSyncDTO>();
         private HashSet<JobKind> queue = new HashSet<JobKind>();
         protected Dictionary<String, SyncInfo> path2SyncData = new Dictionary<String, SyncInfo>(StringComparer.OrdinalIgnoreCase);
-        protected Dictionary<String, HashSet<Object>> path2Projects = new Dictionary<String, HashSet<Object>>(StringComparer.OrdinalIgnoreCase);
+        protected Dictionary<String, HashSet<object>> path2Projects = new Dictionary<String, HashSet<object>>(StringComparer.OrdinalIgnoreCase);
         private HashSet<String> ignoredFolders = new HashSet<String>();
         private HashSet<String> ignoredFiles = new HashSet<String>();
         private HashSet<LoadedComponent> loadedComponents = new HashSet<LoadedComponent>();
@@ -76,7 +77,7 @@ namespace com.ibm.team.filesystem.client
         /// <summary>
         /// Receive a sandbox corruption event.
         /// </summary>
-        private void OnSandboxCorruptionEvent(Object sender, NotificationEventArgs args)
+        private void OnSandboxCorruptionEvent(object sender, NotificationEventArgs args)
         {
             // The notification is cast with "as"; a migration request takes precedence over a
             // corruption flag when both are set.
@@ -120,7 +121,7 @@ namespace com.ibm.team.filesystem.client
         }
         private String sandbox;
 
-        private OperationRunner<Object, Object> operationRunner;
+        private OperationRunner<object, object> operationRunner;
 
         protected String relativeSolutionPathName;
 
@@ -450,7 +451,7 @@ namespace com.ibm.team.filesystem.client
         /// </summary>
         public void SetCurrentCopyFileArea(String copyFileArea, IProgressMonitor monitor)
         {
-            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.GUI) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
+            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
 
             monitor = ProgressMonitorUtil.BeginWork(monitor, operation, 5);
 
@@ -644,7 +645,7 @@ namespace com.ibm.team.filesystem.client
         /// </summary>
         public void UnsetCurrentCopyFileArea(IProgressMonitor monitor)
         {
-            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.GUI) ? FilesystemClientResources.SyncCache_operation_disconnect_workarea : FilesystemClientResources.SyncCache_operation_disconnect_cfa;
+            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic) ? FilesystemClientResources.SyncCache_operation_disconnect_workarea : FilesystemClientResources.SyncCache_operation_disconnect_cfa;
 
             monitor = ProgressMonitorUtil.BeginWork(monitor, operation, 7);
 
@@ -751,7 +752,7 @@ namespace com.ibm.team.filesystem.client
         /// </summary>
         public void ResetCurrentCopyFileArea(IProgressMonitor monitor)
         {
-            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.GUI) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
+            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
 
             monitor = ProgressMonitorUtil.BeginWork(monitor, operation, 10);
 
@@ -778,7 +779,7 @@ namespace com.ibm.team.filesystem.client
         /// </summary>
         public void UnsetCurrentAndSetCopyFileArea(String copyFileArea, IProgressMonitor monitor)
         {
-            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.GUI) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
+            String operation = ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.Basic) ? FilesystemClientResources.SyncCache_operation_set_workarea : FilesystemClientResources.SyncCache_operation_set_cfa;
 
             monitor = ProgressMonitorUtil.BeginWork(monitor, operation, 10);
 
@@ -842,39 +843,39 @@ namespace com.ibm.team.filesystem.client
         }
 
 
-        private void OnRefreshSyncViewEvent(Object sender, NotificationEventArgs args)
+        private void OnRefreshSyncViewEvent(object sender, NotificationEventArgs args)
         {
             if (Sandbox == null)
                 return;
 
             LOG("SyncCache_Common.OnRefreshSyncViewEvent - raw sync view refresh event received from daemon", TRACING.events);
 
-            Debug.Assert(args.notification is RestSyncViewDTORefreshEvent);
+            Debug.Assert(args.notification is SyncViewDTORefreshEvent);
 
             ScheduleUpdate(new JobKind[] { JobKind.SyncViewDTO });
         }
 
-        private void OnRefreshIgnoredResourcesEvent(Object sender, NotificationEventArgs args)
+        private void OnRefreshIgnoredResourcesEvent(object sender, NotificationEventArgs args)
         {
             if (Sandbox == null)
                 return;
 
             LOG("SyncCache_Common.OnRefreshIgnoredResourcesEvent - raw ignored resources refresh event received from daemon", TRACING.events);
 
-            Debug.Assert(args.notification is RestIgnoredResourcesDTORefreshEvent);
+            Debug.Assert(args.notification is IgnoredResourcesDTORefreshEvent);
 
             ScheduleUpdate(new JobKind[] { JobKind.IgnoredResourcesDTO });
         }
 
 
-        private void OnLockedResourcesEvent(Object sender, NotificationEventArgs args)
+        private void OnLockedResourcesEvent(object sender, NotificationEventArgs args)
         {
             if (Sandbox == null)
                 return;
 
             LOG("SyncCache_Common.OnLockedResourcesEvent - raw locked resources refresh event received from daemon", TRACING.events);
 
-            Debug.Assert(args.notification is RestLockedResourcesDTORefreshEvent);
+            Debug.Assert(args.notification is LockedResourcesDTORefreshEvent);
 
             ScheduleUpdate(new JobKind[] { JobKind.LockedResourcesDTO });
         }
@@ -885,7 +886,7 @@ namespace com.ibm.team.filesystem.client
         /// given, when the workspace is not in the current sync view, or when its repository URL is
         /// empty.
         /// </summary>
-        private void OnUpdatePortsEvent(Object sender, NotificationEventArgs args)
+        private void OnUpdatePortsEvent(object sender, NotificationEventArgs args)
         {
             if (Sandbox == null)
                 return;
@@ -974,7 +975,7 @@ namespace com.ibm.team.filesystem.client
         /// Any accept-queue notification delivered to this handler empties the whole ports cache
         /// rather than single entries.
         /// </summary>
-        private void OnRemovePortListenerEvent(Object sender, NotificationEventArgs e)
+        private void OnRemovePortListenerEvent(object sender, NotificationEventArgs e)
         {
             // clean the cache in memory every time the acceptqueueevent is raise
             PortsDataCache.Instance.ClearAllPortsData();
@@ -985,7 +986,7 @@ namespace com.ibm.team.filesystem.client
         /// present, are forwarded. Workspaces missing from the cached view are skipped, because
         /// their repository URL is unknown.
         /// </summary>
-        private void OnNewChangeSetCreatedEvent(Object sender, NotificationEventArgs e)
+        private void OnNewChangeSetCreatedEvent(object sender, NotificationEventArgs e)
         {
             if (Sandbox == null)
                 return;
@@ -1135,7 +1136,7 @@ namespace com.ibm.team.filesystem.client
         /// and cleared under the lock, so any ScheduleUpdate call made while Update runs adds to a
         /// fresh queue rather than to the batch being processed.
         /// </summary>
-        private Object Callback(Object obj, IProgressMonitor monitor)
+        private object Callback(object obj, IProgressMonitor monitor)
         {
             HashSet<JobKind> jobqueue;
 

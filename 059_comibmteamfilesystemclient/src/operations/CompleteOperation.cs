@@ -5,11 +5,8 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.rest.client.baseline;
-using com.ibm.team.filesystem.client.workspace;
 using com.ibm.team.filesystem.rest.client.workspace;
 using com.ibm.team.scm.common;
-using com.ibm.team.foundation.core.diagnostics;
 
 namespace com.ibm.team.filesystem.client.operations
 {

@@ -80,7 +80,7 @@ public class OpenCompareEditor
             // A local-versus-base compare is shown only for a change in an active change set of a
             // loaded component, where the status is unknown and the change is not a move. All
             // other changes compare the two remote states.
-            if (ca.changeSetArtifact.artifactStatus == ProcessArtifactStatus.UNKNOWN &&
+            if (ca.changeSetArtifact.artifactStatus == ArtifactStatus.UNKNOWN &&
                     ca.changeSetArtifact.changeSet.IsActive &&
                     ca.changeSetArtifact.componentArtifact.component.Loaded &&
                     !ca.change.MoveType)

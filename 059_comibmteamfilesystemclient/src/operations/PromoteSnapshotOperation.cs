@@ -1,7 +1,6 @@
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.repository.service.service;
 using com.ibm.team.scm;
 using com.ibm.team.scm.common.wrappers;
 using System;

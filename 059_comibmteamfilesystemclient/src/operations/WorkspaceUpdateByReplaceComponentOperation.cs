@@ -4,7 +4,6 @@ using com.ibm.team.filesystem.client.dilemma;
 using PendingChangesDilemma = com.ibm.team.filesystem.client.dilemma.PendingChangesDilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.rest.client.sharing;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.scm.common;

@@ -1,8 +1,6 @@
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.rest.client.preview;
-using com.ibm.team.filesystem.rest.client.sharing;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.scm.common.preferences;

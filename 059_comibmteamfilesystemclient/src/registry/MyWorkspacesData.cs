@@ -343,7 +343,7 @@ internal class MyWorkspacesData
 	/// <param name="repository"></param>
 	/// <param name="workspace"></param>
 	/// <returns></returns>
-	public WorkspaceWorkingCopy GetWorkspaceWorkingCopy(ITeamRepository repository, Workspace workspace)
+	public WorkspaceWorkingCopy GetWorkspaceWorkingCopy(ITeamRepository repository, com.ibm.team.scm.Workspace workspace)
 	{
 		if (workspaceListByRepository.ContainsKey(repository.ConnectionInfo.RepositoryURI))
 		{
@@ -604,7 +604,7 @@ internal class MyWorkspacesData
 					workspaceListByRepository.Remove(repository.ConnectionInfo.RepositoryURI);
 				}
 			}
-			catch (TeamRepositoryException te)
+			catch (com.ibm.team.repository.TeamRepositoryException te)
 			{
 				RTCTrace.Msg(TraceLevel.Warning, te.ToString());
 			}
@@ -658,7 +658,7 @@ internal class MyWorkspacesData
 				}
 			}
 		}
-		catch (TeamRepositoryException te)
+		catch (com.ibm.team.repository.TeamRepositoryException te)
 		{
 			RTCTrace.Msg(TraceLevel.Warning, te.ToString());
 		}

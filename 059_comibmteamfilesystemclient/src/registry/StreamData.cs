@@ -46,7 +46,7 @@ namespace com.ibm.team.filesystem.client.registry
         /// This lock guards streamList and componentsByStream, but some readers here, such as
         /// GetComponentList and GetStreamWorkingCopy, read them without it.
         /// </summary>
-        private Object instanceLock = new Object(
+        private object instanceLock = new object(
             );
 
         internal StreamData(ProjectAreaWorkingCopy projectArea, IProgressMonitor monitor)

@@ -11,24 +11,13 @@ namespace com.ibm.team.filesystem.client.registry {
     using com.ibm.team.scm.common;
     using com.ibm.team.scm.common.wrappers;
     using com.ibm.team.process.common;
-    using com.ibm.team.process.common.@internal;
-    using com.ibm.team.filesystem.client.util;
-    using com.ibm.team.filesystem.client.registry.@internal;
     using com.ibm.team.repository.client;
-    using com.ibm.team.scm.common.@internal.rest;
-    using com.ibm.team.process.client.@internal.memento;
     using com.ibm.team.scm;
-    using com.ibm.team.filesystem.common.@internal;
     using com.ibm.team.filesystem.rest.client;
     using com.ibm.team.filesystem.rest.client.sync;
     using com.ibm.team.filesystem.client.resources;
     using com.ibm.team.repository.service;
-    using com.ibm.team.scm.common.@internal;
-    using com.ibm.team.filesystem.client.registry.component;
-    using com.ibm.team.scm.common.@internal.rest.dto;
-    using com.ibm.team.scm.common.dto;
     using com.ibm.team.scm.common.events;
-    using com.ibm.team.scm.common.events.dto;
 
     /// <summary>
     /// Process-wide singleton that caches stream data per project area and the current user's

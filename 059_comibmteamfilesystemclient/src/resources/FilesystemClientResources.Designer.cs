@@ -1067,6 +1067,12 @@ namespace com.ibm.team.filesystem.client.resources {
             }
         }
         
+        internal static string LCSEditor_sourcelabel {
+            get {
+                return ResourceManager.GetString("LCSEditor_sourcelabel", resourceCulture);
+            }
+        }
+        
         internal static string LCSEditor_sourcelabelmessage {
             get {
                 return ResourceManager.GetString("LCSEditor_sourcelabelmessage", resourceCulture);

@@ -18,6 +18,12 @@ namespace com.ibm.team.foundation.core.status
         WARNING = 3,
         ERROR = 4,
 
+        /// <summary>
+        /// The work was cancelled, as the filesystem service reports it for a file it did not
+        /// load.
+        /// </summary>
+        CANCEL = 5,
+
         // Other spellings the callers use for the same severities.
         INFORMATION = INFO,
         information = INFO,
@@ -25,6 +31,7 @@ namespace com.ibm.team.foundation.core.status
         Warning = WARNING,
         warning = WARNING,
         Error = ERROR,
-        error = ERROR
+        error = ERROR,
+        cancel = CANCEL
     }
 }

@@ -2,7 +2,6 @@ using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.resources;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.patch;
-using com.ibm.team.foundation.core.diagnostics;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.common;
 

@@ -3,15 +3,10 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.client.resources;
-using com.ibm.team.foundation.core.diagnostics;
-using com.ibm.team.filesystem.client.pending;
-using com.ibm.team.filesystem.rest.client.shared;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.patch;
 using com.ibm.team.scm.common;
-using com.ibm.team.filesystem.client.build.operations;
 
 namespace com.ibm.team.filesystem.client.operations.port
 {

@@ -1,7 +1,6 @@
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.patch;
-using com.ibm.team.foundation.core.diagnostics;
 using com.ibm.team.foundation.core.operationrunner;
 
 namespace com.ibm.team.filesystem.client.operations.port

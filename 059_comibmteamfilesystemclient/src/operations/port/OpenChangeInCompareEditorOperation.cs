@@ -1,11 +1,8 @@
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.filesystem.client.workspace;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.filesystem.rest.client.lineditor;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.common.@internal.rest.client.lineditor;
 
 namespace com.ibm.team.filesystem.client.operations.port
 {
