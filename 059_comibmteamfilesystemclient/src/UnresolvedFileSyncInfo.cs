@@ -32,6 +32,7 @@ namespace com.ibm.team.filesystem.client
         public String versionId;
         public String versionableItemType;
 
+        public String repositoryUrl;
         public String workspaceItemId;
         public String componentItemId;
 
