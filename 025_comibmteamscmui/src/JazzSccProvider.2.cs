@@ -36,11 +36,9 @@ using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.scm.ui.teamartifact;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changeset.handler;
-using com.ibm.team.scm.ui.handlers.operations.strategy;
 using com.ibm.team.scm.ui.teamartifact.stream;
 using com.ibm.team.scm.ui.teamartifact.workspace;
 using com.ibm.team.scm.ui.filemenu.menucontributions;
-using com.ibm.team.scm.ui.repositorybrowsermenu.menucontributions;
 using com.ibm.team.scm.ui.menucontributions;
 using com.ibm.team.filesystem.ui.menucontributions;
 using com.ibm.team.filesystem.changeset.ui.menucontribution;
@@ -52,18 +50,9 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
 using com.ibm.team.filesystem.changesummary.ui.menucontribution;
 using com.ibm.team.filesystem.changesummary.ui;
 using com.ibm.team.scm.ui.options;
-using com.ibm.team.scm.ui.repositorybrowsermenu;
-using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.teamartifact.component;
 using com.ibm.team.scm.client;
 using com.ibm.team.process.ui.teamadvisor.events;
-using com.ibm.team.scm.ui.scripting;
-using com.ibm.team.scm.ui.actions;
-using com.ibm.team.foundation.ui.progress.operation;
-using com.ibm.team.scm.ui.handlers.tagging;
-using com.ibm.team.filesystem.ui.scripting;
-using com.ibm.team.filesystem.ui.preferences;
-using com.ibm.team.filesystem.ui.preferences.settings;
 
 namespace com.ibm.team.scm.ui
 {

@@ -1,24 +1,17 @@
 using System;
 using com.ibm.team.foundation.ui.contributionloader;
 using com.ibm.team.feeds;
-using com.ibm.team.foundation.ui.navigator;
-using com.ibm.team.foundation.ui.preferences.pages;
 using com.ibm.team.foundation.ui.search;
-using com.ibm.team.foundation.ui.usability;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.compatibility;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.options;
-using com.ibm.team.scm.ui.common;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.historyview.options;
-using com.ibm.team.scm.ui.common.filters;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.common.resources;
 using com.ibm.team.filesystem.ui.filters;
@@ -28,16 +21,6 @@ using Microsoft.VisualStudio;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.TextManager.Interop;
-using com.ibm.team.scm.ui.common.images;
-using com.ibm.team.filesystem.changeset.ui.ccparts;
-using com.ibm.team.filesystem.ui.portview;
-using com.ibm.team.repository.client.login;
-using com.ibm.team.scm.common.IncomingChanges;
-using com.ibm.team.runtime;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.scm.common.@internal;
-using com.ibm.team.scm.common.standalone;
-using com.ibm.team.foundation.ui.search.jazzscmsearchprovider;
 
 namespace com.ibm.team.scm.ui
 {

@@ -5,8 +5,6 @@ using com.ibm.team.foundation.ui.wpf;
 using System.Windows.Controls;
 using com.ibm.team.foundation.core.operationrunner;
 using ScmUIResources = com.ibm.team.scm.ui.resources.ScmUIResources;
-using com.ibm.team.scm.client.util.logging;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.foundation.ui.operationrunner;
 
 namespace com.ibm.team.scm.ui

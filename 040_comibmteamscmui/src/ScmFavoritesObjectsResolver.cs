@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Collections.Generic;
-using com.ibm.team.foundation.client.ui.mvc.wizards;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;
@@ -12,18 +11,15 @@ using com.ibm.team.process.ui.favorites;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.dto.client;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.wizards.share;
 
 namespace com.ibm.team.scm.ui
 {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.ibm.team.foundation.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
 using Microsoft.VisualStudio.Shell.Interop;

@@ -12,10 +12,8 @@ using com.ibm.team.filesystem.ui.handlers.port;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
-using com.ibm.team.filesystem.ide.core.ui.viewitems;
 
 namespace com.ibm.team.filesystem.ui
 {

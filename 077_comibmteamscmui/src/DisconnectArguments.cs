@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.client;
-using com.ibm.team.foundation.common.disposables;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.repository.common;

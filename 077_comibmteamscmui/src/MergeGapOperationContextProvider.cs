@@ -1,5 +1,4 @@
 using com.ibm.team.scm.common;
-using com.ibm.team.filesystem.rest.client.transfer;
 
 namespace com.ibm.team.scm.ui
 {

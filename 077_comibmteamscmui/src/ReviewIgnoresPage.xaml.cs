@@ -8,7 +8,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using com.ibm.team.filesystem.client.@internal.diff;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
@@ -21,7 +20,6 @@ using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.rest.client.resource;
 using Microsoft.Win32;
 using System.Text.RegularExpressions;
-using com.ibm.team.diagram.common;
 
 namespace com.ibm.team.scm.ui
 {

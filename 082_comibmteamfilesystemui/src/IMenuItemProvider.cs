@@ -1,6 +1,4 @@
-using com.ibm.team.foundation.ui.views;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.filesystem.ui.controller;
 
 namespace com.ibm.team.filesystem.ui
 {

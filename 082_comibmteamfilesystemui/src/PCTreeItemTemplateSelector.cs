@@ -1,12 +1,8 @@
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.filesystem.rest.client.item;
 using com.ibm.team.filesystem.rest.client.sync;
 using System;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.repository;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.foundation.rest.namespaces;
 
 namespace com.ibm.team.filesystem.ui
 {

@@ -1,9 +1,7 @@
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.rest.client.changemanagement;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.events;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.status;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.filesystem.ui.sandboxexplorer.wrappers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.util;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;

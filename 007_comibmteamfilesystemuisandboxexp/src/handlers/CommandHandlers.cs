@@ -17,7 +17,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.scm.ui;
-using com.ibm.team.scm.ui.model;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.ui.usercontrols;

@@ -7,12 +7,9 @@ using System.Windows.Input;
 using System.Windows.Controls;
 using System.Windows;
 
-using com.ibm.team.foundation.ui.forms;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.common.util;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
@@ -20,10 +17,8 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.ui;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.scm.common.util;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.scm.client.content;
 using com.ibm.team.scm.common.events;
 
 

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using com.ibm.team.foundation.ui.forms;
 using com.ibm.team.foundation.ui.dialogs;
 
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
@@ -14,7 +13,6 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.client.content;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;

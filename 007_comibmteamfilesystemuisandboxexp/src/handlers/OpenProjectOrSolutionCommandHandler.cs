@@ -4,12 +4,9 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.IO;
 
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.forms;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.util;
 
@@ -17,7 +14,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.scm.common.util;
 
 using IFile = System.IO.FileInfo;
 

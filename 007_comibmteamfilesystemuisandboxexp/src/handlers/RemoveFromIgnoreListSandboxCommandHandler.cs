@@ -5,14 +5,10 @@ using System.Windows.Input;
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.client.content;
-using com.ibm.team.scm.common.util;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.client;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.foundation.ui.forms;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui;
 

@@ -8,7 +8,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using com.ibm.team.foundation.ui.forms;
 using com.ibm.team.foundation.ui.dialogs;
 
 
@@ -20,15 +19,12 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.ui.referenceimpl;
-using com.ibm.team.scm.common.util;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.ui.util;
-using com.ibm.team.scm.client.content;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.filesystem.rest.client.share;

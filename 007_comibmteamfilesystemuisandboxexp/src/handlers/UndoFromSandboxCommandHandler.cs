@@ -7,7 +7,6 @@ using System.IO;
 using System.Windows.Controls;
 using System.Windows.Input;
 
-using com.ibm.team.foundation.ui.forms;
 using com.ibm.team.foundation.ui.dialogs;
 
 using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
@@ -16,7 +15,6 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.client.content;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;

@@ -8,7 +8,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.viewparts;
 
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
@@ -20,13 +19,11 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.data;
-using com.ibm.team.scm.workitem.dialogs;
 using com.ibm.team.scm.workitem.resources;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.scm.ui.util;
 
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.common.model;
 
 namespace com.ibm.team.scm.workitem.handlers {
     /// <summary>

@@ -6,7 +6,6 @@ using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.ui.events;
 using System.Windows;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.dto;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;

@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.util;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;

@@ -17,7 +17,6 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.workitems.rest;
-using com.ibm.team.scm.ui.wizard.delivery;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.filesystem.ui.util;

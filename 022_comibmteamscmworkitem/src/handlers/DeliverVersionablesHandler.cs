@@ -10,16 +10,13 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.process.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.filesystem.ui.usercontrols;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.core.client;
-using com.ibm.team.filesystem.rest.client.outgoing;
 using com.ibm.team.filesystem.ui.util;
 
 namespace com.ibm.team.scm.workitem.handlers {

@@ -18,7 +18,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.client.operations;
-using com.ibm.team.filesystem.rest.client.outgoing;
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.ui.handlers;

@@ -10,7 +10,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.scm.client.wrapper.visitor;
 using com.ibm.team.filesystem.ui.util;
 using ProgressMonitorUtil = com.ibm.team.foundation.core.operationrunner.ProgressMonitorUtil;
 

@@ -1,11 +1,9 @@
 using System;
 using System.Collections.Generic;
-using com.ibm.team.filesystem.cli.core.subcommands;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.workitems.rest.parameters;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.filesystem.workitems.rest;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.client.rest.parameters;

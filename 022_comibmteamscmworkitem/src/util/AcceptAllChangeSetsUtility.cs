@@ -9,7 +9,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.viewparts;
 
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
@@ -25,7 +24,6 @@ using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.resources;
 
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.common.model;
 
 namespace com.ibm.team.scm.workitem.util {
     /// <summary>

@@ -8,7 +8,6 @@ using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.workitem.data;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.ui.authentication;
 using System.Windows;
 using System.Windows.Threading;
 using com.ibm.team.filesystem.common.exceptions;

@@ -1,18 +1,15 @@
 using com.ibm.team.scm.ui.operationparms;
 using System.Collections.Generic;
 using System.Windows;
-using com.ibm.team.filesystem.ui.changes.util;
 using com.ibm.team.scm.ui;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.workitem.handlers;
 using Application = com.ibm.team.foundation.ui.Application;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.persistence;
 using System.Windows.Threading;
 using com.ibm.team.scm.workitem.data;
 using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.explorer.attributes.data;
 using com.ibm.team.scm.workitem.resources;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui;

@@ -6,7 +6,6 @@ namespace com.ibm.team.scm.workitem.util
     using System.Windows;
     using System.Xml;
     using com.ibm.team.filesystem.client;
-    using com.ibm.team.filesystem.client.rest.extensions;
     using com.ibm.team.filesystem.client.rest.parameters;
     using com.ibm.team.filesystem.common.wrappers;
     using com.ibm.team.filesystem.rest.client.core;
@@ -22,7 +21,6 @@ namespace com.ibm.team.scm.workitem.util
     using com.ibm.team.repository;
     using com.ibm.team.repository.client;
     using com.ibm.team.repository.common;
-    using com.ibm.team.repository.common.@internal;
     using com.ibm.team.scm.common.wrappers;
     using com.ibm.team.scm.ui.operationparms;
     using com.ibm.team.scm.workitem.data;

@@ -10,7 +10,6 @@ using com.ibm.team.workitem.ui.dialogs.workitemselection;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.common;
-using com.ibm.team.foundation.ui.utils;
 using System.Diagnostics;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.foundation.core.operationrunner;

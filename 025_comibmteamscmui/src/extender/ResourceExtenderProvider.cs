@@ -11,20 +11,14 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.jazzproperties;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.itemssources;
-using com.ibm.team.scm.ui.utils;
 
 using com.ibm.team.foundation.core.io;
 
 using EnvDTE;
 
-using com.ibm.team.workitem.viz.client;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.jazz.foundation.plugin.jazzresources;
-using com.ibm.team.filesystem.client.daemon;
 
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.foundation.common.text.services;
 
 using Microsoft.VisualStudio.Shell;
 

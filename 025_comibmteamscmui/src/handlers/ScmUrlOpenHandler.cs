@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using com.ibm.team.filesystem;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.FileBrowser;
-using com.ibm.team.filesystem.ui.operations.impl;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;

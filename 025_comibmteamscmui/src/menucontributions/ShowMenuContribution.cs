@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.filesystem.ui.menucontributions;
-using com.ibm.team.scm.ui.filebrowser.menucontributions;
 
 namespace com.ibm.team.scm.ui.menucontributions
 {

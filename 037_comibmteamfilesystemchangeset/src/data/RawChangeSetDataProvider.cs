@@ -4,7 +4,6 @@ using System.Diagnostics;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.changeset.util;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.common.@internal.rest;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;

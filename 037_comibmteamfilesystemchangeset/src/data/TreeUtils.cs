@@ -8,8 +8,6 @@ using System.IO;
 using com.ibm.team.filesystem.changeset.handler;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.changeset.util;
-using com.ibm.team.filesystem.changeset.view;
-using com.ibm.team.filesystem.changeset.workbenchconnection;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.labels;
@@ -18,16 +16,12 @@ using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.patch;
 
-using com.ibm.team.RTC.NET.scmclient;
 using com.ibm.team.RTC.NET.diagnostic;
 
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client._internal.metadata;
 using com.ibm.team.filesystem.client.rest;
-using com.ibm.team.filesystem.client._internal;
 
-using com.ibm.team.filesystem.changeset.data.cache;
 
 namespace com.ibm.team.filesystem.changeset.data
 {

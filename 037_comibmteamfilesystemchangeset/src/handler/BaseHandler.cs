@@ -1,8 +1,6 @@
 using com.ibm.team.foundation.ui.handlers;
 using System;
-using com.ibm.team.foundation.core.http;
 using System.Windows.Input;
-using com.ibm.team.foundation.core.exceptions;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changeset.data;
 

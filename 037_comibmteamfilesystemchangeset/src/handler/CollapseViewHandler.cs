@@ -4,8 +4,6 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using com.ibm.team.filesystem.changeset.data;
 using com.ibm.team.filesystem.changeset.ui;
-using com.ibm.team.filesystem.ui.changes;
-using com.ibm.team.foundation.core.console;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.scm.ui.handlers;
@@ -13,14 +11,9 @@ using com.ibm.team.filesystem.changeset.commands;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.scm.ui.wizards.copy;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.rich.client.dialogs;
-using com.ibm.team.scm.rich.client.operations;
-using com.ibm.team.scm.rich.rest.client;
-using com.ibm.team.scm.rich.rest.client.exceptions;
 
 namespace com.ibm.team.filesystem.changeset.handler
 {

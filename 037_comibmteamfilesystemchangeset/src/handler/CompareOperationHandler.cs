@@ -12,7 +12,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.filesystem.ui.indicator;
 using com.ibm.team.foundation.ui.operationrunner;
 using System.Diagnostics;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -20,7 +19,6 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.changeset.commands;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.ui.wizards.snapshotselectionwizard;
 
 namespace com.ibm.team.filesystem.changeset.handler
 {

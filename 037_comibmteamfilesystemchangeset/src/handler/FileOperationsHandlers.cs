@@ -6,9 +6,7 @@ using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.scm.client.operations;
 using com.ibm.team.scm.common;
-using com.ibm.team.utils.common.progress;
 using com.ibm.team.filesystem.rest.client.sync;
 
 using com.ibm.team.scm.common.wrappers;

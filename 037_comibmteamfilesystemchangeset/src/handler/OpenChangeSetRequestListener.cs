@@ -8,7 +8,6 @@ using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.changeset.data;
 
-using com.ibm.team.foundation.ui.registry.ui;
 
 namespace com.ibm.team.filesystem.changeset.handler {
         /// <summary>

@@ -14,7 +14,6 @@ using com.ibm.team.filesystem.changeset.data;
 using com.ibm.team.filesystem.ui;
 using System.Windows;
 using com.ibm.team.filesystem.changeset.ui;
-using com.ibm.team.filesystem.ui.types;
 using com.ibm.team.filesystem.changeset.util;
 
 

@@ -1,17 +1,12 @@
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.workitem.common.query;
 using com.ibm.team.workitem.common.expression;
 using com.ibm.team.repository.common;
-using com.ibm.team.foundation.common;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.client;
 using com.ibm.team.repository.client;
 using com.ibm.team.workitem.client;
-using com.ibm.team.scm.client.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.common.wrappers;

@@ -2,7 +2,6 @@ using com.ibm.team.filesystem.changeset.data;
 using com.ibm.team.filesystem.changeset.ui.menu;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.changeset.util;
-using com.ibm.team.filesystem.model.workspace;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.filesystem.client;
@@ -13,7 +12,6 @@ using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.foundation.ui.realm;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.RTC.NET.diagnostic;
 using System;
@@ -30,7 +28,6 @@ using System.Windows;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.foundation.ui.realm.commandService;
 
 namespace com.ibm.team.filesystem.changeset.ui {
   /// <summary>

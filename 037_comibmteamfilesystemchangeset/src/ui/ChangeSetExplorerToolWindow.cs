@@ -16,7 +16,6 @@ using FontFamily = System.Drawing.FontFamily;
 using FontStyle = System.Drawing.FontStyle;
 using Point = System.Drawing.Point;
 using Size = System.Drawing.Size;
-using com.ibm.team.foundation.ui.controls;
 using System.Windows.Threading;
 
 namespace com.ibm.team.filesystem.changeset.ui

@@ -5,25 +5,18 @@ using System.Windows.Controls;
 using System.Windows.Input;
 using System.Diagnostics;
 using System.Threading;
-using com.ibm.team.vsplugin.common.utils;
 using System.Diagnostics.CodeAnalysis;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.scm.ui.componentselection;
 using com.ibm.team.filesystem.changeset.util;
 using com.ibm.team.filesystem.changeset.data;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.ui;
-using com.ibm.team.rtc.ide.ui.vs.toolwindow;
-using com.ibm.team.rtc.ide.ui.vs;
 using com.ibm.team.foundation.core;
-using com.ibm.team.filesystem.ui.changes.model;
 using System.Windows.Threading;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.vsplugin.common.teamconfig;
 using com.ibm.team.filesystem.changeset.resources;
 
 namespace com.ibm.team.filesystem.changeset.ui

@@ -12,7 +12,6 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.core;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client.internalimpl;

@@ -6,7 +6,6 @@ using System.Windows;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.rich.common;
 namespace com.ibm.team.scm.ui.editors
 {
     public class EditorUtil

@@ -10,8 +10,6 @@ using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.filesystem.client.rest.exceptions;
-using com.ibm.team.foundation.client;
 using com.ibm.team.scm.common;
 
 namespace com.ibm.team.scm.ui.embeddedwebui

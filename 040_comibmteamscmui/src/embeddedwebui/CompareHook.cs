@@ -1,9 +1,4 @@
-using com.ibm.team.filesystem.client.errors;
-using com.ibm.team.filesystem.client.rest.dialogs.parameters;
-using com.ibm.team.filesystem.client.rest.exceptions;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.filesystem.client.rest.service;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.json;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -11,7 +6,6 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.editors;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.foundation.common.rest.dto;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.client;
@@ -24,7 +18,6 @@ using System.Windows;
 using com.ibm.team.filesystem.changeset.ui;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.filesystem.changeset.data;
-using com.ibm.team.repository.dtos.mapping;
 namespace com.ibm.team.scm.ui.embeddedwebui
 {
     /// <summary>

@@ -12,7 +12,6 @@ using com.ibm.team.filesystem.changeset.util;
 using com.ibm.team.filesystem.changesummary.ui;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.filesystem.changesummary.view;
-using com.ibm.team.filesystem.model;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.filesystem.ui;

@@ -15,7 +15,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.operations;
-using com.ibm.team.scm.ui.operationrunners;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.events;

@@ -9,7 +9,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.operationrunners;
 using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.ui.handlers

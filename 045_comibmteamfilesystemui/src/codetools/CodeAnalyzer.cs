@@ -8,9 +8,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.repository.client.logging;
 using com.ibm.team.filesystem.ui.util;
-using com.ibm.team.foundation.common.util;
 using System.Xml;
 using com.ibm.team.filesystem.ui.resources;
 

@@ -2,11 +2,9 @@ namespace com.ibm.team.filesystem.ui.codetools
 {
     using System;
     using System.IO;
-    using com.ibm.team.filesystem.ui.model;
     using com.ibm.team.filesystem.ui.resources;
     using System.Text;
     using com.ibm.team.filesystem.ui.core;
-    using com.ibm.team.repository.common.schema;
 
     /**
     * This class defines the properties about a test tool, and can be used to 

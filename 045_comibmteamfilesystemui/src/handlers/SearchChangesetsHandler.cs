@@ -13,10 +13,8 @@ using com.ibm.team.foundation.ui.search.data;
 using System;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchdata;
-using com.ibm.team.vs.@internal.com.ibm.team.repository.client.@internal;
 using com.ibm.team.repository.client;
 using com.ibm.team.vs.@internal.service.dto;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.filesystem.ui.handlers

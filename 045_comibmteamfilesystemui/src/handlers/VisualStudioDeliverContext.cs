@@ -1,6 +1,4 @@
-using com.ibm.team.filesystem.ui.advicehandlers.cleanworkspace;
 using com.ibm.team.filesystem.ui.codetools;
-using com.ibm.team.filesystem.ui.handlers.advicehandlers;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.data;
@@ -20,15 +18,10 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.process.client;
 using com.ibm.team.process.ui.teamadvisor.data;
 using System.Windows.Threading;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.filesystem.ui.filedependency.model.usercontrols;
-using com.ibm.team.foundation.ui.exceptions;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.foundation.common.serialize;
-using com.ibm.team.filesystem.ui.util.repo;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.foundation.core.operationrunner;
 namespace com.ibm.team.filesystem.ui.handlers

@@ -23,7 +23,6 @@ using com.ibm.team.repository.dtos;
 namespace com.ibm.team.filesystem.ui.searchui {
   using com.ibm.team.filesystem.ui.resources;
   using System.Windows.Media;
-  using com.ibm.team.scm.common.dto;
   using System.Windows.Controls.Primitives;
 /// <summary>
 /// Interaction logic for ChangeSetResultListView.xaml

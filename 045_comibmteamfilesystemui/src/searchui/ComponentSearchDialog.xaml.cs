@@ -5,15 +5,12 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using System.Collections.ObjectModel;
-using com.ibm.team.filesystem.@internal.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.process.common.dto;
 using com.ibm.team.process.common;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.scm.rich.rest.dto;
@@ -21,7 +18,6 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.process.ui.dialogs.processareapicker;
 using com.ibm.team.repository.common;
-using com.ibm.team.foundation.ui.laf;
 using com.ibm.team.vs.@internal.service.dto;
 
 

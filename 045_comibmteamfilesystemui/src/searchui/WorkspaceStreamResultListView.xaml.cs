@@ -18,7 +18,6 @@ using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.process.common.service.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.scm.ui.searchdata;

@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.service.dto;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.ui.dialogs;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui;

@@ -1,19 +1,12 @@
 using com.ibm.team.filesystem.ui.resources;
 using System.Windows.Controls;
-using com.ibm.team.filesystem.ui.changes.model;
-using com.ibm.team.filesystem.ui.changes;
 using System.Windows;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.ui.model;
-using com.ibm.team.filesystem.ui.dialogs.pendingchanges;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.foundation.core.monitor;
-using com.ibm.team.filesystem.ui.sharing;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.repository.client;
-using com.ibm.team.filesystem.rest.client.content;
 using com.ibm.team.filesystem.rest.client;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.client.rest.parameters;
@@ -21,15 +14,11 @@ using com.ibm.team.scm.client;
 using Path = System.IO.Path;
 using com.ibm.team.filesystem.rest.client.resource;
 using System.IO;
-using com.ibm.team.filesystem.ui.navigator.relationships;
 using WarningDialog = com.ibm.team.foundation.ui.dialogs.MessageDialog.WarningDialog;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.json;
-using com.ibm.team.filesystem.ui.sharing.scm;
 using com.ibm.team.repository.common;
-using com.ibm.team.filesystem.client.@internal.utils;
-using com.ibm.team.filesystem.ui.sharing.scm.conversion;
 
 namespace com.ibm.team.filesystem.ui.util
 {

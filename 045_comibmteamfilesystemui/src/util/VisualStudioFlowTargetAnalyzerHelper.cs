@@ -1,6 +1,5 @@
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
-using com.ibm.team.filesystem.ui.dialogs;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.utils;

@@ -9,7 +9,6 @@ using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.client;
 using com.ibm.team.filesystem.workitems.hierarchy;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Linq;

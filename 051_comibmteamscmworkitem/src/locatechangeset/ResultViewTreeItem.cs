@@ -5,7 +5,6 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.workitem.search;
 using com.ibm.team.scm.workitem.wizards;
 using com.ibm.team.workitem.ui.wrappers;
 using ChangeSetDisplayItem = com.ibm.team.scm.workitem.search.ChangeSetDisplayItem;

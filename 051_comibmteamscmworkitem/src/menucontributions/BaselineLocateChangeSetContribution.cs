@@ -3,9 +3,7 @@ using com.ibm.team.foundation.ui.contributionloader;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.scm.workitem.commands;
-using com.ibm.team.scm.workitem.boot;
 using System.Windows.Input;
-using com.ibm.team.foundation.annotations;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.common.wrappers;
 

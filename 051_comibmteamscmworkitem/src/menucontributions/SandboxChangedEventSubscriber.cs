@@ -1,8 +1,6 @@
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.contributionloader;
-using com.ibm.team.workitem.ui.widgets.wrappers;
-using com.ibm.team.foundation.ui.selection;
 using com.ibm.team.scm.workitem.handlers;
 
 

@@ -1,5 +1,4 @@
 using com.ibm.team.filesystem.changeset.commands;
-using com.ibm.team.foundation.ui.commands;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.workitem.handlers;

@@ -2,7 +2,6 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.service.rest;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.client.rest.parameters;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.workitem.rest.dto;

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.scm.workitem.wizards;
-using com.ibm.team.workitem.ui.discovery;
 using System.Windows.Markup;
 
 namespace com.ibm.team.scm.workitem.util

@@ -28,13 +28,10 @@ namespace com.ibm.team.scm.workitem.wizards
     using com.ibm.team.process.client.internalimpl;
     using com.ibm.team.process.common;
     using com.ibm.team.process.ui.authentication;
-    using com.ibm.team.scm.client.teamadvisor.builders;
     using com.ibm.team.repository.client.internalimpl;
     using com.ibm.team.repository.common;
     using com.ibm.team.filesystem.rest.client.core;
     using com.ibm.team.scm.rich.rest.dto;
-    using com.ibm.team.scm.rich.rest.client.predicate;
-    using com.ibm.team.repository.rest.client;
     using com.ibm.team.scm.client;
     using com.ibm.team.scm.common;
     using com.ibm.team.scm.common.rest;

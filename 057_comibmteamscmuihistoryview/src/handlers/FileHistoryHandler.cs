@@ -3,7 +3,6 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.scm.ui.historyview.view.inputs;
-using com.ibm.team.JazzResources;
 
 namespace com.ibm.team.scm.ui.historyview.handlers
 {

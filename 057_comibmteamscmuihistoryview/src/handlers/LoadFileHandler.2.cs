@@ -23,7 +23,6 @@ using com.ibm.team.repository.common.exception;
 
 using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.foundation.core.exception;
-using com.ibm.team.filesystem.rest.client.main;
 
 namespace com.ibm.team.scm.ui.historyview.handlers
 {

@@ -7,7 +7,6 @@ using System.Windows.Input;
 
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.handlers;
-using com.ibm.team.foundation.ui.@internal;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.RTC.NET.diagnostic;

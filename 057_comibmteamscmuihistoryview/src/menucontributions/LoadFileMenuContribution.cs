@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.foundation.ui.@internal;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.scm.ui.historyview.handlers;

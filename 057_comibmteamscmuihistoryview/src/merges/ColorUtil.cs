@@ -1,21 +1,14 @@
-using com.ibm.team.filesystem.ui.FileSystems.Core;
 using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows;
 using UiUtils;
 using System.Windows.Automation;
-using com.ibm.team.filesystem.ui.sandboxes.files;
-using com.ibm.team.filesystem.ui.FileSystems.Common;
 using System.Windows.Media;
-using com.ibm.team.scm.service.dto;
 using System;
-using com.ibm.team.filesystem.client.@internal.synchronize;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.client.populator;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.scm.common.dto;
 
 namespace com.ibm.team.scm.ui.historyview.merges
 {

@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.ui.FileSystems.Core;
 using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Controls;
@@ -6,17 +5,11 @@ using System.Windows.Markup;
 using System.Windows;
 using UiUtils;
 using System.Windows.Automation;
-using com.ibm.team.filesystem.ui.sandboxes.files;
-using com.ibm.team.filesystem.ui.FileSystems.Common;
-using com.ibm.team.scm.service.dto;
 using System;
-using com.ibm.team.filesystem.client.@internal.synchronize;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using System.Windows.Documents;
-using com.ibm.team.scm.client.populator;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rich.rest.dto;
 
 namespace com.ibm.team.scm.ui.historyview.merges

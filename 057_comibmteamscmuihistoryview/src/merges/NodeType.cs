@@ -1,4 +1,3 @@
-using com.ibm.team.scm.common.dto;
 using System.Windows.Media.Effects;
 using System.Windows;
 using com.ibm.team.scm.ui.historyview.view;

@@ -3,26 +3,15 @@ using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.auth;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.historyview.standalone;
-using com.ibm.team.scm.ui.utils;
-using com.ibm.team.repository.common.client;
 using com.ibm.team.process.client;
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.foundation.common;
-using com.ibm.team.scm.ui.MessageBox;
-using com.ibm.team.repository.client.login;
-using com.ibm.team.repository.common.web;
 using System.Windows.Forms;
 using MessageBox = com.ibm.team.scm.ui.MessageBox.MessageBox;
 using MessageBoxImage = System.Windows.MessageBoxImage;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 using MessageBoxButton = System.Windows.MessageBoxButton;
-using com.ibm.team.foundation.common.commandline;
-using com.ibm.team.scm.ui.historyview.view.webbrowser;
 
 namespace com.ibm.team.scm.ui.historyview.standalone
 {

@@ -1,11 +1,8 @@
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.process.common.calendar;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.rich.rest.provider;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.util.compare;
 using System;
 using System.ComponentModel;
 using System.Windows;

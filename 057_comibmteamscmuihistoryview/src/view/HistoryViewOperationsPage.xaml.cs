@@ -5,13 +5,10 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
 
-using com.ibm.team.filesystem.ui.common;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 using com.ibm.team.scm.ui.usercontrols;
-using com.ibm.team.scm.ui.utils;
-using com.ibm.team.scm.ui.utils.treebuilder;
 
 namespace com.ibm.team.scm.ui.historyview.view
 {

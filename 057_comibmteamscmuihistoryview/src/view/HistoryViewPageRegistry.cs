@@ -1,5 +1,3 @@
-using com.ibm.team.jface.app;
-using com.ibm.team.jface.app.page;
 using System.Windows;
 
 namespace com.ibm.team.scm.ui.historyview.view

@@ -2,15 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
-using com.ibm.team.configuration.common;
-using com.ibm.team.filesystem.ccm.util;
-using com.ibm.team.filesystem.common.rest.dto;
-using com.ibm.team.filesystem.rest.changesummary.dto;
-using com.ibm.team.filesystem.rest.core.dto;
-using com.ibm.team.filesystem.rest.io.service;
-using com.ibm.team.rest.common;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.rest.dfs.dto;
 using com.ibm.team.scm.rich.rest.dto;
 
 namespace com.ibm.team.filesystem.changesummary.util

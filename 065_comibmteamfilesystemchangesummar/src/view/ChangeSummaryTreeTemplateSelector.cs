@@ -2,7 +2,6 @@ using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.changesummary.data;
-using com.ibm.team.filesystem.rest.core.dto;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.filesystem.changesummary.view

@@ -9,7 +9,6 @@ using com.ibm.team.build.ui;
 using com.ibm.team.filesystem.changeset;
 using com.ibm.team.filesystem.changeset.data;
 using com.ibm.team.filesystem.changeset.ui;
-using com.ibm.team.filesystem.changeset.ui.actions;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;

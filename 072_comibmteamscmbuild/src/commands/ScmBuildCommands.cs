@@ -8,7 +8,6 @@ namespace com.ibm.team.scm.build.commands {
     using com.ibm.team.scm.rich.rest.dto;
     using com.ibm.team.scm.build;
     using com.ibm.team.scm.build.handlers;
-    using com.ibm.team.scm.build.providers;
     using com.ibm.team.scm.build.ui;
     using com.ibm.team.scm.ui;
     using com.ibm.team.scm.ui.commands;

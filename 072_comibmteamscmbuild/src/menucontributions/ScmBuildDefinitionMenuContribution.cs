@@ -6,7 +6,6 @@ namespace com.ibm.team.scm.build.menucontributions {
     using com.ibm.team.scm.build.resources;
     using com.ibm.team.scm.build.ui;
     using com.ibm.team.scm.client;
-    using com.ibm.team.scm.common.builddefinitions;
     using com.ibm.team.scm.ui;
 
     /// <summary>

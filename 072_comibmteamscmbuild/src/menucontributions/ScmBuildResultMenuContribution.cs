@@ -8,7 +8,6 @@ namespace com.ibm.team.scm.build.menucontributions {
     using com.ibm.team.foundation.ui.contributionloader;
     using com.ibm.team.foundation.ui.registry;
     using com.ibm.team.scm.build.commands;
-    using com.ibm.team.scm.common.client;
     using com.ibm.team.scm.common.wrappers;
     using com.ibm.team.scm.ui;
 

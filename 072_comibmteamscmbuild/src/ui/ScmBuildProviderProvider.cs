@@ -12,7 +12,6 @@ using System;
 using com.ibm.team.build;
 using System.Linq;
 using com.ibm.team.build.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.client;
 
 namespace com.ibm.team.scm.build.ui

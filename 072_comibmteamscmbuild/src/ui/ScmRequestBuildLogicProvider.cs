@@ -9,8 +9,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.util;
-using com.ibm.team.scm.rest.client.dto;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;

@@ -27,7 +27,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.workspaces;
 
 namespace com.ibm.team.scm.ui.dialogs
 {

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.core.io;
-using com.ibm.team.scm.ui.wpf.personal;
 
 namespace com.ibm.team.scm.ui.dialogs
 {

@@ -5,7 +5,6 @@ using System.Windows.Interop;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.utils;
 using Image=System.Windows.Controls.Image;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.scm.common;

@@ -3,8 +3,6 @@ using System.Windows;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dtos;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using System.Windows.Controls;
 using com.ibm.team.scm.ui.resources;

@@ -1,15 +1,10 @@
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.json;
-using com.ibm.team.repository.client.search;
-using com.ibm.team.repository.transport.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.dto2;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.foundation.ui.dialogs;

@@ -10,17 +10,14 @@ using com.ibm.team.foundation.json;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.repository;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.dto2;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.wpf.dialogs;
 using com.ibm.team.filesystem.client.operations;
 
 namespace com.ibm.team.scm.ui.embeddedwebui

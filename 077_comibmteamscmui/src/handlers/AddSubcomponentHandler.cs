@@ -11,7 +11,6 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.Messages;
 using com.ibm.team.scm.ui.commands;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.operations;

@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.scm.common.wrappers;

@@ -7,7 +7,6 @@ using System.Windows.Input;
 using com.ibm.team.repository.common;
 
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.rcp.ui.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -23,13 +22,9 @@ using com.ibm.team.scm.ui.util;
 using com.ibm.team.foundation.ui.dialogs;
 using System.IO;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.service;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.Messages;
 using com.ibm.team.filesystem.client.registry;
-using com.ibm.team.foundation.common.text;
 
 namespace com.ibm.team.scm.ui.handlers
 {

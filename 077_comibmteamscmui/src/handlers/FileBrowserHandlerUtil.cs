@@ -2,16 +2,12 @@ using System;
 using com.ibm.team.repository.common;
 using System.Diagnostics;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.scm.common.dto;
 using Process = com.ibm.team.process.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.filesystem.common.@internal.rest.client.sync;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.client;
 
 

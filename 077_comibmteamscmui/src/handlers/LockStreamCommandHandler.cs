@@ -11,7 +11,6 @@ using com.ibm.team.foundation.core.operationrunner;
 
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.scm.common.scmstub;
 using com.ibm.team.scm.ui.resources;
 
 using com.ibm.team.filesystem.client;

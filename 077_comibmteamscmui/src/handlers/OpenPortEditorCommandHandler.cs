@@ -6,7 +6,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.commands;
 using com.ibm.team.scm.common;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
@@ -20,30 +19,11 @@ using com.ibm.team.scm.ui.operations;
 using Eclipse.Core;
 using com.ibm.team.foundation.ui.registry;
 using Eclipse.UI.GAP.Internal.UI.Actions;
-using com.ibm.team.scm.common.@internal;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.foundation.rest.client.service;
-using com.ibm.team.scm.common.mementos;
-using com.ibm.team.foundation.core.rest.services;
-using com.ibm.team.scm.ui.referent;
 using com.ibm.team.foundation.core;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.ui.operationrunner;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.jface;
-using com.ibm.team.rtc.rest.service;
-using com.ibm.team.scm.ui.referent.@internal;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.filesystem.ui.dialogs;
-using com.ibm.team.scm.ui.dialogs.wizards.fork;
-using com.ibm.team.filesystem.ui.references;
-using com.ibm.team.scm.ui.persistence;
-using com.ibm.team.compare;
-using com.ibm.team.filesystem.changelog.provider.differencing;
-using com.ibm.team.filesystem.changelog.provider.sync;
-using com.ibm.team.filesystem.client.differencing;
-using com.ibm.team.filesystem.core;
 
 namespace com.ibm.team.scm.ui.handlers
 {

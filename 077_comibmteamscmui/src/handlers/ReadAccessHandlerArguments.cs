@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.filemenu;
 

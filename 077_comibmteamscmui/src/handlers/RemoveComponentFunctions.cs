@@ -17,12 +17,10 @@ using com.ibm.team.scm.common.events;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.foundation.ui.util;
-using com.ibm.team.scm.ui.persistence;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.scm.ui.handlers

@@ -14,7 +14,6 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm;
-using com.ibm.team.foundation.common.util;
 
 namespace com.ibm.team.scm.ui.handlers
 {

@@ -16,8 +16,6 @@ using com.ibm.team.foundation.ui;
 using Microsoft.Win32;
 using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.foundation.ui.commands;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.ui.resources;
 

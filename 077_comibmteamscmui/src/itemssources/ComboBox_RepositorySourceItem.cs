@@ -1,22 +1,10 @@
 using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.diagnostics;
-using com.ibm.team.repository.client.service;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
-using com.ibm.team.scm.common.@internal.rest.service;
-using com.ibm.team.scm.rest.service;
-using com.ibm.team.repository.client.login;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.repository.service.rest;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.repository.common.@internal.rest;
-using com.ibm.team.foundation.common.json.impl;
-using com.ibm.team.repository.common.json.services;
 using System.Windows;
 
 namespace com.ibm.team.scm.ui.itemssources {

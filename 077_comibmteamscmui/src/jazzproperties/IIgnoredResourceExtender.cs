@@ -1,19 +1,10 @@
 using System.Runtime.InteropServices;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.repository.client.viewer;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.services;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.scm.common;
-using com.ibm.team.repository.client.login;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.scm.ui.resources;
 
 using FilesystemClient = com.ibm.team.filesystem.client.operations;

@@ -1,7 +1,6 @@
 using System.Windows;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.wpf;
 
 namespace com.ibm.team.scm.ui.jazzproperties
 {

@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.ui.windows.commons;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.resources;

@@ -14,8 +14,6 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.service.rest;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.foundation.core.exceptions;
-using com.ibm.team.foundation.ui.search.utilities;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.filesystem;

@@ -9,7 +9,6 @@ using com.ibm.team.process.ui.authentication;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.position;
 using com.ibm.team.scm.client;
 using com.ibm.team.foundation.core.operationrunner;
 using scm_resources = com.ibm.team.scm.ui.resources.SCMUILibraryResources;

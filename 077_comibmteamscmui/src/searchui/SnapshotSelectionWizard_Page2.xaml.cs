@@ -13,8 +13,6 @@ using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.common.rest;
 
-using com.ibm.team.scm.ui.SnapshotUtils;
-using com.ibm.team.foundation.ui.forms.components.basic.clipboardtextbox;
 using System.Windows.Threading;
 using com.ibm.team.repository.common;
 

@@ -4,14 +4,10 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.common;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.properties;
 using System.Windows.Controls;
-using com.ibm.team.scm.ui.wizard.dvcs.view;
-using com.ibm.team.repository.common.json;
 
 namespace com.ibm.team.scm.ui.teamartifact
 {

@@ -3,7 +3,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.usercontrols;

@@ -3,11 +3,8 @@ using System.Windows.Controls;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.ui.jazzdialogs;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols;
-using com.ibm.team.scm.ui.views.workspaces.viewers;
 
 namespace com.ibm.team.scm.ui.usercontrols
 {

@@ -8,21 +8,12 @@ using System.Windows.Media.Animation;
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.operationrunner.internalsample;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.operations;
-using com.ibm.team.repository.client.internalsample;
 
-using com.ibm.team.process.service.internalsample;
 
-using com.ibm.team.repository.client.rest;
-using com.ibm.team.repository.common.rest.serialization;
-using com.ibm.team.repository.transport.client;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.common.json;
 
-using com.ibm.team.foundation.client.web.ui;
 
 
 using com.ibm.team.foundation.ui.wpf;
@@ -31,10 +22,7 @@ using Microsoft.Win32;
 using System.IO;
 using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.preferences;
-using com.ibm.team.scm.common.@internal;
 using System.Reflection;
-using com.ibm.team.scm.common.exceptions_exported;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.util;
 using System.Net.NetworkInformation;
 using com.ibm.team.scm.ui.resources;

@@ -1,5 +1,4 @@
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.ui.rest.sharing;
 
 namespace com.ibm.team.scm.ui.usercontrols
 {

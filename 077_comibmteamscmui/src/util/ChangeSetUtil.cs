@@ -1,16 +1,10 @@
 using System;
 using System.Text;
 using com.ibm.team.foundation.ui.labels;
-using com.ibm.team.foundation.ui.viewers;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.service.content;
-using com.ibm.team.filesystem.common.util;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.filesystem.common.changesets;
 
-using com.ibm.team.foundation.ui.colors;
 
 namespace com.ibm.team.scm.ui.util
 {

@@ -1,5 +1,4 @@
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.rest.dto;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -5,15 +5,9 @@ using System.Windows;
 using System.Windows.Media.Animation;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.serialize;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.repository.transport.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.preferences;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.client.rest.@internal;
 using com.ibm.team.foundation.core.preferences;
 
 

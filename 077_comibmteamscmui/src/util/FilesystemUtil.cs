@@ -14,7 +14,6 @@ using com.ibm.team.filesystem.common.exceptions;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.filesystem.rest.client.changeset;
-using com.ibm.team.filesystem.rest.client.exceptions;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.client;
@@ -37,19 +36,14 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.ui.wizards.changesetcomment;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.foundation.ui.operations;
-using com.ibm.team.scm.ui.util.workspace;
 using com.ibm.team.filesystem.rest.client.locks;
-using com.ibm.team.foundation.ui.locks;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
-using com.ibm.team.scm.ui.wizards.solvingdilemmas;
 using com.ibm.team.process.ui.authentication;
 
 namespace com.ibm.team.scm.ui.util

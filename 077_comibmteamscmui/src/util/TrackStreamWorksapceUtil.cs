@@ -9,8 +9,6 @@ using com.ibm.team.scm.ui.resources;
 using System.IO;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
-using com.ibm.team.foundation.client.events.sat;
-using com.ibm.team.foundation.client.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.client;
 using com.ibm.team.filesystem.common.events;

@@ -5,12 +5,10 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.util;
-using com.ibm.team.filesystem.ui.components.create;
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.ui.wizard.convert.scm;
 
 namespace com.ibm.team.scm.ui.wizards
 {

@@ -3,8 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.ui.usercontrols;
-using com.ibm.team.process.ui.util;
-using com.ibm.team.filesystem.client.ui.util;
 using com.ibm.team.foundation.ui;
 using System.Runtime.CompilerServices;
 using com.ibm.team.filesystem.ui.resources;

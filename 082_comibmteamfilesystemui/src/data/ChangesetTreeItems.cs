@@ -1,6 +1,5 @@
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.common.util;
-using com.ibm.team.repository.client.transport;
 
 namespace com.ibm.team.filesystem.ui.data
 {

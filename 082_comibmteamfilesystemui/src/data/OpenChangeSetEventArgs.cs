@@ -1,12 +1,8 @@
 using System;
 using System.Windows;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.common.wrappers;
 using System.Windows.Controls;
-using com.ibm.team.foundation.ui.commands;
-using com.ibm.team.filesystem.common.@internal.rest.dto;
-using com.ibm.team.filesystem.ui.actions;
 using com.ibm.team.filesystem.ui.util;
 
 namespace com.ibm.team.filesystem.ui.data

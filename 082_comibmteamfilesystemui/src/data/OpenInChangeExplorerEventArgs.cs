@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using com.ibm.team.filesystem.ui.core;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.foundation.ui.views;
 
 namespace com.ibm.team.filesystem.ui.data
 {

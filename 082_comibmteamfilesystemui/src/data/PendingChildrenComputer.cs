@@ -5,7 +5,6 @@ using System.Linq;
 using System.Threading;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.ui.usercontrols;
-using com.ibm.team.process.ui.util;
 using System.Runtime.CompilerServices;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.util;
@@ -14,7 +13,6 @@ using System.Windows;
 using FilesystemUILibrary;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.core.threadrunner;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.filesystem.ui.data

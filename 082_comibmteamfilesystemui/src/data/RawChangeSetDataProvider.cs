@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.rich.rest.service;
 
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.core;

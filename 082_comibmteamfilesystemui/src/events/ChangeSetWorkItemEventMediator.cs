@@ -1,11 +1,9 @@
 using System;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.repository.service;
-using com.ibm.team.filesystem.ui.models;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.filesystem.ui.uiutil;
 using com.ibm.team.workitem.client;
 

@@ -1,9 +1,5 @@
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.filesystem.rest.client.sync.change;
-using com.ibm.team.filesystem.ui.models;
 using com.ibm.team.filesystem.ui.uiutil;
-using com.ibm.team.filesystem.ui.viewmodel;
-using com.ibm.team.scm.common.rest.dto;
 using System;
 
 namespace com.ibm.team.filesystem.ui.filters

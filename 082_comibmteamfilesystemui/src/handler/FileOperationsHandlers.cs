@@ -7,10 +7,6 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.transport.client;
-using com.ibm.team.foundation.common.util;
-using com.ibm.team.jface;
-using com.ibm.team.foundation.common.util.net;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.client.operations;
 

@@ -8,7 +8,6 @@ using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.ui.usercontrols;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.client;
-using com.ibm.team.foundation.core.client.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;

@@ -11,7 +11,6 @@ namespace com.ibm.team.filesystem.ui.handlers
 	using com.ibm.team.filesystem.client;
 	using com.ibm.team.filesystem.client.operations;
 	using com.ibm.team.filesystem.ui.resources;
-	using com.ibm.team.filesystem.ui.views;
 	using com.ibm.team.filesystem.ui.util;
 	using com.ibm.team.foundation.ui.util;
 	using com.ibm.team.scm.common.events;
@@ -47,8 +46,6 @@ namespace com.ibm.team.filesystem.ui.handlers
 	using System.Xml;
 	using System.IO;
 	using com.ibm.team.repository.client;
-	using com.ibm.team.process.service.rest;
-	using com.ibm.team.process.service.rest.parameters;
 	using com.ibm.team.scm.client;
 
 	/// <summary>

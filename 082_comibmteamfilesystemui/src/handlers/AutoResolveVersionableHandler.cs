@@ -6,7 +6,6 @@ using System.Windows;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.filesystem.ui.util;

@@ -11,7 +11,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.filesystem.client.runners;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

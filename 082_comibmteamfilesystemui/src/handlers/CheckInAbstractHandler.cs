@@ -16,7 +16,6 @@ using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.common.preferences;
-using com.ibm.team.scm.common.dtos;
 using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.filesystem.ui.handlers

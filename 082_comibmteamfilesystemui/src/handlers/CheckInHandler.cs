@@ -11,7 +11,6 @@ using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.labels;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.scm.common.dtos;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

@@ -10,10 +10,6 @@ using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.filesystem.rest.client.shares;
-using com.ibm.team.filesystem.rest.client.transparse;
-using com.ibm.team.filesystem.rest.client.work;
-using com.ibm.team.filesystem.rest.client.voting;
 using com.ibm.team.filesystem.ui.util;
 
 namespace com.ibm.team.filesystem.ui.handlers

@@ -5,7 +5,6 @@ namespace com.ibm.team.filesystem.ui.handlers {
     using com.ibm.team.filesystem.client.operations;
     using com.ibm.team.filesystem.ui.resources;
     using com.ibm.team.filesystem.ui.uiutil;
-    using com.ibm.team.filesystem.ui.wpf.uiutil;
     using com.ibm.team.foundation.core.operations;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.foundation.ui.handlers;

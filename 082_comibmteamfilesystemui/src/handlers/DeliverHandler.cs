@@ -4,26 +4,17 @@ namespace com.ibm.team.filesystem.ui.handlers
 
 	using com.ibm.team.filesystem.client;
 	using com.ibm.team.filesystem.client.operations;
-	using com.ibm.team.filesystem.common.changelog;
-	using com.ibm.team.filesystem.ui.changelog;
-	using com.ibm.team.filesystem.ui.changelog.changes;
-	using com.ibm.team.filesystem.ui.changelog.renderers;
 	using com.ibm.team.filesystem.ui.resources;
 	using com.ibm.team.filesystem.ui.util;
-	using com.ibm.team.foundation.common.expression;
 	using com.ibm.team.foundation.core.operations;
 	using com.ibm.team.foundation.ui;
 	using com.ibm.team.foundation.ui.handlers;
 	using com.ibm.team.foundation.ui.registry;
 	using com.ibm.team.foundation.ui.util;
-	using com.ibm.team.scm.client.feedback;
-	using com.ibm.team.scm.client.query;
 	using com.ibm.team.scm.common;
 	using com.ibm.team.scm.common.events;
-	using com.ibm.team.scm.common.query;
 	using com.ibm.team.scm.common.wrappers;
 	using com.ibm.team.scm.ui;
-	using com.ibm.team.scm.ui.CompareActions;
 	using System.Windows;
 	using System.Windows.Input;
 	

@@ -13,7 +13,6 @@ namespace com.ibm.team.filesystem.ui.handlers
 	using com.ibm.team.scm.common;
 	using com.ibm.team.scm.common.events;
 	using com.ibm.team.scm.ui.util;
-	using com.ibm.team.rtc.common.scm.@internal.rest.dto;
 	using System;
 	using System.Collections.Generic;
 	using System.Windows;

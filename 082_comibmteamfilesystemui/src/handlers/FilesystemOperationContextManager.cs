@@ -1,6 +1,5 @@
 using System;
 
-using com.ibm.team.foundation.core.properties;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

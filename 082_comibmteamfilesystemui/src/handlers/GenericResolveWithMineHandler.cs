@@ -8,22 +8,18 @@ using System.Web;
 
 
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.forms;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.repository.ui;
 
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.resources;
-using com.ibm.team.filesystem.client.ui;
 using com.ibm.team.filesystem.client;
 
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.repository.client;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.conflict;

@@ -12,28 +12,23 @@ using System.Web;
 
 
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.forms;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.repository.ui;
 
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.resources;
-using com.ibm.team.filesystem.client.ui;
 using com.ibm.team.filesystem.client;
 
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.ui.uiutil;
 using com.ibm.team.repository.client;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.rest.client.conflict;
 using com.ibm.team.filesystem.rest.client.resource;
-using com.ibm.team.filesystem.ui.attributes;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operations;

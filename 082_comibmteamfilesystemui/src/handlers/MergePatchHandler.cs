@@ -4,12 +4,10 @@ using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.scm.ui.contributed;
 
 namespace com.ibm.team.filesystem.ui.handlers 
 {

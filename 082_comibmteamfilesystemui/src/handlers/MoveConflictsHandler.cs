@@ -3,12 +3,10 @@ namespace com.ibm.team.filesystem.ui.handlers {
     using System.Collections.Generic;
 
     using com.ibm.team.filesystem.client.operations;
-    using com.ibm.team.filesystem.client.util;
     using com.ibm.team.filesystem.rest.client.sync;
     using com.ibm.team.filesystem.ui.resources;
     using com.ibm.team.filesystem.ui.uiutil;
     using com.ibm.team.filesystem.ui.util;
-    using com.ibm.team.filesystem.ui.wpf.uiutil;
     using com.ibm.team.foundation.core.operations;
     using com.ibm.team.foundation.ui;
     using com.ibm.team.foundation.ui.handlers;

@@ -9,7 +9,6 @@ using com.ibm.team.filesystem.ui.resources;
 
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui.handlers;
-using com.ibm.team.foundation.ui.web;
 using com.ibm.team.foundation.ui.wpf;
 
 using MessageDialog = com.ibm.team.foundation.ui.MessageDialog;

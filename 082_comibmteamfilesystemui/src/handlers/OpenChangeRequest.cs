@@ -8,11 +8,9 @@ using System.Web;
 
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.util;
-using com.ibm.team.repository.ui;
 
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.resources;
-using com.ibm.team.filesystem.client.ui;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.process.ui;

@@ -6,11 +6,9 @@ using System.Windows.Input;
 
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
-using com.ibm.team.filesystem.client.rest.exceptions;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.filesystem.rest.core;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
@@ -25,12 +23,10 @@ using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.dialogs.workspacepicker;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.ui.searchui;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using com.ibm.team.scm.ui.wizards.replacebaseline;
-using com.ibm.team.scm.ui.wizards.replacebaseline.pages;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

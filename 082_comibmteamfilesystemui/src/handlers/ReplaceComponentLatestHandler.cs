@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;

@@ -6,7 +6,6 @@ using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;

@@ -6,12 +6,10 @@ using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.process.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.client;
 

@@ -13,7 +13,6 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.common.@internal.rest.client.conflict;
 
 
 namespace com.ibm.team.filesystem.ui.handlers {

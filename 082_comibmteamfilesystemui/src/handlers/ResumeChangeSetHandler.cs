@@ -10,8 +10,6 @@ using com.ibm.team.foundation.core.operations;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.foundation.client;
-using com.ibm.team.foundation.repository.common;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui;

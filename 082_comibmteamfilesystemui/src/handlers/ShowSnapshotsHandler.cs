@@ -2,7 +2,6 @@ using System;
 using System.Windows.Input;
 using System.Windows;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.common.workspaceservice.dtos;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.repository.client;

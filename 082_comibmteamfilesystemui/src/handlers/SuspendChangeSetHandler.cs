@@ -9,7 +9,6 @@ using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
@@ -17,7 +16,6 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.job;
 using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.filesystem.ui.handlers

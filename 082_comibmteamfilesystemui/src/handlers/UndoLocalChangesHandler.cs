@@ -15,7 +15,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.foundation.common.text;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

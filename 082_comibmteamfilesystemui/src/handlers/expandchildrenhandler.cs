@@ -8,7 +8,6 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.ui.contributed;
 
 
 

@@ -5,7 +5,6 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using System.Collections.Generic;
-using com.ibm.team.filesystem.ui.contributed;
 
 
 

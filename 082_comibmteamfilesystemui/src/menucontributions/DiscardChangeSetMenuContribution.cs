@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Automation;
-using com.ibm.team.filesystem.ui.actions;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.wrappers;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.filesystem.ui.actions;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.handlers;

@@ -9,7 +9,6 @@ using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.scm.ui;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.ui.filemenu.handlers;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.scm.common;

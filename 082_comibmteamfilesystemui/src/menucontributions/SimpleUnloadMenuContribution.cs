@@ -5,7 +5,6 @@ using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.ui.menucontributions;
-using com.ibm.team.filesystem.ui.menumanagers;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.foundation.core.wrappers;

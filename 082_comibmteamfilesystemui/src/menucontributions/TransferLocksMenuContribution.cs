@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.ibm.team.filesystem.ui.actions;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.ui.resources;

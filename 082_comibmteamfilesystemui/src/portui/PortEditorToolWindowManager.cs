@@ -1,8 +1,6 @@
 using System;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.foundation.ui.framework;
-using com.ibm.team.foundation.core.workinglist;
 
 namespace com.ibm.team.filesystem.ui.portui {
     /// <summary>

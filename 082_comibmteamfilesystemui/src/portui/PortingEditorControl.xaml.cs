@@ -9,7 +9,6 @@ using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.scm.service;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 
 namespace com.ibm.team.filesystem.ui.portui

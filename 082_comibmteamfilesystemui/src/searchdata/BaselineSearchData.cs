@@ -5,7 +5,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.rest;
-using com.ibm.team.scm.common.searchdata;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.rest.client.core;

@@ -4,14 +4,7 @@ using System.ComponentModel;
 using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.foundation.ui.utils;
 using com.ibm.team.repository.common.util;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.client.util.fetchMemento;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.filesystem.common.wrappers;
 
@@ -27,9 +20,7 @@ using client = com.ibm.team.scm.client;
 using common = com.ibm.team.scm.common;
 using repoutil = com.ibm.team.repository.common.util;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.repository.common.query.util;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.dialogs;
 
 namespace com.ibm.team.filesystem.ui.searchdata
 {

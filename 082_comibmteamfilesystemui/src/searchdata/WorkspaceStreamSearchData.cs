@@ -1,6 +1,5 @@
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.search.data;
-using com.ibm.team.foundation.ui.wpf.controls;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.dtos;
@@ -8,9 +7,7 @@ using com.ibm.team.repository.service.rest;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.rest;
-using com.ibm.team.scm.common.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.ui.internationalization;
 using com.ibm.team.scm.ui.searchui;
 using com.ibm.team.scm.ui.util;
 using System;
@@ -18,10 +15,7 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.foundation.ui.framework;
 using com.ibm.team.process.common;
-using com.ibm.team.foundation.utils.util;
-using com.ibm.team.repository.service.rest.client;
 using com.ibm.team.scm.ui.searchdata;
 
 using com.ibm.team.filesystem.ui.resources;

@@ -1,6 +1,5 @@
 using System.Windows;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.scm.ui.internationalization;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.ui.usercontrols.baselinepicker;
 

@@ -6,7 +6,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.operations;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wizards;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.filesystem.ui.data;
 using System.Windows;
 using com.ibm.team.filesystem.ui.resources;

@@ -10,7 +10,6 @@ using System.Collections.Generic;
 using System.Linq;
 
 using com.ibm.team.filesystem.ui.data;
-using com.ibm.teamConn2.wpfcontrols;
 using System.Windows.Data;
 using System.Windows.Automation.Peers;
 using System.Windows.Automation;

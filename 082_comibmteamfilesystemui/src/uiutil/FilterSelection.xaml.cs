@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using com.ibm.team.filesystem.client.daemon;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.events;
 using com.ibm.team.foundation.ui.usercontrols;
@@ -12,9 +11,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.processclient.improvement.dtos;
-using com.ibm.team.foundation.ui.view;
-using com.ibm.team.baselineexplorer.ui.dialogs;
 using System.Diagnostics;
 using com.ibm.team.filesystem.ui.filters;
 namespace com.ibm.team.filesystem.ui.uiutil

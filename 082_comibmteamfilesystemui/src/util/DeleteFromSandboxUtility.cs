@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.ui.dialogs.deleter;
 
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;

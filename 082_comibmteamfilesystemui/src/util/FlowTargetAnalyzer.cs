@@ -6,12 +6,10 @@ namespace com.ibm.team.filesystem.ui.util
    using com.ibm.team.filesystem.rest.client.sync;
    using com.ibm.team.filesystem.rest.client.core;
    using com.ibm.team.filesystem.ui.resources;
-   using com.ibm.team.foundation.client;
    using com.ibm.team.foundation.core.operationrunner;
    using com.ibm.team.foundation.ui.client;
    using com.ibm.team.process.ui.authentication;
    using com.ibm.team.process.client;
-   using com.ibm.team.process.client.@internal;
    using com.ibm.team.process.client.internalimpl;
    using com.ibm.team.process.common;
    using com.ibm.team.RTC.NET.diagnostic;

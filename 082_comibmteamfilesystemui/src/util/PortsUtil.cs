@@ -18,7 +18,6 @@ using com.ibm.team.filesystem.ui.data;
 using com.ibm.team.filesystem.ui.events;
 using com.ibm.team.filesystem.ui.handlers.port;
 using com.ibm.team.filesystem.ui.resources;
-using com.ibm.team.filesystem.ui.xml;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.wrappers;

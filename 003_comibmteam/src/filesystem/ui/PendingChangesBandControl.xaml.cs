@@ -28,7 +28,6 @@ using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.ui.handlers;
-using com.ibm.team.filesystem.client.digest;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.scm.common.preferences;

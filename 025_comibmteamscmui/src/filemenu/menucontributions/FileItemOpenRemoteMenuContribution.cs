@@ -5,7 +5,6 @@ using Microsoft.VisualStudio.Shell.Interop;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.scm.ui.filebrowser.commands;
 using com.ibm.team.scm.ui.filemenu.handlers;
 using System.Windows.Automation;
 

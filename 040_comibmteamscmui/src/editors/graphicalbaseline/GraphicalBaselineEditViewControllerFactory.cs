@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.ui.preferences;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.editors;

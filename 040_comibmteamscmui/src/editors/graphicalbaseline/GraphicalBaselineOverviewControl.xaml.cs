@@ -3,7 +3,6 @@ using com.ibm.team.process.ui.utils;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.embeddedwebui;
 using com.ibm.team.scm.ui.graphicalbaseline;
-using com.ibm.team.scm.ui.pagedtable;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using System.Windows;

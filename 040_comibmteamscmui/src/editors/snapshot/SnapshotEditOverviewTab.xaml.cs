@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.editors.generic;
 using com.ibm.team.scm.ui.filebrowser;
 using com.ibm.team.scm.ui.filebrowser.view;
 using com.ibm.team.scm.ui.handlers;

@@ -1,5 +1,3 @@
-using com.ibm.team.scm.ui.filters;
-using com.ibm.team.scm.ui.viewers;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
@@ -11,7 +9,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common;
 using com.ibm.team.process.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.rich.common;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.client;

@@ -26,7 +26,6 @@ using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.scm.ui.vs.dialogs;
 using com.ibm.team.vs.@internal.service.dto;
 
 namespace com.ibm.team.scm.ui.editors.workspace

@@ -9,7 +9,6 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.common.text;
 
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace

@@ -1,12 +1,10 @@
 using System;
 using System.Windows;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.copyfileareas;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace.pages;
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 {

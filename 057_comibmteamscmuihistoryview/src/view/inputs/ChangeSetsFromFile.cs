@@ -2,7 +2,6 @@ using System;
 using System.IO;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.rest.exceptions;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.core;

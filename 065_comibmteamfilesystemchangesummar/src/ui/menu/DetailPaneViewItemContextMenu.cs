@@ -12,7 +12,6 @@ using com.ibm.team.filesystem.changesummary.view;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changeset.ui.menucontribution;

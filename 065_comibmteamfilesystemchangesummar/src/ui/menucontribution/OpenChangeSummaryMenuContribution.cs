@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using com.ibm.team.filesystem.changesummary.handler;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.foundation.ui.commandline;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.wrappers;

@@ -15,15 +15,12 @@ using com.ibm.team.repository.service;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
-using com.ibm.team.foundation.ui.viewers;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using com.ibm.team.scm.ui.usercontrols.filebrowser;
 using com.ibm.team.scm.ui.usercontrols.filesearch;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.scm.ui.searchdata;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.scm.ui.itemssources;
 
 namespace com.ibm.team.scm.ui.filemenu.handlers

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 
 
-using com.ibm.team.foundation.common.text.services;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.filesystem;
 using com.ibm.team.filesystem.client;

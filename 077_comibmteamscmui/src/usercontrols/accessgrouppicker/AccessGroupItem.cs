@@ -1,7 +1,5 @@
 using System;
 using System.Windows;
-using com.ibm.team.foundation.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;

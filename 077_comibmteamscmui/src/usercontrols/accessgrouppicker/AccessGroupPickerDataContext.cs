@@ -1,13 +1,9 @@
 using System.Collections.Generic;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.usercontrols.streampicker;
 
 namespace com.ibm.team.scm.ui.usercontrols.accessgrouppicker {
     /// <summary>

@@ -3,7 +3,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using System;
 using System.Threading;
 using System.Windows.Input;

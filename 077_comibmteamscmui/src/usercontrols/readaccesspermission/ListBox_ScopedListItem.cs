@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.dialogs.wizard.readaccesspermissions;
 
 namespace com.ibm.team.scm.ui.usercontrols.readaccesspermission
 {

@@ -1,8 +1,5 @@
 using System;
 using com.ibm.team.scm.common;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.client.model;
-using com.ibm.team.scm.common.dto;
 using System.ComponentModel;
 
 namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker

@@ -18,8 +18,6 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
     using com.ibm.team.foundation.ui;
     using com.ibm.team.foundation.ui.client;
     using com.ibm.team.process.ui.authentication;
-    using com.ibm.team.scm.ui.usercontrols.basic;
-    using com.ibm.team.foundation.common;
     using com.ibm.team.foundation.ui.util;
 
     public partial class WorkspaceStreamPicker : UserControl

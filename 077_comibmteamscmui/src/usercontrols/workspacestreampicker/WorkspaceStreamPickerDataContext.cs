@@ -3,21 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.ui;
-using Jazz.UiUtils.UIAppHelpers.Settings;
-using Jazz.UiUtils.UIAppHelpers;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.client.registry;
-using com.ibm.team.filesystem.common.core.rest;
-using com.ibm.team.filesystem.common.core.utils;
-using com.ibm.team.client;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.foundation.client.rest;
 
 namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
 {

@@ -6,30 +6,21 @@ using System.Windows.Controls;
 using System.Diagnostics;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.listeners;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.common.query.ast;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.rest.dto;
-using com.ibm.team.scm.client.dto;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.scm.common.query;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
 using IGraphTarget = com.ibm.team.scm.client.IGraphTarget;
 using Workspace = com.ibm.team.scm.Workspace;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.util;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.scm.common.dto;
 
 namespace com.ibm.team.scm.ui.wizards.changeflowtarget
 {

@@ -1,8 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.scm.client.dto;
-using com.ibm.team.scm.common.query;
 using com.ibm.team.scm.client;
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.core.operationrunner;

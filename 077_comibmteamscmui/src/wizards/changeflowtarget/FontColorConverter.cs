@@ -8,7 +8,6 @@ using System.Globalization;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.client;
-using com.ibm.team.ui.wizard.convert.scm;
 using System.Xaml;
 using Type = System.Type;
 

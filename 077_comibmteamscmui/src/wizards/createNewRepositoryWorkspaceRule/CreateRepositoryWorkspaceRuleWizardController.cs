@@ -7,7 +7,6 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.namespaces;
 using com.ibm.team.scm.ui.wizards.newrepositoryworkspace;
 using Microsoft.Win32;
 using System.Xml;

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using System.Windows;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Controls;

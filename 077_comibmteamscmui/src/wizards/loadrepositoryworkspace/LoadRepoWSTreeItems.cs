@@ -1,5 +1,4 @@
 using System.Windows;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.resources;
 using System.Windows.Controls;

@@ -1,5 +1,4 @@
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.utils;
 using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;

@@ -2,19 +2,12 @@ using System.Collections.Generic;
 using System.Windows;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.json;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols;
 using System;
 using System.ComponentModel;
 using System.Windows.Controls;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.filesystem.client.@internal;
-using com.ibm.team.scm.client.wrappers;
-using com.ibm.team.filesystem.service.json;
-using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace.loadcache;
-using com.ibm.team.filesystem.client.@internal.rest.data;
-using com.ibm.team.filesystem.service.queryhandlers;
 
 namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 {

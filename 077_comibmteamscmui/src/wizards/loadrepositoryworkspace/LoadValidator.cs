@@ -19,16 +19,12 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.load;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
-using com.ibm.team.foundation.common;
-using com.ibm.team.foundation.ui.wpf.settings;
 using System.Windows.Automation;
 using com.ibm.team.filesystem.client.operations;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.scm.ui.halo;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 

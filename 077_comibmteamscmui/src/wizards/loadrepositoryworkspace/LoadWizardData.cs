@@ -1,12 +1,9 @@
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.events;
-using com.ibm.team.filesystem.common.workspacemanager;
-using com.ibm.team.filesystem.common.workspacemanager.listener;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.dilemma;
 using com.ibm.team.filesystem.rest.client.load;
-using com.ibm.team.filesystem.rest.client.common;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
@@ -27,7 +24,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository;
-using com.ibm.team.scm.ui.platform.Commands;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.client.rest.parameters;
 

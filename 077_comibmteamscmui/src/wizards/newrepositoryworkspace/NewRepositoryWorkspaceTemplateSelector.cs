@@ -1,5 +1,4 @@
 using com.ibm.team.foundation.ui;
-using com.ibm.team.process.common.advice;
 using System;
 using System.Windows;
 using System.Windows.Controls;

@@ -1,27 +1,21 @@
 using System.Collections.Generic;
 using System.Diagnostics;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.rich;
-using com.ibm.team.filesystem.client.utils;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.namespaces;
-using com.ibm.team.repository.common.services;
 using com.ibm.team.scm;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Windows.Controls;
 using System;
 using System.Windows;
 
-using com.ibm.team.scm.ui.observables;
 using com.ibm.team.scm.ui.resources;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace

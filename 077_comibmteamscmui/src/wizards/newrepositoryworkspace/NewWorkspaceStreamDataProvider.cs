@@ -8,7 +8,6 @@ using com.ibm.team.process.client;
 using com.ibm.team.process.common;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.resources;

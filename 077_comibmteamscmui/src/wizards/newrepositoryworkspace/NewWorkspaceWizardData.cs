@@ -8,7 +8,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.scm.rich.rest.dto;
 
-using com.ibm.team.scm.common.dto;
 
 namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 {

@@ -1,23 +1,14 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.foundation.common.query;
-using com.ibm.team.foundation.common.query.criteria;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.ItemsSources;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.query;
-using com.ibm.team.process.common.query.service;
-using com.ibm.team.process.ui.itemssources;
-using com.ibm.team.process.ui.itemssources.selectors;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm;
-using com.ibm.team.scm.client.query;
 using com.ibm.team.scm.ui.itemssources;
-using com.ibm.team.scm.ui.workitems.itemssources;
 using System.Collections.Generic;
 
 namespace com.ibm.team.scm.ui.wizards.newstream

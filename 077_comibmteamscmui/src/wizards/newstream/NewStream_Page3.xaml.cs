@@ -4,7 +4,6 @@ using System.Diagnostics;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm;
-using com.ibm.team.scm.ui.factories;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui.resources;
 
@@ -15,20 +14,10 @@ using com.ibm.team.RTC.NET.diagnostic;
 
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.ItemsSources;
 using System;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.scm.client.query;
-using com.ibm.team.process.ui.itemssources.selectors;
 using com.ibm.team.foundation.ui.wizards;
-using com.ibm.team.foundation.common.query;
 using com.ibm.team.process.common;
-using com.ibm.team.foundation.common.query.criteria;
 using com.ibm.team.scm.ui.itemssources;
-using com.ibm.team.process.common.query;
-using com.ibm.team.process.common.query.service;
-using com.ibm.team.process.ui.itemssources;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;

@@ -14,14 +14,10 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.dialogs;
-using com.ibm.team.scm.ui.filesframework;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.wizards.pagers;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.ui.wizards.compare;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository;
-using com.ibm.team.foundation.ui.action;
 
 namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
 {

@@ -14,12 +14,9 @@ using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dtos;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.ui.dialogs.baselinepicker;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.searchdata;
-using com.ibm.team.scm.ui.view_tabs;
 using SCMSatResources = com.ibm.team.scm.ui.view_tabs.SCMSatResources;
 
 namespace com.ibm.team.scm.ui.wizards.replacebaseline

@@ -2,11 +2,9 @@ using System;
 using com.ibm.team.scm.ui.wizards.selectionwizard;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.repository.common;
-using com.ibm.team.scm.common.@internal.rest.client.repositoryworkspace;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.usercontrols;
 using com.ibm.team.scm.rest.dto;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.scm.client;
 using com.ibm.team.repository.client;
 

@@ -15,7 +15,6 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.client;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.rich.rest.dto;
 

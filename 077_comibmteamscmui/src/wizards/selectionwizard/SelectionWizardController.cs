@@ -11,12 +11,10 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.common.@internal;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
-using com.ibm.team.scm.Dto.RestDataService;
 using com.ibm.team.scm.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.client.registry;
@@ -25,20 +23,12 @@ using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.rest.client.core;
-using com.ibm.team.foundation.ui.status;
 using System.Threading;
-using com.ibm.team.filesystem.common.@internal;
 using com.ibm.team.foundation.ui.client;
 using System.Drawing;
-using com.ibm.team.scm.builddefinition;
-using com.ibm.team.scm.common.configuration;
-using com.ibm.team.scm.common.dto;
 using System.Collections;
 using com.ibm.team.filesystem.common;
-using com.ibm.team.filesystem.common.workitems;
 using ALMTasks = com.ibm.team.scm.common.workitems;
-using com.ibm.team.filesystem.ui.changeset.selectchangesets;
-using com.ibm.team.jazz.web.rest.dto;
 
 namespace com.ibm.team.scm.ui.wizards.selectionwizard
 {    

@@ -8,8 +8,6 @@ using System.Windows.Forms;
 using com.ibm.team.process.common;
 using com.ibm.team.process.client;
 using com.ibm.team.repository.client;
-using com.ibm.team.foundation.ui.@internal.converters;
-using com.ibm.team.foundation.ui.auth;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.wizards;

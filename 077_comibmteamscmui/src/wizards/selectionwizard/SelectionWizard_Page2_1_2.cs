@@ -6,15 +6,12 @@ using System.Windows.Documents;
 
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.extensions;
-using com.ibm.team.scm.ui.extensions.attributes;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.scm.common.preferences;
 
-using com.ibm.team.scm.ui.wizards.startworkspaceoperation;
 
 namespace com.ibm.team.scm.ui.wizards.selectionwizard
 {

@@ -6,8 +6,6 @@ using System.Windows.Documents;
 
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.extensions;
-using com.ibm.team.scm.ui.extensions.attributes;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;

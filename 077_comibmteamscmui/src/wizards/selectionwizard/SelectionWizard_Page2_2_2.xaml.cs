@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.ui.controls.util;
 using com.ibm.team.foundation.ui.operationrunner;
 using System.Diagnostics;
 using com.ibm.team.foundation.ui;

@@ -8,7 +8,6 @@ using com.ibm.team.filesystem.client.operations.port;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.patch;
-using com.ibm.team.filesystem.ui.outliner;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operations;
@@ -16,7 +15,6 @@ using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.scm.common.dto;
 using System.Windows.Input;
 using com.ibm.team.filesystem.client.dilemma;
 

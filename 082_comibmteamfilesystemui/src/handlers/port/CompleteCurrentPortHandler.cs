@@ -3,7 +3,6 @@ using System.Windows;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.client.operations.port;
-using com.ibm.team.filesystem.client.util;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.operations;

@@ -25,7 +25,6 @@ namespace com.ibm.team.filesystem.ui.handlers.port
 
     using com.ibm.team.filesystem.client.operations;
     using com.ibm.team.filesystem.client;
-    using com.ibm.team.filesystem.ui.preferences;
     using com.ibm.team.foundation.ui.util;
 
     using com.ibm.team.RTC.NET.diagnostic;

@@ -1,4 +1,3 @@
-using com.ibm.team.filesystem.client.util;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.io;
@@ -6,8 +5,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.scm.client.utils;
-using com.ibm.team.scm.ui.utils;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -6,7 +6,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.ui.utils;
 using System.Windows;
 using System.Windows.Controls;
 

@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.common;
-using com.ibm.team.foundation.core.task;
 using com.ibm.team.scm.ui;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.dialogs

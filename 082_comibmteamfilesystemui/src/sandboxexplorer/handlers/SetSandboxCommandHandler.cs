@@ -15,8 +15,6 @@ using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.scm.common.json;
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 {

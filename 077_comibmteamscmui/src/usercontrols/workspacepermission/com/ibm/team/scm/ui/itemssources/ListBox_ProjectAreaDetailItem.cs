@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.process.client;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.scm.common;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
