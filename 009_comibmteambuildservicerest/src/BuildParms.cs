@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.dtos.envelopes;
 
 namespace com.ibm.team.build.service.rest {
 	//build definition parameter

@@ -1,7 +1,6 @@
 using System;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.dtos.envelopes;
 
 namespace com.ibm.team.build.service.rest {
 	//interface to access all build related OpenAPIs on a particular build result

@@ -1,7 +1,6 @@
 using System;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.dtos.envelopes;
 using com.ibm.team.build.rest;
 
 namespace com.ibm.team.build.service.rest {

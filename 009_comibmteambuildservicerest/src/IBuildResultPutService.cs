@@ -2,7 +2,6 @@ using System;
 
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.dtos.envelopes;
 
 namespace com.ibm.team.build.service.rest {
     /*Interface for creating Build Result Put Service with Pre- and Post-IParameterWrapper containing any required attributes */

@@ -1,6 +1,5 @@
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.dtos.envelopes;
 using com.ibm.team.foundation.dtos.wrappers.build;
 using com.ibm.team.build.rest;
 

@@ -1,12 +1,6 @@
-using com.ibm.team.foundation.common.expression;
-using com.ibm.team.foundation.common.expression.expressions;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.repository.common.transport;
-using com.ibm.team.repository.common.transport.ns._1_0;
-using com.ibm.team.repository.common.transport.ns._1_0.DTOs;
-using com.ibm.team.repository.common.transport.util;
-using com.ibm.team.foundation.common;
 using System.Diagnostics.CodeAnalysis;
 using com.ibm.team.apt.rest.vsclient;
 

@@ -1,4 +1,3 @@
-using DTOs;
 
 namespace com.ibm.team.build.client {
     /// <summary>

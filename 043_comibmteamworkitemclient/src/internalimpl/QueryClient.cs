@@ -12,6 +12,7 @@ using com.ibm.team.repository.service.rest;
 using com.ibm.team.workitem.rest;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.rest.dto;
+using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
 namespace com.ibm.team.workitem.client.internalimpl
 {
     /// <summary>

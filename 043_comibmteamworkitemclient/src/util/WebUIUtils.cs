@@ -2,11 +2,8 @@ using System;
 using com.ibm.team.repository.common.util;
 
 using System.Net;
-using com.ibm.team.repository.service.internalimpl;
 using com.ibm.team.repository.service.rest.internalimpl;
-using com.ibm.team.repository.service.rest.impl;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.service.rest.client;
 
 namespace com.ibm.team.workitem.client.util
 {

@@ -3,6 +3,7 @@ using com.ibm.team.foundation.dtos;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
+using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
 
 namespace com.ibm.team.workitem.rest
 {

@@ -1,7 +1,6 @@
 using System;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.dtos;
-using com.ibm.team.foundation.dtos.@base.rest;
 using com.ibm.team.repository.common.transport;
 using com.ibm.team.tpt.rest.items;
 

@@ -2,6 +2,8 @@ using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.query.rest.dto;
+using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
+using ProjectAreaDTO = com.ibm.team.workitem.rest.dto.ProjectAreaDTO;
 
 namespace com.ibm.team.workitem.rest
 {

@@ -6,7 +6,6 @@ using com.ibm.team.foundation.dtos;
 
 
 
-using com.ibm.team.workitem.common.model;
 
 /// <summary>
 /// Fetches or recomputes all of a work item's values, either for an existing item or for one

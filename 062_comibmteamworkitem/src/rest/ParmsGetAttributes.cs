@@ -3,7 +3,6 @@ using com.ibm.team.foundation.dtos;
 
 
 
-using com.ibm.team.workitem.common.model;
 
 public class ParmsGetAttributes : IParameterWrapper {
 	public string projectAreaItemId;

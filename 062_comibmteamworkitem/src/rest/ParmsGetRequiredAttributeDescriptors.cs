@@ -3,7 +3,6 @@ using com.ibm.team.foundation.dtos;
 
 
 
-using com.ibm.team.workitem.common.model;
 
 /// <summary>
 /// Scoped to a single project area.

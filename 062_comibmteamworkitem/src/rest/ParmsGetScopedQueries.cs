@@ -3,7 +3,6 @@ using com.ibm.team.foundation.dtos;
 
 
 
-using com.ibm.team.workitem.common.model;
 
 public class ParmsGetScopedQueries : IParameterWrapper {
 	public string projectAreaItemId;

@@ -3,7 +3,6 @@ using com.ibm.team.foundation.dtos;
 
 
 
-using com.ibm.team.workitem.common.model;
 
 /// <summary>
 /// Only one identifying field needs to be set, whether itemId, id or draftId.

@@ -6,7 +6,6 @@ using com.ibm.team.foundation.dtos;
 
 
 
-using com.ibm.team.workitem.common.model;
 
 /**
  * This Parameter Wrapper is used to pass back a DTO of the work item state from the server

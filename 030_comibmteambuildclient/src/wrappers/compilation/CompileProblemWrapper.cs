@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using com.ibm.team.build.common.model;
 
 namespace com.ibm.team.build.client.wrappers.compilation
 {
