@@ -14,7 +14,6 @@ namespace com.ibm.team.feeds
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.core.utils;
     using com.ibm.team.foundation.core.web;
-    using com.ibm.team.repository.client.login;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.client;
     using com.ibm.team.repository.client.internalimpl;

@@ -9,10 +9,7 @@ using com.ibm.team.feeds.events;
 using com.ibm.team.feeds.aggregator;
 using com.ibm.team.feeds.resources;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.process.common;
-using com.ibm.team.RTC.NET.utils;
-using com.ibm.team.feeds.preferences;
 
 namespace com.ibm.team.feeds {
     /// <summary>

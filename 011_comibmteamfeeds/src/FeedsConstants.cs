@@ -109,6 +109,9 @@ namespace com.ibm.team.feeds {
 
         public static readonly String FEED_SERVICE_NAME = "com.ibm.team.repository.common.internal.IFeedService"; //$NON-NLS-1$
 
+        /** The type of feed whose news is labelled by the label provider its provider registers (the build feeds) */
+        public static readonly com.ibm.team.feeds.utils.FeedTypes TYPE_FEED_FROM_PROVIDER = com.ibm.team.feeds.utils.FeedTypes.BUILD;
+
         /** URI Parameter seperator */
         public static readonly String URI_PARAMETER_SEPARATOR = "?";
 

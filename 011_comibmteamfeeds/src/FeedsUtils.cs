@@ -2,6 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using com.ibm.team.foundation.core.web;
+using com.ibm.team.foundation.core;
 using com.ibm.team.repository.common;
 using System.IO;
 using System.Diagnostics;

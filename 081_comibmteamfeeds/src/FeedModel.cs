@@ -8,13 +8,11 @@ using System.Windows;
 using Microsoft.Win32;
 
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.vs.client;
 using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 
 using com.ibm.team.feeds.model;
-using com.ibm.team.feeds.exceptions;
 using com.ibm.team.feeds.events;
 using com.ibm.team.process.common;
 using com.ibm.team.process.common.events;

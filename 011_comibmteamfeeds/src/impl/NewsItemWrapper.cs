@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.resources;
-using com.ibm.team.foundation.ui.feedsimpl;
 using com.ibm.team.foundation.ui.labels;
 
 namespace com.ibm.team.feeds.impl

@@ -3,9 +3,10 @@ using System;
 namespace com.ibm.team.feeds.model
 {
     /// <summary>
-    /// Levels of the repository structure.
+    /// Levels of the repository structure. GLOBAL is a feed of no repository (an external one),
+    /// TEAM a feed about the people of a repository rather than one team area.
     /// </summary>
-    public enum Level { REPOSITORY, PROJECT_AREA, TEAM_AREA, LOGIN, DEFAULT };
+    public enum Level { REPOSITORY, PROJECT_AREA, TEAM_AREA, LOGIN, DEFAULT, GLOBAL, TEAM };
 
     public enum NewsItemType { WORKITEM, BUILD, CHANGESET, NEWSITEM, FRAME, NONE };
     

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Windows;
 using com.ibm.team.feeds.resources;
+using com.ibm.team.foundation.ui;
 using Color = System.Drawing.Color;
 
 namespace com.ibm.team.feeds.view.javascript

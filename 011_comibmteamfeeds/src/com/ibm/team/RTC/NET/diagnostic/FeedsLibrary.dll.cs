@@ -245,7 +245,7 @@ public class AggregatedNewsitemProvider {
 }
 
 namespace com.ibm.team.feeds.aggregator {
-using System;using com.ibm.team.foundation.common.util;using com.ibm.team.foundation.core.tracing;using System.Diagnostics;using com.ibm.team.RTC.NET.diagnostic;using System.Collections.Generic;using com.ibm.team.foundation.common.logging;using System.Text;using com.ibm.team.foundation.ui.util;using com.ibm.team.feeds.resources;using com.ibm.team.feeds.model;using com.ibm.team.foundation.ui.labels;
+using System;using com.ibm.team.foundation.core.tracing;using System.Diagnostics;using com.ibm.team.RTC.NET.diagnostic;using System.Collections.Generic;using System.Text;using com.ibm.team.foundation.ui.util;using com.ibm.team.feeds.resources;using com.ibm.team.feeds.model;using com.ibm.team.foundation.ui.labels;
 
 public class HistoryBin 
 {
@@ -557,7 +557,7 @@ public class HistoryBin
 }
 
 namespace com.ibm.team.feeds.aggregator {
-using System;using com.ibm.team.feeds.resources;using com.ibm.team.feeds.impl;using com.ibm.team.foundation.common.util;using System.Collections.Generic;using com.ibm.team.feeds.model;
+using System;using com.ibm.team.feeds.resources;using com.ibm.team.feeds.impl;using System.Collections.Generic;using com.ibm.team.feeds.model;
 
 public class HistoryItem {
 	private List<object> fMatchingItems = new List<object>();

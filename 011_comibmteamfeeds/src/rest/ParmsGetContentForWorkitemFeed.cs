@@ -1,0 +1,14 @@
+using System;
+using com.ibm.team.foundation.dtos;
+
+namespace com.ibm.team.feeds.rest
+{
+    /// <summary>
+    /// Asks for the content of the work item feed of a repository. The feed proxy requests the URL in the first (and only)
+    /// field as it is, so it holds the whole URL, query string included.
+    /// </summary>
+    public class ParmsGetContentForWorkitemFeed : IParameterWrapper
+    {
+        public String url;
+    }
+}
