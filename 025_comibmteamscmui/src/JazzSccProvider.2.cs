@@ -50,6 +50,7 @@ using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
 using com.ibm.team.filesystem.changesummary.ui.menucontribution;
 using com.ibm.team.filesystem.changesummary.ui;
 using com.ibm.team.scm.ui.options;
+using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.teamartifact.component;
 using com.ibm.team.scm.client;
 using com.ibm.team.process.ui.teamadvisor.events;

@@ -6,6 +6,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.ui;
+using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.options;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.common;

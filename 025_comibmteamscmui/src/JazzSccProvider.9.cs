@@ -27,6 +27,7 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.feeds;
 using com.ibm.team.scm.ui.options;
+using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.historyview;

@@ -30,6 +30,7 @@ using com.ibm.team.scm.ui.extender;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.jazzproperties;
 using com.ibm.team.scm.ui.options;
+using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.teamartifact;
 using System.Windows.Controls;
@@ -38,13 +39,8 @@ using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.filebrowser;
 
-using Common = com.ibm.team.filesystem.ui.Common;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
-using ViewToolWindow = com.ibm.team.scm.ui.filebrowser.ViewToolWindow;
-using IBaseline = com.ibm.team.scm.common.IBaseline;
 using com.ibm.team.scm.ui.graphicalbaseline;
-using ContentViewer = com.ibm.team.foundation.common.viewers.ContentViewer;
-using RepoIChangeSet = com.ibm.team.scm.common.IChangeSet;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changesummary.ui;
 

@@ -42,7 +42,6 @@ using com.ibm.team.filesystem.ui.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui.operationrunner;
-using MessageEvents;
 using com.ibm.team.scm.ui.wizards;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.scm.ui.wizards.loadrepositoryworkspace;

@@ -13,7 +13,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.repository.dtos;
 using com.ibm.team.scm;
 using com.ibm.team.scm.common.wrappers;
-using AuthenticationService.Contributor;
 using System.ComponentModel;
 
 namespace com.ibm.team.filesystem.ui

@@ -17,7 +17,6 @@ using com.ibm.team.filesystem.common.wrappers;
 
 using IFile = System.IO.FileInfo;
 
-using FSUiUtil = com.ibm.team.filesystem.ui.UiUtil;
 
 
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers

@@ -4,7 +4,6 @@ using System.Windows;
 using com.ibm.team.scm.ui;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.workitem.handlers;
-using Application = com.ibm.team.foundation.ui.Application;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.scm.ui.util;
 using System.Windows.Threading;

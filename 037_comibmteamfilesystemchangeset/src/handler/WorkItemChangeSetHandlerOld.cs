@@ -10,7 +10,6 @@ using com.ibm.team.workitem.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.common.wrappers;
-using SCMSat.Controllers;
 using Microsoft.VisualStudio.Shell.Interop;
 using Microsoft.VisualStudio.Shell;
 

@@ -21,7 +21,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
-using Eclipse.ui;
 using MessageBox = System.Windows.MessageBox;
 using Magic = System.Diagnostics;
 

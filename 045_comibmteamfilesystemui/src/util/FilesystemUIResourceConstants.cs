@@ -14,7 +14,6 @@ using com.ibm.team.scm.client;
 using Path = System.IO.Path;
 using com.ibm.team.filesystem.rest.client.resource;
 using System.IO;
-using WarningDialog = com.ibm.team.foundation.ui.dialogs.MessageDialog.WarningDialog;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.json;

@@ -18,7 +18,6 @@ using com.ibm.team.filesystem.rest.client.core;
 using RTCTrace = com.ibm.team.RTC.NET.diagnostic.RTCTrace;
 using TeamRepositoryException = com.ibm.team.repository.TeamRepositoryException;
 using System.Diagnostics;
-using WarningDialog = com.ibm.team.foundation.ui.dialogs.MessageDialog.WarningDialog;
 using System.Drawing;
 using System.Windows;
 using com.ibm.team.foundation.json;

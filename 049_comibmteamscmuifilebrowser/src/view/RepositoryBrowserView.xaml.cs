@@ -6,11 +6,9 @@ using System.Windows.Input;
 using com.ibm.team.scm.ui.usercontrols.filebrowser;
 using com.ibm.team.scm.ui.itemssources.filebrowser;
 using System.Windows.Controls.Primitives;
-using RepositoryCommon;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
-using ScmCommon;
 
 namespace com.ibm.team.scm.ui.filebrowser.view
 {

@@ -35,7 +35,6 @@ using com.ibm.team.scm.workitem.commands;
 using com.ibm.team.scm.common.exceptions;
 using com.ibm.team.scm.common;
 using com.ibm.team.workitem.common.expression;
-using FW = com.ibm.team.foundation.common;
 using com.ibm.team.scm.workitem.menucontributions;
 using System.Windows;
 

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows;
-using UiUtils;
 using System.Windows.Automation;
 using System.Windows.Media;
 using System;
@@ -11,7 +10,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.filesystem.ui;
 using System.Windows.Data;
 using System.Globalization;
-using REST;
 
 namespace com.ibm.team.scm.ui.historyview.merges
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows;
-using UiUtils;
 using System.Windows.Automation;
 using System.Windows.Media;
 using System;

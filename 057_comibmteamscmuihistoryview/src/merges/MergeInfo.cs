@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Controls;
 using System.Windows.Markup;
 using System.Windows;
-using UiUtils;
 using System.Windows.Automation;
 using System;
 using com.ibm.team.repository.common;

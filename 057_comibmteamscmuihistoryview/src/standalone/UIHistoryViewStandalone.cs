@@ -8,7 +8,6 @@ using com.ibm.team.scm.ui.historyview.view;
 using com.ibm.team.scm.ui.historyview.standalone;
 using com.ibm.team.process.client;
 using System.Windows.Forms;
-using MessageBox = com.ibm.team.scm.ui.MessageBox.MessageBox;
 using MessageBoxImage = System.Windows.MessageBoxImage;
 using MessageBoxResult = System.Windows.MessageBoxResult;
 using MessageBoxButton = System.Windows.MessageBoxButton;

@@ -7,7 +7,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rest.dto;
-using commonjazz_resources = CommonJazzLibrary.resources.CommonJazzUILibraryResources;
 
 
 

@@ -7,7 +7,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.rest.dto;
-using ResourcesJazz = CommonJazzLibrary.resources.CommonJazzUILibraryResources;
 using resources = com.ibm.team.scm.ui.resources.SCMUILibraryResources;
 
 namespace com.ibm.team.scm.ui.operations

@@ -1,7 +1,6 @@
 using com.ibm.team.repository;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.foundation.ui.labels;
-using ResourcesJazz = CommonJazzLibrary.resources.CommonJazzUILibraryResources;
 using scm_resources = com.ibm.team.scm.ui.resources.SCMUILibraryResources;
 using System.Globalization;
 using com.ibm.team.scm.common;

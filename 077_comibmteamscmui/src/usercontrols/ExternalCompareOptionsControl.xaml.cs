@@ -129,7 +129,7 @@ namespace com.ibm.team.scm.ui.usercontrols {
             ExternalEditorFilterTextBox.GetBindingExpression(TextBox.TextProperty).UpdateSource();
 
             // The tool box's selection binding is OneWay, so the chosen tool name is copied by
-            // reflection into the DataContext property named by SelectedValuePath (ToolName); the
+            // reflection into the DataContext property named by SelectedValuePath (Name); the
             // DataContext must expose a writable property of that name.
             Type datacontextType = DataContext.GetType();
             PropertyInfo datacontextProp =

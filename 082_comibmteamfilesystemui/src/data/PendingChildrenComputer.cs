@@ -10,7 +10,6 @@ using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.util;
 using System.Reflection;
 using System.Windows;
-using FilesystemUILibrary;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.RTC.NET.diagnostic;

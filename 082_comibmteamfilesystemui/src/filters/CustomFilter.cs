@@ -1,5 +1,4 @@
 using System;
-using UiUtils;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.uiutil;
 

@@ -1,5 +1,4 @@
 using System;
-using UiUtils;
 using com.ibm.team.filesystem.ui.uiutil;
 
 namespace com.ibm.team.filesystem.ui.filters

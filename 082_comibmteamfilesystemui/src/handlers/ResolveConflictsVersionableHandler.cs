@@ -7,7 +7,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.registry;
-using SCMResources = com.ibm.team.scm.ui.resources.SCMResources;
 using FilesystemClientUIEnvironment = com.ibm.team.filesystem.client.FilesystemClientUIEnvironment;
 
 namespace com.ibm.team.filesystem.ui.handlers

@@ -10,7 +10,6 @@ using System.Windows;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.process.client;
-using StringUtils = com.ibm.team.foundation.client.rest.StringUtils;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.client;
 

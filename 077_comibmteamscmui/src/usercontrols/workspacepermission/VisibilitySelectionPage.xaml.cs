@@ -8,8 +8,6 @@ using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
-using SCMSatResources = com.ibm.team.scm.sat.resources.SCMSatResources;
-using JazzResources = com.ibm.team.scm.sat.resources.JazzResources;
 using com.ibm.team.scm.ui.usercontrols.accessgrouppicker;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.foundation.ui;

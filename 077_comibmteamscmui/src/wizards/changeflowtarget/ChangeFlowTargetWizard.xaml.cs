@@ -15,7 +15,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.usercontrols.workspacestreampicker;
-using IGraphTarget = com.ibm.team.scm.client.IGraphTarget;
 using Workspace = com.ibm.team.scm.Workspace;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.client;

@@ -5,7 +5,6 @@ using com.ibm.team.scm.client;
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.rest.dto;
-using IGraphTarget = com.ibm.team.scm.client.IGraphTarget;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm;
 using com.ibm.team.scm.common;

@@ -17,7 +17,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.searchdata;
-using SCMSatResources = com.ibm.team.scm.ui.view_tabs.SCMSatResources;
 
 namespace com.ibm.team.scm.ui.wizards.replacebaseline
 {

@@ -28,7 +28,6 @@ using com.ibm.team.foundation.ui.client;
 using System.Drawing;
 using System.Collections;
 using com.ibm.team.filesystem.common;
-using ALMTasks = com.ibm.team.scm.common.workitems;
 
 namespace com.ibm.team.scm.ui.wizards.selectionwizard
 {    
