@@ -47,7 +47,7 @@ using com.ibm.team.filesystem.changesummary.ui;
 namespace com.ibm.team.scm.ui {
     [ProvideLoadKey("Standard", "1.0.0.0", "ScmUI", "IBM", 1)]
     [Guid("AC8810C5-F6E7-4145-83AA-FDFFF6F5506D")]
-    [ProvideSourceControlProvider("Jazz Source Control", "#100")]
+    [@ProvideSourceControlProvider("Jazz Source Control", "#100")]
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [InstalledProductRegistration(true, null, null, null)]
     [ProvideMenuResource(1000, 1)]

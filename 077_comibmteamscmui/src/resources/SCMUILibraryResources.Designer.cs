@@ -581,12 +581,6 @@ namespace com.ibm.team.scm.ui.resources {
             }
         }
         
-        internal static string CommonJazzUILibraryResources {
-            get {
-                return ResourceManager.GetString("CommonJazzUILibraryResources", resourceCulture);
-            }
-        }
-        
         internal static string COMPARE_ERROR_TEXT {
             get {
                 return ResourceManager.GetString("COMPARE_ERROR_TEXT", resourceCulture);
@@ -3401,6 +3395,36 @@ namespace com.ibm.team.scm.ui.resources {
             }
         }
         
+        internal static string RepositoryFileBrowser_InitialMessage {
+            get {
+                return ResourceManager.GetString("RepositoryFileBrowser_InitialMessage", resourceCulture);
+            }
+        }
+        
+        internal static string RepositoryFileBrowser_InProgressMessage {
+            get {
+                return ResourceManager.GetString("RepositoryFileBrowser_InProgressMessage", resourceCulture);
+            }
+        }
+        
+        internal static string RepositoryFileBrowser_Pin {
+            get {
+                return ResourceManager.GetString("RepositoryFileBrowser_Pin", resourceCulture);
+            }
+        }
+        
+        internal static string RepositoryFileBrowser_Refresh {
+            get {
+                return ResourceManager.GetString("RepositoryFileBrowser_Refresh", resourceCulture);
+            }
+        }
+        
+        internal static string RepositoryFileBrowser_ToolWindowTitle {
+            get {
+                return ResourceManager.GetString("RepositoryFileBrowser_ToolWindowTitle", resourceCulture);
+            }
+        }
+        
         internal static string RepositoryMatchesSeparator {
             get {
                 return ResourceManager.GetString("RepositoryMatchesSeparator", resourceCulture);
@@ -3638,12 +3662,6 @@ namespace com.ibm.team.scm.ui.resources {
         internal static string SCMUIConstants_unlock_label {
             get {
                 return ResourceManager.GetString("SCMUIConstants_unlock_label", resourceCulture);
-            }
-        }
-        
-        internal static string SCMUILibraryResources {
-            get {
-                return ResourceManager.GetString("SCMUILibraryResources", resourceCulture);
             }
         }
         
