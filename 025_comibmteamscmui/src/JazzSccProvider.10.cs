@@ -45,6 +45,7 @@ using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.graphicalbaseline;
+using com.ibm.team.feeds;
 
 namespace com.ibm.team.scm.ui
 {

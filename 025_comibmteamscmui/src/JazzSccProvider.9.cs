@@ -36,6 +36,7 @@ using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.scm.ui.filebrowser;
 using Microsoft.VisualStudio.TextManager.Interop;
 using com.ibm.team.scm.ui.commands;
+using com.ibm.team.foundation.ui.search;
 
 namespace com.ibm.team.scm.ui {
 #pragma warning disable 0618

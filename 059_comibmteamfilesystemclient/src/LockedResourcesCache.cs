@@ -32,12 +32,65 @@ namespace com.ibm.team.filesystem.client
             public bool IsUserLock { get; set; }
         }
 
+        /// <summary>
+        /// Identifies a lock: the file, its component and the stream it is locked in.
+        /// </summary>
+        public class LockedResourcesKey
+        {
+            public LockedResourcesKey(String fileId, String componentId, String streamId)
+            {
+                FileId = fileId;
+                ComponentId = componentId;
+                StreamId = streamId;
+            }
+
+            public String FileId { get; private set; }
+            public String ComponentId { get; private set; }
+            public String StreamId { get; private set; }
+
+            public override bool Equals(object obj)
+            {
+                LockedResourcesKey other = obj as LockedResourcesKey;
+                return other != null && String.Equals(FileId, other.FileId)
+                    && String.Equals(ComponentId, other.ComponentId) && String.Equals(StreamId, other.StreamId);
+            }
+
+            public override int GetHashCode()
+            {
+                return (FileId ?? String.Empty).GetHashCode() ^ (ComponentId ?? String.Empty).GetHashCode() ^ (StreamId ?? String.Empty).GetHashCode();
+            }
+        }
+
+        /// <summary>
+        /// How many files of a component are locked by the current user and by others.
+        /// </summary>
+        public class ComponentLockInfo
+        {
+            public int UserLocksCount { get; set; }
+            public int TeamLocksCount { get; set; }
+        }
+
         private static readonly LockedResourcesCache instance = new LockedResourcesCache();
 
         /// <summary>
         /// Keyed by normalized full path. Replaced as a whole by Update, never changed in place.
         /// </summary>
         private Dictionary<String, LockedResourcesInfo> locksByPath = new Dictionary<String, LockedResourcesInfo>(StringComparer.OrdinalIgnoreCase);
+
+        /// <summary>
+        /// Every reported lock by file, component and stream. Replaced as a whole by Update.
+        /// </summary>
+        private Dictionary<LockedResourcesKey, LockedResourcesInfo> locksByKey = new Dictionary<LockedResourcesKey, LockedResourcesInfo>();
+
+        /// <summary>
+        /// The locks of the team report, keyed by file id, component id and stream id joined with
+        /// no separator. Replaced as a whole by Update.
+        /// </summary>
+        private Dictionary<String, LockedResourcesInfo> teamLocksByKey = new Dictionary<String, LockedResourcesInfo>();
+
+        private Dictionary<String, ComponentLockInfo> locksByComponent = new Dictionary<String, ComponentLockInfo>();
+
+        private Dictionary<String, String> contributorNames = new Dictionary<String, String>();
 
         private LockedResourcesCache() { }
 
@@ -55,9 +108,12 @@ namespace com.ibm.team.filesystem.client
             try
             {
                 Dictionary<String, LockedResourcesInfo> newLocksByPath = new Dictionary<String, LockedResourcesInfo>(StringComparer.OrdinalIgnoreCase);
+                Dictionary<LockedResourcesKey, LockedResourcesInfo> newLocksByKey = new Dictionary<LockedResourcesKey, LockedResourcesInfo>();
+                Dictionary<String, LockedResourcesInfo> newTeamLocksByKey = new Dictionary<String, LockedResourcesInfo>();
+                Dictionary<String, ComponentLockInfo> newLocksByComponent = new Dictionary<String, ComponentLockInfo>();
+                Dictionary<String, String> ownerNames = new Dictionary<String, String>();
                 if (lockedResources != null)
                 {
-                    Dictionary<String, String> ownerNames = new Dictionary<String, String>();
                     if (lockedResources.Owners != null)
                     {
                         foreach (ContributorNameDTO owner in lockedResources.Owners)
@@ -71,6 +127,31 @@ namespace com.ibm.team.filesystem.client
                     Dictionary<String, LockedResourcesInfo> locks = new Dictionary<String, LockedResourcesInfo>();
                     AddLocks(locks, lockedResources.UserLocks, true, ownerNames);
                     AddLocks(locks, lockedResources.TeamLocks, false, ownerNames);
+                    foreach (LockedResourcesInfo info in locks.Values)
+                    {
+                        newLocksByKey[new LockedResourcesKey(info.FileId, info.ComponentId, info.StreamId)] = info;
+                        ComponentLockInfo componentInfo;
+                        if (!newLocksByComponent.TryGetValue(info.ComponentId ?? String.Empty, out componentInfo))
+                        {
+                            componentInfo = new ComponentLockInfo();
+                            newLocksByComponent[info.ComponentId ?? String.Empty] = componentInfo;
+                        }
+                        if (info.IsUserLock)
+                        {
+                            componentInfo.UserLocksCount++;
+                        }
+                        else
+                        {
+                            componentInfo.TeamLocksCount++;
+                        }
+                    }
+                    // The team report on its own, the user's locks in the team's streams included.
+                    Dictionary<String, LockedResourcesInfo> teamLocks = new Dictionary<String, LockedResourcesInfo>();
+                    AddLocks(teamLocks, lockedResources.TeamLocks, false, ownerNames);
+                    foreach (LockedResourcesInfo info in teamLocks.Values)
+                    {
+                        newTeamLocksByKey[info.FileId + info.ComponentId + info.StreamId] = info;
+                    }
                     monitor.Worked(1);
 
                     if (lockedResources.LockedShareables != null)
@@ -93,7 +174,21 @@ namespace com.ibm.team.filesystem.client
                         }
                     }
                 }
+                // The file names come from the shareables, which name only the entries of the
+                // combined report: the team entries take theirs from there.
+                foreach (LockedResourcesInfo info in newTeamLocksByKey.Values)
+                {
+                    LockedResourcesInfo reported;
+                    if (info.FileName == null && newLocksByKey.TryGetValue(new LockedResourcesKey(info.FileId, info.ComponentId, info.StreamId), out reported))
+                    {
+                        info.FileName = reported.FileName;
+                    }
+                }
                 locksByPath = newLocksByPath;
+                locksByKey = newLocksByKey;
+                teamLocksByKey = newTeamLocksByKey;
+                locksByComponent = newLocksByComponent;
+                contributorNames = ownerNames;
                 monitor.Worked(1);
             }
             finally
@@ -114,6 +209,88 @@ namespace com.ibm.team.filesystem.client
             LockedResourcesInfo info;
             locksByPath.TryGetValue(Normalize(resourceFullPath), out info);
             return info;
+        }
+
+        /// <summary>
+        /// The keys of every reported lock.
+        /// </summary>
+        public ICollection<LockedResourcesKey> AllLockedResourcesKeys
+        {
+            get { return locksByKey.Keys; }
+        }
+
+        /// <summary>
+        /// The lock of the key, or null when it is no longer reported.
+        /// </summary>
+        public LockedResourcesInfo GetLockInfo(LockedResourcesKey key)
+        {
+            if (key == null)
+            {
+                return null;
+            }
+            LockedResourcesInfo info;
+            locksByKey.TryGetValue(key, out info);
+            return info;
+        }
+
+        /// <summary>
+        /// The lock on the file in the component and stream, or null when it is not locked.
+        /// </summary>
+        public LockedResourcesInfo GetLockInfo(String fileId, String componentId, String streamId)
+        {
+            return GetLockInfo(new LockedResourcesKey(fileId, componentId, streamId));
+        }
+
+        /// <summary>
+        /// The lock of the team report under the file id, component id and stream id joined with
+        /// no separator, or null.
+        /// </summary>
+        public LockedResourcesInfo GetTeamLockInfo(String lockKey)
+        {
+            if (lockKey == null)
+            {
+                return null;
+            }
+            LockedResourcesInfo info;
+            teamLocksByKey.TryGetValue(lockKey, out info);
+            return info;
+        }
+
+        /// <summary>
+        /// How many files of the component are locked; both counts are zero when none is.
+        /// </summary>
+        public ComponentLockInfo GetLockInfoForComponent(String componentId)
+        {
+            ComponentLockInfo info;
+            if (componentId != null && locksByComponent.TryGetValue(componentId, out info))
+            {
+                return info;
+            }
+            return new ComponentLockInfo();
+        }
+
+        /// <summary>
+        /// The name of a lock owner of the last report; the id itself when the report did not
+        /// name it.
+        /// </summary>
+        public String GetContributorName(String contributorId)
+        {
+            bool valueFromCache = false;
+            return GetContributorName(contributorId, ref valueFromCache);
+        }
+
+        /// <summary>
+        /// As GetContributorName; valueFromCache tells whether the report named the owner.
+        /// </summary>
+        public String GetContributorName(String contributorId, ref bool valueFromCache)
+        {
+            String name;
+            valueFromCache = contributorId != null && contributorNames.TryGetValue(contributorId, out name) && name != null;
+            if (valueFromCache)
+            {
+                return contributorNames[contributorId];
+            }
+            return contributorId;
         }
 
         /// <summary>
