@@ -1,4 +1,5 @@
 using com.ibm.team.filesystem.changeset.data;
+using PendingChildrenComputer = com.ibm.team.filesystem.changeset.data.PendingChildrenComputer;
 using com.ibm.team.filesystem.changeset.ui.menu;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.changeset.util;

@@ -9,6 +9,7 @@ using System.Windows.Media;
 using System.Text.RegularExpressions;
 
 using com.ibm.team.filesystem.ui.data;
+using PendingChildrenComputer = com.ibm.team.filesystem.ui.data.PendingChildrenComputer;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.client;
