@@ -9,7 +9,6 @@ using com.ibm.team.foundation.core.wrappers;
 using System.Windows.Threading;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.repository.common.internalimpl;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.process.ui.authentication;
 

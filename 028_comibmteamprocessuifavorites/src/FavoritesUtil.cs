@@ -9,10 +9,7 @@ using com.ibm.team.foundation.ui.dialogs.validation;
 using System.ComponentModel;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.activation;
-using com.ibm.team.foundation.ui.documentation;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.jazz.foundation.plugins.common.IFileContent;
 using com.ibm.team.process.ui.favorites.ui;
 
 namespace com.ibm.team.process.ui.favorites

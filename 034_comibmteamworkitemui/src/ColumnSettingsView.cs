@@ -5,7 +5,6 @@ using System.Windows;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.ui.explorer.settings;
 using com.ibm.team.workitem.ui.utils;
-using com.ibm.team.foundation.core.extensions;
 using com.ibm.team.workitem.client;
 using Core = com.ibm.team.workitem.ui.utils.Core;
 using com.ibm.team.workitem.ui.explorer;

@@ -9,7 +9,6 @@ using com.ibm.team.repository.common.exception;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.util;
-using com.ibm.team.repository.service.discovery;
 using System.Diagnostics;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.client.internalimpl;

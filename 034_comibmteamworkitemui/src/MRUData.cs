@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.process.common;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.process.common.client.events;
 using com.ibm.team.process.common.events;
 
 namespace com.ibm.team.workitem.ui

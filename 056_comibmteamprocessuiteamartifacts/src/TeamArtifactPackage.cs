@@ -32,17 +32,14 @@ namespace com.ibm.team.process.ui.teamartifacts
     using com.ibm.team.foundation.ui.util;
     using com.ibm.team.foundation.ui.wpf;
     using com.ibm.team.process.ui.authentication;
-    using com.ibm.team.process.ui.contributions.favorites;
     using com.ibm.team.process.ui.dialogs;
     using com.ibm.team.process.ui.teamadvisor;
     using com.ibm.team.process.ui.teamadvisor.menucontributions;
     using com.ibm.team.process.ui.teamadvisor.util;
     using com.ibm.team.process.ui.teamadvisor.view;
     using com.ibm.team.process.ui.teamdashboard;
-    using com.ibm.team.process.ui.teamdashboard.menucontributions;
     using com.ibm.team.process.ui.teamdashboard.view;
     using com.ibm.team.process.ui.teamartifacts.contextmenus;
-    using com.ibm.team.process.ui.teamartifacts.guid;
     using com.ibm.team.process.ui.teamartifacts.internalimpl;
     using com.ibm.team.process.ui.teamartifacts.resources;
     using com.ibm.team.process.ui.teamartifacts.web;
@@ -51,7 +48,6 @@ namespace com.ibm.team.process.ui.teamartifacts
     using com.ibm.team.plans.teamartifact;
     using com.ibm.team.reports.teamartifact;
     using com.ibm.team.RTC.NET.diagnostic;
-    using com.ibm.team.repository.common.wrapper;
     using WebUIToolWindow = com.ibm.team.process.ui.web.WebUIToolWindow;
     using System.Reflection;
     

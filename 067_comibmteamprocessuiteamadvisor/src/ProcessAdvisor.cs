@@ -1,5 +1,4 @@
 using Microsoft.VisualStudio.Shell;
-using com.ibm.team.process.ui.teamadvisor.model;
 using com.ibm.team.foundation.core.events;
 using System;
 using com.ibm.team.foundation.core.data;

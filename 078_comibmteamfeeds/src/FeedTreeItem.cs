@@ -3,7 +3,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.feeds.resources;
 using System.Windows;
 using com.ibm.team.process.ui.feeds;
-using com.ibm.team.repository.common.caching;
 
 namespace com.ibm.team.feeds
 {

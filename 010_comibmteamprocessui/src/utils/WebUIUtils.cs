@@ -5,7 +5,6 @@ using System.Windows;
 
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.transport.http;
-using com.ibm.team.repository.service.internalimpl;
 using com.ibm.team.repository.service.rest.internalimpl;
 using System.Security.Cryptography.X509Certificates;
 

@@ -20,7 +20,6 @@ namespace com.ibm.team.process.ui.web
     using com.ibm.team.repository.client;
     using com.ibm.team.repository.common;
     using com.ibm.team.repository.common.exception;
-    using com.ibm.team.repository.common.utils;
     using System.Windows.Controls;
 
     /// <summary>

@@ -25,10 +25,8 @@ using com.ibm.team.process.common;
 using com.ibm.team.process.ui.dialogs.processareapicker;
 
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.wrapper;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.service.rest;
-using com.ibm.team.repository.service.rest.client;
 using com.ibm.team.repository.service.rest.internalimpl;
 #endregion
 

@@ -9,14 +9,11 @@ using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.process.ui.favorites.commands;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.CQ.NET.query;
 using System.Collections.Generic;
 using com.ibm.team.repository.client;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.process.ui.favorites.util;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.favorites.persistence;
-using com.ibm.team.core.workflow;
 
 namespace com.ibm.team.process.ui.favorites.handler
 {

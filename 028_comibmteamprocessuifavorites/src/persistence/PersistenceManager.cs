@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Xml.Serialization;
-using com.ibm.team.foundation.client;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;

@@ -1,11 +1,8 @@
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.models;
 using com.ibm.team.workitem.ui.commands;
 using com.ibm.team.workitem.ui.editors.data;
 using com.ibm.team.workitem.ui.editors.presentation;
-using com.ibm.team.workitem.ui.editors.views;
 using com.ibm.team.workitem.ui.editors.widgets;
-using com.ibm.team.workitem.ui.presentation.dialog;
 using System.Collections.Generic;
 using System.Windows.Input;
 

@@ -2,10 +2,8 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.widgets.impl;
 
 namespace com.ibm.team.workitem.ui.commands
 {

@@ -1,14 +1,9 @@
 using System.Windows;
-using com.ibm.rdm.fronting.web.transport.dto;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.workitem.ui;
 using com.ibm.team.workitem.ui.explorer;
 using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.rdm.fronting.web.transport.dto.queryInfo;
-using com.ibm.team.workitem.ui.explorer.results;
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.ui.explorer.providers;
 using com.ibm.team.workitem.ui.resources;
 
 namespace com.ibm.team.workitem.ui.commands

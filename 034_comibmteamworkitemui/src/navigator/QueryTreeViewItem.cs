@@ -1,9 +1,6 @@
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.view;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.service.query;
 using com.ibm.team.workitem.query.rest.dto;
 
 namespace com.ibm.team.workitem.ui.navigator

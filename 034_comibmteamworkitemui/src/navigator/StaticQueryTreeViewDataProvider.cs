@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.process.common;
-using com.ibm.team.workitem.ui.commands.messages;
 using com.ibm.team.workitem.ui.navigator;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
@@ -12,7 +11,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.service;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.ui.resources;
 

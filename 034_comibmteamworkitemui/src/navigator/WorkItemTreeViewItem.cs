@@ -1,10 +1,7 @@
 using System;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.view;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.service.query;
 using com.ibm.team.process.common;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.ui.utils;

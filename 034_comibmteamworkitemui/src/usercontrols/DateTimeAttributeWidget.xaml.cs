@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.foundation.ui.utils;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.workitem.ui.dialogs.datetimepicker;
 using com.ibm.team.workitem.ui.explorer.attributes;

@@ -1,9 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using com.ibm.team.foundation.common.util;
-using com.ibm.team.foundation.rcp.core.ui.usercontrols.entity;
-using com.ibm.team.workitem.ui.context.editing;
 using RichTextBox = System.Windows.Controls.RichTextBox;
 
 namespace com.ibm.team.workitem.ui.usercontrols

@@ -2,9 +2,7 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.workitem.ui.usercontrols.queryItems.data;
 using com.ibm.team.foundation.core;
-using com.ibm.team.restclient;
 
 namespace com.ibm.team.workitem.ui.usercontrols
 {

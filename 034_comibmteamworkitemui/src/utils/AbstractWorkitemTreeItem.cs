@@ -2,7 +2,6 @@ using System;
 using com.ibm.team.foundation.ui;
 using System.Windows;
 using System.Windows.Media;
-using com.ibm.team.repository.common.model;
 
 using System.Windows.Documents;
 namespace com.ibm.team.workitem.ui.utils

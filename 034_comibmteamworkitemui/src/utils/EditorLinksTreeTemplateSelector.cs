@@ -3,11 +3,8 @@ using System.Windows.Controls;
 using System.ComponentModel;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.editors.data;
-using com.ibm.team.foundation.ui.swt;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.workitem.ui.viewmodel;
-using com.ibm.team.workitem.ui.usercontrols.queryItems.data;
 
 using com.ibm.team.repository.service;
 

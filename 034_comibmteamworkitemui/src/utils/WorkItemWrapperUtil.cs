@@ -3,18 +3,14 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.workitem.rest.client;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.common.query;
 using com.ibm.team.workitem.common.wrapper;
 using com.ibm.team.workitem.ui.explorer.attributes;
-using com.ibm.team.workitem.ui.wizards.editor.workitemcontext;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.process;
-using com.ibm.team.process.internalclient;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.query.rest.dto;
-using JazzRESTClient;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.ui.resources;
 

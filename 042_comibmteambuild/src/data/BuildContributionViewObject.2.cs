@@ -1,4 +1,3 @@
-using com.ibm.team.build.common.model;
 using System;
 
 namespace com.ibm.team.build.data

@@ -1,6 +1,4 @@
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.build.common.model;
 using com.ibm.team.process.common;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.foundation.ui;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.resources;
-using com.ibm.team.foundation.rad.ui.widgets;
 
 namespace com.ibm.team.build.data
 {

@@ -9,10 +9,7 @@ using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.aggregator;
 using com.ibm.team.feeds.utils;
-using com.ibm.team.feeds.exception;
 using com.ibm.team.feeds.view.labelprovider;
-using com.ibm.team.feeds.client;
-using com.ibm.team.feeds.preference;
 
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.build.feeds;

@@ -9,7 +9,6 @@ using System.Windows.Threading;
 
 using com.ibm.team.feeds.aggregator;
 using com.ibm.team.feeds.utils;
-using com.ibm.team.feeds.exception;
 
 using com.ibm.team.RTC.NET.diagnostic;
 using SystemTimeSpan = global::System.TimeSpan;

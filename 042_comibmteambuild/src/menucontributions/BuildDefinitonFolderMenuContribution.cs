@@ -2,7 +2,6 @@ using com.ibm.team.build.commands;
 using com.ibm.team.build.resources;
 using System.Windows.Controls;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.build.explorer.view;
 
 namespace com.ibm.team.build.menucontributions
 {

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 
-using com.ibm.team.foundation.client.ui;
 
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;

@@ -9,7 +9,6 @@ namespace com.ibm.team.build.ui
     using com.ibm.team.repository.common;
 
     using com.ibm.team.build.data;
-    using com.ibm.team.build.ui.widgets;
     using System.Windows.Forms;
     using System.Windows.Forms.Layout;
     using com.ibm.team.foundation.ui.wpf;

@@ -12,12 +12,10 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.util;
-using com.ibm.team.foundation.ui.widgets;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
-using com.ibm.team.scm.client.wrappers;
 using com.ibm.team.scm.common;
 
 namespace com.ibm.team.build.ui

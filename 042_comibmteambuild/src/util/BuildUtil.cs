@@ -1,26 +1,17 @@
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.ui;
 using com.ibm.team.process.common;
-using com.ibm.team.foundation.auth;
-using com.ibm.team.repository.common.web;
 using System;
-using com.ibm.team.repository.common.teams;
-using com.ibm.team.process.ui.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.repository.common;
 using System.Windows.Controls;
 using com.ibm.team.build.data;
-using com.ibm.team.repository.common.model;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.commands;
 using System.Diagnostics;
 using com.ibm.team.process.ui;
-using com.ibm.team.build.client.common;
 using com.ibm.team.repository.service;
 using System.Windows.Threading;
-using com.ibm.team.build.common.model;
-using com.ibm.team.build.common;
 using com.ibm.team.foundation.core.utils;
 using com.ibm.team.RTC.NET.diagnostic;
 

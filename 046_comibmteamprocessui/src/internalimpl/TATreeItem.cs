@@ -1,7 +1,6 @@
 using System;
 
 using com.ibm.team.process.common;
-using com.ibm.team.foundation.client;
 using com.ibm.team.process.client;
 using com.ibm.team.repository.service;
 

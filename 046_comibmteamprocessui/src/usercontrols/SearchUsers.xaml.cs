@@ -10,8 +10,6 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
-using com.ibm.team.process.common.client;
 using com.ibm.team.process.ui.resources;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.repository.common;

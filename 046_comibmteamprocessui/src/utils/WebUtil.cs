@@ -1,8 +1,6 @@
 using System;
-using com.ibm.team.foundation.ide.ui.web;
 using com.ibm.team.process.common.wrapper;
 using com.ibm.team.repository.service;
-using com.ibm.team.foundation.ide.ui.util;
 
 namespace com.ibm.team.process.ui.utils
 {

@@ -3,7 +3,6 @@ using System.Windows.Input;
 using com.ibm.team.process.common.wrapper;
 using com.ibm.team.process.ui.teamartifacts.handlers;
 using com.ibm.team.process.ui.teamartifacts.resources;
-using com.ibm.team.foundation.ui.registry.responsiveness;
 
 namespace com.ibm.team.process.ui.teamartifacts.contextmenus
 {

@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.process.common.wrapper;
-using com.ibm.team.foundation.ui.registry.responsiveness;
 using System.Windows.Controls;
 using com.ibm.team.process.ui.teamartifacts.handlers;
 using com.ibm.team.process.ui.teamartifacts.resources;
 using com.ibm.team.foundation.ui;
 using System.Windows;
 using com.ibm.team.process.ui.internalimpl;
-using com.ibm.team.process.ui.teamartifacts.dnd;
 using System.Collections;
 
 namespace com.ibm.team.process.ui.teamartifacts.contextmenus

@@ -5,8 +5,6 @@ using com.ibm.team.process.common;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.process.ui.utils;
-using com.ibm.team.process.project.client.properties;
-using com.ibm.team.process.client.workingcopies;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common.wrapper;
 

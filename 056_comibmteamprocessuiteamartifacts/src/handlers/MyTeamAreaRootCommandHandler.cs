@@ -11,7 +11,6 @@ using com.ibm.team.process.common.wrapper;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.ui.teamartifacts.resources;
-using com.ibm.team.foundation.ui.statusbar;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
 

@@ -4,7 +4,6 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.process.client.internalimpl;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.authentication;
-using com.ibm.team.process.ui.handlers;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.process.ui.teamartifacts.resources;
 using com.ibm.team.repository.common;

@@ -2,8 +2,6 @@ namespace com.ibm.team.process.ui.teamartifacts.web
 {
     using com.ibm.team.process.ui.web;
     using com.ibm.team.process.ui.utils;
-    using com.ibm.team.repository.common.web;
-    using com.ibm.team.compare.dto;
     using System;
     using com.ibm.team.process.ui.events;
     using com.ibm.team.RTC.NET.diagnostic;

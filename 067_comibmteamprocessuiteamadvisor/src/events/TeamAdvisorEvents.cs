@@ -2,8 +2,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
 using System;
 using System.Collections.Generic;
-using com.ibm.team.foundation.ui.control;
-using com.ibm.team.foundation.ui.control.notification;
 using com.ibm.team.foundation.ui.resources;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;

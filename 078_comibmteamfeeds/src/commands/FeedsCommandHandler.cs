@@ -1,4 +1,3 @@
-using com.ibm.team.process.ui.commands;
 using System.Windows.Controls;
 using com.ibm.team.feeds.handlers;
 using System.Windows.Input;

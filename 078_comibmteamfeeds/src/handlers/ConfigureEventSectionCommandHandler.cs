@@ -1,9 +1,6 @@
 using System;
-using com.ibm.team.process.ui.viewmodel.commands;
-using com.ibm.team.process.ui.viewmodel;
 using System.Windows.Input;
 using System.Windows;
-using com.ibm.team.process.ui.viewmodel.tables;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.ui.handlers;
 using com.ibm.team.foundation.ui.usercontrols.expander;
@@ -13,8 +10,6 @@ using com.ibm.team.feeds.teamdashboard.configurecontrols;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.feeds.preferences;
-using com.ibm.team.repository.common.caching;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.process.ui.teamdashboard;
 using com.ibm.team.process.ui.teamdashboard.view;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.feeds.handlers;
 using com.ibm.team.feeds.resources;
 
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.preferences;
 
@@ -22,7 +21,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.foundation.common.util.cache;
 using com.ibm.team.feeds.impl;
 using System.Diagnostics;
 

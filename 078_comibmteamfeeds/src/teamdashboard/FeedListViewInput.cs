@@ -3,8 +3,6 @@ using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.utils;
 using com.ibm.team.feeds.view.javascript;
 using Microsoft.VisualStudio.Shell;
-using ProcessCommon.notifications;
-using RepositoryCommon.repository;
 using System;
 using System.Drawing;
 using System.Windows;

@@ -1,8 +1,5 @@
 using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.resources;
-using com.ibm.team.feeds.ui;
-using com.ibm.team.feeds.view.layout;
-using com.ibm.team.foundation.common.util;
 using System;
 using System.Windows;
 using System.Windows.Controls;
@@ -10,8 +7,6 @@ using System.Windows.Media;
 using System.Windows.Threading;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.feeds.model;
-using ProcessCommon.wpf;
-using com.ibm.team.feeds.ui.dialog;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.feeds.teamdashboard;
 

@@ -3,8 +3,6 @@ using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.resources;
-using com.ibm.team.foundation.rcp.core.util;
-using ProcessCommon.wpf;
 using com.ibm.team.feeds.impl;
 using com.ibm.team.foundation.ui.wpf;
 

@@ -1,14 +1,9 @@
-using com.ibm.team.feeds.prefs;
 using com.ibm.team.repository.common;
 using System.Windows;
 using System.Windows.Controls;
 using Microsoft.VisualStudio.Shell;
 using com.ibm.team.feeds.view.javascript;
-using com.ibm.team.feeds.view.listadapter;
-using com.ibm.team.feeds.view.events;
-using com.ibm.team.feeds.helper;
 using com.ibm.team.feeds.model;
-using com.ibm.team.feeds.model.filter;
 using com.ibm.team.feeds.utils;
 using com.ibm.team.feeds.impl;
 

@@ -1,6 +1,5 @@
 using com.ibm.team.feeds.model;
 using com.ibm.team.foundation.core.wrappers;
-using com.ibm.team.feeds.objects;
 
 namespace com.ibm.team.feeds.wrappers
 {

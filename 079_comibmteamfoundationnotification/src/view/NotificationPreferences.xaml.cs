@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Data;
-using UiUtils;
 using com.ibm.team.foundation.notificationframework.model;
 using com.ibm.team.foundation.ui;
 

@@ -14,8 +14,6 @@ using com.ibm.team.workitem.ui.wizards.newworkitem;
 using System.Windows.Controls.Primitives;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator;
-using com.ibm.team.jsonwebutil.providers;
-using com.ibm.team.jsonwebutil.restclient;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 

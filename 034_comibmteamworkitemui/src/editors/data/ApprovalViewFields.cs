@@ -1,6 +1,5 @@
 using System;
 using System.Windows;
-using com.ibm.team.workitem.ui.editors.approvals;
 
 namespace com.ibm.team.workitem.ui.editors.data
 {

@@ -18,7 +18,6 @@ using com.ibm.team.repository.common.exception;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.common;
-using com.ibm.team.workitem.common.util;
 using com.ibm.team.workitem.common.web;
 using com.ibm.team.workitem.common.web.location;
 using com.ibm.team.workitem.query.rest.dto;
@@ -32,7 +31,6 @@ using com.ibm.team.workitem.ui.editors.widgets;
 using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.views;
 using com.ibm.team.workitem.ui.wrappers;
 
 namespace com.ibm.team.workitem.ui.editors.lightweighteditor

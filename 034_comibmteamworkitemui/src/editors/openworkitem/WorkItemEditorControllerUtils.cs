@@ -1,18 +1,11 @@
 using System;
 using System.Diagnostics;
 using com.ibm.team.repository.common;
-using com.ibm.team.workitem.ui.model;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.workitem.common.@internal;
-using com.ibm.team.workitem.client.provider;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.workitem.ui.model.utils;
-using com.ibm.team.foundation.client;
-using com.ibm.team.workitem.ui.editors.explorer.handlers.paste.attachmentpaste;
 using Monitor = com.ibm.team.foundation.core.operationrunner.IProgressMonitor;
 using SubProgressMonitor = com.ibm.team.foundation.core.operationrunner.SubProgressMonitor;
 using ProgressMonitorUtil = com.ibm.team.foundation.core.operationrunner.ProgressMonitorUtil;

@@ -10,7 +10,6 @@ using com.ibm.team.workitem.rest;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.editors.data;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.workitems;
 
 using com.ibm.team.foundation.core.operationrunner;
 

@@ -11,7 +11,6 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 
 using WidgetPresentationData = com.ibm.team.workitem.rest.dto.WidgetPresentationData;
-using com.ibm.team.workitem.rest.internalimpl;
 
 namespace com.ibm.team.workitem.ui.editors.presentation
 {

@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
@@ -10,7 +9,6 @@ using com.ibm.team.workitem.rest.dto;
 
 using com.ibm.team.foundation.core.operationrunner;
 using WidgetPresentationData = com.ibm.team.workitem.rest.dto.WidgetPresentationData;
-using com.ibm.team.workitem.rest.internalimpl;
 
 namespace com.ibm.team.workitem.ui.editors.presentation
 {

@@ -6,7 +6,6 @@ using System.Linq;
 using com.ibm.team.workitem.ui.operationhandlers;
 using System.Windows.Controls;
 using System.Windows;
-using com.ibm.team.workitem.ui.presentation;
 
 namespace com.ibm.team.workitem.ui.editors.utils
 {

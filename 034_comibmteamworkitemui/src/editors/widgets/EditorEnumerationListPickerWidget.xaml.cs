@@ -7,20 +7,14 @@ using System.Windows;
 using System.Windows.Controls;
 
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.foundation.client.dialogs;
-using com.ibm.team.foundation.client.dialogs.common;
 using com.ibm.team.foundation.json;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dialogs;
-using com.ibm.team.foundation.ui.listItemTemplates;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.process.client.workingCopies.data;
 using com.ibm.team.repository.client;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.workitem.ui.editors.dialogs;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
-using com.ibm.team.workitem.ui.editors.tables;
 using com.ibm.team.workitem.ui.resources;
 
 

@@ -21,25 +21,17 @@ using com.ibm.team.workitem.ui.dialogs.iterationpicker;
 using com.ibm.team.workitem.ui.dialogs.workitemselection;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.process.common.update;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.workitem.ui.editors.annotations;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
-using com.ibm.team.workitem.ui.editors.details;
 using com.ibm.team.workitem.ui.editors.openworkitem;
 using com.ibm.team.workitem.ui.editors.presentation;
-using com.ibm.team.foundation.ui.common;
 using com.ibm.team.workitem.ui.dialogs.categorypicker;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.client;
-using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.ui.configuration;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.workitem.rest.variation;
 
 namespace com.ibm.team.workitem.ui.editors.widgets
 {

@@ -3,7 +3,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.client;
 using com.ibm.team.process.ui.richhover;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.webTools.jsonDiagnostic;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.editors.openworkitem;

@@ -17,7 +17,6 @@ using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.client;
 using com.ibm.team.workitem.ui.editors.openworkitem;
 using System.Diagnostics.CodeAnalysis;
 

@@ -7,10 +7,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
     using System.Windows.Controls;
 
     using com.ibm.team.process.client;
-    using com.ibm.team.process.common.advice;
     using com.ibm.team.repository.common;
-    using com.ibm.team.workitem.common.model;
-    using com.ibm.team.workitem.common.util;
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor;
     using com.ibm.team.workitem.ui.editors.presentation;

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.workitem.common.model;
 using System.Collections.ObjectModel;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using System.Diagnostics;

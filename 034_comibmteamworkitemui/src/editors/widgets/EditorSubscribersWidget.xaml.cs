@@ -9,26 +9,17 @@ using System.Diagnostics;
 
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.model.query;
 
-using com.ibm.team.repository.common.model;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.exceptions;
 
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.client;
 
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.workitem.common.json;
 
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.expression;
-using com.ibm.team.workitem.common.model;
 
-using com.ibm.team.foundation.common.@internal;
 
 using com.ibm.team.foundation.json;
 using com.ibm.team.workitem.ui;
@@ -41,26 +32,16 @@ using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice.runtime;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.workitem.ui.editors.openworkitem;
-using com.ibm.team.process.ui.providers;
-using com.ibm.team.process.common.dynamicproperties;
 
-using com.ibm.team.workitem.attributes.valueproviders;
 
 using com.ibm.team.workitem.ui.wrappers;
-using com.ibm.team.workitem.ui.workitemhistory.providers;
-using com.ibm.team.workitem.ui.workitemhistory.attributes;
 using com.ibm.team.foundation.ui;
 
-using com.ibm.team.build.common;
 using System.Windows.Threading;
 using com.ibm.team.process.ui;
-using com.ibm.team.scm.rest.map;
 using com.ibm.team.process.client;
-using com.ibm.team.foundation.common;
-using com.ibm.team.foundation.common.@internal.model;
  
 
 namespace com.ibm.team.workitem.ui.editors.widgets

@@ -11,18 +11,15 @@ using System.Globalization;
 using System.Windows.Input;
 
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.databinding;
 using com.ibm.team.foundation.ui.wpf;
 
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.client;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.dialogs.timeentrydialog;
-using com.ibm.team.workitem.ui.editors.settings;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.resources;
-using com.ibm.team.workitem.ui.WorkItemImages;
 using com.ibm.team.tpt.rest.items;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.workitem.ui.dialogs.datetimepicker;

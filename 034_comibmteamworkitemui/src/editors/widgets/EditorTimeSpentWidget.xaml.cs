@@ -6,7 +6,6 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 	using System.Globalization;
 
 	using com.ibm.team.workitem.query.rest.dto;
-	using com.ibm.team.workitem.ui.editors.attribute;
 	using com.ibm.team.workitem.ui.editors.presentation;
 	using com.ibm.team.workitem.ui.editors.utils;
 	using com.ibm.team.workitem.ui.resources;

@@ -6,7 +6,6 @@ using System.Collections.ObjectModel;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.rest.dto;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.tabcontrols;

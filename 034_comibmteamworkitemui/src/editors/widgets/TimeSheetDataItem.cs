@@ -4,10 +4,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 	using System.Globalization;
 	using System.Windows;
 
-	using com.ibm.team.workitem.client.hooks.utils;
 	using com.ibm.team.workitem.rest.dto;
-	using com.ibm.team.workitem.rest.serialization;
-	using com.ibm.team.workitem.ui.editors.extensions;
 	using com.ibm.team.workitem.ui.utils;
 
 	/// <summary>

@@ -3,7 +3,6 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 	using System;
 	using System.Windows.Controls;
 
-	using com.ibm.team.workitem.client.editors;
 	using com.ibm.team.workitem.rest.dto;
 
 	class TimeSheetViewEntryItem

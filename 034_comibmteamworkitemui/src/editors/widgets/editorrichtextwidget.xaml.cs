@@ -25,7 +25,6 @@ namespace com.ibm.team.workitem.ui.editors.widgets
     using com.ibm.team.process.common;
     using com.ibm.team.process.ui.dialogs;
     using com.ibm.team.vs.@internal.service.dto;
-    using com.ibm.team.workitem.common.model;
     using com.ibm.team.workitem.common.web;
     using com.ibm.team.workitem.common.web.location;
     using com.ibm.team.workitem.common.rest;
@@ -34,7 +33,6 @@ namespace com.ibm.team.workitem.ui.editors.widgets
     using com.ibm.team.workitem.query.rest.dto;
     using com.ibm.team.workitem.ui.dialogs.workitemselection;
     using com.ibm.team.workitem.ui.dialogs;
-    using com.ibm.team.workitem.ui.editors.pagecontroller;
     using com.ibm.team.workitem.ui.editors.presentation;
     using com.ibm.team.workitem.ui.editors.tabcontrols;
     using com.ibm.team.workitem.ui.editors.utils;

@@ -2,7 +2,6 @@ using System;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
-using com.ibm.team.foundation.ui.widget;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.editors.presentation;

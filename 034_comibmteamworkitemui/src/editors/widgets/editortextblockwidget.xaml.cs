@@ -2,7 +2,6 @@ using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.workitem.rest.dto;
 using System.Diagnostics;
 using com.ibm.team.workitem.query.rest.dto;

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Controls;
 using com.ibm.team.repository.common;
-using com.ibm.team.links.common.registry;
 
 namespace com.ibm.team.workitem.ui.explorer.attributes
 {

@@ -1,20 +1,15 @@
 using System;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.serialize;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.workitem.client;
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.common.expression;
-using com.ibm.team.workitem.common.model;
-using com.ibm.team.workitem.common.model.query;
 using ArrayList = System.Collections.ArrayList;
 using Exception = System.Exception;
 using String = System.String;
 using Type = System.Type;
 using Wrapper = com.ibm.team.foundation.core.wrappers.Wrapper;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
-using com.ibm.team.process.common.advice.runtime;
 
 namespace com.ibm.team.workitem.ui.explorer.attributes
 {

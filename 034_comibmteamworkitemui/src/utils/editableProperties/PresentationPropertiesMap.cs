@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.process.common;
-using com.ibm.team.workitem.common.@internal.attributeValues;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.ui;

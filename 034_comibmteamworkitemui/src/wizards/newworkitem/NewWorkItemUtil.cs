@@ -7,7 +7,6 @@ using System.Diagnostics;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.workitem.common.web;
 using com.ibm.team.workitem.ui.projectareaselection;
 using com.ibm.team.foundation.ui.labels;

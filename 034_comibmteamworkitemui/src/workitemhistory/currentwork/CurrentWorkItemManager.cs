@@ -3,13 +3,11 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Windows;
-using com.ibm.team.foundation.clientx.ui.@internal;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.foundation.ui.client;
-using com.ibm.team.foundation.ui.update;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -17,7 +15,6 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.workitem.client.internalimpl;
-using com.ibm.team.workitem.common.model;
 using com.ibm.team.workitem.common.workflow;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
@@ -26,7 +23,6 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.workitemhistory.data;
-using CommonResources;
 
 namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
 {

@@ -3,9 +3,7 @@ using System.Text;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.workitem.query.model.common;
 using com.ibm.team.workitem.ui.navigator;
-using com.ibm.team.workitem.common.@internal.util;
 using com.ibm.team.workitem.ui.wrappers;
 
 namespace com.ibm.team.workitem.ui.workitemhistory.data

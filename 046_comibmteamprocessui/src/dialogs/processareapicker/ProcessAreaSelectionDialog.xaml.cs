@@ -7,7 +7,6 @@ using com.ibm.team.process.common;
 using com.ibm.team.process.ui.resources;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.process.common.client;
 
 namespace com.ibm.team.process.ui.dialogs.processareapicker
 {

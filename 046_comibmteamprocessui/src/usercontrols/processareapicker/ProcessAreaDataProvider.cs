@@ -4,12 +4,10 @@ using System.Diagnostics;
 
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
-using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui.resources;
-using com.ibm.team.process.ui.util;
 using com.ibm.team.foundation.core.operationrunner;
 
 using com.ibm.team.RTC.NET.diagnostic;

@@ -15,7 +15,6 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.ui.resources;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.controls;
 
 namespace com.ibm.team.process.ui.usercontrols.processareapicker
 {

@@ -12,7 +12,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.process.common;
 using com.ibm.team.process.client;
 using com.ibm.team.process.ui.resources;
-using com.ibm.team.process.ui.util;
 using System.Threading;
 using System.Windows.Threading;
 using com.ibm.team.foundation.core.operationrunner;

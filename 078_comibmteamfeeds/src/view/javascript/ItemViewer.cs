@@ -8,12 +8,10 @@ using System.Text.RegularExpressions;
 using navigator=System.Windows.Forms;
 using media=System.Windows.Media;
 
-using com.ibm.team.RTC.NET.contributor.resources;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.aggregator;
 using com.ibm.team.feeds.model;

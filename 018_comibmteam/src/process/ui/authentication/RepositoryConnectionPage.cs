@@ -10,7 +10,6 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.process.ui.authentication.resources;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.data;
 using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.process.ui.authentication

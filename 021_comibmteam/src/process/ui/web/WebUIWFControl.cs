@@ -18,11 +18,9 @@ using System.Windows.Interop;
 using com.ibm.team.process.ui.utils;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
 using com.ibm.team.repository.common.service;
 using System.Net.Cache;
 using System.Net.Sockets;
-using com.ibm.team.repository.transport.client;
 
 namespace com.ibm.team.process.ui.web
 {

@@ -1,7 +1,6 @@
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.repository.dtos;
-using com.ibm.team.repository.dtos.attributes;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.RTC.NET.diagnostic;

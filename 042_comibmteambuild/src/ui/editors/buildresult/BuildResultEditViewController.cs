@@ -15,7 +15,6 @@ namespace com.ibm.team.build.ui.editors.buildresult
     
     using com.ibm.team.repository.client;
     using com.ibm.team.build.client;
-    using com.ibm.team.foundation.rcp.core;
     using System.Windows.Threading;
 
     /// <summary>

@@ -17,7 +17,6 @@ using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.build.util;
 using System.Windows.Documents;
 using System.ComponentModel.Design;
-using com.ibm.team.build.common;
 using Microsoft.VisualStudio.Shell;
 using Microsoft.VisualStudio;
 using IServiceProvider = System.IServiceProvider;

@@ -12,7 +12,6 @@ using System.Windows;
 using com.ibm.team.repository.common;
 using com.ibm.team.build.util;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.build.common;
 using System;
 using System.Windows.Threading;
 using System.Threading;

@@ -1,6 +1,5 @@
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.client.wrappers.tests;
-using com.ibm.team.build.common;
 using com.ibm.team.build.data;
 using com.ibm.team.build.resources;
 using com.ibm.team.foundation.core.operationrunner;

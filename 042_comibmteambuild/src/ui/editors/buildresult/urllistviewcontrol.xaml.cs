@@ -1,4 +1,3 @@
-using com.ibm.team.build.common;
 using com.ibm.team.build.data;
 using com.ibm.team.foundation.ui.registry;
 using System;

@@ -1,5 +1,4 @@
 using com.ibm.team.build.client.wrappers;
-using com.ibm.team.build.common;
 using com.ibm.team.build.data;
 using com.ibm.team.build.events;
 using com.ibm.team.build.resources;

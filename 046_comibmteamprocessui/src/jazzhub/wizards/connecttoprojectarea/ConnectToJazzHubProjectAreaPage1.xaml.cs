@@ -4,34 +4,22 @@ using System.Windows.Controls;
 using System.Windows.Navigation;
 using System.Windows.Threading;
 
-using com.ibm.team.foundation.common.text;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.foundation.ui.application;
 using com.ibm.team.foundation.ui.help;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.ui.translation;
 using com.ibm.team.foundation.ui.usercontrols;
-using com.ibm.team.foundation.ui.username;
-using com.ibm.team.foundation.ui.utils;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.advice;
 using com.ibm.team.process.ui.resources;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.client;
-using com.ibm.team.repository.common.ws;
-using com.ibm.team.repository.common.ws.client;
-using com.ibm.team.repository.common.compatibility;
 using com.ibm.team.process.ui.authentication;
 
 using com.ibm.team.process.ui.wizards.connecttoprojectarea;
 using com.ibm.team.repository.client.internalimpl.jazzhub;
-using com.ibm.team.foundation.ui.progressutils;
-using com.ibm.team.repository.common.internalclientmodel;
 
 
 

@@ -87,7 +87,6 @@ namespace com.ibm.team.foundation.notificationframework.alerts
 	using System;
 	using System.Collections;
 	using System.Collections.Generic;
-	using NotificationFramework.events;
 	using RTCTrace = com.ibm.team.RTC.NET.diagnostic.RTCTrace;
 
 	public class InfoPop
@@ -336,8 +335,6 @@ namespace com.ibm.team.foundation.notificationframework.alerts
 	using System.Windows;
 	using System.Diagnostics;
 	using System.Reflection;
-	using NotificationFramework.events;
-	using Controls.Rtc.Framework.Notifier;
 	using RTCTrace = com.ibm.team.RTC.NET.diagnostic.RTCTrace;
 	using com.ibm.team.foundation.core.operationrunner;
 
