@@ -60,7 +60,7 @@ namespace com.ibm.team.process.ui.authentication
         /// URI, user, host and timeout errors block the action button; an already existing
         /// repository is only a warning and still allows continuing.
         /// </summary>
-        private void RepositoryPageError(Object sender, RepositoryConnectionPageEventArgs e)
+        private void RepositoryPageError(object sender, RepositoryConnectionPageEventArgs e)
         {
             switch (e.id)
             {
@@ -79,7 +79,7 @@ namespace com.ibm.team.process.ui.authentication
             }
         }
 
-        private void RepositoryPageSet(Object sender, RepositoryConnectionPageEventArgs e)
+        private void RepositoryPageSet(object sender, RepositoryConnectionPageEventArgs e)
         {
             if (e.id == RepositoryConnectionPageErrorID.ERROR_NONE)
                 this.TopStackPanel.ClearError();
@@ -90,7 +90,7 @@ namespace com.ibm.team.process.ui.authentication
             this.ButtonPanel.EnableActionButton = true;
         }
 
-        private void RepositoryPageUnset(Object sender, RepositoryConnectionPageEventArgs e)
+        private void RepositoryPageUnset(object sender, RepositoryConnectionPageEventArgs e)
         {
             if (e.id == RepositoryConnectionPageErrorID.ERROR_NONE)
                 this.TopStackPanel.ClearError();

@@ -17,7 +17,6 @@ using com.ibm.team.process.ui.internalimpl;
 using System.Windows.Media;
 using System.Windows.Controls;
 using Color = System.Windows.Media.Color;
-using TreeView = com.ibm.team.foundation.ui.TreeView;
 using com.ibm.team.process.ui.favorites;
 
 namespace com.ibm.team.plans.util

@@ -15,7 +15,7 @@ namespace com.ibm.team.build.ui
     using com.ibm.team.build.util;
     using com.ibm.team.build.resources;
 
-    using BuildProvider = com.ibm.team.build.menucontributions.RequestBuildProvider.BuildProvider;
+    using static com.ibm.team.build.menucontributions.RequestBuildProvider;
 
     /// <summary>
     /// Interaction logic for PropertyEditor.xaml

@@ -347,7 +347,7 @@ namespace com.ibm.team.process.ui.dialogs
         /// <param name="parameter"></param>
         /// <param name="culture"></param>
         /// <returns>TabSize Value</returns>
-        public object Convert(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        public object Convert(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             // The value is parsed from its string form, so any type whose text is a number works;
             // anything else throws a FormatException.
@@ -365,7 +365,7 @@ namespace com.ibm.team.process.ui.dialogs
         /// <param name="parameter"></param>
         /// <param name="culture"></param>
         /// <returns>Error. No Conversion possible</returns>
-        public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
+        public object ConvertBack(object value, System.Type targetType, object parameter, System.Globalization.CultureInfo culture)
         {
             throw new NotSupportedException();
         }

@@ -493,7 +493,7 @@ namespace com.ibm.team.feeds.teamdashboard
                     node.AddChildPreference(channelpref);
                 }
 
-                ItemViewerFilter[] filterList = dataModel.ShowFilters;
+                List<ItemViewerFilter> filterList = dataModel.ShowFilters;
                 foreach (ItemViewerFilter filter in filterList)
                 {
                     UserPreference channelpref = new UserPreference(NEWSFILTER);
@@ -506,7 +506,7 @@ namespace com.ibm.team.feeds.teamdashboard
                     node.AddChildPreference(channelpref);
                 }
 
-                ItemViewerFilter[] excludeFilterList = dataModel.HideFilters;
+                List<ItemViewerFilter> excludeFilterList = dataModel.HideFilters;
                 foreach (ItemViewerFilter excludeFilter in excludeFilterList)
                 {
                     UserPreference channelpref = new UserPreference(NEWSFILTER);
@@ -519,7 +519,7 @@ namespace com.ibm.team.feeds.teamdashboard
                     node.AddChildPreference(channelpref);
                 }
 
-                ItemViewerFilter[] scopeFilterList = dataModel.ScopeFilters;
+                List<ItemViewerFilter> scopeFilterList = dataModel.ScopeFilters;
                 foreach (ItemViewerFilter scopeFilter in scopeFilterList)
                 {
                     UserPreference channelpref = new UserPreference(NEWSFILTER);

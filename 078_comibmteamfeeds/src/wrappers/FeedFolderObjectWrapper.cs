@@ -13,5 +13,6 @@ namespace com.ibm.team.feeds.wrappers
 
     class FeedItemObjectWrapper : Wrapper
     {
+        public override string RepositoryURL { get { return null; } }
     }
 }

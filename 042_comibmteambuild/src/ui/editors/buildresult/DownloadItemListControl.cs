@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Windows;
 using System.Windows.Controls;
 using com.ibm.team.build.client.wrappers;
-using com.ibm.team.build.ui.util;
 using com.ibm.team.build.ui.editors.buildresult;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
