@@ -1,0 +1,10 @@
+// Stand-in for the local source-control daemon.
+namespace FilesystemDaemonStub
+{
+    internal static partial class FilesystemServices
+    {
+        private static void RegisterSandboxes(DaemonHost host, DaemonState state)
+        {
+        }
+    }
+}

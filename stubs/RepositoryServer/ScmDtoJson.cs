@@ -1,0 +1,136 @@
+// Stand-in for the team repository server, for tests and the example: the JSON of the source-control
+// DTOs the client reads, with the DataMember names of the client's classes.
+using System;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace RepositoryServerStub
+{
+    /// <summary>
+    /// Builds the source-control items and DTOs (namespaces <c>com.ibm.team.scm</c>,
+    /// <c>com.ibm.team.scm.rest.dto</c>, <c>com.ibm.team.scm.rich.rest.dto</c>) from the stand-in's
+    /// data. A member declared as a handle interface carries its type name. Callers hold the lock.
+    /// </summary>
+    internal static class ScmDtoJson
+    {
+        public const string ScmNamespace = "com.ibm.team.scm";
+        public const string RestDtoNamespace = "com.ibm.team.scm.rest.dto";
+        public const string RichDtoNamespace = "com.ibm.team.scm.rich.rest.dto";
+
+        public const string WorkspaceType = ScmNamespace + ".Workspace";
+        public const string WorkspaceHandleType = ScmNamespace + ".WorkspaceHandle";
+        public const string ComponentType = ScmNamespace + ".Component";
+        public const string ComponentHandleType = ScmNamespace + ".ComponentHandle";
+        public const string ChangeSetHandleType = ScmNamespace + ".ChangeSetHandle";
+        public const string BaselineHandleType = ScmNamespace + ".BaselineHandle";
+        public const string FolderHandleType = ScmNamespace + ".FolderHandle";
+        public const string FileItemHandleType = "com.ibm.team.filesystem.FileItemHandle";
+        public const string ContributorHandleType = "com.ibm.team.repository.ContributorHandle";
+        public const string ProjectAreaHandleType = "com.ibm.team.process.ProjectAreaHandle";
+        public const string TeamAreaHandleType = "com.ibm.team.process.TeamAreaHandle";
+
+        /// <summary>A handle: item id (and state id) with the type name of the handle class.</summary>
+        public static JObject Handle(string typeName, string itemId, string stateId = null)
+        {
+            JObject json = new JObject(new JProperty("itemId", itemId));
+            if (stateId != null)
+                json.Add("stateId", stateId);
+            json.Add(Wire.TypeNameKey, typeName);
+            return json;
+        }
+
+        /// <summary>The handle of an owner: a contributor, a project area or a team area.</summary>
+        public static JObject OwnerHandle(string ownerType, string ownerItemId)
+        {
+            if (ownerItemId == null)
+                return null;
+            switch (ownerType)
+            {
+                case ScmData.ProjectAreaOwner:
+                    return Handle(ProjectAreaHandleType, ownerItemId);
+                case ScmData.TeamAreaOwner:
+                    return Handle(TeamAreaHandleType, ownerItemId);
+                default:
+                    return Handle(ContributorHandleType, ownerItemId);
+            }
+        }
+
+        /// <summary>A <c>com.ibm.team.scm.Workspace</c> item (a workspace or a stream).</summary>
+        public static JObject Workspace(ScmData scm, ScmWorkspaceRecord workspace)
+        {
+            JArray flows = new JArray();
+            foreach (ScmFlow flow in workspace.Flows)
+            {
+                flows.Add(new JObject(
+                    new JProperty("targetWorkspace", Handle(WorkspaceHandleType, flow.TargetId)),
+                    new JProperty("flags", (flow.Incoming ? 1 : 0) | (flow.Outgoing ? 2 : 0))));
+            }
+            ScmFlow currentIn = workspace.Flows.FirstOrDefault(f => f.CurrentIncoming);
+            ScmFlow currentOut = workspace.Flows.FirstOrDefault(f => f.CurrentOutgoing);
+            ScmFlow defaultIn = workspace.Flows.FirstOrDefault(f => f.DefaultIncoming);
+            ScmFlow defaultOut = workspace.Flows.FirstOrDefault(f => f.DefaultOutgoing);
+            return new JObject(
+                new JProperty("itemId", workspace.ItemId),
+                new JProperty("stateId", workspace.StateId),
+                new JProperty("modified", Wire.Date(workspace.Modified)),
+                new JProperty(Wire.TypeNameKey, WorkspaceType),
+                new JProperty("owner", OwnerHandle(workspace.OwnerType, workspace.OwnerItemId)),
+                new JProperty("flows", flows),
+                new JProperty("name", workspace.Name),
+                new JProperty("stream", workspace.IsStream),
+                new JProperty("description", workspace.Description),
+                new JProperty("currentFlows", new JObject(
+                    new JProperty("currentAcceptFlow", currentIn != null ? currentIn.TargetId : null),
+                    new JProperty("currentDeliverFlow", currentOut != null ? currentOut.TargetId : null),
+                    new JProperty("defaultAcceptFlow", defaultIn != null ? defaultIn.TargetId : null),
+                    new JProperty("defaultDeliverFlow", defaultOut != null ? defaultOut.TargetId : null))),
+                new JProperty("time", new DateTimeOffset(workspace.Modified).ToUnixTimeMilliseconds()),
+                new JProperty("normalizedName", workspace.Name.ToLowerInvariant()),
+                new JProperty("readPermissionMode", workspace.ReadScope == "private_scope" ? 1 : 0));
+        }
+
+        /// <summary>A <c>com.ibm.team.scm.Component</c> item.</summary>
+        public static JObject Component(ScmComponentRecord component)
+        {
+            return new JObject(
+                new JProperty("itemId", component.ItemId),
+                new JProperty("stateId", component.StateId),
+                new JProperty("modified", Wire.Date(component.Modified)),
+                new JProperty(Wire.TypeNameKey, ComponentType),
+                new JProperty("name", component.Name),
+                new JProperty("rootFolder", Handle(FolderHandleType, component.RootFolderId)),
+                new JProperty("normalizedName", component.Name.ToLowerInvariant()));
+        }
+
+        /// <summary>A <c>WorkspaceListItemDTO</c>: the workspace and whether a team area owns it.</summary>
+        public static JObject WorkspaceListItem(ScmData scm, ScmWorkspaceRecord workspace)
+        {
+            return new JObject(
+                new JProperty("inTeamArea", workspace.OwnerType == ScmData.TeamAreaOwner),
+                new JProperty("workspace", Workspace(scm, workspace)));
+        }
+
+        /// <summary>A <c>scm.rest.dto.WorkspaceDTO</c>: the workspace, its components and its flow targets.</summary>
+        public static JObject WorkspaceDto(ScmData scm, ScmWorkspaceRecord workspace)
+        {
+            return new JObject(
+                new JProperty("workspace", Workspace(scm, workspace)),
+                new JProperty("components", new JArray(workspace.Configurations
+                    .Select(c => Component(scm.RequireComponent(c.ComponentId))).Cast<object>().ToArray())),
+                new JProperty("flowTargets", new JArray(workspace.Flows
+                    .Select(f => scm.WorkspaceById(f.TargetId)).Where(w => w != null)
+                    .Select(w => Workspace(scm, w)).Cast<object>().ToArray())));
+        }
+
+        /// <summary>A <c>com.ibm.team.repository.Contributor</c> item with its type name.</summary>
+        public static JObject Contributor(UserRecord user)
+        {
+            return DtoJson.Contributor(user);
+        }
+
+        public static long Millis(DateTime value)
+        {
+            return new DateTimeOffset(value.ToUniversalTime()).ToUnixTimeMilliseconds();
+        }
+    }
+}

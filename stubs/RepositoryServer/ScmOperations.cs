@@ -1,0 +1,601 @@
+// Stand-in for the team repository server, for tests and the example: the source-control operations the
+// daemon stand-in asks for (the real daemon uses the server's own services, which the client code
+// doesn't name; this service is the stand-ins' own).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace RepositoryServerStub
+{
+    /// <summary>
+    /// The operations service of the stand-in, <see cref="Service"/>: each method takes one JSON
+    /// object in the form member <c>request</c> and answers one JSON object (type <c>json</c>),
+    /// with the session's user as the one who acts:
+    /// <list type="bullet">
+    /// <item><c>whoAmI</c>, <c>workspace</c>, <c>tree</c>, <c>states</c>, <c>changeSets</c>: read;</item>
+    /// <item><c>createWorkspace</c>, <c>putWorkspace</c>, <c>deleteWorkspace</c>, <c>createComponent</c>: workspaces and streams;</item>
+    /// <item><c>commit</c>, <c>setComment</c>, <c>complete</c>: check in;</item>
+    /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
+    /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>lock</c>, <c>unlock</c>: baselines, snapshots, locks.</item>
+    /// </list>
+    /// </summary>
+    internal static class ScmOperations
+    {
+        public const string Service = "stand-in.IScmOperations";
+
+        private delegate JObject Operation(ScmData scm, JObject request, UserRecord user);
+
+        public static void Register(ServiceRegistry registry, ScmData scm)
+        {
+            Add(registry, scm, "whoAmI", (s, r, u) => new JObject(
+                new JProperty("itemId", u.ItemId), new JProperty("userId", u.UserId), new JProperty("name", u.Name)));
+            Add(registry, scm, "workspace", (s, r, u) => ScmJson.Workspace(s, s.RequireWorkspace(Require(r, "workspaceId"))));
+            Add(registry, scm, "tree", Tree);
+            Add(registry, scm, "states", States);
+            Add(registry, scm, "changeSets", (s, r, u) => new JObject(new JProperty("changeSets",
+                new JArray(Strings(r["ids"]).Select(id => ScmJson.ChangeSet(s, s.RequireChangeSet(id), null)).Cast<object>().ToArray()))));
+            Add(registry, scm, "createWorkspace", CreateWorkspace);
+            Add(registry, scm, "putWorkspace", PutWorkspace);
+            Add(registry, scm, "deleteWorkspace", DeleteWorkspace);
+            Add(registry, scm, "createComponent", CreateComponent);
+            Add(registry, scm, "commit", Commit);
+            Add(registry, scm, "setComment", (s, r, u) =>
+            {
+                ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
+                changeSet.Comment = (string)r["comment"] ?? string.Empty;
+                changeSet.Modified = DateTime.UtcNow;
+                return ScmJson.ChangeSet(s, changeSet, null);
+            });
+            Add(registry, scm, "complete", (s, r, u) =>
+            {
+                foreach (string id in Strings(r["changeSetIds"]))
+                    s.RequireChangeSet(id).Active = false;
+                return new JObject();
+            });
+            Add(registry, scm, "deliver", Deliver);
+            Add(registry, scm, "accept", Accept);
+            Add(registry, scm, "replace", Replace);
+            Add(registry, scm, "resolve", Resolve);
+            Add(registry, scm, "createBaseline", (s, r, u) => ScmJson.Baseline(s,
+                s.NewBaseline(s.RequireWorkspace(Require(r, "workspaceId")), Require(r, "componentId"), (string)r["name"], (string)r["comment"], u.ItemId)));
+            Add(registry, scm, "createSnapshot", (s, r, u) => ScmJson.Snapshot(s,
+                s.NewSnapshot(s.RequireWorkspace(Require(r, "workspaceId")), (string)r["name"], (string)r["comment"], u.ItemId)));
+            Add(registry, scm, "lock", Lock);
+            Add(registry, scm, "unlock", Unlock);
+        }
+
+        private static void Add(ServiceRegistry registry, ScmData scm, string name, Operation operation)
+        {
+            registry.Post(Service, name, call =>
+            {
+                JObject request;
+                try
+                {
+                    request = JObject.Parse(call.Require("request"));
+                }
+                catch (Newtonsoft.Json.JsonException e)
+                {
+                    throw ServiceFault.BadParameter("The request of " + name + " is no JSON object: " + e.Message);
+                }
+                lock (scm.Sync)
+                {
+                    return ReturnValue.Object("json", operation(scm, request, call.User));
+                }
+            });
+        }
+
+        private static string Require(JObject request, string name)
+        {
+            string value = (string)request[name];
+            if (string.IsNullOrEmpty(value))
+                throw ServiceFault.BadParameter("Missing member '" + name + "'.");
+            return value;
+        }
+
+        private static List<string> Strings(JToken token)
+        {
+            if (token == null || token.Type == JTokenType.Null)
+                return new List<string>();
+            if (token is JArray)
+                return token.Select(t => (string)t).ToList();
+            return new List<string> { (string)token };
+        }
+
+        /// <summary>{workspaceId, componentId, withContent}: every versionable of the component there.</summary>
+        private static JObject Tree(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmConfiguration configuration = scm.RequireConfiguration(scm.RequireWorkspace(Require(request, "workspaceId")), Require(request, "componentId"));
+            bool withContent = (bool?)request["withContent"] ?? false;
+            JArray items = new JArray();
+            foreach (KeyValuePair<string, string> entry in configuration.States)
+                items.Add(ScmJson.Item(scm, configuration, scm.StateOf(entry.Key, entry.Value), withContent));
+            return new JObject(new JProperty("items", items));
+        }
+
+        /// <summary>{items:[{itemId, stateId}], workspaceId?, componentId?}: those states, with content.</summary>
+        private static JObject States(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmConfiguration configuration = null;
+            if (request["workspaceId"] != null && request["componentId"] != null)
+                configuration = scm.RequireConfiguration(scm.RequireWorkspace((string)request["workspaceId"]), (string)request["componentId"]);
+            JArray items = new JArray();
+            foreach (JObject item in request["items"] ?? new JArray())
+                items.Add(ScmJson.Item(scm, configuration, scm.StateOf((string)item["itemId"], (string)item["stateId"]), true));
+            return new JObject(new JProperty("items", items));
+        }
+
+        private static JObject CreateWorkspace(ScmData scm, JObject request, UserRecord user)
+        {
+            bool isStream = (bool?)request["isStream"] ?? false;
+            string ownerId = (string)request["ownerItemId"];
+            string ownerType = (string)request["ownerType"];
+            if (isStream)
+            {
+                ProcessAreaRecord area = scm.Data.FindArea(ownerId);
+                if (area == null)
+                    throw ServiceFault.ItemNotFound("ProcessArea", ownerId);
+                ownerType = area.IsProjectArea ? ScmData.ProjectAreaOwner : ScmData.TeamAreaOwner;
+            }
+            else
+            {
+                ownerId = user.ItemId;
+                ownerType = ScmData.ContributorOwner;
+            }
+            ScmWorkspaceRecord workspace = scm.NewWorkspace(Require(request, "name"), (string)request["description"], isStream, ownerId, ownerType);
+            if (!isStream)
+                workspace.ReadScope = "private_scope";
+            SetReadScope(workspace, request);
+            workspace.ExclusiveFileLockPatterns = (string)request["lockPatterns"];
+            string seedId = (string)request["seedId"];
+            if (seedId != null)
+            {
+                // A duplicate: the seed's components with their configurations, and its flow targets.
+                ScmWorkspaceRecord seed = scm.RequireWorkspace(seedId);
+                foreach (ScmConfiguration configuration in seed.Configurations)
+                    workspace.Configurations.Add(configuration.CopyAs(configuration.ComponentId));
+                foreach (ScmFlow flow in seed.Flows)
+                    workspace.Flows.Add(new ScmFlow
+                    {
+                        TargetId = flow.TargetId, Incoming = flow.Incoming, Outgoing = flow.Outgoing,
+                        DefaultIncoming = flow.DefaultIncoming, DefaultOutgoing = flow.DefaultOutgoing,
+                        CurrentIncoming = flow.CurrentIncoming, CurrentOutgoing = flow.CurrentOutgoing,
+                    });
+            }
+            return ScmJson.Workspace(scm, workspace);
+        }
+
+        private static void SetReadScope(ScmWorkspaceRecord workspace, JObject request)
+        {
+            string scope = (string)request["readScope"];
+            if (string.IsNullOrEmpty(scope))
+                return;
+            workspace.ReadScope = scope;
+            workspace.ReadScopeDefersTo = (string)request["readScopeDefersTo"];
+        }
+
+        /// <summary>
+        /// {workspaceId, name, description, readScope, readScopeDefersTo, ownerItemId, ownerType,
+        /// flowsToRemove[], flows[{targetId, incoming, outgoing}], defaultIncoming, defaultOutgoing,
+        /// currentIncoming, currentOutgoing, addComponents[{componentId, seedId}], removeComponents[],
+        /// lockPatterns}
+        /// </summary>
+        private static JObject PutWorkspace(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            string name = (string)request["name"];
+            if (name != null)
+            {
+                if (name.Trim().Length == 0)
+                    throw ServiceFault.BadParameter("A workspace or stream needs a name.");
+                workspace.Name = name;
+            }
+            if (request["description"] != null)
+                workspace.Description = (string)request["description"];
+            if (request["lockPatterns"] != null)
+                workspace.ExclusiveFileLockPatterns = (string)request["lockPatterns"];
+            SetReadScope(workspace, request);
+            string ownerId = (string)request["ownerItemId"];
+            if (ownerId != null)
+            {
+                ProcessAreaRecord area = scm.Data.FindArea(ownerId);
+                if (area != null)
+                {
+                    workspace.OwnerItemId = area.ItemId;
+                    workspace.OwnerType = area.IsProjectArea ? ScmData.ProjectAreaOwner : ScmData.TeamAreaOwner;
+                }
+                else
+                {
+                    UserRecord owner = scm.Data.FindUserByItemId(ownerId);
+                    if (owner == null)
+                        throw ServiceFault.ItemNotFound("Contributor", ownerId);
+                    workspace.OwnerItemId = owner.ItemId;
+                    workspace.OwnerType = ScmData.ContributorOwner;
+                }
+            }
+            foreach (string targetId in Strings(request["flowsToRemove"]))
+                workspace.Flows.RemoveAll(f => f.TargetId == targetId);
+            foreach (JObject flowChange in (request["flows"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                ScmWorkspaceRecord target = scm.RequireWorkspace(Require(flowChange, "targetId"));
+                if (target == workspace)
+                    throw ServiceFault.BadParameter("A workspace can't flow to itself.");
+                ScmFlow flow = workspace.Flows.FirstOrDefault(f => f.TargetId == target.ItemId);
+                if (flow == null)
+                {
+                    flow = new ScmFlow { TargetId = target.ItemId };
+                    workspace.Flows.Add(flow);
+                }
+                flow.Incoming = (bool?)flowChange["incoming"] ?? true;
+                flow.Outgoing = (bool?)flowChange["outgoing"] ?? true;
+            }
+            SetFlowFlag(scm, workspace, (string)request["defaultIncoming"], (f, v) => f.DefaultIncoming = v);
+            SetFlowFlag(scm, workspace, (string)request["defaultOutgoing"], (f, v) => f.DefaultOutgoing = v);
+            SetFlowFlag(scm, workspace, (string)request["currentIncoming"], (f, v) => f.CurrentIncoming = v);
+            SetFlowFlag(scm, workspace, (string)request["currentOutgoing"], (f, v) => f.CurrentOutgoing = v);
+            foreach (string componentId in Strings(request["removeComponents"]))
+            {
+                if (workspace.Configurations.RemoveAll(c => c.ComponentId == componentId) == 0)
+                    throw new ServiceFault(404, ServiceFault.ItemNotFoundClass, "The component " + componentId + " is not in " + workspace.Name + ".");
+            }
+            foreach (JObject add in (request["addComponents"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                ScmComponentRecord component = scm.RequireComponent(Require(add, "componentId"));
+                if (workspace.Configurations.Any(c => c.ComponentId == component.ItemId))
+                    continue;
+                string seedId = (string)add["seedId"];
+                ScmConfiguration seed = null;
+                if (seedId != null)
+                {
+                    ScmWorkspaceRecord seedWorkspace = scm.WorkspaceById(seedId);
+                    if (seedWorkspace != null)
+                        seed = seedWorkspace.Configurations.FirstOrDefault(c => c.ComponentId == component.ItemId);
+                    else
+                    {
+                        ScmBaselineRecord baseline = scm.Baselines.FirstOrDefault(b => b.ItemId == seedId);
+                        if (baseline == null)
+                            throw ServiceFault.ItemNotFound("Workspace", seedId);
+                        seed = baseline.Configuration;
+                    }
+                }
+                if (seed == null)
+                {
+                    // Without a seed the component comes with the configuration some stream or
+                    // workspace the user can see has of it, or empty.
+                    seed = scm.Workspaces.SelectMany(w => w.Configurations).FirstOrDefault(c => c.ComponentId == component.ItemId);
+                }
+                workspace.Configurations.Add(seed != null ? seed.CopyAs(component.ItemId) : scm.NewConfiguration(component));
+            }
+            ScmData.Touch(workspace);
+            return ScmJson.Workspace(scm, workspace);
+        }
+
+        private static void SetFlowFlag(ScmData scm, ScmWorkspaceRecord workspace, string targetId, Action<ScmFlow, bool> set)
+        {
+            if (targetId == null)
+                return;
+            ScmFlow chosen = workspace.Flows.FirstOrDefault(f => f.TargetId == targetId);
+            if (chosen == null)
+                throw ServiceFault.BadParameter("The workspace " + workspace.Name + " has no flow target " + targetId + ".");
+            foreach (ScmFlow flow in workspace.Flows)
+                set(flow, flow == chosen);
+        }
+
+        private static JObject DeleteWorkspace(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            if (!workspace.IsStream && workspace.OwnerItemId != user.ItemId)
+                throw new ServiceFault(403, "com.ibm.team.repository.common.PermissionDeniedException",
+                    "Only the owner may delete the workspace " + workspace.Name + ".");
+            foreach (ScmWorkspaceRecord other in scm.Workspaces)
+                other.Flows.RemoveAll(f => f.TargetId == workspace.ItemId);
+            scm.Workspaces.Remove(workspace);
+            scm.Locks.RemoveAll(l => l.StreamId == workspace.ItemId);
+            return new JObject();
+        }
+
+        /// <summary>{workspaceId, name}: a new component of the user, added to the workspace.</summary>
+        private static JObject CreateComponent(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            ScmComponentRecord component = workspace.IsStream
+                ? scm.NewComponent(Require(request, "name"), workspace.OwnerItemId, workspace.OwnerType)
+                : scm.NewComponent(Require(request, "name"), user.ItemId, ScmData.ContributorOwner);
+            workspace.Configurations.Add(scm.NewConfiguration(component));
+            ScmData.Touch(workspace);
+            return ScmJson.Workspace(scm, workspace);
+        }
+
+        /// <summary>
+        /// {workspaceId, componentId, changeSetId?, comment?, changes:[{key, itemId?, kind, name,
+        /// parentId?, parentKey?, content?, delete?}]}: checks the changes into the change set
+        /// (a new active one of the user when none is named). New versionables are named by a key of
+        /// the caller, and a new folder's key may be the parent of others in the same request.
+        /// </summary>
+        private static JObject Commit(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            ScmConfiguration configuration = scm.RequireConfiguration(workspace, Require(request, "componentId"));
+            string changeSetId = (string)request["changeSetId"];
+            ScmChangeSetRecord changeSet;
+            if (changeSetId != null)
+            {
+                changeSet = scm.RequireChangeSet(changeSetId);
+                if (!changeSet.Active)
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "The change set " + changeSetId + " is complete; it takes no more changes.");
+                if (!configuration.History.Contains(changeSet.ItemId))
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "The change set " + changeSetId + " is not in " + workspace.Name + ".");
+            }
+            else
+            {
+                changeSet = scm.NewChangeSet(configuration.ComponentId, user.ItemId, (string)request["comment"]);
+                configuration.History.Add(changeSet.ItemId);
+            }
+
+            Dictionary<string, string> keys = new Dictionary<string, string>(StringComparer.Ordinal);
+            JArray result = new JArray();
+            foreach (JObject change in (request["changes"] as JArray ?? new JArray()).OfType<JObject>())
+            {
+                string key = (string)change["key"];
+                string itemId = (string)change["itemId"];
+                bool delete = (bool?)change["delete"] ?? false;
+                if (delete)
+                {
+                    scm.RemoveState(configuration, changeSet, itemId);
+                    result.Add(new JObject(new JProperty("key", key), new JProperty("itemId", itemId), new JProperty("stateId", null)));
+                    continue;
+                }
+                string parentId = (string)change["parentId"];
+                string parentKey = (string)change["parentKey"];
+                if (parentId == null && parentKey != null)
+                    keys.TryGetValue(parentKey, out parentId);
+                if (parentId == null)
+                    parentId = scm.RequireComponent(configuration.ComponentId).RootFolderId;
+                string content = (string)change["content"];
+                byte[] bytes = content != null ? Convert.FromBase64String(content) : null;
+                if (itemId == null)
+                {
+                    string name = Require(change, "name");
+                    if (scm.ChildId(configuration, parentId, name) != null)
+                        throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "There is already an item named " + name + " in that folder.");
+                    itemId = scm.NewVersionable(configuration.ComponentId, (string)change["kind"] == ScmVersionableRecord.Folder ? ScmVersionableRecord.Folder : ScmVersionableRecord.File).ItemId;
+                }
+                else if (!configuration.States.ContainsKey(itemId))
+                {
+                    throw ServiceFault.ItemNotFound("Versionable", itemId);
+                }
+                else
+                {
+                    ScmVersionableState current = scm.StateOf(itemId, configuration.States[itemId]);
+                    if (bytes == null)
+                        bytes = current.Content;
+                    if (change["name"] == null)
+                        change["name"] = current.Name;
+                    if (change["parentId"] == null && parentKey == null)
+                        parentId = current.ParentId;
+                }
+                if (key != null)
+                    keys[key] = itemId;
+                ScmVersionableState state = scm.ChangeState(configuration, changeSet, itemId, (string)change["name"], parentId, bytes);
+                configuration.Conflicts.Remove(itemId);
+                result.Add(new JObject(new JProperty("key", key), new JProperty("itemId", itemId), new JProperty("stateId", state.StateId)));
+            }
+            ScmData.Touch(workspace);
+            return new JObject(
+                new JProperty("changeSet", ScmJson.ChangeSet(scm, changeSet, configuration)),
+                new JProperty("items", result));
+        }
+
+        /// <summary>
+        /// {sourceId, targetId, changeSetIds[]}: adds the change sets (completed) to the target,
+        /// in the order the source holds them. Fails when the target changed one of their
+        /// versionables itself: those changes have to be accepted first.
+        /// </summary>
+        private static JObject Deliver(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord source = scm.RequireWorkspace(Require(request, "sourceId"));
+            ScmWorkspaceRecord target = scm.RequireWorkspace(Require(request, "targetId"));
+            List<string> ids = Strings(request["changeSetIds"]);
+            List<ScmChangeSetRecord> changeSets = source.Configurations.SelectMany(c => c.History)
+                .Where(ids.Contains).Select(scm.RequireChangeSet).ToList();
+            if (changeSets.Count != ids.Distinct().Count())
+                throw ServiceFault.BadParameter("Only change sets of " + source.Name + " can be delivered from it.");
+            foreach (ScmChangeSetRecord changeSet in changeSets)
+            {
+                ScmConfiguration configuration = target.Configurations.FirstOrDefault(c => c.ComponentId == changeSet.ComponentId);
+                if (configuration == null)
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
+                        "The component of change set " + changeSet.ItemId + " is not in " + target.Name + ".");
+                if (scm.Collisions(configuration, changeSet).Count > 0)
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
+                        target.Name + " has changes to the same files that " + source.Name + " has not accepted; accept them first.",
+                        new JObject(new JProperty("changeSetItemId", changeSet.ItemId)));
+            }
+            foreach (ScmChangeSetRecord changeSet in changeSets)
+            {
+                ScmConfiguration configuration = target.Configurations.First(c => c.ComponentId == changeSet.ComponentId);
+                changeSet.Active = false;
+                scm.Apply(configuration, changeSet);
+                configuration.BaselineId = null;
+            }
+            ScmData.Touch(target);
+            return new JObject(new JProperty("delivered", new JArray(changeSets.Select(c => c.ItemId).Cast<object>().ToArray())));
+        }
+
+        /// <summary>
+        /// {workspaceId, changeSetIds[]}: adds the change sets to the workspace. Answers the state
+        /// changes it made ({componentId, itemId, before, after}) and the conflicts it left.
+        /// </summary>
+        private static JObject Accept(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            JArray changes = new JArray();
+            JArray conflicts = new JArray();
+            foreach (string id in Strings(request["changeSetIds"]))
+            {
+                ScmChangeSetRecord changeSet = scm.RequireChangeSet(id);
+                ScmConfiguration configuration = scm.RequireConfiguration(workspace, changeSet.ComponentId);
+                Dictionary<string, string> before = changeSet.Changes.ToDictionary(c => c.ItemId, c =>
+                {
+                    string s;
+                    configuration.States.TryGetValue(c.ItemId, out s);
+                    return s;
+                });
+                foreach (ScmConflict conflict in scm.Apply(configuration, changeSet))
+                    conflicts.Add(ScmJson.Conflict(scm, configuration, conflict));
+                foreach (ScmChange change in changeSet.Changes)
+                {
+                    string after;
+                    configuration.States.TryGetValue(change.ItemId, out after);
+                    if (before[change.ItemId] != after)
+                        changes.Add(StateChange(configuration.ComponentId, change.ItemId, before[change.ItemId], after));
+                }
+            }
+            ScmData.Touch(workspace);
+            return new JObject(new JProperty("changes", changes), new JProperty("conflicts", conflicts));
+        }
+
+        private static JObject StateChange(string componentId, string itemId, string before, string after)
+        {
+            return new JObject(
+                new JProperty("componentId", componentId),
+                new JProperty("itemId", itemId),
+                new JProperty("before", before),
+                new JProperty("after", after));
+        }
+
+        /// <summary>
+        /// {workspaceId, componentId, sourceId | baselineId}: gives the component the configuration
+        /// it has in the source workspace (or the baseline). Answers the state changes.
+        /// </summary>
+        private static JObject Replace(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            string componentId = Require(request, "componentId");
+            ScmConfiguration configuration = workspace.Configurations.FirstOrDefault(c => c.ComponentId == componentId);
+            ScmConfiguration source;
+            string baselineId = (string)request["baselineId"];
+            if (baselineId != null)
+            {
+                ScmBaselineRecord baseline = scm.Baselines.FirstOrDefault(b => b.ItemId == baselineId);
+                if (baseline == null)
+                    throw ServiceFault.ItemNotFound("Baseline", baselineId);
+                source = baseline.Configuration;
+            }
+            else
+            {
+                source = scm.RequireConfiguration(scm.RequireWorkspace(Require(request, "sourceId")), componentId);
+            }
+            Dictionary<string, string> before = configuration != null
+                ? new Dictionary<string, string>(configuration.States)
+                : new Dictionary<string, string>();
+            ScmConfiguration replaced = source.CopyAs(componentId);
+            if (configuration != null)
+                workspace.Configurations[workspace.Configurations.IndexOf(configuration)] = replaced;
+            else
+                workspace.Configurations.Add(replaced);
+            JArray changes = new JArray();
+            foreach (string itemId in before.Keys.Union(replaced.States.Keys).ToList())
+            {
+                string was, now;
+                before.TryGetValue(itemId, out was);
+                replaced.States.TryGetValue(itemId, out now);
+                if (was != now)
+                    changes.Add(StateChange(componentId, itemId, was, now));
+            }
+            ScmData.Touch(workspace);
+            return new JObject(new JProperty("changes", changes));
+        }
+
+        /// <summary>
+        /// {workspaceId, componentId, itemId, mode: "proposed"|"merged", changeSetId?}: resolves a
+        /// conflict. "proposed" takes the incoming state, "merged" keeps the workspace's state as
+        /// the merge of both; either way the resolution is checked in (into the named change set or
+        /// a new one). Answers the change set and the versionable's new state.
+        /// </summary>
+        private static JObject Resolve(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            ScmConfiguration configuration = scm.RequireConfiguration(workspace, Require(request, "componentId"));
+            string itemId = Require(request, "itemId");
+            ScmConflict conflict;
+            if (!configuration.Conflicts.TryGetValue(itemId, out conflict))
+                throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "The versionable " + itemId + " has no conflict in " + workspace.Name + ".");
+            string mode = Require(request, "mode");
+            string changeSetId = (string)request["changeSetId"];
+            ScmChangeSetRecord changeSet = changeSetId != null ? scm.RequireChangeSet(changeSetId) : null;
+            if (changeSet == null)
+            {
+                changeSet = scm.NewChangeSet(configuration.ComponentId, user.ItemId, "Merges");
+                configuration.History.Add(changeSet.ItemId);
+            }
+            string mine;
+            configuration.States.TryGetValue(itemId, out mine);
+            string result;
+            if (mode == "proposed")
+            {
+                ScmData.SetState(configuration, itemId, conflict.ProposedStateId);
+                ScmData.Record(changeSet, itemId, conflict.Kind, mine, conflict.ProposedStateId);
+                result = conflict.ProposedStateId;
+            }
+            else if (mode == "merged")
+            {
+                ScmData.Record(changeSet, itemId, conflict.Kind, conflict.ProposedStateId, mine);
+                ScmChange change = changeSet.Changes.FirstOrDefault(c => c.ItemId == itemId);
+                if (change != null && conflict.ProposedStateId != null)
+                    change.MergeStateIds.Add(conflict.ProposedStateId);
+                result = mine;
+            }
+            else
+            {
+                throw ServiceFault.BadParameter("Unknown resolution: " + mode);
+            }
+            configuration.Conflicts.Remove(itemId);
+            ScmData.Touch(workspace);
+            return new JObject(
+                new JProperty("changeSet", ScmJson.ChangeSet(scm, changeSet, configuration)),
+                new JProperty("stateId", result));
+        }
+
+        /// <summary>{streamId, componentId, itemIds[]}: locks the versionables for the user.</summary>
+        private static JObject Lock(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
+            string componentId = Require(request, "componentId");
+            JArray locked = new JArray();
+            foreach (string itemId in Strings(request["itemIds"]))
+            {
+                ScmLockRecord existing = scm.Locks.FirstOrDefault(l => l.StreamId == stream.ItemId && l.VersionableId == itemId);
+                if (existing != null && existing.OwnerItemId != user.ItemId)
+                {
+                    UserRecord holder = scm.Data.FindUserByItemId(existing.OwnerItemId);
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
+                        "The file is locked by " + (holder != null ? holder.Name : existing.OwnerItemId) + " in " + stream.Name + ".");
+                }
+                if (existing == null)
+                    scm.Locks.Add(new ScmLockRecord { StreamId = stream.ItemId, ComponentId = componentId, VersionableId = itemId, OwnerItemId = user.ItemId, Date = DateTime.UtcNow });
+                locked.Add(itemId);
+            }
+            return new JObject(new JProperty("locked", locked));
+        }
+
+        /// <summary>{streamId, itemIds[], force}: releases the locks (others' only with force).</summary>
+        private static JObject Unlock(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
+            bool force = (bool?)request["force"] ?? false;
+            JArray unlocked = new JArray();
+            foreach (string itemId in Strings(request["itemIds"]))
+            {
+                ScmLockRecord existing = scm.Locks.FirstOrDefault(l => l.StreamId == stream.ItemId && l.VersionableId == itemId);
+                if (existing == null)
+                    continue;
+                if (existing.OwnerItemId != user.ItemId && !force)
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "The lock belongs to someone else.");
+                scm.Locks.Remove(existing);
+                unlocked.Add(itemId);
+            }
+            return new JObject(new JProperty("unlocked", unlocked));
+        }
+    }
+}
