@@ -122,6 +122,101 @@ namespace RepositoryServerStub
                     .Select(w => Workspace(scm, w)).Cast<object>().ToArray())));
         }
 
+        /// <summary>A rich <c>ScmHandle</c>: item id, type and namespace.</summary>
+        public static JObject ScmHandle(string itemId, string itemType, string itemNamespace)
+        {
+            if (itemId == null)
+                return null;
+            return new JObject(
+                new JProperty("itemId", itemId),
+                new JProperty("itemType", itemType),
+                new JProperty("itemNamespace", itemNamespace));
+        }
+
+        /// <summary>The rich handle of an owner: a contributor, a project area or a team area.</summary>
+        public static JObject OwnerScmHandle(string ownerType, string ownerItemId)
+        {
+            switch (ownerType)
+            {
+                case ScmData.ProjectAreaOwner:
+                    return ScmHandle(ownerItemId, "ProjectArea", "com.ibm.team.process");
+                case ScmData.TeamAreaOwner:
+                    return ScmHandle(ownerItemId, "TeamArea", "com.ibm.team.process");
+                default:
+                    return ScmHandle(ownerItemId, "Contributor", "com.ibm.team.repository");
+            }
+        }
+
+        /// <summary>A rich <c>ScmComponent2</c>: the component with its owner and read scope.</summary>
+        public static JObject ScmComponent2(ScmComponentRecord component)
+        {
+            return new JObject(
+                new JProperty("itemId", component.ItemId),
+                new JProperty("name", component.Name),
+                new JProperty("rootFolderId", component.RootFolderId),
+                new JProperty("owner", component.OwnerItemId != null ? OwnerScmHandle(component.OwnerType, component.OwnerItemId) : null),
+                new JProperty("dateModified", Wire.Date(component.Modified)),
+                new JProperty("readScope", "public_scope"));
+        }
+
+        /// <summary>A rich <c>ScmContributor</c>.</summary>
+        public static JObject ScmContributor(UserRecord user)
+        {
+            if (user == null)
+                return null;
+            return new JObject(
+                new JProperty("itemId", user.ItemId),
+                new JProperty("userId", user.UserId),
+                new JProperty("name", user.Name),
+                new JProperty("emailAddress", user.EmailAddress),
+                new JProperty("dateModified", Wire.Date(user.Modified)));
+        }
+
+        /// <summary>A rich <c>ScmWorkspace</c>.</summary>
+        public static JObject ScmWorkspace(ScmWorkspaceRecord workspace)
+        {
+            if (workspace == null)
+                return null;
+            return new JObject(
+                new JProperty("name", workspace.Name),
+                new JProperty("owner", OwnerScmHandle(workspace.OwnerType, workspace.OwnerItemId)),
+                new JProperty("dateModified", Wire.Date(workspace.Modified)),
+                new JProperty("description", workspace.Description),
+                new JProperty("itemId", workspace.ItemId),
+                new JProperty("stream", workspace.IsStream));
+        }
+
+        /// <summary>A rich <c>ScmSnapshot</c>.</summary>
+        public static JObject ScmSnapshot(ScmData scm, ScmSnapshotRecord snapshot)
+        {
+            return new JObject(
+                new JProperty("name", snapshot.Name),
+                new JProperty("comment", snapshot.Comment),
+                new JProperty("creator", ScmContributor(scm.Data.FindUserByItemId(snapshot.CreatorItemId))),
+                new JProperty("creationDate", Wire.Date(snapshot.Created)),
+                new JProperty("modificationDate", Wire.Date(snapshot.Created)),
+                new JProperty("baselineItemIds", new JArray(snapshot.BaselineIds.Cast<object>().ToArray())),
+                new JProperty("itemId", snapshot.ItemId),
+                new JProperty("owner", ScmWorkspace(scm.WorkspaceById(snapshot.WorkspaceId))));
+        }
+
+        /// <summary>A <c>com.ibm.team.scm.BaselineSet</c> item (a snapshot).</summary>
+        public static JObject BaselineSet(ScmSnapshotRecord snapshot)
+        {
+            return new JObject(
+                new JProperty("itemId", snapshot.ItemId),
+                new JProperty("stateId", snapshot.ItemId),
+                new JProperty("modified", Wire.Date(snapshot.Created)),
+                new JProperty(Wire.TypeNameKey, ScmNamespace + ".BaselineSet"),
+                new JProperty("name", snapshot.Name),
+                new JProperty("owner", Handle(WorkspaceHandleType, snapshot.WorkspaceId)),
+                new JProperty("comment", snapshot.Comment),
+                new JProperty("baselines", new JArray(snapshot.BaselineIds.Select(id => Handle(BaselineHandleType, id)).Cast<object>().ToArray())),
+                new JProperty("creator", snapshot.CreatorItemId != null ? Handle(ContributorHandleType, snapshot.CreatorItemId) : null),
+                new JProperty("creationDate", Wire.Date(snapshot.Created)),
+                new JProperty("normalizedName", snapshot.Name.ToLowerInvariant()));
+        }
+
         /// <summary>A <c>com.ibm.team.repository.Contributor</c> item with its type name.</summary>
         public static JObject Contributor(UserRecord user)
         {

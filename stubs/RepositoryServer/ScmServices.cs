@@ -73,6 +73,143 @@ namespace RepositoryServerStub
                         ScmDtoJson.WorkspaceDto(scm, RequireVisible(scm, call.User, call.Require("workspaceItemId"))));
                 }
             });
+
+            // ScmComponent2List getSearchComponents2(ParmsGetComponentsByOwner { ownerItemNamespace,
+            // ownerItemType, ownerItemId, namePattern, exact, ignoreCase, pageSize,
+            // lastComponentModifiedDate }): a page of the components, oldest change first.
+            registry.Get(ScmRichService, "searchComponents2", call =>
+            {
+                string ownerItemId = call.Get("ownerItemId");
+                string namePattern = call.Get("namePattern");
+                bool exact = call.GetBool("exact", false);
+                bool ignoreCase = call.GetBool("ignoreCase", false);
+                int pageSize = GetInt(call, "pageSize") ?? int.MaxValue;
+                string after = call.Get("lastComponentModifiedDate");
+                long afterMillis = after != null ? long.Parse(after) : long.MinValue;
+                StringComparison comparison = ignoreCase ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal;
+                lock (scm.Sync)
+                {
+                    IEnumerable<ScmComponentRecord> found = scm.Components
+                        .Where(c => ownerItemId == null || c.OwnerItemId == ownerItemId)
+                        .Where(c => string.IsNullOrEmpty(namePattern) || (exact ? string.Equals(c.Name, namePattern, comparison) : c.Name.IndexOf(namePattern.Trim('*'), comparison) >= 0))
+                        .Where(c => ScmDtoJson.Millis(c.Modified) > afterMillis)
+                        .OrderBy(c => c.Modified)
+                        .Take(Math.Max(1, pageSize));
+                    return ComponentList(found);
+                }
+            });
+
+            // ScmComponent2List getComponents2 / postGetComponents2(ParmsGetComponents { componentItemIds }):
+            // the components with these ids, in that order.
+            ServiceHandler componentsById = call =>
+            {
+                lock (scm.Sync)
+                {
+                    return ComponentList(call.GetAll("componentItemIds").Select(scm.RequireComponent));
+                }
+            };
+            registry.Get(ScmRichService, "components2", componentsById);
+            registry.Post(ScmRichService, "getComponents2", componentsById);
+
+            // ScmSnapshotList getSnapshots(ParmsGetSnapshot { snapshotItemIds })
+            registry.Get(ScmRichService, "snapshots", call =>
+            {
+                lock (scm.Sync)
+                {
+                    return SnapshotList(scm, call.GetAll("snapshotItemIds").Select(id =>
+                    {
+                        ScmSnapshotRecord snapshot = scm.Snapshots.FirstOrDefault(b => b.ItemId == id);
+                        if (snapshot == null)
+                            throw ServiceFault.ItemNotFound("BaselineSet", id);
+                        return snapshot;
+                    }));
+                }
+            });
+
+            // ScmSnapshotList getSearchSnapshots(ParmsSearchSnapshots { workspaceItemId, baselineSetName,
+            // baselineSetNameKind ("exact" | "partial"), maxResultSize }): newest first.
+            registry.Get(ScmRichService, "searchSnapshots", call =>
+            {
+                string workspaceItemId = call.Get("workspaceItemId");
+                string name = call.Get("baselineSetName");
+                bool partial = call.Get("baselineSetNameKind") != "exact";
+                int max = GetInt(call, "maxResultSize") ?? int.MaxValue;
+                lock (scm.Sync)
+                {
+                    return SnapshotList(scm, scm.Snapshots
+                        .Where(b => workspaceItemId == null || b.WorkspaceId == workspaceItemId)
+                        .Where(b => scm.WorkspaceById(b.WorkspaceId) == null || CanRead(scm.WorkspaceById(b.WorkspaceId), call.User))
+                        .Where(b => string.IsNullOrEmpty(name) || (partial
+                            ? b.Name.IndexOf(name.Trim('*'), StringComparison.OrdinalIgnoreCase) >= 0
+                            : string.Equals(b.Name, name, StringComparison.Ordinal)))
+                        .OrderByDescending(b => b.Created)
+                        .Take(Math.Max(0, max)));
+                }
+            });
+
+            // BaselineSet[] getBaselineSets(ParmsGetBaselineSets { workspaceItemId }): its snapshots.
+            registry.Get(ScmRestService, "baselineSets", call =>
+            {
+                lock (scm.Sync)
+                {
+                    ScmWorkspaceRecord workspace = RequireVisible(scm, call.User, call.Require("workspaceItemId"));
+                    return ReturnValue.Array(ScmDtoJson.ScmNamespace + ".BaselineSet",
+                        scm.Snapshots.Where(b => b.WorkspaceId == workspace.ItemId).Select(ScmDtoJson.BaselineSet));
+                }
+            });
+
+            // WorkspaceLocks[] getFindLocks(ParmsLockSearchCriteria { streamItemIds, componentItemIds,
+            // versionableItemId, lockedByContributorId, length }): per stream, per component, per
+            // contributor the locked versionables.
+            registry.Get(ScmRestService, "findLocks", call =>
+            {
+                string[] streams = call.GetAll("streamItemIds");
+                string[] components = call.GetAll("componentItemIds");
+                string[] versionables = call.GetAll("versionableItemId");
+                string lockedBy = call.Get("lockedByContributorId");
+                int length = GetInt(call, "length") ?? int.MaxValue;
+                lock (scm.Sync)
+                {
+                    List<ScmLockRecord> locks = scm.Locks
+                        .Where(l => streams.Length == 0 || streams.Contains(l.StreamId))
+                        .Where(l => components.Length == 0 || components.Contains(l.ComponentId))
+                        .Where(l => versionables.Length == 0 || versionables.Contains(l.VersionableId))
+                        .Where(l => lockedBy == null || l.OwnerItemId == lockedBy)
+                        .Take(Math.Max(0, length)).ToList();
+                    return ReturnValue.Array(ScmDtoJson.ScmNamespace + ".dto.WorkspaceLocks", locks.GroupBy(l => l.StreamId).Select(byStream =>
+                        new JObject(
+                            new JProperty("workspace", ScmDtoJson.Handle(ScmDtoJson.WorkspaceHandleType, byStream.Key)),
+                            new JProperty("componentLocks", new JArray(byStream.GroupBy(l => l.ComponentId).Select(byComponent =>
+                                new JObject(
+                                    new JProperty("component", ScmDtoJson.Handle(ScmDtoJson.ComponentHandleType, byComponent.Key)),
+                                    new JProperty("lockTime", ScmDtoJson.Millis(byComponent.Max(l => l.Date))),
+                                    new JProperty("contributorLocks", new JArray(byComponent.GroupBy(l => l.OwnerItemId).Select(byOwner =>
+                                        new JObject(
+                                            new JProperty("contributor", ScmDtoJson.Handle(ScmDtoJson.ContributorHandleType, byOwner.Key)),
+                                            new JProperty("versionables", new JArray(byOwner.Select(l => VersionableHandle(scm, l.VersionableId)).Cast<object>().ToArray()))))
+                                        .Cast<object>().ToArray()))))
+                                .Cast<object>().ToArray())))));
+                }
+            });
+        }
+
+        /// <summary>The handle of a versionable, with the type name of its kind.</summary>
+        internal static JObject VersionableHandle(ScmData scm, string itemId, string stateId = null)
+        {
+            ScmVersionableRecord versionable = scm.RequireVersionable(itemId);
+            return ScmDtoJson.Handle(versionable.Kind == ScmVersionableRecord.Folder ? ScmDtoJson.FolderHandleType : ScmDtoJson.FileItemHandleType, itemId, stateId);
+        }
+
+        private static ReturnValue ComponentList(IEnumerable<ScmComponentRecord> components)
+        {
+            return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmComponent2List", new JObject(
+                new JProperty("components", new JArray(components.Select(ScmDtoJson.ScmComponent2).Cast<object>().ToArray()))));
+        }
+
+        private static ReturnValue SnapshotList(ScmData scm, IEnumerable<ScmSnapshotRecord> snapshots)
+        {
+            return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmSnapshotList", new JObject(
+                new JProperty("snapshots", new JArray(snapshots.Select(b => ScmDtoJson.ScmSnapshot(scm, b)).Cast<object>().ToArray()))));
         }
 
         /// <summary>The workspaces and streams the user sees, in the order they were made.</summary>
