@@ -86,6 +86,7 @@ namespace RepositoryServerStub
                     new JProperty("defaultDeliverFlow", defaultOut != null ? defaultOut.TargetId : null))),
                 new JProperty("time", new DateTimeOffset(workspace.Modified).ToUnixTimeMilliseconds()),
                 new JProperty("normalizedName", workspace.Name.ToLowerInvariant()),
+                new JProperty("properties", new JArray()),
                 new JProperty("readPermissionMode", workspace.ReadScope == "private_scope" ? 1 : 0));
         }
 
@@ -99,7 +100,8 @@ namespace RepositoryServerStub
                 new JProperty(Wire.TypeNameKey, ComponentType),
                 new JProperty("name", component.Name),
                 new JProperty("rootFolder", Handle(FolderHandleType, component.RootFolderId)),
-                new JProperty("normalizedName", component.Name.ToLowerInvariant()));
+                new JProperty("normalizedName", component.Name.ToLowerInvariant()),
+                new JProperty("properties", new JArray()));
         }
 
         /// <summary>A <c>WorkspaceListItemDTO</c>: the workspace and whether a team area owns it.</summary>

@@ -40,6 +40,7 @@ namespace RepositoryServerStub
                     new JProperty("name", component.Name),
                     new JProperty("rootFolderId", component.RootFolderId),
                     new JProperty("history", new JArray(configuration.History.Cast<object>().ToArray())),
+                    new JProperty("active", new JArray(configuration.History.Where(id => scm.RequireChangeSet(id).Active).Cast<object>().ToArray())),
                     new JProperty("baseline", baseline != null ? Baseline(scm, baseline) : null),
                     new JProperty("conflicts", new JArray(configuration.Conflicts.Values.Select(c => Conflict(scm, configuration, c)).Cast<object>().ToArray()))));
             }

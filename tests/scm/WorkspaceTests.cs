@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.rest.client.core;
+using com.ibm.team.repository;
+using com.ibm.team.scm;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common;
+using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
+using Tests.core;
+using Xunit;
+
+namespace Tests.scm
+{
+    // The workspace jobs that go through the daemon: create a repository workspace or a stream
+    // from a stream, read its details, rename it, delete it.
+    [Collection(RepositoryClientCollection.Name)]
+    public class WorkspaceTests : System.IDisposable
+    {
+        private readonly ScmStandIns standIns = new ScmStandIns();
+        private readonly FilesystemClient filesystemClient = FilesystemClient.DefaultInstance;
+        private readonly WorkspaceDTO main;
+
+        public WorkspaceTests()
+        {
+            main = ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, standIns.Stream, null);
+        }
+
+        public void Dispose()
+        {
+            standIns.Dispose();
+        }
+
+        [Fact]
+        public void CreatesReadsRenamesAndDeletesAWorkspace()
+        {
+            WorkspaceWorkingCopy created = filesystemClient.CreateWorkspace(standIns.Repository, "Alice Work", "My work",
+                main.Workspace, main.Components.ToList(), null);
+
+            Assert.Equal("Alice Work", created.DTO.Name);
+            Assert.Equal("My work", created.DTO.Description);
+            Assert.False(created.DTO.Stream);
+            Assert.Same(standIns.Repository, created.Parent);
+            // On the server: seeded from the stream, flowing to it.
+            Assert.Equal(standIns.Server.Scm.ChangeSetHistory(standIns.Stream, standIns.Component),
+                standIns.Server.Scm.ChangeSetHistory(created.DTO.ItemId, standIns.Component));
+            Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(created.DTO.ItemId, standIns.Component, "App/readme.txt"));
+
+            WorkspaceDetailsDTO details = filesystemClient.GetWorkspaceDetails(standIns.Repository, created.DTO.ItemId, true, true, null);
+            WorkspaceComponentDTO component = Assert.Single(details.Components);
+            Assert.Equal("Core", component.Name);
+            WorkspaceFlowEntryDTO flow = Assert.Single(details.FlowEntries);
+            Assert.Equal(standIns.Stream, flow.WorkspaceItemId);
+            Assert.True(flow.CurrentIncomingFlow && flow.CurrentOutgoingFlow && flow.DefaultIncomingFlow && flow.DefaultOutgoingFlow);
+            Assert.Equal(standIns.Server.GetUserItemId("alice"), details.Owner.ItemId);
+
+            filesystemClient.RenameWorkspace(standIns.Repository, created.DTO, "Alice Renamed", null);
+            Assert.Equal("Alice Renamed", ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null).Workspace.Name);
+
+            filesystemClient.DeleteWorkspace(standIns.Repository, created.DTO.ItemId, "Alice Renamed", false, null);
+            Assert.Null(standIns.Server.Scm.FindWorkspace("Alice Renamed"));
+            TeamRepositoryException e = Assert.Throws<TeamRepositoryException>(() =>
+                ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null));
+            Assert.Equal(404, e.StatusCode);
+        }
+
+        [Fact]
+        public void CreatesAStreamOfTheProjectArea()
+        {
+            StreamWorkingCopy stream = filesystemClient.CreateStream(standIns.Repository, "Feature", "A feature stream",
+                standIns.ProjectArea, ScmClient.PROJECT_AREA, main.Workspace, main.Components.ToList(), null, null);
+
+            Assert.Equal("Feature", stream.DTO.Name);
+            Assert.True(stream.DTO.Stream);
+            Assert.Equal(standIns.ProjectArea, stream.DTO.Owner.ItemId);
+            Assert.Equal(standIns.ProjectArea, stream.ParentProjectArea.DTO.ItemId);
+            Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(stream.DTO.ItemId, standIns.Component, "App/readme.txt"));
+            Assert.Contains("Feature", ScmClient.DefaultInstance.GetStreamsBasedOnCriteria(standIns.Repository, "*", null, null).Items.Select(i => i.Workspace.Name));
+        }
+
+        [Fact]
+        public void DeletingAnUnknownWorkspaceFails()
+        {
+            Assert.Throws<TeamRepositoryException>(() =>
+                filesystemClient.DeleteWorkspace(standIns.Repository, "_NoSuchWorkspace00000000", "Nothing", false, null));
+        }
+    }
+}
