@@ -1,10 +1,265 @@
-// Stand-in for the local source-control daemon.
+// Stand-in for the local source-control daemon: pending changes (the sync view), check-in, undo.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
 namespace FilesystemDaemonStub
 {
     internal static partial class FilesystemServices
     {
         private static void RegisterChanges(DaemonHost host, DaemonState state)
         {
+            // SyncViewDTO getSyncView() / getJoinSyncView() / getRefreshSyncView(): the sandbox of
+            // the daemon (every known sandbox for the daemon of none), computed afresh each time.
+            DaemonHandler syncView = call => Locked(state, () =>
+                Reply.Object(Dtos.SyncNamespace + ".SyncViewDTO", new SyncView(state).Build(SandboxesOf(state))));
+            host.Get(Service, "syncView", syncView);
+            host.Get(Service, "joinSyncView", syncView);
+            host.Get(Service, "refreshSyncView", syncView);
+
+            // CheckInResultDTO postCheckInChanges(ParmsCheckInChanges { paths[] { sandboxPath,
+            // resourcesToCheckIn[], changeSet, newChangeSetComment }, components[] { workspace,
+            // componentItemId, changeSetItemId, newChangeSetComment }, outOfSyncInstructions }):
+            // the local changes at and below the paths (or of the components) go into a change set
+            // of their component: the one named, else the component's current one, else a new one.
+            host.Post(Service, "checkInChanges", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("paths", "paths.resourcesToCheckIn", "components", "versionables", "versionables.versionablesToCheckIn");
+                List<string> committed = new List<string>();
+                foreach (JObject request in FormTree.Objects(parms["paths"]))
+                {
+                    Sandbox sandbox = Sandbox.Open((string)request["sandboxPath"] ?? state.SandboxRoot);
+                    if (sandbox == null)
+                        throw DaemonFault.Conflict("Nothing is loaded in " + (string)request["sandboxPath"] + ".");
+                    List<string> paths = FormTree.Strings(request["resourcesToCheckIn"]).Select(sandbox.RelativePath).Where(p => p != null).ToList();
+                    List<LocalChange> changes = sandbox.LocalChanges().Where(c => paths.Any(p => p.Length == 0 || c.Path == p || c.Path.StartsWith(p + "/", StringComparison.Ordinal))).ToList();
+                    // A new file needs its new folders too.
+                    foreach (LocalChange change in changes.ToList())
+                    {
+                        foreach (LocalChange folder in sandbox.LocalChanges(change.Share.WorkspaceId, change.Share.ComponentId))
+                        {
+                            if (folder.Added && folder.Kind == LoadedItem.Folder && change.Path.StartsWith(folder.Path + "/", StringComparison.Ordinal) && !changes.Any(c => c.Path == folder.Path))
+                                changes.Add(folder);
+                        }
+                    }
+                    string changeSetId = (string)request.SelectToken("changeSet.changeSetItemId");
+                    foreach (IGrouping<string, LocalChange> group in changes.GroupBy(c => c.Share.WorkspaceId + "/" + c.Share.ComponentId))
+                    {
+                        string id = CheckIn(state, sandbox, group.First().Share, group.ToList(), changeSetId, (string)request["newChangeSetComment"], parms);
+                        if (id == null)
+                            return Reply.Object(Dtos.ChangeSetNamespace + ".CheckInResultDTO", new JObject(new JProperty("cancelled", true)));
+                        committed.Add(id);
+                    }
+                }
+                foreach (JObject request in FormTree.Objects(parms["components"]))
+                {
+                    string workspaceId = (string)request.SelectToken("workspace.workspaceItemId");
+                    string componentId = (string)request["componentItemId"];
+                    foreach (Sandbox sandbox in SandboxesOf(state))
+                    {
+                        List<LocalChange> changes = sandbox.LocalChanges(workspaceId, componentId);
+                        if (changes.Count == 0)
+                            continue;
+                        string id = CheckIn(state, sandbox, changes[0].Share, changes, (string)request["changeSetItemId"], (string)request["newChangeSetComment"], parms);
+                        if (id == null)
+                            return Reply.Object(Dtos.ChangeSetNamespace + ".CheckInResultDTO", new JObject(new JProperty("cancelled", true)));
+                        committed.Add(id);
+                    }
+                }
+                state.Channel.Refresh();
+                return Reply.Object(Dtos.ChangeSetNamespace + ".CheckInResultDTO", new JObject(
+                    new JProperty("cancelled", false),
+                    new JProperty("changeSetsCommitted", new JArray(committed.Distinct().Cast<object>().ToArray()))));
+            }));
+
+            // UndoLocalChangesResultDTO postUndoLocalChanges(ParmsUndoLocalChanges { undoRequests[] {
+            // sandboxPath, workspace, componentItemId, versionableItemIds[] } }): writes the loaded
+            // states of those versionables back.
+            host.Post(Service, "undoLocalChanges", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("undoRequests", "undoRequests.versionableItemIds");
+                foreach (JObject request in FormTree.Objects(parms["undoRequests"]))
+                {
+                    Sandbox sandbox = Sandbox.Open((string)request["sandboxPath"] ?? state.SandboxRoot);
+                    if (sandbox == null)
+                        continue;
+                    List<string> ids = FormTree.Strings(request["versionableItemIds"]);
+                    foreach (LocalChange change in sandbox.LocalChanges((string)request.SelectToken("workspace.workspaceItemId"), (string)request["componentItemId"])
+                        .Where(c => c.Item != null && ids.Contains(c.Item.ItemId)).OrderBy(c => c.Path.Length))
+                        Revert(state, sandbox, change);
+                }
+                state.Channel.Refresh();
+                return Reply.Object(Dtos.ChangeSetNamespace + ".UndoLocalChangesResultDTO", new JObject(new JProperty("cancelled", false)));
+            }));
+
+            // VerifyInSyncResultDTO getVerifyInSync(ParmsVerifyInSync { workspace, componentItemIds[] }):
+            // the shares whose loaded states the workspace no longer has.
+            host.Get(Service, "verifyInSync", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("componentItemIds");
+                string workspaceId = (string)parms.SelectToken("workspace.workspaceItemId");
+                List<string> components = FormTree.Strings(parms["componentItemIds"]);
+                JArray outOfSync = new JArray();
+                foreach (Sandbox sandbox in SandboxesOf(state))
+                {
+                    foreach (ShareRecord share in OutOfSyncShares(state, sandbox, workspaceId))
+                    {
+                        if (components.Count == 0 || components.Contains(share.ComponentId))
+                            outOfSync.Add(Share(sandbox, share));
+                    }
+                }
+                return Reply.Object(Dtos.SyncNamespace + ".VerifyInSyncResultDTO", new JObject(
+                    new JProperty("cancelled", false),
+                    new JProperty("outOfSyncShares", outOfSync)));
+            }));
+        }
+
+        /// <summary>The sandboxes a call without one works on: the daemon's own, or every known one.</summary>
+        private static List<Sandbox> SandboxesOf(DaemonState state)
+        {
+            if (state.SandboxRoot != null)
+            {
+                Sandbox own = Sandbox.Open(state.SandboxRoot);
+                return own != null ? new List<Sandbox> { own } : new List<Sandbox>();
+            }
+            return state.KnownSandboxes();
+        }
+
+        /// <summary>
+        /// The shares of a workspace in a sandbox that are out of sync: an item was loaded in a
+        /// state the workspace no longer has (the workspace changed elsewhere).
+        /// </summary>
+        private static List<ShareRecord> OutOfSyncShares(DaemonState state, Sandbox sandbox, string workspaceId)
+        {
+            List<ShareRecord> result = new List<ShareRecord>();
+            foreach (IGrouping<string, ShareRecord> byComponent in sandbox.Metadata.Shares.Where(s => workspaceId == null || s.WorkspaceId == workspaceId).GroupBy(s => s.WorkspaceId + "/" + s.ComponentId))
+            {
+                ShareRecord first = byComponent.First();
+                RepositoryConnection repository = state.Repository(first.RepositoryUrl);
+                Tree tree = Tree.Fetch(repository, first.WorkspaceId, first.ComponentId);
+                foreach (ShareRecord share in byComponent)
+                {
+                    bool stale = sandbox.Metadata.Items.Where(i => i.Key == share.Path || i.Key.StartsWith(share.Path + "/", StringComparison.Ordinal))
+                        .Any(i => { JObject item = tree.Find(i.Value.ItemId); return item == null || (string)item["stateId"] != i.Value.StateId; });
+                    if (stale)
+                        result.Add(share);
+                }
+            }
+            return result;
+        }
+
+        /// <summary>
+        /// Checks local changes of one share's workspace and component into a change set and
+        /// records the new states as loaded. Returns the change set's id, or null when the share
+        /// is out of sync and the instructions say to cancel.
+        /// </summary>
+        private static string CheckIn(DaemonState state, Sandbox sandbox, ShareRecord share, List<LocalChange> changes, string changeSetId, string comment, JObject parms)
+        {
+            RepositoryConnection repository = state.Repository(share.RepositoryUrl);
+            if (OutOfSyncShares(state, sandbox, share.WorkspaceId).Any(s => s.ComponentId == share.ComponentId))
+            {
+                string instruction = (string)parms.SelectToken("outOfSyncInstructions.outOfSyncWithPendingChanges");
+                if (instruction == null || instruction == "cancel")
+                    return null;
+            }
+            if (changeSetId == null)
+            {
+                JObject workspace = (JObject)repository.Operation("workspace", new JObject(new JProperty("workspaceId", share.WorkspaceId)));
+                JObject component = Dtos.Objects(workspace["components"]).First(c => (string)c["componentId"] == share.ComponentId);
+                JArray active = (JArray)component["active"];
+                if (active != null && active.Count > 0)
+                    changeSetId = (string)active.Last;
+            }
+            JArray request = new JArray();
+            foreach (LocalChange change in changes.OrderBy(c => c.Path.Count(ch => ch == '/')).ThenBy(c => c.Path, StringComparer.Ordinal))
+            {
+                string name = change.Path.Substring(change.Path.LastIndexOf('/') + 1);
+                string parentPath = change.Path.Contains("/") ? change.Path.Substring(0, change.Path.LastIndexOf('/')) : string.Empty;
+                if (change.Deleted)
+                {
+                    request.Add(new JObject(new JProperty("key", change.Path), new JProperty("itemId", change.Item.ItemId), new JProperty("delete", true)));
+                }
+                else if (change.Added)
+                {
+                    LoadedItem parent;
+                    sandbox.Metadata.Items.TryGetValue(parentPath, out parent);
+                    JObject json = new JObject(
+                        new JProperty("key", change.Path),
+                        new JProperty("kind", change.Kind),
+                        new JProperty("name", name));
+                    if (parent != null)
+                        json.Add("parentId", parent.ItemId);
+                    else
+                        json.Add("parentKey", parentPath);
+                    if (change.Kind == LoadedItem.File)
+                        json.Add("content", Convert.ToBase64String(File.ReadAllBytes(sandbox.FullPath(change.Path))));
+                    request.Add(json);
+                }
+                else
+                {
+                    request.Add(new JObject(
+                        new JProperty("key", change.Path),
+                        new JProperty("itemId", change.Item.ItemId),
+                        new JProperty("content", Convert.ToBase64String(File.ReadAllBytes(sandbox.FullPath(change.Path))))));
+                }
+            }
+            JObject answer = (JObject)repository.Operation("commit", new JObject(
+                new JProperty("workspaceId", share.WorkspaceId),
+                new JProperty("componentId", share.ComponentId),
+                new JProperty("changeSetId", changeSetId),
+                new JProperty("comment", comment),
+                new JProperty("changes", request)));
+            Dictionary<string, LocalChange> byPath = changes.ToDictionary(c => c.Path, StringComparer.Ordinal);
+            sandbox.Update(m =>
+            {
+                foreach (JObject item in Dtos.Objects(answer["items"]))
+                {
+                    string path = (string)item["key"];
+                    LocalChange change = byPath[path];
+                    string stateId = (string)item["stateId"];
+                    if (stateId == null)
+                    {
+                        foreach (string key in m.Items.Keys.Where(k => k == path || k.StartsWith(path + "/", StringComparison.Ordinal)).ToList())
+                            m.Items.Remove(key);
+                        continue;
+                    }
+                    m.Items[path] = new LoadedItem
+                    {
+                        ItemId = (string)item["itemId"],
+                        StateId = stateId,
+                        Kind = change.Kind,
+                        ComponentId = share.ComponentId,
+                        WorkspaceId = share.WorkspaceId,
+                        Hash = change.Kind == LoadedItem.File ? Sandbox.Hash(File.ReadAllBytes(sandbox.FullPath(path))) : null,
+                    };
+                }
+            });
+            return (string)answer.SelectToken("changeSet.itemId");
+        }
+
+        /// <summary>Undoes one local change: the loaded state is written again, an addition is deleted.</summary>
+        private static void Revert(DaemonState state, Sandbox sandbox, LocalChange change)
+        {
+            string full = sandbox.FullPath(change.Path);
+            if (change.Added)
+            {
+                if (Directory.Exists(full))
+                    Directory.Delete(full, true);
+                else if (File.Exists(full))
+                    File.Delete(full);
+                return;
+            }
+            if (change.Kind == LoadedItem.Folder)
+            {
+                Directory.CreateDirectory(full);
+                return;
+            }
+            RepositoryConnection repository = state.Repository(change.Share.RepositoryUrl);
+            JObject answer = (JObject)repository.Operation("states", new JObject(new JProperty("items", new JArray(
+                new JObject(new JProperty("itemId", change.Item.ItemId), new JProperty("stateId", change.Item.StateId))))));
+            Sandbox.WriteFile(full, Tree.Content((JObject)answer["items"][0]));
         }
     }
 }

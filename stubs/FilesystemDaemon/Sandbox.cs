@@ -123,9 +123,12 @@ namespace FilesystemDaemonStub
             if (string.Equals(full, Root, StringComparison.Ordinal))
                 return string.Empty;
             string prefix = Root + Path.DirectorySeparatorChar;
-            if (!full.StartsWith(prefix, StringComparison.Ordinal))
-                return null;
-            return full.Substring(prefix.Length).Replace(Path.DirectorySeparatorChar, '/');
+            if (full.StartsWith(prefix, StringComparison.Ordinal))
+                return full.Substring(prefix.Length).Replace(Path.DirectorySeparatorChar, '/');
+            // The client's sandbox-relative form starts with a separator: "/App/readme.txt".
+            if (path[0] == '/' || path[0] == '\\')
+                return RelativePath(path.TrimStart('/', '\\'));
+            return null;
         }
 
         /// <summary>The share a sandbox-relative path is in, or null.</summary>
@@ -203,6 +206,9 @@ namespace FilesystemDaemonStub
     {
         public List<ShareRecord> Shares = new List<ShareRecord>();
 
+        /// <summary>The workspaces the sandbox works with (activated or loaded).</summary>
+        public List<ActiveWorkspace> Workspaces = new List<ActiveWorkspace>();
+
         /// <summary>Sandbox-relative path ('/' separated) to the state loaded there.</summary>
         public Dictionary<string, LoadedItem> Items = new Dictionary<string, LoadedItem>(StringComparer.Ordinal);
 
@@ -221,6 +227,32 @@ namespace FilesystemDaemonStub
         public string ComponentId;
         public string ComponentName;
         public string ItemId;
+
+        /// <summary>"folder" or "file".</summary>
+        public string Kind;
+
+        /// <summary>The path of the share's root below the component root ('/' separated).</summary>
+        public string RemotePath;
+
+        /// <summary>The sandbox path a component path below this share's root has, or null when it is not below it.</summary>
+        public string SandboxPathOf(string componentPath)
+        {
+            if (componentPath == null || RemotePath == null)
+                return null;
+            if (componentPath == RemotePath)
+                return Path;
+            if (componentPath.StartsWith(RemotePath + "/", StringComparison.Ordinal))
+                return Path + componentPath.Substring(RemotePath.Length);
+            return null;
+        }
+    }
+
+    /// <summary>A workspace a sandbox works with.</summary>
+    internal sealed class ActiveWorkspace
+    {
+        public string RepositoryUrl;
+        public string WorkspaceId;
+        public string WorkspaceName;
     }
 
     /// <summary>A file or folder as it was loaded (or checked in).</summary>

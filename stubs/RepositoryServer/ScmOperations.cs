@@ -33,8 +33,7 @@ namespace RepositoryServerStub
             Add(registry, scm, "workspace", (s, r, u) => ScmJson.Workspace(s, s.RequireWorkspace(Require(r, "workspaceId"))));
             Add(registry, scm, "tree", Tree);
             Add(registry, scm, "states", States);
-            Add(registry, scm, "changeSets", (s, r, u) => new JObject(new JProperty("changeSets",
-                new JArray(Strings(r["ids"]).Select(id => ScmJson.ChangeSet(s, s.RequireChangeSet(id), null)).Cast<object>().ToArray()))));
+            Add(registry, scm, "changeSets", ChangeSets);
             Add(registry, scm, "createWorkspace", CreateWorkspace);
             Add(registry, scm, "putWorkspace", PutWorkspace);
             Add(registry, scm, "deleteWorkspace", DeleteWorkspace);
@@ -123,6 +122,23 @@ namespace RepositoryServerStub
             foreach (JObject item in request["items"] ?? new JArray())
                 items.Add(ScmJson.Item(scm, configuration, scm.StateOf((string)item["itemId"], (string)item["stateId"]), true));
             return new JObject(new JProperty("items", items));
+        }
+
+        /// <summary>
+        /// {ids[], workspaceId?}: the change sets; with a workspace, each change has the path its
+        /// versionable has (or would have) in the workspace's configuration of the component.
+        /// </summary>
+        private static JObject ChangeSets(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = request["workspaceId"] != null ? scm.RequireWorkspace((string)request["workspaceId"]) : null;
+            JArray changeSets = new JArray();
+            foreach (string id in Strings(request["ids"]))
+            {
+                ScmChangeSetRecord changeSet = scm.RequireChangeSet(id);
+                ScmConfiguration configuration = workspace != null ? workspace.Configurations.FirstOrDefault(c => c.ComponentId == changeSet.ComponentId) : null;
+                changeSets.Add(ScmJson.ChangeSet(scm, changeSet, configuration));
+            }
+            return new JObject(new JProperty("changeSets", changeSets));
         }
 
         private static JObject CreateWorkspace(ScmData scm, JObject request, UserRecord user)

@@ -74,6 +74,27 @@ namespace RepositoryServerStub
                 }
             });
 
+            // ComponentizedFolderEntryReport[] getBatchChildEntriesForRoot(ParmsGetBatchChildEntriesForRoot
+            // { workspaceItemId }): for each component, the entries of its root folder.
+            registry.Get(ScmRestService, "batchChildEntriesForRoot", call =>
+            {
+                lock (scm.Sync)
+                {
+                    ScmWorkspaceRecord workspace = RequireVisible(scm, call.User, call.Require("workspaceItemId"));
+                    return ReturnValue.Array(ScmDtoJson.ScmNamespace + ".dto.ComponentizedFolderEntryReport", workspace.Configurations.Select(configuration =>
+                    {
+                        string rootId = scm.RequireComponent(configuration.ComponentId).RootFolderId;
+                        return new JObject(
+                            new JProperty("component", ScmDtoJson.Handle(ScmDtoJson.ComponentHandleType, configuration.ComponentId)),
+                            new JProperty("report", new JObject(new JProperty("entries", new JArray(Children(scm, configuration, rootId)
+                                .Select(child => new JObject(
+                                    new JProperty("key", child.Name),
+                                    new JProperty("value", VersionableHandle(scm, child.ItemId, child.StateId))))
+                                .Cast<object>().ToArray())))));
+                    }));
+                }
+            });
+
             // ScmComponent2List getSearchComponents2(ParmsGetComponentsByOwner { ownerItemNamespace,
             // ownerItemType, ownerItemId, namePattern, exact, ignoreCase, pageSize,
             // lastComponentModifiedDate }): a page of the components, oldest change first.
@@ -191,6 +212,14 @@ namespace RepositoryServerStub
                                 .Cast<object>().ToArray())))));
                 }
             });
+        }
+
+        /// <summary>The states of the versionables directly below a folder in a configuration, by name.</summary>
+        internal static List<ScmVersionableState> Children(ScmData scm, ScmConfiguration configuration, string folderId)
+        {
+            return configuration.States.Select(s => scm.StateOf(s.Key, s.Value))
+                .Where(s => s.ParentId == folderId)
+                .OrderBy(s => s.Name, StringComparer.Ordinal).ToList();
         }
 
         /// <summary>The handle of a versionable, with the type name of its kind.</summary>

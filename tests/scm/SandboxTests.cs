@@ -1,0 +1,99 @@
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.rest.client.changeset;
+using com.ibm.team.filesystem.rest.client.sync;
+using Tests.core;
+using Xunit;
+
+namespace Tests.scm
+{
+    // The sandbox jobs: load a repository workspace into a sandbox, see the pending changes,
+    // check them in, unload it.
+    [Collection(RepositoryClientCollection.Name)]
+    public class SandboxTests : System.IDisposable
+    {
+        private readonly ScmStandIns standIns = new ScmStandIns();
+        private readonly FilesystemClient filesystemClient = FilesystemClient.DefaultInstance;
+        private readonly string workspace;
+        private readonly string sandbox;
+
+        public SandboxTests()
+        {
+            workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+            sandbox = standIns.NewSandbox("alice");
+        }
+
+        public void Dispose()
+        {
+            standIns.Dispose();
+        }
+
+        [Fact]
+        public void LoadsAWorkspaceAndUnloadsIt()
+        {
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+
+            Assert.Equal("Hello\n", File.ReadAllText(Path.Combine(sandbox, "App", "readme.txt")));
+            Assert.Equal("int main() { return 0; }\n", File.ReadAllText(Path.Combine(sandbox, "App", "src", "main.c")));
+            Assert.Equal(sandbox, filesystemClient.GetCopyFileArea(Path.Combine(sandbox, "App", "readme.txt")));
+
+            SyncViewDTO view = filesystemClient.GetSyncView(sandbox, null);
+            WorkspaceSyncDTO loaded = Assert.Single(view.Workspaces);
+            Assert.Equal("Alice Dev", loaded.WorkspaceName);
+            Assert.Equal("Main", loaded.TargetIncomingWorkspaceName);
+            ComponentSyncDTO core = Assert.Single(loaded.Components);
+            Assert.True(core.Loaded);
+            Assert.Empty(core.Unresolved);
+            Assert.Empty(core.IncomingChangeSetsAfterBasis);
+            Assert.Empty(core.OutgoingChangeSetsAfterBasis);
+            Assert.Null(filesystemClient.GetSyncStatus(sandbox, Path.Combine(sandbox, "App", "readme.txt"), null));
+
+            filesystemClient.UnloadComponents(sandbox, standIns.Repository, workspace, null, true, null);
+
+            Assert.False(Directory.Exists(Path.Combine(sandbox, "App")));
+            Assert.Empty(filesystemClient.GetSyncView(sandbox, null).Workspaces);
+        }
+
+        [Fact]
+        public void ShowsPendingChangesAndChecksThemIn()
+        {
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            string readme = Path.Combine(sandbox, "App", "readme.txt");
+            string notes = Path.Combine(sandbox, "App", "docs", "notes.txt");
+            File.WriteAllText(readme, "Hello, world\n");
+            Directory.CreateDirectory(Path.GetDirectoryName(notes));
+            File.WriteAllText(notes, "Some notes\n");
+
+            Assert.Equal(FilesystemClient.SyncStatus.Unresolved, filesystemClient.GetSyncStatus(sandbox, readme, null));
+            ComponentSyncDTO pending = Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components);
+            LocalChangeSyncDTO[] changes = pending.Unresolved.SelectMany(f => f.LocalChanges).ToArray();
+            Assert.Equal(new[] { "/App/docs", "/App/docs/notes.txt", "/App/readme.txt" }, changes.Select(c => c.Path).OrderBy(p => p).ToArray());
+            Assert.True(changes.Single(c => c.Path == "/App/readme.txt").ContentType);
+            Assert.True(changes.Single(c => c.Path == "/App/docs/notes.txt").AdditionType);
+
+            CheckInResultDTO result = filesystemClient.CheckInChanges(sandbox, new[] { readme, notes }, null);
+
+            Assert.False(result.Cancelled);
+            string changeSet = Assert.Single(result.ChangeSetsCommitted);
+            Assert.Equal("Hello, world\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/readme.txt"));
+            Assert.Equal("Some notes\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/docs/notes.txt"));
+            Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(standIns.Stream, standIns.Component, "App/readme.txt"));
+
+            Assert.Equal(FilesystemClient.SyncStatus.Outgoing, filesystemClient.GetSyncStatus(sandbox, readme, null));
+            ComponentSyncDTO outgoing = Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components);
+            Assert.Empty(outgoing.Unresolved);
+            ChangeSetSyncDTO checkedIn = Assert.Single(outgoing.OutgoingChangeSetsAfterBasis);
+            Assert.Equal(changeSet, checkedIn.ChangeSetItemId);
+            Assert.True(checkedIn.IsActive);
+            Assert.Equal("Alice Arden", checkedIn.AuthorContributorName);
+            Assert.Equal(3, checkedIn.Changes.SelectMany(f => f.Changes).Count());
+
+            // A second check-in goes into the same (current) change set.
+            File.WriteAllText(readme, "Hello again\n");
+            CheckInResultDTO second = filesystemClient.CheckInChanges(sandbox, readme, null);
+            Assert.Equal(changeSet, Assert.Single(second.ChangeSetsCommitted));
+            Assert.Equal("Hello again\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/readme.txt"));
+        }
+    }
+}
