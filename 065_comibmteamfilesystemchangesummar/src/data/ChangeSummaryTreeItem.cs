@@ -5,6 +5,7 @@ using System.Text;
 using com.ibm.team.filesystem.changesummary.resources;
 using com.ibm.team.filesystem.changesummary.util;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.ui;
 
 namespace com.ibm.team.filesystem.changesummary.data
 {

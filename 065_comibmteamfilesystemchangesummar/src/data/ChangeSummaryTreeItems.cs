@@ -1,3 +1,5 @@
+using com.ibm.team.foundation.ui;
+
 namespace com.ibm.team.filesystem.changesummary.data
 {
 	/// <summary>
