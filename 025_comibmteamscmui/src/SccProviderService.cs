@@ -658,7 +658,7 @@ namespace com.ibm.team.scm.ui {
         }
 
         public int OnAfterOpenSolution(
-            [In] Object pUnkReserved,
+            [In] object pUnkReserved,
             [In] int fNewSolution) {
 
             // A non-empty location means the solution being opened was set as controlled before
@@ -721,7 +721,7 @@ namespace com.ibm.team.scm.ui {
         }
 
         public int OnQueryCloseSolution(
-            [In] Object pUnkReserved,
+            [In] object pUnkReserved,
             [In, Out] ref int pfCancel) {
             return ScmConstants.S_OK;
         }
@@ -2255,7 +2255,7 @@ namespace com.ibm.team.scm.ui {
             }
         }
 
-        public int GetCustomGlyphList(uint BaseIndex, out uint pdwImageListHandle) {
+        public int GetCustomGlyphList(uint BaseIndex, out IntPtr pdwImageListHandle) {
             if (customSccGlyphsImageList == null) {
                 // The base index is captured only on the first call. Later calls return the same
                 // list without reading BaseIndex again.
@@ -2269,9 +2269,7 @@ namespace com.ibm.team.scm.ui {
                 System.Drawing.Image strip1 = ScmUIImages.SccGlyphs;
                 customSccGlyphsImageList.Images.AddStrip(strip1);
             }
-            // The interface expects the image list handle as a uint, so the IntPtr is converted
-            // through int.
-            pdwImageListHandle = (uint)(int)customSccGlyphsImageList.Handle;
+            pdwImageListHandle = customSccGlyphsImageList.Handle;
             return ScmConstants.S_OK;
         }
 

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Documents;
 using Eclipse = com.ibm.team.filesystem.ui;
-using Windows = System.Windows;
 using Media = System.Windows.Media;
 using Threading = System.Windows.Threading;
 using Forms = System.Windows.Forms;
@@ -85,7 +84,7 @@ namespace com.ibm.team.filesystem.ui {
             {
                 FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider = new VisualStudioPendingChangesCommandsProvider();
             }
-            AddHandler(Windows.Controls.Control.LoadedEvent, new Windows.RoutedEventHandler(OnPendingChangesLoaded));
+            AddHandler(System.Windows.Controls.Control.LoadedEvent, new System.Windows.RoutedEventHandler(OnPendingChangesLoaded));
             // treeItemRoots comes from the base class. The same list is shared with the
             // occurrences helper, so it must not be reassigned later.
             this.sameOccurrences=new SyncViewSameOccurrences(TreeView_PendingChanges, Dispatcher, treeItemRoots);
@@ -213,15 +212,15 @@ namespace com.ibm.team.filesystem.ui {
             refreshButtonImage.Source = FilesystemImageCollection.GetImageSource(path);
         }
 
-        private void helpButton_Click(object sender, Windows.RoutedEventArgs e) {
+        private void helpButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             ProductHelpUtil.ShowRTCHelp(ProductHelpUtil.HelpPage.PendingChanges);
         }
 
-        private void filterButton_Click(object sender, Windows.RoutedEventArgs e) {
+        private void filterButton_Click(object sender, System.Windows.RoutedEventArgs e) {
             FilterPendingChanges();
         }
 
-        private void OnPendingChangesLoaded(object sender, Windows.RoutedEventArgs e) {
+        private void OnPendingChangesLoaded(object sender, System.Windows.RoutedEventArgs e) {
             // Loaded can fire more than once for a tool window, for example when it is re-docked.
             // Initialisation and subscriptions must run only once.
             if(isPendingChangesViewLoaded)
@@ -253,7 +252,7 @@ namespace com.ibm.team.filesystem.ui {
         /// value is the repository id. The set is locked while it is enumerated because other code
         /// may zenvonor.
         /// </summary>
-        private void OnLocalClick(Object sender, Windows.RoutedEventArgs e) {
+        private void OnLocalClick(Object sender, System.Windows.RoutedEventArgs e) {
             lock (WkspRepoSet) {
                 foreach (KeyValuePair<String, String> pairEntry in WkspRepoSet) {
                     WizardData data = new LoadWizardData(null, TeamRepositoryClient.DefaultInstance.GetTeamRepository(pairEntry.Value), pairEntry.Key, null, LoadWizardData.LoadRepoOption.DetectChanges);
@@ -262,7 +261,7 @@ namespace com.ibm.team.filesystem.ui {
             }
         }
 
-        private static void OnOpenErrorViewClick(Object sender, Windows.RoutedEventArgs e) {
+        private static void OnOpenErrorViewClick(Object sender, System.Windows.RoutedEventArgs e) {
             ScmUtil.OpenVsErrorListView();
         }
 
@@ -270,7 +269,7 @@ namespace com.ibm.team.filesystem.ui {
         /// The repository to log in to travels in the hyperlink's Tag, set by
         /// ShowLoginRequiredInformationMessage. A link without one does nothing.
         /// </summary>
-        private void OnLoginToRepositoryClick(Object sender, Windows.RoutedEventArgs e) {
+        private void OnLoginToRepositoryClick(Object sender, System.Windows.RoutedEventArgs e) {
             if (sender is Hyperlink) {
                 Hyperlink link = sender as Hyperlink;
                 ITeamRepository repository = link.Tag as ITeamRepository;
@@ -280,7 +279,7 @@ namespace com.ibm.team.filesystem.ui {
             }
         }
 
-        private void OnShowAllTargetsButton_Click(object sender, Windows.RoutedEventArgs e) 
+        private void OnShowAllTargetsButton_Click(object sender, System.Windows.RoutedEventArgs e) 
         {
             if (ShowAllTargets.IsChecked==true) 
             {
@@ -382,9 +381,9 @@ namespace com.ibm.team.filesystem.ui {
         /// A right click selects the item under the cursor before the context menu opens. That item
         /// is also kept as contextTreeViewItem for later menu actions.
         /// </summary>
-        private void OnMouseRightButtonDown(Object sender, Windows.Input.MouseButtonEventArgs e) {
+        private void OnMouseRightButtonDown(Object sender, System.Windows.Input.MouseButtonEventArgs e) {
             // Select the current node.
-            Controls.TreeViewItem selectTreeViewItem=CustomTreeView.FindParentTreeViewItem(e.OriginalSource as Windows.DependencyObject);
+            Controls.TreeViewItem selectTreeViewItem=CustomTreeView.FindParentTreeViewItem(e.OriginalSource as System.Windows.DependencyObject);
             if (selectTreeViewItem!=null) {
                selectTreeViewItem.IsSelected=true;
                contextTreeViewItem = selectTreeViewItem;
@@ -395,9 +394,9 @@ namespace com.ibm.team.filesystem.ui {
         /// Builds the context menu from the current selection. There is no menu for an empty
         /// selection or for a single component node.
         /// </summary>
-        private void OnContextMenuOpening(Object sender, Windows.Controls.ContextMenuEventArgs e)
+        private void OnContextMenuOpening(Object sender, System.Windows.Controls.ContextMenuEventArgs e)
         {
-            Windows.FrameworkElement element = sender as Windows.FrameworkElement;
+            System.Windows.FrameworkElement element = sender as System.Windows.FrameworkElement;
             if (element == null) {
                return;
             }
@@ -433,13 +432,13 @@ namespace com.ibm.team.filesystem.ui {
 
             ContributedMenuItem[] contributedMenuItems = this.GetContributedMenu(element, types, treeItems);
 
-            Windows.Controls.ContextMenu menu = element.ContextMenu;
+            System.Windows.Controls.ContextMenu menu = element.ContextMenu;
             // With no menu attached yet, a new one is created and opened directly, and the event
             // is handled so WPF does not also try to open one.
             if (menu == null)
             {
                e.Handled = true;
-               menu = new Windows.Controls.ContextMenu();
+               menu = new System.Windows.Controls.ContextMenu();
                element.ContextMenu = menu;
                element.ContextMenu.IsOpen = true;
             }
@@ -453,7 +452,7 @@ namespace com.ibm.team.filesystem.ui {
             }
         }
 
-        public override ContributedMenuItem[] GetContributedMenu(Windows.FrameworkElement element, HashSet<PCTreeItemType> types, List<PCTreeItem> selectedTreeItems)
+        public override ContributedMenuItem[] GetContributedMenu(System.Windows.FrameworkElement element, HashSet<PCTreeItemType> types, List<PCTreeItem> selectedTreeItems)
         {
             List<ContributedMenuItem> contributedMenuItems = menuItemManager.GetMenuItems(types, selectedTreeItems);
             if (contributedMenuItems != null)
@@ -467,7 +466,7 @@ namespace com.ibm.team.filesystem.ui {
         /// The toolbar button's scope follows the preference. The menu items below always use the
         /// scope they name.
         /// </summary>
-        private void OnRefresh_Button(object sender, Windows.RoutedEventArgs e) {
+        private void OnRefresh_Button(object sender, System.Windows.RoutedEventArgs e) {
             if (ScmPreferences.Instance.RefreshSandboxAndRemoteChangesInPC) 
             {
                 RefreshLocalAndRemoteChanges();
@@ -478,7 +477,7 @@ namespace com.ibm.team.filesystem.ui {
             }            
         }
 
-        private void OnRefresh_MenuItem(object sender, Windows.RoutedEventArgs e) {
+        private void OnRefresh_MenuItem(object sender, System.Windows.RoutedEventArgs e) {
             Controls.MenuItem menu = sender as Controls.MenuItem;
             if (menu != null) {
                 // CommandParameter is set statically in XAML to a ComputeChanges value, so the
@@ -637,7 +636,7 @@ namespace com.ibm.team.filesystem.ui {
         {
             TextBlock_InformationMessage.Inlines.Clear();
             InformationMessage.Visibility = System.Windows.Visibility.Visible;
-            Windows.Documents.Run infoPart1 = new Windows.Documents.Run(message);
+            System.Windows.Documents.Run infoPart1 = new System.Windows.Documents.Run(message);
             TextBlock_InformationMessage.Inlines.Add(infoPart1);
         }
 
@@ -650,8 +649,8 @@ namespace com.ibm.team.filesystem.ui {
             TextBlock_InformationMessage.Inlines.Clear();
             InformationMessage.Visibility = System.Windows.Visibility.Visible;
 
-            Windows.Documents.Run part1 = new Windows.Documents.Run(message);
-            Windows.Documents.Hyperlink link = new Windows.Documents.Hyperlink(part1);
+            System.Windows.Documents.Run part1 = new System.Windows.Documents.Run(message);
+            System.Windows.Documents.Hyperlink link = new System.Windows.Documents.Hyperlink(part1);
             link.Click += clickHandler;
             link.Tag = tag;
             link.ToolTip = tooltip;
@@ -678,11 +677,11 @@ namespace com.ibm.team.filesystem.ui {
         public override void ShowInformationMessage()
         {
             TextBlock_InformationMessage.Inlines.Clear();
-            InformationMessage.Visibility=Windows.Visibility.Visible;
+            InformationMessage.Visibility=System.Windows.Visibility.Visible;
 
-            Windows.Documents.Run localPartOne = new Windows.Documents.Run(FilesystemUIResources.ReloadOutOfSyncInfo1+" ");
-            Windows.Documents.Run localPartTwo = new Windows.Documents.Run(FilesystemUIResources.ReloadOutOfSyncInfo2);
-            Windows.Documents.Hyperlink localPartLink = new Windows.Documents.Hyperlink(localPartTwo);
+            System.Windows.Documents.Run localPartOne = new System.Windows.Documents.Run(FilesystemUIResources.ReloadOutOfSyncInfo1+" ");
+            System.Windows.Documents.Run localPartTwo = new System.Windows.Documents.Run(FilesystemUIResources.ReloadOutOfSyncInfo2);
+            System.Windows.Documents.Hyperlink localPartLink = new System.Windows.Documents.Hyperlink(localPartTwo);
             localPartLink.Click += OnLocalClick;
 
             TextBlock_InformationMessage.Inlines.Add(localPartOne);
@@ -691,7 +690,7 @@ namespace com.ibm.team.filesystem.ui {
 
         internal void HideInformationMessage()
         {
-            InformationMessage.Visibility=Windows.Visibility.Collapsed;
+            InformationMessage.Visibility=System.Windows.Visibility.Collapsed;
             TextBlock_InformationMessage.Inlines.Clear();
         }
 
@@ -711,7 +710,7 @@ namespace com.ibm.team.filesystem.ui {
             }
         }
        
-        protected override void HandleWorkItemUrl(Windows.DependencyObject w, String URL) {
+        protected override void HandleWorkItemUrl(System.Windows.DependencyObject w, String URL) {
             OpenArtifactUtil.OpenArtifact(null, URL);
         }
         
@@ -734,7 +733,7 @@ namespace com.ibm.team.filesystem.ui {
                    return;
                 }
                 // Select the current node.
-                Controls.TreeViewItem selectTreeViewItem = CustomTreeView.FindParentTreeViewItem(e.OriginalSource as Windows.DependencyObject);
+                Controls.TreeViewItem selectTreeViewItem = CustomTreeView.FindParentTreeViewItem(e.OriginalSource as System.Windows.DependencyObject);
                 this.EditNode(selectTreeViewItem);
                 e.Handled = true;
                 return;
@@ -796,22 +795,22 @@ namespace com.ibm.team.filesystem.ui {
 
         #region Filter, Search and Find methods
 
-        private void FullViewSelected(object sender, Windows.RoutedEventArgs e) {
+        private void FullViewSelected(object sender, System.Windows.RoutedEventArgs e) {
             FullViewSelected();
         }
         /// <summary>
         /// Find-next branch: searchResult holds the matches and currentIndexOfSearchResult points
         /// at the selected one. Both are reset by ClearSearchResult and set by LoadSearchResult.
         /// </summary>
-        private void ShowOutgoingSelected(object sender, Windows.RoutedEventArgs e) {
+        private void ShowOutgoingSelected(object sender, System.Windows.RoutedEventArgs e) {
             ShowOutgoingSelected();
         }
-        private void ShowIncomingSelected(object sender, Windows.RoutedEventArgs e)
+        private void ShowIncomingSelected(object sender, System.Windows.RoutedEventArgs e)
         {
             ShowIncomingSelected();
         }
 
-        private void ShowSuspendedSelected(object sender, Windows.RoutedEventArgs e)
+        private void ShowSuspendedSelected(object sender, System.Windows.RoutedEventArgs e)
         {
             ShowSuspendedSelected();
         }
@@ -820,7 +819,7 @@ namespace com.ibm.team.filesystem.ui {
             return Search_TextBox.Text;
         }
                 
-        private void OnFindNext_Button(object sender, Windows.RoutedEventArgs e) {
+        private void OnFindNext_Button(object sender, System.Windows.RoutedEventArgs e) {
             if (this.searchResult == null) {
                 return;
             }
@@ -853,7 +852,7 @@ namespace com.ibm.team.filesystem.ui {
             e.Handled = true;
         }
 
-        private void OnFindPrev_Button(object sender, Windows.RoutedEventArgs e) {
+        private void OnFindPrev_Button(object sender, System.Windows.RoutedEventArgs e) {
 
             if (this.searchResult == null)
             {

@@ -25,7 +25,7 @@ namespace com.ibm.team.filesystem.ui
     {
         private static ThreadManager sThread = null;
         static Thread t = null;
-        private static object syncRoot = new Object();
+        private static object syncRoot = new object();
 
         private delegate void HandleErrors(Exception e);
 

@@ -941,7 +941,7 @@ namespace com.ibm.team.filesystem.ui {
         /// <summary>
         /// Counts DTOs that the filter hides; null input gives 0.
         /// </summary>
-        private static int CountFilteredComponents(Object[] dtos) {
+        private static int CountFilteredComponents(object[] dtos) {
             int componentsCount = 0;//Component count can be always different so can't make it as a class member
             if (dtos == null) {
                 return componentsCount;
@@ -1540,7 +1540,7 @@ namespace com.ibm.team.filesystem.ui {
             }
         }
 
-        static private void UpdateChangeValue(PCTreeItem changeValue, PCTreeItem parent, String label, PCTreeItemType itemType, Object handle) {
+        static private void UpdateChangeValue(PCTreeItem changeValue, PCTreeItem parent, String label, PCTreeItemType itemType, object handle) {
             changeValue.Update(label, itemType, parent, handle, parent.CFA);
         }
 
@@ -3664,7 +3664,7 @@ namespace com.ibm.team.filesystem.ui {
         /// <summary>
         /// Exact type tests, so a subclass of either DTO type returns false.
         /// </summary>
-        private static bool AddToList(Object syncDTO) {
+        private static bool AddToList(object syncDTO) {
             if (syncDTO.GetType() == typeof(ChangeSyncDTO)) {
                 ChangeSyncDTO changeDTO = syncDTO as ChangeSyncDTO;
                 if (changeDTO != null) {
@@ -3767,11 +3767,11 @@ namespace com.ibm.team.filesystem.ui {
             return string.Format(FilesystemUILibraryResources.MergedCountDecorator, mergeCount);
         }
 
-        private static PCTreeItem[] UpdateChildren(PCTreeItem parent, Object[] dtos, bool expandedDefault) {
+        private static PCTreeItem[] UpdateChildren(PCTreeItem parent, object[] dtos, bool expandedDefault) {
             return UpdateChildren(parent, new Object[][] { dtos }, expandedDefault);
         }
 
-        private static PCTreeItem[] UpdateChildren(PCTreeItem parent, Object[] dtos1, Object[] dtos2, bool expandedDefault) {
+        private static PCTreeItem[] UpdateChildren(PCTreeItem parent, object[] dtos1, object[] dtos2, bool expandedDefault) {
             return UpdateChildren(parent, new Object[][] { dtos1, dtos2 }, expandedDefault);
         }
 
@@ -3784,7 +3784,7 @@ namespace com.ibm.team.filesystem.ui {
         /// same filter to stay aligned. Example: groups of 3 and 2 DTOs with one filtered out give
         /// an array of 4.
         /// </summary>
-        private static PCTreeItem[] UpdateChildren(PCTreeItem parent, Object[][] dtos, bool expandedDefault) {
+        private static PCTreeItem[] UpdateChildren(PCTreeItem parent, object[][] dtos, bool expandedDefault) {
             PCTreeItem[] oldItems = new PCTreeItem[parent.Count];
             parent.CopyTo(oldItems, 0);
             // Built before the parent is cleared by the caller; items whose handle id is 0 are not
@@ -3828,7 +3828,7 @@ namespace com.ibm.team.filesystem.ui {
         /// With the filter off everything is shown; with it on, an item is shown only when the
         /// filter does not match it.
         /// </summary>
-        private static bool showItemAfterFilter(Object dto) {
+        private static bool showItemAfterFilter(object dto) {
             // if filters are off, show all,  if filters are on only show non-filtered items
             return !FilterItem.isFilterOn || !FilterItem.DoesFilterMatchItem(dto);
         }

@@ -60,14 +60,14 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
 		protected override void PerformExecute(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
 		{
-			Object parameter = e.Parameter;
+			object parameter = e.Parameter;
 			if (parameter is CustomTreeView)
 			{
 				CustomTreeView treeView = (CustomTreeView)parameter;
 				SandboxTreeItem item = ((TreeView)(treeView)).SelectedItem as SandboxTreeItem;
 				if (item != null)
 				{
-					Object handle = item.Handle;
+					object handle = item.Handle;
 					if (handle is SandboxItemWrapper)
 					{
 						// Top-level folders skip the destination dialog and go through the shared

@@ -1,5 +1,6 @@
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.ui.util;
+using ChangeSetCheckinParms = com.ibm.team.scm.ui.operationparms.ChangeSetCheckinParms;
 using com.ibm.team.scm.workitem.data;
 using System;
 using System.Collections.Generic;

@@ -35,7 +35,7 @@ namespace com.ibm.team.scm.ui.extender
     ///    GetExtender - Asks for the specific extender by name - returns the extender.
     ///    GetProperties - Extender asks for the properties of the attached file/folder
     /// </summary>
-    public class ResourceExtenderProvider : IExtenderProvider
+    public class ResourceExtenderProvider : EnvDTE.IExtenderProvider
     {
         private static string extenderName = "ResourceExtender";
 

@@ -204,7 +204,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
         /// workspace state is compared, and any other count returns null, which the open step
         /// ignores.
         /// </summary>
-        private Dictionary<String, Object> PreOpenChangeExplorer( Dictionary<String, Object> args, IProgressMonitor monitor )
+        private Dictionary<String, object> PreOpenChangeExplorer( Dictionary<String, object> args, IProgressMonitor monitor )
         {
             List<WorkspaceComponentState> wcsList = (List<WorkspaceComponentState>) args[KEY_SELECTED_OPERATIONS];
             List<String> csList = (List<String>) args[KEY_SELECTED_CHANGE_SETS];
@@ -267,7 +267,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
         /// This runs after the background step. A cancel, an error or a null result means nothing
         /// is opened, and only an error is reported to the user.
         /// </summary>
-        private void OpenChangeExplorer( Dictionary<String, Object> input, Dictionary<String, Object> output, bool isCanceled, Exception exception )
+        private void OpenChangeExplorer( Dictionary<String, object> input, Dictionary<String, object> output, bool isCanceled, Exception exception )
         {
             if ( isCanceled )
             {
@@ -330,7 +330,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
 		/// Unlike the explorer callback, this ignores cancel and exception and checks only for a
 		/// null output.
 		/// </summary>
-		private void OpenChangeSummary( Dictionary<String, Object> input, Dictionary<String, Object> output, bool isCanceled, Exception exception )
+		private void OpenChangeSummary( Dictionary<String, object> input, Dictionary<String, object> output, bool isCanceled, Exception exception )
 		{
 			if ( output == null )
 			{
@@ -376,7 +376,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
 		/// workspace state. Each state opens a compare on the server whose id must later be
 		/// released.
 		/// </summary>
-		private Dictionary<String, Object> PreOpenChangeSummary( Dictionary<String, Object> args, IProgressMonitor monitor )
+		private Dictionary<String, object> PreOpenChangeSummary( Dictionary<String, object> args, IProgressMonitor monitor )
 		{
             List<WorkspaceComponentState> states = (List<WorkspaceComponentState>) args[KEY_SELECTED_OPERATIONS];
             List<String> sets = (List<String>) args[KEY_SELECTED_CHANGE_SETS];

@@ -13,6 +13,7 @@ using com.ibm.team.foundation.ui.search.data;
 using System;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchdata;
+using OwnerType = com.ibm.team.filesystem.ui.searchdata.OwnerType;
 using System.Collections.Generic;
 using com.ibm.team.repository.client;
 using com.ibm.team.vs.@internal.service.dto;

@@ -13,6 +13,7 @@ using com.ibm.team.foundation.ui.search.data;
 using System;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchdata;
+using OwnerType = com.ibm.team.filesystem.ui.searchdata.OwnerType;
 using com.ibm.team.repository.client;
 
 namespace com.ibm.team.filesystem.ui.handlers

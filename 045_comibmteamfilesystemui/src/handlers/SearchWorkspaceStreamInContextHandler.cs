@@ -12,6 +12,7 @@ using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.filesystem.ui.searchdata;
+using OwnerType = com.ibm.team.filesystem.ui.searchdata.OwnerType;
 
 
 namespace com.ibm.team.filesystem.ui.handlers

@@ -16,6 +16,9 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.validationrules;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchdata;
+using OwnerType = com.ibm.team.filesystem.ui.searchdata.OwnerType;
+using RepositoryInfo = com.ibm.team.filesystem.ui.searchdata.RepositoryInfo;
+using UserData = com.ibm.team.filesystem.ui.searchdata.UserData;
 
 namespace com.ibm.team.filesystem.ui.searchui
 {

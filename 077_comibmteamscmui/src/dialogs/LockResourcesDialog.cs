@@ -25,6 +25,7 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
+using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
 

@@ -55,7 +55,7 @@ namespace com.ibm.team.scm.ui.handlers
 		protected UnlockComponentCommandHandler( TreeView parentUI, ICommand command ) : base(parentUI, command)
 		{
 			TreeItem selected = (TreeItem) parentUI.SelectedItem;
-            Object wrapped = selected.Handle;
+            object wrapped = selected.Handle;
 			if ( wrapped is ComponentWorkingCopy )
 			{
 				try

@@ -41,7 +41,7 @@ namespace com.ibm.team.scm.ui.handlers
 		public UnlockStreamCommandHandler( TreeView parentUI ) : base(parentUI)
 		{
 			TreeItem selected = (TreeItem) parentUI.SelectedItem;
-            Object wrapped = selected.Handle;
+            object wrapped = selected.Handle;
 			if ( wrapped is StreamWorkingCopy )
 			{
 				stream = wrapped as StreamWorkingCopy;

@@ -3023,6 +3023,30 @@ namespace com.ibm.team.scm.ui.resources {
             }
         }
         
+        internal static string PropertyBrowserDialog_Close {
+            get {
+                return ResourceManager.GetString("PropertyBrowserDialog_Close", resourceCulture);
+            }
+        }
+        
+        internal static string PropertyBrowserDialog_Refresh {
+            get {
+                return ResourceManager.GetString("PropertyBrowserDialog_Refresh", resourceCulture);
+            }
+        }
+        
+        internal static string PropertyBrowserDialog_Title {
+            get {
+                return ResourceManager.GetString("PropertyBrowserDialog_Title", resourceCulture);
+            }
+        }
+        
+        internal static string PropertyBrowserDialog_TitleWithResource {
+            get {
+                return ResourceManager.GetString("PropertyBrowserDialog_TitleWithResource", resourceCulture);
+            }
+        }
+        
         internal static string RadioComponentsFromTargets {
             get {
                 return ResourceManager.GetString("RadioComponentsFromTargets", resourceCulture);

@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.ui.util
 		/// </summary>
 		private String windowTextKeyBrush;
 		
-		public ScmTreeItem(String name, ScmTreeItemType type, Object ohandle)
+		public ScmTreeItem(String name, ScmTreeItemType type, object ohandle)
 			: this(name, type, null, ohandle)
 		{
 		}
@@ -59,7 +59,7 @@ namespace com.ibm.team.scm.ui.util
 		/// attached last, so the Handle set by the base constructor does not raise it; the explicit
 		/// SetTooltip call covers the initial state.
 		/// </summary>
-		public ScmTreeItem(String strname, ScmTreeItemType scmTreeItemType, TreeItem parent, Object ohandle)
+		public ScmTreeItem(String strname, ScmTreeItemType scmTreeItemType, TreeItem parent, object ohandle)
 			: base(strname, ScmTreeItemUtil.GetIconUri(scmTreeItemType), parent, ohandle)
 		{
 			this.type = scmTreeItemType;

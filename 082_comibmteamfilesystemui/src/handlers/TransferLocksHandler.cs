@@ -53,7 +53,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         /// come from that same repository. Returns null, and so runs nothing, when the dialog is
         /// closed without confirming.
         /// </summary>
-        protected override AbstractOperation CreateOperation(Object sender, ExecutedRoutedEventArgs ea)
+        protected override AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs ea)
         {
             // Select a user to which to transfer locks
             ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(lockWrappers[0].RepositoryURL);
@@ -82,7 +82,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         /// repository, and every lock is held by that user. One lock owned by someone else disables
         /// the whole command.
         /// </summary>
-        protected override bool EvaluateCanExecute(Object sender, CanExecuteRoutedEventArgs args)
+        protected override bool EvaluateCanExecute(object sender, CanExecuteRoutedEventArgs args)
         {
             if (lockWrappers != null && lockWrappers.Count > 0)
             {

@@ -110,7 +110,7 @@ namespace com.ibm.team.filesystem.ui.util
             }
         }
 
-        protected Object RunOperation(Object arg, IProgressMonitor monitor)
+        protected object RunOperation(object arg, IProgressMonitor monitor)
         {
             try
             {
@@ -156,7 +156,7 @@ namespace com.ibm.team.filesystem.ui.util
             }
         }
 
-        protected void RunCompleted(Object arg, Object result, Boolean isCancelled, Exception error)
+        protected void RunCompleted(object arg, object result, Boolean isCancelled, Exception error)
         {
             if (isCancelled)
             {

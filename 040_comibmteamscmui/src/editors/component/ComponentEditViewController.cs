@@ -47,7 +47,7 @@ namespace com.ibm.team.scm.ui.editors.component
         {
         }
 
-        private void ComponentNameChanged(Object sender, EventArgs e)
+        private void ComponentNameChanged(object sender, EventArgs e)
         {
             data.ComponentName = captionControl.ItemName;
             RaisePageDirty(sender, e);
@@ -86,7 +86,7 @@ namespace com.ibm.team.scm.ui.editors.component
             RTCTrace.Msg(TraceLevel.Verbose, "ComponentEditViewController: Exiting GetOverviewTabData");
         }
 
-        public override void SetEditorData(Object editorData)
+        public override void SetEditorData(object editorData)
         {
             RTCTrace.Msg(TraceLevel.Verbose, "ComponentEditViewController: Entering SetEditorData");
             // Data of any other type leaves data null, and EditedArtifactId is not changed.

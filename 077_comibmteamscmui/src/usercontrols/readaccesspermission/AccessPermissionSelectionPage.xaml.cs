@@ -162,7 +162,7 @@ namespace com.ibm.team.scm.ui.usercontrols.readaccesspermission
         /// The public scope has no owner, so the id and label are cleared and the selection is
         /// always complete.
         /// </summary>
-        private void OnPublicChecked(Object sender, RoutedEventArgs e)
+        private void OnPublicChecked(object sender, RoutedEventArgs e)
         {
             _Scoped_Error.Visibility = Visibility.Collapsed;
             _AccessGroup_Error.Visibility = Visibility.Collapsed;
@@ -178,7 +178,7 @@ namespace com.ibm.team.scm.ui.usercontrols.readaccesspermission
             this.OnPermissionSelectionComplete();
         }
 
-        private void OnPrivateChecked(Object sender, RoutedEventArgs e)
+        private void OnPrivateChecked(object sender, RoutedEventArgs e)
         {
             _Scoped_Error.Visibility = Visibility.Collapsed;
             _AccessGroup_Error.Visibility = Visibility.Collapsed;
@@ -196,7 +196,7 @@ namespace com.ibm.team.scm.ui.usercontrols.readaccesspermission
             this.OnPermissionSelectionComplete();
         }
 
-        private void OnScopedChecked(Object sender, RoutedEventArgs e)
+        private void OnScopedChecked(object sender, RoutedEventArgs e)
         {
             _AccessGroup_Error.Visibility = Visibility.Collapsed;
 
@@ -242,7 +242,7 @@ namespace com.ibm.team.scm.ui.usercontrols.readaccesspermission
             _BrowseButton.IsEnabled = true;
         }
 
-        private void OnAccessGroupChecked(Object sender, RoutedEventArgs e)
+        private void OnAccessGroupChecked(object sender, RoutedEventArgs e)
         {
             _Scoped_Error.Visibility = Visibility.Collapsed;
 
@@ -316,7 +316,7 @@ namespace com.ibm.team.scm.ui.usercontrols.readaccesspermission
         /// <summary>
         /// Open the Browse Dialog for Process Area.
         /// </summary>
-        private void _BrowseButton_Click(Object sender, RoutedEventArgs e)
+        private void _BrowseButton_Click(object sender, RoutedEventArgs e)
         {
             // The dialog is owned by this control's logical parent.
             ProcessAreaPickerDialog choice = new ProcessAreaPickerDialog(this.Parent, Repository, true);
@@ -354,7 +354,7 @@ namespace com.ibm.team.scm.ui.usercontrols.readaccesspermission
         /// <summary>
         /// Open the Browse Dialog for Contributor.
         /// </summary>
-        private void _ContributorBrowseButton_Click(Object sender, RoutedEventArgs e)
+        private void _ContributorBrowseButton_Click(object sender, RoutedEventArgs e)
         {
             string title = SCMUILibraryResources.SelectUsers;
             string queryTemplate = SCMUILibraryResources.SelectUsersForSearch;

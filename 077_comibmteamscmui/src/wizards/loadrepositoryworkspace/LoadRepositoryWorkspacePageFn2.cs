@@ -74,7 +74,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
             PopulateWorkspaceData(pendingChildrenComputer);
         }
 
-        private void ChildrenAdded(Object sender, EventArgs e) {
+        private void ChildrenAdded(object sender, EventArgs e) {
             // uiLoaded is static, so it is shared by every instance of this page; the constructor
             // resets it for each new page.
             uiLoaded = true;
@@ -87,7 +87,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
          * method executes even before the control has been fully initialized - don't try to
          * access any of the UI controls until Load() has been called.
          */
-        private void OnCheckStateChanged(Object sender, EventArgs e) {
+        private void OnCheckStateChanged(object sender, EventArgs e) {
             // Check changes made while the tree is being built come before uiLoaded is set and are
             // ignored. Later changes are queued at Background priority so the check strategy can
             // finish cascading parent and child states before the selection is read.
@@ -385,7 +385,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
         /**
          * Called when the Next button is clicked. 
          */
-        private void OnClickNextButton(Object sender, RoutedEventArgs e) {
+        private void OnClickNextButton(object sender, RoutedEventArgs e) {
             Dictionary<ComponentInfo, List<FolderInfo>> checkedElements =
                 new Dictionary<ComponentInfo, List<FolderInfo>>();
             GetCheckedElements(checkedElements);
@@ -400,21 +400,21 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
         /**
          * Called when the Back button is clicked.
          */
-        private void OnClickBackButton(Object sender, RoutedEventArgs e) {
+        private void OnClickBackButton(object sender, RoutedEventArgs e) {
             NavigationService.GoBack();
         }
 
         /**
          * Called when the Cancel button is clicked.
          */
-        private void OnClickCancelButton(Object sender, RoutedEventArgs a) {
+        private void OnClickCancelButton(object sender, RoutedEventArgs a) {
             data.OnReturn(this, new WizardReturnEventArgs(WizardResult.Canceled, data));
         }
 
         /**
          * Called when the Finish button is clicked.
          */
-        private void OnClickFinishButton(Object sender, RoutedEventArgs e) {
+        private void OnClickFinishButton(object sender, RoutedEventArgs e) {
             // This flag is set before validation; ValidateLoad may clear it to signal that
             // finishing must not proceed.
             data.MultipleSandboxCheckRequired = true;
@@ -435,7 +435,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
         /**
          * Called when the select all button is clicked
          */
-        private void OnSelectAllButton(Object sender, RoutedEventArgs e) {
+        private void OnSelectAllButton(object sender, RoutedEventArgs e) {
             CheckAllItems(true);
             // Finish is enabled directly, without validation, because the check handlers run
             // queued in the background.
@@ -445,7 +445,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace {
         /**
          * Called when the deselect all button is clicked
          */
-        private void OnDeselectAllButton(Object sender, RoutedEventArgs e) {
+        private void OnDeselectAllButton(object sender, RoutedEventArgs e) {
             CheckAllItems(false);
             _Button_Finish.IsEnabled = false;
             _Button_Next.IsEnabled = false;

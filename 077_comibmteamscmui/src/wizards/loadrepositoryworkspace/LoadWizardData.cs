@@ -179,7 +179,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         }
 
         //OnReturn() defines what happens after the wizard returns
-        public override void OnReturn(Object sender, WizardReturnEventArgs e)
+        public override void OnReturn(object sender, WizardReturnEventArgs e)
         {
             DependencyObject parent = sender as DependencyObject;
 
@@ -204,7 +204,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             base.OnReturn(sender, e);
         }
 
-        protected void HandleLoadOptionsOnReturn(Object sender, DependencyObject parent)
+        protected void HandleLoadOptionsOnReturn(object sender, DependencyObject parent)
         {
             //Handle out of sync scenario
             if (LoadOperation == LoadRepoOption.RELOAD_OUT_OF_SYNC)
@@ -320,7 +320,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             return ScmClientUIEnvironment.CurrentClientLoadHelper.VaildateLoad(parent, this);
         }
 
-        protected override Object RunOperation(Object arg, IProgressMonitor monitor)
+        protected override object RunOperation(object arg, IProgressMonitor monitor)
         {
             // Tracking only registers the folder with the workspace and transfers no content, so
             // there is no LoadResultDTO to report and null is returned.
@@ -461,7 +461,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             }
         }
 
-        protected override void RunCompleted(Object arg, Object result, bool isCancelled, Exception error)
+        protected override void RunCompleted(object arg, object result, bool isCancelled, Exception error)
         {
             // A cancelled run is handled here like a failed one.
             if (isCancelled || (error != null))
@@ -568,7 +568,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         /// Returns true when validation produced at least one load problem. The list is cleared
         /// first so results from earlier runs do not build up.
         /// </summary>
-        public bool populateDiscords(Object sender)
+        public bool populateDiscords(object sender)
         {
             clearLoadProblems();
             ValidateLoad(sender as DependencyObject);

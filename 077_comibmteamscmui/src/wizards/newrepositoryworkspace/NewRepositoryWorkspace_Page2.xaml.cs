@@ -250,7 +250,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
             return null;
         }
 
-        private void GetWorkspacesComplete(NewWorkspaceWizardData wizardData, Object result, bool isCancelled, Exception error)
+        private void GetWorkspacesComplete(NewWorkspaceWizardData wizardData, object result, bool isCancelled, Exception error)
         {
             if (error != null)
             {

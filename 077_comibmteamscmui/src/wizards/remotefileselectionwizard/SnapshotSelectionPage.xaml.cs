@@ -122,7 +122,7 @@ namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
         /// <param name="result">Search results.</param>
         /// <param name="isCancelled">Flag if user cancelled.</param>
         /// <param name="error">Error message string.</param>
-        void GetSnapshotsComplete(ITeamRepository repository, Object result, Boolean isCancelled, Exception error)
+        void GetSnapshotsComplete(ITeamRepository repository, object result, Boolean isCancelled, Exception error)
         {
             try
             {

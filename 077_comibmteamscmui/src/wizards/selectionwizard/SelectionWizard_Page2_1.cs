@@ -122,7 +122,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             data.RepositoryForSelectedComponent = data.Repository;
         }
 
-        private void OnRepositorySelectionChanged(Object sender, SelectionChangedEventArgs e)
+        private void OnRepositorySelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             // Clearing the items during a rebuild raises this handler with nothing selected, so
             // that case is ignored.
