@@ -246,7 +246,8 @@ namespace RepositoryServerStub
         /// <summary>
         /// The plans of the project area that match: by relation (the development line of their
         /// iteration, their owning team area, or a member of their owning area), by current iteration
-        /// (their iteration is the current one or holds it), and by keywords in the label.
+        /// (their iteration is the current one or holds it), and by keywords in their label or the
+        /// label of their iteration.
         /// </summary>
         private JObject Search(ServiceCall call)
         {
@@ -274,7 +275,9 @@ namespace RepositoryServerStub
                 if (currentOnly && (line.CurrentIterationItemId == null
                     || FindIteration(new[] { FindIteration(line.Iterations, p.IterationItemId) }, line.CurrentIterationItemId) == null))
                     return false;
-                return string.IsNullOrEmpty(keywords) || p.Label.IndexOf(keywords, StringComparison.OrdinalIgnoreCase) >= 0;
+                return string.IsNullOrEmpty(keywords)
+                    || p.Label.IndexOf(keywords, StringComparison.OrdinalIgnoreCase) >= 0
+                    || FindIteration(line.Iterations, p.IterationItemId).Label.IndexOf(keywords, StringComparison.OrdinalIgnoreCase) >= 0;
             }).ToList();
 
             IEnumerable<PlanRecord> page = found.Skip(start);

@@ -180,14 +180,15 @@ namespace RepositoryServerStub
             get { lock (data.Sync) { return queries.Count; } }
         }
 
-        private WorkItemRecord NewWorkItem(string projectAreaId, string typeId, UserRecord creator)
+        /// <summary>A new work item in state New; it takes the next number only when it is to be stored.</summary>
+        private WorkItemRecord NewWorkItem(string projectAreaId, string typeId, UserRecord creator, bool stored = true)
         {
             DateTime now = DateTime.UtcNow;
             WorkItemRecord item = new WorkItemRecord
             {
                 ItemId = RepositoryData.NewId(),
                 StateId = RepositoryData.NewId(),
-                Id = nextId++,
+                Id = stored ? nextId++ : 0,
                 ProjectAreaId = projectAreaId,
                 TypeId = typeId,
                 State = StateNew,
@@ -264,9 +265,8 @@ namespace RepositoryServerStub
                         string typeId = call.Get("typeId") ?? types[0].Key;
                         if (TypeLabel(typeId) == null)
                             throw ServiceFault.ItemNotFound("WorkItemType", typeId);
-                        item = NewWorkItem(area.ItemId, typeId, call.User);
+                        item = NewWorkItem(area.ItemId, typeId, call.User, false);
                         item.ItemId = null;
-                        item.Id = 0;
                     }
                     else
                     {
@@ -442,7 +442,7 @@ namespace RepositoryServerStub
                 string typeId = typeAt >= 0 ? values[typeAt] : types[0].Key;
                 if (TypeLabel(typeId) == null)
                     return Report(SeverityError, "create", "There is no work item type " + typeId + ".", null);
-                item = NewWorkItem(area.ItemId, typeId, call.User);
+                item = NewWorkItem(area.ItemId, typeId, call.User, false);
             }
             else
             {
@@ -492,6 +492,7 @@ namespace RepositoryServerStub
                 changes.Add(ApplyLink(item, command));
             if (create)
             {
+                item.Id = nextId++;
                 item.History[0].Lines.Add("Created");
                 workItems.Add(item);
             }
