@@ -68,7 +68,6 @@ namespace RepositoryServerStub
         public string ContentId;
         public long ContentLength;
         public string FileName;
-        public string Url;
     }
 
     /// <summary>What a test reads of a build result of the stand-in.</summary>

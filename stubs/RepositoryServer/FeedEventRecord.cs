@@ -20,6 +20,5 @@ namespace RepositoryServerStub
         public string ProjectAreaId;
         public string TeamAreaId;
         public string ItemId;
-        public string Link;
     }
 }

@@ -88,6 +88,26 @@ namespace RepositoryServerStub
             }
         }
 
+        /// <summary>Archives (or restores) a development line or an iteration; archived ones are listed only on request.</summary>
+        public void SetArchived(string developmentLineOrIterationId, bool archived)
+        {
+            lock (data.Sync)
+            {
+                DevelopmentLineRecord line = lines.FirstOrDefault(l => l.ItemId == developmentLineOrIterationId);
+                if (line != null)
+                {
+                    line.Archived = archived;
+                    line.StateId = RepositoryData.NewId();
+                    return;
+                }
+                IterationRecord iteration = FindIteration(lines.SelectMany(l => l.Iterations), developmentLineOrIterationId);
+                if (iteration == null)
+                    throw new ArgumentException("No development line or iteration " + developmentLineOrIterationId + ".", "developmentLineOrIterationId");
+                iteration.Archived = archived;
+                iteration.StateId = RepositoryData.NewId();
+            }
+        }
+
         /// <summary>Adds a plan of the iteration owned by the project or team area; returns its item id.</summary>
         public string AddPlan(string ownerAreaId, string iterationId, string label, string planType = IterationPlan)
         {
