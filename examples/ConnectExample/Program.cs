@@ -1,7 +1,8 @@
 // The core jobs of a repository connection, with this program as the host: it starts the server
 // stand-in, sets up the client environment as the Visual Studio package does (the parts that are
 // not Visual Studio's), creates the connection, logs in, shows the current user and the server,
-// lists the project areas with their team areas and logs out.
+// lists the project areas with their team areas, then runs the work item, build, plan, report and
+// feed jobs on data it gives the stand-in (ClientJobs) and logs out.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -30,6 +31,7 @@ namespace ConnectExample
                 using (RepositoryServer server = new RepositoryServer())
                 {
                     server.AddUser("alice", "secret", "Alice Example", "alice@example.org");
+                    server.AddUser("bob", "hunter2", "Bob Example", "bob@example.org");
                     string projectArea = server.AddProjectArea("Example Project", "The project of the example");
                     string teamArea = server.AddTeamArea(projectArea, "Example Team");
                     server.AddMember(projectArea, "alice", "Developer");
@@ -44,7 +46,7 @@ namespace ConnectExample
                     Logger log = Logger.DefaultInstance;
                     Process.GetCurrentProcess().EnableRaisingEvents = true;
 
-                    Run(server.RootUri + "/");
+                    Run(server, projectArea, teamArea);
                 }
                 return 0;
             }
@@ -60,8 +62,9 @@ namespace ConnectExample
             }
         }
 
-        private static void Run(string repositoryUri)
+        private static void Run(RepositoryServer standIn, string projectAreaId, string teamAreaId)
         {
+            string repositoryUri = standIn.RootUri + "/";
             ITeamRepositoryClient client = TeamPlatform.GetTeamRepositoryClient();
 
             // Add a repository connection (it is saved in the preferences).
@@ -103,6 +106,15 @@ namespace ConnectExample
                 foreach (TeamAreaWorkingCopy teamArea in processClient.GetTeamAreaHierarchyForProjectArea(projectArea, new NullProgressMonitor()))
                     Console.WriteLine("    team area " + teamArea.Name);
             }
+
+            // The jobs of the work item, build, plan, report and feed clients, in the project area.
+            ClientJobs.Seed(standIn, projectAreaId, teamAreaId);
+            ProjectAreaWorkingCopy example = projectAreas.Find(p => p.DTO.ItemId == projectAreaId);
+            ClientJobs.WorkItems(example, user.ItemId);
+            ClientJobs.Builds(example);
+            ClientJobs.Plans(example);
+            ClientJobs.Reports(example);
+            ClientJobs.Feeds(example);
 
             repository.Logout();
             Console.WriteLine("Logged out: " + (repository.State == TeamRepositoryState.LOGGED_OUT ? "yes" : "no"));
