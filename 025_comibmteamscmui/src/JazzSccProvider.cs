@@ -17,66 +17,37 @@ using ExtenderObject = System.Object;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.feeds;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.sync;
 using com.ibm.team.filesystem.ui;
-using com.ibm.team.filesystem.ui.changes;
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.tracing;
 using com.ibm.team.foundation.ui.search;
-using com.ibm.team.foundation.ui.text.actions;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
-using com.ibm.team.repository.client.auth;
-using com.ibm.team.repository.common.model;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.transport.client;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
-using com.ibm.team.scm.common.@internal;
-using com.ibm.team.scm.common.query;
-using com.ibm.team.scm.common.stores;
 using com.ibm.team.scm.ui;
-using com.ibm.team.scm.ui.dao.viewmodel;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.extender;
 using com.ibm.team.scm.ui.handlers;
 using com.ibm.team.scm.ui.jazzproperties;
 using com.ibm.team.scm.ui.options;
-using com.ibm.team.scm.ui.preferences.global;
 using com.ibm.team.scm.ui.preferences.pages;
-using com.ibm.team.scm.ui.properties;
-using com.ibm.team.scm.ui.repolist;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.teamartifact;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
-using com.ibm.team.filesystem.ui.sandboxexplorer.model;
 using com.ibm.team.scm.ui.historyview;
 using com.ibm.team.scm.ui.historyview.options;
-using com.ibm.team.scm.rcp.ui.events;
 using com.ibm.team.scm.ui.filebrowser;
 
-using Common = com.ibm.team.filesystem.ui.Common;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
-using ViewToolWindow = com.ibm.team.scm.ui.filebrowser.ViewToolWindow;
-using IBaseline = com.ibm.team.scm.common.IBaseline;
-using com.ibm.team.filesystem.ui.changes.editor.scripting;
 using com.ibm.team.scm.ui.graphicalbaseline;
-using com.ibm.team.foundation.ui.viewer;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.repository.transport.client.json;
-using ContentViewer = com.ibm.team.foundation.common.viewers.ContentViewer;
-using com.ibm.team.filesystem.ide.ui.changes;
-using RepoIChangeSet = com.ibm.team.scm.common.IChangeSet;
 using com.ibm.team.filesystem.changeset.ui;
 using com.ibm.team.filesystem.changesummary.ui;
 
 namespace com.ibm.team.scm.ui {
     [ProvideLoadKey("Standard", "1.0.0.0", "ScmUI", "IBM", 1)]
     [Guid("AC8810C5-F6E7-4145-83AA-FDFFF6F5506D")]
-    [ProvideSourceControlProvider("Jazz Source Control", "#100")]
+    [@ProvideSourceControlProvider("Jazz Source Control", "#100")]
     [PackageRegistration(UseManagedResourcesOnly = true)]
     [InstalledProductRegistration(true, null, null, null)]
     [ProvideMenuResource(1000, 1)]

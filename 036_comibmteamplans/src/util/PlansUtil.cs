@@ -4,28 +4,19 @@ using System.Windows.Threading;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.plans.client;
-using com.ibm.team.plans.common;
-using com.ibm.team.plans.common.process;
 using com.ibm.team.plans.client.wrappers;
 using com.ibm.team.plans.data;
-using com.ibm.team.plans.internalimpl.common;
-using com.ibm.team.plans.process.ui.resources;
 using com.ibm.team.plans.resources;
 using com.ibm.team.plans.teamartifact;
-using com.ibm.team.process.client.operations;
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
-using com.ibm.team.process.ui.controllabe.resources;
-using com.ibm.team.process.ui.favorites.operations;
 using com.ibm.team.process.ui.favorites.resources;
 using com.ibm.team.process.ui.internalimpl;
-using com.ibm.team.foundation.common.dto;
 using System.Windows.Media;
 using System.Windows.Controls;
 using Color = System.Windows.Media.Color;
-using TreeView = com.ibm.team.foundation.ui.TreeView;
 using com.ibm.team.process.ui.favorites;
 
 namespace com.ibm.team.plans.util

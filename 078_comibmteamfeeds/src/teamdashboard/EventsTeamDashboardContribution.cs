@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using com.ibm.team.feeds.handlers;
 using com.ibm.team.feeds.resources;
 
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.preferences;
 
@@ -22,7 +21,6 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.foundation.common.util.cache;
 using com.ibm.team.feeds.impl;
 using System.Diagnostics;
 
@@ -495,7 +493,7 @@ namespace com.ibm.team.feeds.teamdashboard
                     node.AddChildPreference(channelpref);
                 }
 
-                ItemViewerFilter[] filterList = dataModel.ShowFilters;
+                List<ItemViewerFilter> filterList = dataModel.ShowFilters;
                 foreach (ItemViewerFilter filter in filterList)
                 {
                     UserPreference channelpref = new UserPreference(NEWSFILTER);
@@ -508,7 +506,7 @@ namespace com.ibm.team.feeds.teamdashboard
                     node.AddChildPreference(channelpref);
                 }
 
-                ItemViewerFilter[] excludeFilterList = dataModel.HideFilters;
+                List<ItemViewerFilter> excludeFilterList = dataModel.HideFilters;
                 foreach (ItemViewerFilter excludeFilter in excludeFilterList)
                 {
                     UserPreference channelpref = new UserPreference(NEWSFILTER);
@@ -521,7 +519,7 @@ namespace com.ibm.team.feeds.teamdashboard
                     node.AddChildPreference(channelpref);
                 }
 
-                ItemViewerFilter[] scopeFilterList = dataModel.ScopeFilters;
+                List<ItemViewerFilter> scopeFilterList = dataModel.ScopeFilters;
                 foreach (ItemViewerFilter scopeFilter in scopeFilterList)
                 {
                     UserPreference channelpref = new UserPreference(NEWSFILTER);

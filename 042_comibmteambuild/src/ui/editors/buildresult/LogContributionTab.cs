@@ -1,6 +1,5 @@
 using System.Windows.Controls;
 using com.ibm.team.build.client.wrappers;
-using com.ibm.team.build.ui.util;
 using com.ibm.team.build.ui.editors.buildresult;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -12,7 +11,6 @@ using System.Windows;
 using com.ibm.team.repository.common;
 using com.ibm.team.build.util;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.build.common;
 using System;
 using System.Windows.Threading;
 using System.Threading;
