@@ -7,7 +7,6 @@ using System.Collections.Generic;
 
 using com.ibm.team.foundation.core.explorer.preferences;
 using com.ibm.team.foundation.ui;
-using com.ibm.team.explorer.scm.common;
 using com.ibm.team.explorer.admin.resources;
 using com.ibm.team.foundation.core.explorer.language;
 using com.ibm.team.foundation.core.client;

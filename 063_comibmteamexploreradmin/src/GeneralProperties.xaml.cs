@@ -4,7 +4,6 @@ using System.Windows.Controls;
 using System.Diagnostics;
 using com.ibm.team.foundation.core.explorer.language;
 using com.ibm.team.foundation.core.explorer.preferences;
-using com.ibm.team.explorer.scm.events;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.common.events;

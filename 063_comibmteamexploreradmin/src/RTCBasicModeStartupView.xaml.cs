@@ -9,7 +9,6 @@ using com.ibm.team.foundation.ui.explorer.utils;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.usercontrols;
 using com.ibm.team.explorer.admin.resources;
-using com.ibm.team.explorer.scm.wizards.createworkarea;
 using com.ibm.team.foundation.ui.wizards;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.ui;

@@ -12,19 +12,15 @@ using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.piazzaUtils;
 
 using com.ibm.team.process.common;
 using com.ibm.team.process.ui;
 using com.ibm.team.process.ui.internalimpl;
 using System.Windows.Threading;
 using System.Threading;
-using com.ibm.team.repository.explorer.repositoryconnections.events;
 
 using RepositoryConnectionsNamespace;
-using com.ibm.team.repository.explorer.repositoryconnections.resources;
 
-using com.ibm.team.repository.explorer.repositoryconnections.contextmenus;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.foundation.ui.events;
 using com.ibm.team.foundation.core.operationrunner;
@@ -32,8 +28,6 @@ using com.ibm.team.foundation.ui.dialogs;
 using System.Drawing;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.ui.authentication;
-using com.ibm.team.repository.explorer.repositoryconnections.notification;
-using com.ibm.team.repository.explorer.repositoryconnections.events.internalimpl;
 using com.ibm.team.foundation.ui.registry;
 
 namespace com.ibm.team.repository.explorer.repositoryconnections

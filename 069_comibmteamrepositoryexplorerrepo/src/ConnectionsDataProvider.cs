@@ -15,28 +15,12 @@ using com.ibm.team.process;
 using com.ibm.team.repository.common;
 using com.ibm.team.process.ui.events;
 using com.ibm.team.process.ui;
-using com.ibm.team.foundation.common.expression;
-using com.ibm.team.foundation.client;
-using com.ibm.team.foundation.common.expression.dto;
-using com.ibm.team.foundation.common;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.events;
-using com.ibm.team.process.client.workitems;
-using com.ibm.team.repository.explorer.repositoryconnections.resources;
-using com.ibm.team.repository.explorer.repositoryconnections.events;
 using RTCTrace = com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.process.common.events;
-using com.ibm.team.foundation.common.schema.workitem;
-using com.ibm.team.repository.common.json;
-using com.ibm.team.foundation.common.query;
-using com.ibm.team.repository.common.query.ast;
-using com.ibm.team.foundation.ui.addintree;
-using com.ibm.team.process.client.builds;
-using com.ibm.team.process.ui.UtilType;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.repository.common.events;
-using com.ibm.team.repository.common.admin;
-using com.ibm.team.foundation.client.rest;
 
 namespace com.ibm.team.repository.explorer.repositoryconnections
 {

@@ -18,8 +18,6 @@ using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.ui.workitemhistory.currentwork;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.foundation.ui.wpf;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.workitem.ui.dialogs.queryresult;
 
 namespace com.ibm.team.explorer.notification.menucontributions
 {

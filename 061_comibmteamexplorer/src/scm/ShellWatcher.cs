@@ -1,4 +1,3 @@
-using com.ibm.team.foundation.client;
 using System;
 using System.Collections.Generic;
 using System.IO;

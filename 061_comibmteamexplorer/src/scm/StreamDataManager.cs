@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
-using com.ibm.team.foundation.client;
 using com.ibm.team.process.common.events;
 using com.ibm.team.process.common;
-using com.ibm.team.foundation.client.model.connection;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.foundation.client.model;
 using com.ibm.team.foundation.ui.util;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.client;

@@ -6,6 +6,12 @@ namespace com.ibm.team.foundation.core.client
     public enum ModeOfOperation
     {
         Advanced,
-        Basic
+        Basic,
+
+        // Other spellings the callers use for the same two modes.
+        EXPERIENCED = Advanced,
+        BASIC = Basic,
+        BasicMode = Basic,
+        ModeBasic = Basic
     }
 }

@@ -14,8 +14,6 @@ using com.ibm.team.explorer.scm.workitems.resources;
 using com.ibm.team.explorer.scm.workitems.util;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.workitem.ui.client;
-using com.ibm.team.explorer.scm.workitems.windows;
 
 
 namespace com.ibm.team.explorer.scm.workitems.bindings

@@ -9,7 +9,6 @@ using com.ibm.team.explorer.scm.workitems.handlers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.workitem.ui.commands;
 using com.ibm.team.workitem.ui.workitemhistory.data;
-using com.ibm.team.workitem.ui.workitemhistory.treecalculator;
 
 namespace com.ibm.team.explorer.scm.workitems.bindings
 {

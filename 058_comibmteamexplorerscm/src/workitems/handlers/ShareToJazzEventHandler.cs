@@ -9,7 +9,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui.events;
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.explorer.scm.workitems.resources;
-using com.ibm.team.explorer.scm.workitems.windows;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.explorer.preferences;
 using com.ibm.team.scm.workitem.handlers;

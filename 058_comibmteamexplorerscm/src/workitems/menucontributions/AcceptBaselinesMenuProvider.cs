@@ -11,11 +11,9 @@ using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.workitem.util;
 using com.ibm.team.scm.workitem.data;
-using com.ibm.team.workitem.ui.workitemhistory.model;
 using com.ibm.team.filesystem.ui;
 using System.Windows.Threading;
 using com.ibm.team.scm.workitem.handlers;
-using com.ibm.team.explorer.scm.workitems.data;
 using com.ibm.team.foundation.core.explorer.preferences;
 
 namespace com.ibm.team.explorer.scm.workitems.menucontributions
@@ -95,7 +93,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
                         componentItemIds.Add( item.ComponentItemId );
                     }
 
-                    SyncCache.Instance.GetIncomingBaselinesInformation( componentItemIds, ref incomingBaselineInfos, new SubProgressMonitor( monitor, 80 ) );
+                    SyncCache.Instance.GetIncomingBaselinesInformation( componentItemIds, out incomingBaselineInfos, new SubProgressMonitor( monitor, 80 ) );
                     return outparms;
 				}
 	            finally

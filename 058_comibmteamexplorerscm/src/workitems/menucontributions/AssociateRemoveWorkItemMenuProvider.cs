@@ -45,7 +45,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
         /// Enabled for one or more files when a sandbox is current and all selected files are
         /// outgoing and shared.
         /// </summary>
-        internal bool CanShowAssociateWorkItem(List<FileItem> items)
+        internal bool CanShowAssociateWorkItem(IList<FileItem> items)
         {
             if (items.Count == 0) return false;
             if (String.IsNullOrEmpty(ScmWinExplorerUtils.GetCurrentSandbox())) return false;            
@@ -57,7 +57,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
         /// Uses the same condition as associate, so both entries are always enabled or disabled
         /// together.
         /// </summary>
-        internal bool CanShowRemoveWorkItem(List<FileItem> items)
+        internal bool CanShowRemoveWorkItem(IList<FileItem> items)
         {
             if (items.Count == 0) return false;
             if (String.IsNullOrEmpty(ScmWinExplorerUtils.GetCurrentSandbox())) return false;
@@ -69,7 +69,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
         /// Resolves the sandbox for the selected paths in a blocking, cancellable run, then starts
         /// the association on the UI thread.
         /// </summary>
-        internal static void DoAssociateWorkItem(IntPtr hwnd, List<FileItem> items)
+        internal static void DoAssociateWorkItem(IntPtr hwnd, IList<FileItem> items)
         {
             ProgressMonitorDialog viewer = new ProgressMonitorDialog(null, ScmWinExplorerWorkItemResources.ASSOCIATEWIINPROGRESS);
 
@@ -104,7 +104,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
         /// Follows the same sequence as associate, but the final step removes work-item links from
         /// the selected paths.
         /// </summary>
-        internal static void DoRemoveWorkItem(IntPtr hwnd, List<FileItem> items)
+        internal static void DoRemoveWorkItem(IntPtr hwnd, IList<FileItem> items)
         {
             ProgressMonitorDialog viewer = new ProgressMonitorDialog(null, ScmWinExplorerWorkItemResources.REMOVINGWIINPROGRESS);
 

@@ -6,7 +6,6 @@ using com.ibm.team.explorer.scm.data;
 using com.ibm.team.explorer.scm.workitems.resources;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.foundation.ui.workitemcontrol;
 using com.ibm.team.scm.client;
 
 namespace com.ibm.team.explorer.scm.workitems.menucontributions

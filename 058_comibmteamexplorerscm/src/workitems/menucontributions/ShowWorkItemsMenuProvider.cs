@@ -41,7 +41,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
         /// Enabled only for exactly one file, when a sandbox is current and the file is outgoing
         /// and shared.
         /// </summary>
-        bool CanShowShowWorkItems(List<FileItem> items)
+        bool CanShowShowWorkItems(IList<FileItem> items)
         {
             if (items.Count != 1) return false;
             if (String.IsNullOrEmpty(ScmWinExplorerUtils.GetCurrentSandbox())) return false;
@@ -54,7 +54,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
         /// Resolves the sandbox behind a blocking, cancellable progress dialog, then opens the
         /// work-item view on the UI thread.
         /// </summary>
-        private static void DoShowWorkItems(IntPtr hwnd, List<FileItem> items)
+        private static void DoShowWorkItems(IntPtr hwnd, IList<FileItem> items)
         {
             ProgressMonitorDialog viewer = new ProgressMonitorDialog(null, ScmWinExplorerWorkItemResources.SHOW_ASSOCIATED_WORKITEMS);
 

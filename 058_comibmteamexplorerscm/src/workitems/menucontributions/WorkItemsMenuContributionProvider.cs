@@ -9,7 +9,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.explorer.utils;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.scm.workitem.util;
-using IPath = com.ibm.team.filesystem.client.IPath;
+
 
 namespace com.ibm.team.explorer.scm.workitems.menucontributions
 {
@@ -284,7 +284,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
                       return;
                   }
                   // The paths are copied into a local before the lambda captures them.
-                  IPath[] paths = inparms.Paths;
+                  IList<string> paths = inparms.Paths;
                   ScmWinExplorerUtils.RunNonBlockingUiDelegate(inparms.Dispatcher, new System.Threading.ThreadStart(() => AssociateRemoveWorkItemUtility.RemoveWorkItems(paths, outparms.Sandbox, ScmWinExplorerWorkItemResources.REMOVE_WORKITEM)));
               }); // end execution of the remove w/workitems operation
 		}
@@ -358,7 +358,7 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
                   {
                       return;
                   }
-                  IPath[] paths = inparms.Paths;
+                  IList<string> paths = inparms.Paths;
                   ScmWinExplorerUtils.RunNonBlockingUiDelegate(inparms.Dispatcher, new System.Threading.ThreadStart(() => AssociateRemoveWorkItemUtility.ShowWorkItems(paths, outparms.Sandbox, ScmWinExplorerWorkItemResources.SHOW_ASSOCIATED_WORKITEMS)));
               }); // end execution of the show w/workitems operation
 		}

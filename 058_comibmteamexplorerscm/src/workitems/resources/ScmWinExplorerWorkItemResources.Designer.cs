@@ -246,6 +246,15 @@ namespace com.ibm.team.explorer.scm.workitems.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to {0} is not in a sandbox, or not in the same sandbox as the other selected items..
+        /// </summary>
+        internal static string NOT_IN_SANDBOX {
+            get {
+                return ResourceManager.GetString("NOT_IN_SANDBOX", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Creates changesets for the new files in local directory which are not already under source control and publishes the changesets to the team repository..
         /// </summary>
         internal static string PushChangesToTeamHelp {

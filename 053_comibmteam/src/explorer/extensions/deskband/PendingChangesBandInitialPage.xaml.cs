@@ -4,7 +4,6 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using com.ibm.team.explorer.extensions.deskband.resources;
-using com.ibm.team.explorer.scm.util;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.utils;

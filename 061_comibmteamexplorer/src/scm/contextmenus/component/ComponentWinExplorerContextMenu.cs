@@ -15,7 +15,6 @@ namespace com.ibm.team.explorer.scm.contextmenus.component {
 	using com.ibm.team.scm.ui;
 	using com.ibm.team.filesystem.client;
 	using com.ibm.team.explorer.scm.commands;
-	using com.ibm.team.scm.ui.workspace;
 	using com.ibm.team.repository.dtos;
 	using com.ibm.team.foundation.ui;
 	using com.ibm.team.explorer.scm.resources;

@@ -3,13 +3,9 @@ using System.Windows.Controls;
 using System.Windows;
 using System.Collections.Generic;
 
-using com.ibm.team.explorer.scm.preferences;
-using com.ibm.team.foundation.client.util;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
-using com.ibm.team.repository.common.services.registry;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.ui;

@@ -14,7 +14,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.scm.ui.util;
-using com.ibm.team.scm.common.dto;
 using Microsoft.Win32;
 using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.client;
@@ -22,7 +21,6 @@ using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.repository.service;
 using System.IO;
 using System.Windows.Controls;
-using com.ibm.team.explorer.scm.commands.scmutilities;
 using com.ibm.team.filesystem.ui;
 
 namespace com.ibm.team.explorer.scm.contextmenus.workspace {

@@ -2,6 +2,7 @@ using System;
 using System.Text;
 using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
+using IOleWindow = Microsoft.VisualStudio.OLE.Interop.IOleWindow;
 
 namespace com.ibm.team.explorer.extensions.common
 {
@@ -495,6 +496,8 @@ namespace com.ibm.team.explorer.extensions.common
         /// Shares value 8 with ACTUAL, so setting either flag means the same to the host.
         /// </summary>
         public const uint VARIABLEHEIGHT = 0x00000008;	// same as ACTUAL
+        public const uint DBIMF_VARIABLEHEIGHT = 0x00000008;	// Band's height can be changed.
+        public const uint DBIMF_UNDELETEABLE = 0x00000010;	// Band can't be removed from the band container.
     }
 
     /// <summary>
