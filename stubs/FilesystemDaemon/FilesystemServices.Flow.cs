@@ -1,10 +1,397 @@
-// Stand-in for the local source-control daemon.
+// Stand-in for the local source-control daemon: deliver, accept, replace, and resolving conflicts.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
 namespace FilesystemDaemonStub
 {
     internal static partial class FilesystemServices
     {
         private static void RegisterFlow(DaemonHost host, DaemonState state)
         {
+            // DeliverResultDTO postDeliver(ParmsDeliver { deliverWorkspaces[], deliverComponents[],
+            // deliverChangeSetsOrBaselines[], pendingChangesDilemmaHandler }): adds the outgoing
+            // change sets of the source to the target. Unchecked-in changes of a delivered component
+            // cancel it, unless the instructions say to go on.
+            host.Post(Service, "deliver", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("deliverWorkspaces", "deliverComponents", "deliverComponents.componentItemIds",
+                    "deliverChangeSetsOrBaselines", "deliverChangeSetsOrBaselines.changeSetItemIds", "deliverChangeSetsOrBaselines.baselineItemIds");
+                List<Delivery> deliveries = new List<Delivery>();
+                foreach (JObject request in FormTree.Objects(parms["deliverWorkspaces"]))
+                    deliveries.Add(new Delivery(state, request, null, null));
+                foreach (JObject request in FormTree.Objects(parms["deliverComponents"]))
+                    deliveries.Add(new Delivery(state, request, FormTree.Strings(request["componentItemIds"]), null));
+                foreach (JObject request in FormTree.Objects(parms["deliverChangeSetsOrBaselines"]))
+                    deliveries.Add(new Delivery(state, request, null, FormTree.Strings(request["changeSetItemIds"])));
+
+                string pending = (string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction");
+                foreach (Delivery delivery in deliveries)
+                {
+                    if (pending != "continue" && delivery.ChangeSets.Count > 0 && HasUncheckedInChanges(state, delivery.SourceId, delivery.ComponentIds).Count > 0)
+                        return Reply.Object(Dtos.ChangeSetNamespace + ".DeliverResultDTO", new JObject(new JProperty("cancelled", true)));
+                }
+                foreach (Delivery delivery in deliveries)
+                {
+                    if (delivery.ChangeSets.Count == 0)
+                        continue;
+                    delivery.Repository.Operation("deliver", new JObject(
+                        new JProperty("sourceId", delivery.SourceId),
+                        new JProperty("targetId", delivery.TargetId),
+                        new JProperty("changeSetIds", new JArray(delivery.ChangeSets.Cast<object>().ToArray()))));
+                }
+                state.Channel.Refresh();
+                return Reply.Object(Dtos.ChangeSetNamespace + ".DeliverResultDTO", new JObject(
+                    new JProperty("cancelled", false),
+                    new JProperty("componentsToFlow", false),
+                    new JProperty("flowToNonDefaultTarget", false)));
+            }));
+
+            // WorkspaceUpdateResultDTO postWorkspaceUpdate(ParmsWorkspaceUpdate { workspaceAccept[],
+            // workspaceAcceptDetailed[], acceptChangeSets[], workspaceReplaceWithWorkspace[],
+            // workspaceReplaceWithBaseline[], evaluateRequestOnly, dilemma handlers }): accepts change
+            // sets into workspaces or replaces components, then updates the sandboxes they are loaded
+            // in. It cancels, and says why, when a sandbox is out of sync, when a changed component
+            // has unchecked-in changes, or when an accept would conflict with active change sets,
+            // unless the instructions say to go on.
+            host.Post(Service, "workspaceUpdate", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("workspaceAccept", "workspaceAcceptDetailed", "workspaceAcceptDetailed.changeSetItemIds",
+                    "workspaceAcceptDetailed.componentItemIds", "workspaceAcceptDetailed.baselineItemIds", "acceptChangeSets", "acceptChangeSets.changeSets",
+                    "workspaceReplaceWithWorkspace", "workspaceReplaceWithWorkspace.componentItemIds", "workspaceReplaceWithBaseline");
+                return Reply.Object(Dtos.ChangeSetNamespace + ".WorkspaceUpdateResultDTO", WorkspaceUpdate(state, parms));
+            }));
+
+            // ResolveWithProposedResultDTO postResolveWithProposed(ParmsResolveWithProposed { workspace,
+            // conflictsToResolve[] { componentItemId, versionableItemId } }): takes the incoming
+            // states; the sandboxes get them.
+            host.Post(Service, "resolveWithProposed", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("conflictsToResolve");
+                Resolve(state, parms, "proposed");
+                return Reply.Object("com.ibm.team.filesystem.rest.client.conflict.ResolveWithProposedResultDTO", new JObject(new JProperty("cancelled", false)));
+            }));
+
+            // ResolveAsMergedResultDTO postResolveAsMerged(ParmsResolveAsMerged { workspace,
+            // conflictsToResolve[] }): the workspace's state (with the sandbox's local change,
+            // checked in first) becomes the merge of both.
+            host.Post(Service, "resolveAsMerged", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("conflictsToResolve");
+                Resolve(state, parms, "merged");
+                return Reply.Object("com.ibm.team.filesystem.rest.client.conflict.ResolveAsMergedResultDTO", new JObject(new JProperty("cancelled", false)));
+            }));
+        }
+
+        /// <summary>One delivery: source, target and the change sets to deliver, in the source's order.</summary>
+        private sealed class Delivery
+        {
+            public readonly RepositoryConnection Repository;
+            public readonly string SourceId;
+            public readonly string TargetId;
+            public readonly List<string> ComponentIds = new List<string>();
+            public readonly List<string> ChangeSets = new List<string>();
+
+            public Delivery(DaemonState state, JObject request, List<string> components, List<string> changeSets)
+            {
+                Repository = state.Repository((string)request.SelectToken("sourceWorkspace.repositoryUrl"));
+                SourceId = RequireToken(request, "sourceWorkspace.workspaceItemId");
+                TargetId = RequireToken(request, "targetWorkspace.workspaceItemId");
+                JObject source = (JObject)Repository.Operation("workspace", new JObject(new JProperty("workspaceId", SourceId)));
+                JObject target = (JObject)Repository.Operation("workspace", new JObject(new JProperty("workspaceId", TargetId)));
+                foreach (JObject component in Dtos.Objects(source["components"]))
+                {
+                    string componentId = (string)component["componentId"];
+                    if (components != null && !components.Contains(componentId))
+                        continue;
+                    JObject other = Dtos.Objects(target["components"]).FirstOrDefault(c => (string)c["componentId"] == componentId);
+                    List<string> targetHistory = other != null ? other["history"].Select(t => (string)t).ToList() : new List<string>();
+                    List<string> outgoing = component["history"].Select(t => (string)t).Where(id => !targetHistory.Contains(id)).ToList();
+                    if (changeSets != null)
+                        outgoing = outgoing.Where(changeSets.Contains).ToList();
+                    if (outgoing.Count == 0)
+                        continue;
+                    ComponentIds.Add(componentId);
+                    ChangeSets.AddRange(outgoing);
+                }
+                if (changeSets != null && changeSets.Except(ChangeSets).Any())
+                    throw DaemonFault.BadParameter("Only outgoing change sets of the workspace can be delivered.");
+            }
+        }
+
+        /// <summary>The shares of a workspace (its given components) that have unchecked-in changes, with their counts.</summary>
+        private static Dictionary<ShareRecord, int> HasUncheckedInChanges(DaemonState state, string workspaceId, ICollection<string> componentIds)
+        {
+            Dictionary<ShareRecord, int> result = new Dictionary<ShareRecord, int>();
+            foreach (Sandbox sandbox in state.KnownSandboxes())
+            {
+                foreach (IGrouping<ShareRecord, LocalChange> changes in sandbox.LocalChanges(workspaceId).GroupBy(c => c.Share))
+                {
+                    if (componentIds == null || componentIds.Contains(changes.Key.ComponentId))
+                        result[changes.Key] = changes.Count();
+                }
+            }
+            return result;
+        }
+
+        /// <summary>One accept or replace of a workspace update, with what it changes.</summary>
+        private sealed class Update
+        {
+            public RepositoryConnection Repository;
+            public string RepositoryUrl;
+            public string WorkspaceId;
+            public List<string> ChangeSets = new List<string>();
+            public List<string> ComponentIds = new List<string>();
+            public List<KeyValuePair<string, JObject>> Replacements = new List<KeyValuePair<string, JObject>>();
+        }
+
+        private static JObject WorkspaceUpdate(DaemonState state, JObject parms)
+        {
+            List<Update> updates = new List<Update>();
+            foreach (JObject request in FormTree.Objects(parms["workspaceAccept"]))
+                updates.Add(Accept(state, request, null, null, null));
+            foreach (JObject request in FormTree.Objects(parms["workspaceAcceptDetailed"]))
+            {
+                List<string> changeSets = FormTree.Strings(request["changeSetItemIds"]);
+                List<string> components = FormTree.Strings(request["componentItemIds"]);
+                List<string> baselines = FormTree.Strings(request["baselineItemIds"]);
+                updates.Add(Accept(state, request, changeSets.Count > 0 ? changeSets : null, components.Count > 0 ? components : null, baselines.Count > 0 ? baselines : null));
+            }
+            foreach (JObject request in FormTree.Objects(parms["acceptChangeSets"]))
+            {
+                List<string> ids = FormTree.Objects(request["changeSets"]).Select(c => (string)c["changeSetItemId"]).ToList();
+                updates.Add(Accept(state, request, ids, null, null));
+            }
+            foreach (JObject request in FormTree.Objects(parms["workspaceReplaceWithWorkspace"]))
+            {
+                Update update = NewUpdate(state, request);
+                string sourceId = RequireToken(request, "sourceWorkspace.workspaceItemId");
+                List<string> components = FormTree.Strings(request["componentItemIds"]);
+                if (components.Count == 0)
+                {
+                    JObject source = (JObject)update.Repository.Operation("workspace", new JObject(new JProperty("workspaceId", sourceId)));
+                    components = source["components"].Select(c => (string)c["componentId"]).ToList();
+                }
+                foreach (string componentId in components)
+                {
+                    update.ComponentIds.Add(componentId);
+                    update.Replacements.Add(new KeyValuePair<string, JObject>(componentId, new JObject(new JProperty("sourceId", sourceId))));
+                }
+                updates.Add(update);
+            }
+            foreach (JObject request in FormTree.Objects(parms["workspaceReplaceWithBaseline"]))
+            {
+                Update update = NewUpdate(state, request);
+                string baselineId = RequireToken(request, "baseline.baselineItemId");
+                string componentId = (string)request["componentItemId"] ?? BaselineComponent(update, baselineId);
+                update.ComponentIds.Add(componentId);
+                update.Replacements.Add(new KeyValuePair<string, JObject>(componentId, new JObject(new JProperty("baselineId", baselineId))));
+                updates.Add(update);
+            }
+
+            JObject cancelled = new JObject(new JProperty("cancelled", true));
+            // A sandbox out of sync with a workspace to update stops the update.
+            JArray outOfSync = new JArray();
+            foreach (Update update in updates)
+            {
+                foreach (Sandbox sandbox in state.KnownSandboxes())
+                {
+                    foreach (ShareRecord share in OutOfSyncShares(state, sandbox, update.WorkspaceId).Where(s => update.ComponentIds.Contains(s.ComponentId)))
+                        outOfSync.Add(Share(sandbox, share));
+                }
+            }
+            if (outOfSync.Count > 0 && (string)parms.SelectToken("outOfSyncInstructions.outOfSyncWithPendingChanges") != "continue")
+            {
+                cancelled.Add("outOfSyncShares", outOfSync);
+                return cancelled;
+            }
+            // Unchecked-in changes in a component the update changes.
+            JArray uncheckedIn = new JArray();
+            foreach (Update update in updates)
+            {
+                foreach (KeyValuePair<ShareRecord, int> changes in HasUncheckedInChanges(state, update.WorkspaceId, update.ComponentIds))
+                {
+                    uncheckedIn.Add(new JObject(
+                        new JProperty("changeCount", changes.Value),
+                        new JProperty("configuration", new JObject(
+                            new JProperty("componentItemId", changes.Key.ComponentId),
+                            new JProperty("connection", new JObject(
+                                new JProperty("contextItemId", update.WorkspaceId),
+                                new JProperty("isWorkspaceContext", true),
+                                new JProperty("repositoryId", update.Repository.RepositoryId),
+                                new JProperty("repositoryURL", update.RepositoryUrl)))))));
+                }
+            }
+            if (uncheckedIn.Count > 0 && (string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction") != "continue")
+            {
+                cancelled.Add("configurationsWithUncheckedInChanges", uncheckedIn);
+                return cancelled;
+            }
+            // Accepts that would conflict with the workspace's active change sets.
+            JArray overlap = new JArray();
+            foreach (Update update in updates.Where(u => u.ChangeSets.Count > 0))
+            {
+                JObject evaluation = (JObject)update.Repository.Operation("accept", new JObject(
+                    new JProperty("workspaceId", update.WorkspaceId),
+                    new JProperty("changeSetIds", new JArray(update.ChangeSets.Cast<object>().ToArray())),
+                    new JProperty("dryRun", true)));
+                JArray overlaps = (JArray)evaluation["overlaps"];
+                if (overlaps.Count > 0)
+                {
+                    overlap.Add(new JObject(
+                        new JProperty("changeSetItemIds", overlaps),
+                        new JProperty("repositoryId", update.Repository.RepositoryId),
+                        new JProperty("repositoryURL", update.RepositoryUrl),
+                        new JProperty("workspaceItemId", update.WorkspaceId)));
+                }
+            }
+            if (overlap.Count > 0 && (string)parms.SelectToken("workspaceUpdateDilemmaHandler.activeChangeSetsOverlapDirection") != "continue")
+            {
+                cancelled.Add("activeChangeSetsOverlap", overlap);
+                return cancelled;
+            }
+            if (FormTree.Bool(parms["evaluateRequestOnly"], false))
+                return new JObject(new JProperty("cancelled", false));
+
+            bool alreadyInHistory = updates.All(u => u.ChangeSets.Count == 0 && u.Replacements.Count == 0);
+            foreach (Update update in updates)
+            {
+                if (update.ChangeSets.Count > 0)
+                {
+                    update.Repository.Operation("accept", new JObject(
+                        new JProperty("workspaceId", update.WorkspaceId),
+                        new JProperty("changeSetIds", new JArray(update.ChangeSets.Cast<object>().ToArray()))));
+                }
+                foreach (KeyValuePair<string, JObject> replacement in update.Replacements)
+                {
+                    JObject request = (JObject)replacement.Value.DeepClone();
+                    request.Add("workspaceId", update.WorkspaceId);
+                    request.Add("componentId", replacement.Key);
+                    update.Repository.Operation("replace", request);
+                }
+                SandboxUpdater.Update(state, update.Repository, update.WorkspaceId, update.ComponentIds);
+            }
+            state.Channel.Refresh();
+            return new JObject(
+                new JProperty("cancelled", false),
+                new JProperty("changeSetsAlreadyInHistory", alreadyInHistory),
+                new JProperty("numberConflictsResolved", 0));
+        }
+
+        private static Update NewUpdate(DaemonState state, JObject request)
+        {
+            string url = (string)request.SelectToken("workspace.repositoryUrl");
+            return new Update
+            {
+                Repository = state.Repository(url),
+                RepositoryUrl = url,
+                WorkspaceId = RequireToken(request, "workspace.workspaceItemId"),
+            };
+        }
+
+        private static string BaselineComponent(Update update, string baselineId)
+        {
+            JObject workspace = (JObject)update.Repository.Operation("workspace", new JObject(new JProperty("workspaceId", update.WorkspaceId)));
+            foreach (JObject component in Dtos.Objects(workspace["components"]))
+            {
+                JObject baseline = component["baseline"] as JObject;
+                if (baseline != null && (string)baseline["itemId"] == baselineId)
+                    return (string)component["componentId"];
+            }
+            throw DaemonFault.BadParameter("The component of baseline " + baselineId + " is needed.");
+        }
+
+        /// <summary>
+        /// The change sets an accept takes: those named, or every incoming one of the components
+        /// named (of all components when none are named), or those of the baselines; in the
+        /// order the source holds them.
+        /// </summary>
+        private static Update Accept(DaemonState state, JObject request, List<string> changeSets, List<string> components, List<string> baselines)
+        {
+            Update update = NewUpdate(state, request);
+            JObject workspace = (JObject)update.Repository.Operation("workspace", new JObject(new JProperty("workspaceId", update.WorkspaceId)));
+            string sourceId = (string)request.SelectToken("sourceWorkspace.workspaceItemId");
+            if (sourceId == null)
+            {
+                JObject flow = Dtos.Objects(workspace["flows"]).FirstOrDefault(f => (bool)f["currentIncoming"]) ?? Dtos.Objects(workspace["flows"]).FirstOrDefault();
+                sourceId = flow != null ? (string)flow["targetId"] : null;
+            }
+            if (changeSets != null && sourceId == null)
+            {
+                JObject found = (JObject)update.Repository.Operation("changeSets", new JObject(new JProperty("ids", new JArray(changeSets.Cast<object>().ToArray()))));
+                update.ChangeSets.AddRange(changeSets);
+                update.ComponentIds.AddRange(Dtos.Objects(found["changeSets"]).Select(c => (string)c["componentId"]));
+                return update;
+            }
+            if (sourceId == null)
+                throw DaemonFault.BadParameter("The workspace has no flow target to accept from.");
+            JObject source = (JObject)update.Repository.Operation("workspace", new JObject(new JProperty("workspaceId", sourceId)));
+            HashSet<string> inBaselines = null;
+            if (baselines != null)
+            {
+                inBaselines = new HashSet<string>(StringComparer.Ordinal);
+                foreach (JObject component in Dtos.Objects(source["components"]))
+                {
+                    JObject baseline = component["baseline"] as JObject;
+                    if (baseline != null && baselines.Contains((string)baseline["itemId"]))
+                        inBaselines.UnionWith(baseline["history"].Select(t => (string)t));
+                }
+            }
+            foreach (JObject component in Dtos.Objects(source["components"]))
+            {
+                string componentId = (string)component["componentId"];
+                JObject mine = Dtos.Objects(workspace["components"]).FirstOrDefault(c => (string)c["componentId"] == componentId);
+                if (mine == null || (components != null && !components.Contains(componentId)))
+                    continue;
+                List<string> have = mine["history"].Select(t => (string)t).ToList();
+                List<string> incoming = component["history"].Select(t => (string)t).Where(id => !have.Contains(id)).ToList();
+                if (changeSets != null)
+                    incoming = incoming.Where(changeSets.Contains).ToList();
+                if (inBaselines != null)
+                    incoming = incoming.Where(inBaselines.Contains).ToList();
+                if (incoming.Count == 0)
+                    continue;
+                update.ChangeSets.AddRange(incoming);
+                update.ComponentIds.Add(componentId);
+            }
+            return update;
+        }
+
+        /// <summary>Resolves the conflicts of a request the given way, then updates the sandboxes.</summary>
+        private static void Resolve(DaemonState state, JObject parms, string mode)
+        {
+            string url = (string)parms.SelectToken("workspace.repositoryUrl");
+            string workspaceId = RequireToken(parms, "workspace.workspaceItemId");
+            RepositoryConnection repository = state.Repository(url);
+            List<string> components = new List<string>();
+            foreach (JObject conflict in FormTree.Objects(parms["conflictsToResolve"]))
+            {
+                string componentId = (string)conflict["componentItemId"];
+                string itemId = (string)conflict["versionableItemId"];
+                string changeSetId = null;
+                if (mode == "merged")
+                {
+                    // The merge the user made in the sandbox goes in first.
+                    foreach (Sandbox sandbox in state.KnownSandboxes())
+                    {
+                        List<LocalChange> changes = sandbox.LocalChanges(workspaceId, componentId).Where(c => c.Item != null && c.Item.ItemId == itemId).ToList();
+                        if (changes.Count > 0)
+                            changeSetId = CheckIn(state, sandbox, changes[0].Share, changes, null, "Merges", new JObject());
+                    }
+                }
+                JObject request = new JObject(
+                    new JProperty("workspaceId", workspaceId),
+                    new JProperty("componentId", componentId),
+                    new JProperty("itemId", itemId),
+                    new JProperty("mode", mode));
+                if (changeSetId != null)
+                    request.Add("changeSetId", changeSetId);
+                repository.Operation("resolve", request);
+                components.Add(componentId);
+            }
+            SandboxUpdater.Update(state, repository, workspaceId, components);
+            state.Channel.Refresh();
         }
     }
 }

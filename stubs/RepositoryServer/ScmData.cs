@@ -514,9 +514,10 @@ namespace RepositoryServerStub
         }
 
         /// <summary>
-        /// Applies a change set to a configuration (an accept): each change whose before state is
-        /// the one the configuration has moves it to the after state; a change the configuration
-        /// has already is skipped; any other leaves a conflict. Returns the conflicts it left.
+        /// Applies a change set to a configuration (an accept): each change whose before state (or
+        /// a state it merged) is the one the configuration has moves it to the after state; a
+        /// change the configuration has already is skipped; any other leaves a conflict. Returns
+        /// the conflicts it left.
         /// </summary>
         internal List<ScmConflict> Apply(ScmConfiguration configuration, ScmChangeSetRecord changeSet)
         {
@@ -527,7 +528,7 @@ namespace RepositoryServerStub
             {
                 string current;
                 configuration.States.TryGetValue(change.ItemId, out current);
-                if (current == change.BeforeStateId)
+                if (current == change.BeforeStateId || (current != null && change.MergeStateIds.Contains(current)))
                     SetState(configuration, change.ItemId, change.AfterStateId);
                 else if (current != change.AfterStateId)
                 {
@@ -549,7 +550,8 @@ namespace RepositoryServerStub
 
         /// <summary>
         /// The versionables whose changes in the change set the configuration can't take as they
-        /// are: it has another state than the change's before state (and not its after state).
+        /// are: it has another state than the change's before state, its after state or a state
+        /// the change merged.
         /// </summary>
         internal List<string> Collisions(ScmConfiguration configuration, ScmChangeSetRecord changeSet)
         {
@@ -558,7 +560,7 @@ namespace RepositoryServerStub
             {
                 string current;
                 configuration.States.TryGetValue(change.ItemId, out current);
-                if (current != change.BeforeStateId && current != change.AfterStateId)
+                if (current != change.BeforeStateId && current != change.AfterStateId && !(current != null && change.MergeStateIds.Contains(current)))
                     collisions.Add(change.ItemId);
             }
             return collisions;

@@ -219,6 +219,37 @@ namespace RepositoryServerStub
                 new JProperty("normalizedName", snapshot.Name.ToLowerInvariant()));
         }
 
+        /// <summary>Change types of a rich <c>ScmChange</c>: added, modified, deleted.</summary>
+        public const int Added = 1;
+        public const int Modified = 2;
+        public const int Deleted = 16;
+
+        /// <summary>A rich <c>ScmChangeSet</c>: comment, author, component and changes.</summary>
+        public static JObject ScmChangeSet(ScmData scm, ScmChangeSetRecord changeSet, bool excludeChanges)
+        {
+            JObject json = new JObject(
+                new JProperty("itemId", changeSet.ItemId),
+                new JProperty("comment", changeSet.Comment),
+                new JProperty("dateModified", Wire.Date(changeSet.Modified)),
+                new JProperty("componentItemId", changeSet.ComponentId),
+                new JProperty("authorId", changeSet.AuthorItemId),
+                new JProperty("oslcLinks", new JArray()));
+            if (!excludeChanges)
+            {
+                json.Add("changes", new JArray(changeSet.Changes.Select(change =>
+                {
+                    ScmVersionableRecord versionable = scm.RequireVersionable(change.ItemId);
+                    bool folder = versionable.Kind == ScmVersionableRecord.Folder;
+                    return new JObject(
+                        new JProperty("changeType", change.BeforeStateId == null ? Added : change.AfterStateId == null ? Deleted : Modified),
+                        new JProperty("beforeStateId", change.BeforeStateId),
+                        new JProperty("afterStateId", change.AfterStateId),
+                        new JProperty("item", ScmHandle(change.ItemId, folder ? "Folder" : "FileItem", folder ? "com.ibm.team.scm" : "com.ibm.team.filesystem")));
+                }).Cast<object>().ToArray()));
+            }
+            return json;
+        }
+
         /// <summary>A <c>com.ibm.team.repository.Contributor</c> item with its type name.</summary>
         public static JObject Contributor(UserRecord user)
         {

@@ -393,7 +393,6 @@ namespace RepositoryServerStub
                 if (key != null)
                     keys[key] = itemId;
                 ScmVersionableState state = scm.ChangeState(configuration, changeSet, itemId, (string)change["name"], parentId, bytes);
-                configuration.Conflicts.Remove(itemId);
                 result.Add(new JObject(new JProperty("key", key), new JProperty("itemId", itemId), new JProperty("stateId", state.StateId)));
             }
             ScmData.Touch(workspace);
@@ -404,8 +403,10 @@ namespace RepositoryServerStub
 
         /// <summary>
         /// {sourceId, targetId, changeSetIds[]}: adds the change sets (completed) to the target,
-        /// in the order the source holds them. Fails when the target changed one of their
-        /// versionables itself: those changes have to be accepted first.
+        /// in the order the source holds them; each versionable they change gets the state the
+        /// last of them gives it. Fails when the target changed one of those versionables itself
+        /// (its state is none of the states the change sets start from, pass through or merged):
+        /// those changes have to be accepted first.
         /// </summary>
         private static JObject Deliver(ScmData scm, JObject request, UserRecord user)
         {
@@ -416,22 +417,34 @@ namespace RepositoryServerStub
                 .Where(ids.Contains).Select(scm.RequireChangeSet).ToList();
             if (changeSets.Count != ids.Distinct().Count())
                 throw ServiceFault.BadParameter("Only change sets of " + source.Name + " can be delivered from it.");
-            foreach (ScmChangeSetRecord changeSet in changeSets)
+            foreach (IGrouping<string, ScmChangeSetRecord> byComponent in changeSets.GroupBy(c => c.ComponentId))
             {
-                ScmConfiguration configuration = target.Configurations.FirstOrDefault(c => c.ComponentId == changeSet.ComponentId);
+                ScmConfiguration configuration = target.Configurations.FirstOrDefault(c => c.ComponentId == byComponent.Key);
                 if (configuration == null)
                     throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
-                        "The component of change set " + changeSet.ItemId + " is not in " + target.Name + ".");
-                if (scm.Collisions(configuration, changeSet).Count > 0)
-                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
-                        target.Name + " has changes to the same files that " + source.Name + " has not accepted; accept them first.",
-                        new JObject(new JProperty("changeSetItemId", changeSet.ItemId)));
+                        "The component of change set " + byComponent.First().ItemId + " is not in " + target.Name + ".");
+                foreach (IGrouping<string, ScmChange> chain in byComponent.SelectMany(c => c.Changes).GroupBy(c => c.ItemId))
+                {
+                    HashSet<string> known = new HashSet<string>(chain.SelectMany(c => new[] { c.BeforeStateId, c.AfterStateId }.Concat(c.MergeStateIds)));
+                    string current;
+                    configuration.States.TryGetValue(chain.Key, out current);
+                    if (!known.Contains(current))
+                        throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
+                            target.Name + " has changes to the same files that " + source.Name + " has not accepted; accept them first.",
+                            new JObject(new JProperty("versionableItemId", chain.Key)));
+                }
             }
-            foreach (ScmChangeSetRecord changeSet in changeSets)
+            foreach (IGrouping<string, ScmChangeSetRecord> byComponent in changeSets.GroupBy(c => c.ComponentId))
             {
-                ScmConfiguration configuration = target.Configurations.First(c => c.ComponentId == changeSet.ComponentId);
-                changeSet.Active = false;
-                scm.Apply(configuration, changeSet);
+                ScmConfiguration configuration = target.Configurations.First(c => c.ComponentId == byComponent.Key);
+                foreach (ScmChangeSetRecord changeSet in byComponent)
+                {
+                    changeSet.Active = false;
+                    if (!configuration.History.Contains(changeSet.ItemId))
+                        configuration.History.Add(changeSet.ItemId);
+                }
+                foreach (IGrouping<string, ScmChange> chain in byComponent.SelectMany(c => c.Changes).GroupBy(c => c.ItemId))
+                    ScmData.SetState(configuration, chain.Key, chain.Last().AfterStateId);
                 configuration.BaselineId = null;
             }
             ScmData.Touch(target);
@@ -439,18 +452,35 @@ namespace RepositoryServerStub
         }
 
         /// <summary>
-        /// {workspaceId, changeSetIds[]}: adds the change sets to the workspace. Answers the state
-        /// changes it made ({componentId, itemId, before, after}) and the conflicts it left.
+        /// {workspaceId, changeSetIds[], dryRun?}: adds the change sets to the workspace. Answers
+        /// the state changes it made ({componentId, itemId, before, after}), the conflicts it left,
+        /// and for each conflict the workspace's active change sets that changed the versionable
+        /// (<c>overlaps</c>). A dry run answers the same and changes nothing.
         /// </summary>
         private static JObject Accept(ScmData scm, JObject request, UserRecord user)
         {
             ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            bool dryRun = (bool?)request["dryRun"] ?? false;
+            Dictionary<string, ScmConfiguration> configurations = new Dictionary<string, ScmConfiguration>(StringComparer.Ordinal);
             JArray changes = new JArray();
             JArray conflicts = new JArray();
+            HashSet<string> overlaps = new HashSet<string>(StringComparer.Ordinal);
             foreach (string id in Strings(request["changeSetIds"]))
             {
                 ScmChangeSetRecord changeSet = scm.RequireChangeSet(id);
-                ScmConfiguration configuration = scm.RequireConfiguration(workspace, changeSet.ComponentId);
+                ScmConfiguration configuration;
+                if (!configurations.TryGetValue(changeSet.ComponentId, out configuration))
+                {
+                    configuration = scm.RequireConfiguration(workspace, changeSet.ComponentId);
+                    if (dryRun)
+                    {
+                        ScmConfiguration copy = configuration.CopyAs(configuration.ComponentId);
+                        foreach (KeyValuePair<string, ScmConflict> conflict in configuration.Conflicts)
+                            copy.Conflicts.Add(conflict.Key, conflict.Value);
+                        configuration = copy;
+                    }
+                    configurations.Add(changeSet.ComponentId, configuration);
+                }
                 Dictionary<string, string> before = changeSet.Changes.ToDictionary(c => c.ItemId, c =>
                 {
                     string s;
@@ -458,7 +488,15 @@ namespace RepositoryServerStub
                     return s;
                 });
                 foreach (ScmConflict conflict in scm.Apply(configuration, changeSet))
+                {
                     conflicts.Add(ScmJson.Conflict(scm, configuration, conflict));
+                    foreach (string active in configuration.History.Where(h => h != changeSet.ItemId))
+                    {
+                        ScmChangeSetRecord other = scm.RequireChangeSet(active);
+                        if (other.Active && other.Changes.Any(c => c.ItemId == conflict.ItemId))
+                            overlaps.Add(other.ItemId);
+                    }
+                }
                 foreach (ScmChange change in changeSet.Changes)
                 {
                     string after;
@@ -467,8 +505,12 @@ namespace RepositoryServerStub
                         changes.Add(StateChange(configuration.ComponentId, change.ItemId, before[change.ItemId], after));
                 }
             }
-            ScmData.Touch(workspace);
-            return new JObject(new JProperty("changes", changes), new JProperty("conflicts", conflicts));
+            if (!dryRun)
+                ScmData.Touch(workspace);
+            return new JObject(
+                new JProperty("changes", changes),
+                new JProperty("conflicts", conflicts),
+                new JProperty("overlaps", new JArray(overlaps.Cast<object>().ToArray())));
         }
 
         private static JObject StateChange(string componentId, string itemId, string before, string after)

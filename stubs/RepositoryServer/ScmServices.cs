@@ -95,6 +95,93 @@ namespace RepositoryServerStub
                 }
             });
 
+            // ScmItemHistory getItemHistory(ParmsGetItemHistory { contextItemId, componentItemId,
+            // versionableItemId, desiredPageSize }): the change sets of the workspace (or stream)
+            // that changed the versionable (the whole component without one), newest first.
+            registry.Get(ScmRichService, "itemHistory", call =>
+            {
+                lock (scm.Sync)
+                {
+                    ScmWorkspaceRecord workspace = RequireVisible(scm, call.User, call.Require("contextItemId"));
+                    ScmConfiguration configuration = scm.RequireConfiguration(workspace, call.Require("componentItemId"));
+                    string itemId = call.Get("versionableItemId");
+                    JObject json = new JObject(
+                        new JProperty("componentItemId", configuration.ComponentId),
+                        new JProperty("context", ScmDtoJson.ScmHandle(workspace.ItemId, "Workspace", "com.ibm.team.scm")),
+                        new JProperty("historyEntries", HistoryEntries(scm, configuration.History, itemId, GetInt(call, "desiredPageSize"))));
+                    if (itemId != null)
+                    {
+                        ScmVersionableRecord versionable = scm.RequireVersionable(itemId);
+                        string path = scm.PathOf(configuration, itemId);
+                        json.Add("currentPath", path != null ? new JArray(path.Split('/').Cast<object>().ToArray()) : null);
+                        json.Add("versionableItem", ScmDtoJson.ScmHandle(itemId, versionable.Kind == ScmVersionableRecord.Folder ? "Folder" : "FileItem",
+                            versionable.Kind == ScmVersionableRecord.Folder ? "com.ibm.team.scm" : "com.ibm.team.filesystem"));
+                    }
+                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmItemHistory", json);
+                }
+            });
+
+            // ScmItemHistory getAllInRepositoryItemHistory(ParmsGetAllInRepositoryItemHistory {
+            // componentItemId, versionableItemId, desiredPageSize }): every change set of the
+            // component that changed the versionable, wherever it is, newest first.
+            registry.Get(ScmRichService, "allInRepositoryItemHistory", call =>
+            {
+                lock (scm.Sync)
+                {
+                    string componentId = call.Require("componentItemId");
+                    string itemId = call.Get("versionableItemId");
+                    List<string> all = scm.ChangeSets.Values.Where(c => c.ComponentId == componentId).OrderBy(c => c.Created).Select(c => c.ItemId).ToList();
+                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmItemHistory", new JObject(
+                        new JProperty("componentItemId", componentId),
+                        new JProperty("historyEntries", HistoryEntries(scm, all, itemId, GetInt(call, "desiredPageSize")))));
+                }
+            });
+
+            // ScmComponentHistory getComponentHistory(ParmsGetComponentHistory { contextItemId,
+            // componentItemId, desiredPageSize }): the change sets of the component there, newest first.
+            registry.Get(ScmRichService, "componentHistory", call =>
+            {
+                lock (scm.Sync)
+                {
+                    ScmWorkspaceRecord workspace = RequireVisible(scm, call.User, call.Require("contextItemId"));
+                    ScmConfiguration configuration = scm.RequireConfiguration(workspace, call.Require("componentItemId"));
+                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmComponentHistory", new JObject(
+                        new JProperty("componentItemId", configuration.ComponentId),
+                        new JProperty("context", ScmDtoJson.ScmHandle(workspace.ItemId, "Workspace", "com.ibm.team.scm")),
+                        new JProperty("historyEntries", HistoryEntries(scm, configuration.History, null, GetInt(call, "desiredPageSize")))));
+                }
+            });
+
+            // ScmChangeSetList getChangeSets / postGetChangeSets(ParmsGetChangeSets { changeSetItemIds,
+            // excludeChanges }): the change sets with their changes.
+            ServiceHandler changeSets = call =>
+            {
+                bool excludeChanges = call.GetBool("excludeChanges", false);
+                lock (scm.Sync)
+                {
+                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmChangeSetList", new JObject(new JProperty("changeSets",
+                        new JArray(call.GetAll("changeSetItemIds").Select(id => ScmDtoJson.ScmChangeSet(scm, scm.RequireChangeSet(id), excludeChanges)).Cast<object>().ToArray()))));
+                }
+            };
+            registry.Get(ScmRichService, "changeSets", changeSets);
+            registry.Post(ScmRichService, "getChangeSets", changeSets);
+
+            // ScmContributorList getContributors(ParmsGetContributors { contributorItemIds })
+            registry.Get(ScmRichService, "contributors", call =>
+            {
+                lock (scm.Sync)
+                {
+                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmContributorList", new JObject(new JProperty("contributors",
+                        new JArray(call.GetAll("contributorItemIds").Select(id =>
+                        {
+                            UserRecord user = scm.Data.FindUserByItemId(id);
+                            if (user == null)
+                                throw ServiceFault.ItemNotFound("Contributor", id);
+                            return ScmDtoJson.ScmContributor(user);
+                        }).Cast<object>().ToArray()))));
+                }
+            });
+
             // ScmComponent2List getSearchComponents2(ParmsGetComponentsByOwner { ownerItemNamespace,
             // ownerItemType, ownerItemId, namePattern, exact, ignoreCase, pageSize,
             // lastComponentModifiedDate }): a page of the components, oldest change first.
@@ -212,6 +299,43 @@ namespace RepositoryServerStub
                                 .Cast<object>().ToArray())))));
                 }
             });
+        }
+
+        /// <summary>
+        /// History entries of the change sets (oldest first in <paramref name="history"/>) that
+        /// changed the versionable (all when none is named): newest first, at most a page. Each
+        /// names the change sets before it that the versionable's states came from.
+        /// </summary>
+        private static JArray HistoryEntries(ScmData scm, IList<string> history, string itemId, int? pageSize)
+        {
+            List<ScmChangeSetRecord> touched = history.Select(scm.RequireChangeSet)
+                .Where(c => itemId == null || c.Changes.Any(ch => ch.ItemId == itemId)).ToList();
+            JArray entries = new JArray();
+            for (int i = touched.Count - 1; i >= 0 && entries.Count < (pageSize ?? int.MaxValue); i--)
+            {
+                ScmChangeSetRecord changeSet = touched[i];
+                List<string> predecessors = new List<string>();
+                if (itemId != null)
+                {
+                    ScmChange change = changeSet.Changes.First(ch => ch.ItemId == itemId);
+                    foreach (ScmChangeSetRecord earlier in touched.Take(i))
+                    {
+                        ScmChange before = earlier.Changes.First(ch => ch.ItemId == itemId);
+                        if (before.AfterStateId != null && (before.AfterStateId == change.BeforeStateId || change.MergeStateIds.Contains(before.AfterStateId)))
+                            predecessors.Add(earlier.ItemId);
+                    }
+                }
+                else if (i > 0)
+                {
+                    predecessors.Add(touched[i - 1].ItemId);
+                }
+                entries.Add(new JObject(
+                    new JProperty("predecessorChangeSetIds", new JArray(predecessors.Cast<object>().ToArray())),
+                    new JProperty("changeSetItemId", changeSet.ItemId),
+                    new JProperty("dateAdded", Wire.Date(changeSet.Modified)),
+                    new JProperty("addedById", changeSet.AuthorItemId)));
+            }
+            return entries;
         }
 
         /// <summary>The states of the versionables directly below a folder in a configuration, by name.</summary>
