@@ -77,8 +77,8 @@ namespace FilesystemDaemonStub
                         new JProperty("readScope", ReadScope("public_scope", null)),
                         new JProperty("rootFolder", component["rootFolderId"]),
                         new JProperty("atBaseline", component["baseline"] != null && component["baseline"].Type != JTokenType.Null));
-                    if (active.Count > 0)
-                        dto.Add("currentChangeSetId", active.Last);
+                    if (component["current"] != null && component["current"].Type != JTokenType.Null)
+                        dto.Add("currentChangeSetId", component["current"]);
                     JObject baseline = component["baseline"] as JObject;
                     if (baseline != null)
                         dto.Add("baseline", Baseline(baseline, repository, repositoryUrl, (string)component["name"]));

@@ -23,7 +23,8 @@ namespace FilesystemDaemonStub
             // resourcesToCheckIn[], changeSet, newChangeSetComment }, components[] { workspace,
             // componentItemId, changeSetItemId, newChangeSetComment }, outOfSyncInstructions }):
             // the local changes at and below the paths (or of the components) go into a change set
-            // of their component: the one named, else the component's current one, else a new one.
+            // of their component: the one named, else the component's current one (the one made
+            // current, or the last active one), else a new one.
             host.Post(Service, "checkInChanges", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("paths", "paths.resourcesToCheckIn", "components", "versionables", "versionables.versionablesToCheckIn");
@@ -72,6 +73,56 @@ namespace FilesystemDaemonStub
                 return Reply.Object(Dtos.ChangeSetNamespace + ".CheckInResultDTO", new JObject(
                     new JProperty("cancelled", false),
                     new JProperty("changeSetsCommitted", new JArray(committed.Distinct().Cast<object>().ToArray()))));
+            }));
+
+            // CreateResultDTO postCreateChangeSet(ParmsCreateChangeSet { workspace, componentItemId,
+            // current, comment }): a new empty active change set.
+            host.Post(Service, "createChangeSet", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters();
+                RepositoryConnection repository = state.Repository((string)parms.SelectToken("workspace.repositoryUrl"));
+                JObject changeSet = (JObject)repository.Operation("createChangeSet", new JObject(
+                    new JProperty("workspaceId", RequireToken(parms, "workspace.workspaceItemId")),
+                    new JProperty("componentId", RequireToken(parms, "componentItemId")),
+                    new JProperty("comment", parms["comment"]),
+                    new JProperty("current", FormTree.Bool(parms["current"], false))));
+                state.Channel.Refresh();
+                return Reply.Object(Dtos.ChangeSetNamespace + ".CreateResultDTO", new JObject(new JProperty("changeSetItemId", changeSet["itemId"])));
+            }));
+
+            // void postSetCurrentChangeSet(ParmsSetCurrentChangeSet { workspace, changeSetItemId })
+            host.Post(Service, "setCurrentChangeSet", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters();
+                RepositoryConnection repository = state.Repository((string)parms.SelectToken("workspace.repositoryUrl"));
+                repository.Operation("setCurrent", new JObject(
+                    new JProperty("workspaceId", RequireToken(parms, "workspace.workspaceItemId")),
+                    new JProperty("changeSetId", RequireToken(parms, "changeSetItemId"))));
+                state.Channel.Refresh();
+                return Reply.Void();
+            }));
+
+            // void postSetChangeSetComment(ParmsSetChangeSetComment { changeSet, comment })
+            host.Post(Service, "setChangeSetComment", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters();
+                RepositoryConnection repository = state.Repository((string)parms.SelectToken("changeSet.repositoryUrl"));
+                repository.Operation("setComment", new JObject(
+                    new JProperty("changeSetId", RequireToken(parms, "changeSet.changeSetItemId")),
+                    new JProperty("comment", parms["comment"] ?? string.Empty)));
+                state.Channel.Refresh();
+                return Reply.Void();
+            }));
+
+            // CompleteChangeSetsResultDTO postCompleteChangeSets(ParmsCompleteChangeSets { workspace,
+            // changeSetItemIds[] }): they take no more changes.
+            host.Post(Service, "completeChangeSets", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("changeSetItemIds");
+                RepositoryConnection repository = state.Repository((string)parms.SelectToken("workspace.repositoryUrl"));
+                repository.Operation("complete", new JObject(new JProperty("changeSetIds", new JArray(FormTree.Strings(parms["changeSetItemIds"]).Cast<object>().ToArray()))));
+                state.Channel.Refresh();
+                return Reply.Object(Dtos.ChangeSetNamespace + ".CompleteChangeSetsResultDTO", new JObject(new JProperty("cancelled", false)));
             }));
 
             // UndoLocalChangesResultDTO postUndoLocalChanges(ParmsUndoLocalChanges { undoRequests[] {
@@ -168,9 +219,7 @@ namespace FilesystemDaemonStub
             {
                 JObject workspace = (JObject)repository.Operation("workspace", new JObject(new JProperty("workspaceId", share.WorkspaceId)));
                 JObject component = Dtos.Objects(workspace["components"]).First(c => (string)c["componentId"] == share.ComponentId);
-                JArray active = (JArray)component["active"];
-                if (active != null && active.Count > 0)
-                    changeSetId = (string)active.Last;
+                changeSetId = (string)component["current"];
             }
             JArray request = new JArray();
             foreach (LocalChange change in changes.OrderBy(c => c.Path.Count(ch => ch == '/')).ThenBy(c => c.Path, StringComparer.Ordinal))

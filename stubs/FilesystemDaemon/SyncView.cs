@@ -106,7 +106,6 @@ namespace FilesystemDaemonStub
             List<string> targetHistory = targetComponent != null ? targetComponent["history"].Select(t => (string)t).ToList() : new List<string>();
             List<string> outgoing = targetComponent != null ? history.Where(id => !targetHistory.Contains(id)).ToList() : new List<string>();
             List<string> incoming = targetComponent != null ? targetHistory.Where(id => !history.Contains(id)).ToList() : new List<string>();
-            List<string> active2 = ((JArray)component["active"] ?? new JArray()).Select(t => (string)t).ToList();
             bool loaded = sandbox.Metadata.Shares.Any(s => s.WorkspaceId == active.WorkspaceId && s.ComponentId == componentId);
 
             JObject json = new JObject(
@@ -127,8 +126,8 @@ namespace FilesystemDaemonStub
                 new JProperty("localWorkspaceName", workspace["name"]),
                 new JProperty("islocalStream", workspace["stream"]),
                 new JProperty("acceptQueueSize", 0L));
-            if (active2.Count > 0)
-                json.Add("currentOutgoingChangeSetItemId", active2.Last());
+            if (component["current"] != null && component["current"].Type != JTokenType.Null)
+                json.Add("currentOutgoingChangeSetItemId", component["current"]);
             if (target != null)
             {
                 json.Add("targetIncoming", true);

@@ -25,6 +25,9 @@ namespace RepositoryServerStub
         /// <summary>The baseline the configuration was last set to or made into (null: none).</summary>
         public string BaselineId;
 
+        /// <summary>The active change set check-ins go to when none is named (null: the last active one).</summary>
+        public string CurrentChangeSetId;
+
         public ScmConfiguration CopyAs(string componentId)
         {
             ScmConfiguration copy = new ScmConfiguration { ComponentId = componentId, BaselineId = BaselineId };

@@ -41,6 +41,7 @@ namespace RepositoryServerStub
                     new JProperty("rootFolderId", component.RootFolderId),
                     new JProperty("history", new JArray(configuration.History.Cast<object>().ToArray())),
                     new JProperty("active", new JArray(configuration.History.Where(id => scm.RequireChangeSet(id).Active).Cast<object>().ToArray())),
+                    new JProperty("current", CurrentChangeSet(scm, configuration)),
                     new JProperty("baseline", baseline != null ? Baseline(scm, baseline) : null),
                     new JProperty("conflicts", new JArray(configuration.Conflicts.Values.Select(c => Conflict(scm, configuration, c)).Cast<object>().ToArray()))));
             }
@@ -58,6 +59,15 @@ namespace RepositoryServerStub
                 new JProperty("lockPatterns", workspace.ExclusiveFileLockPatterns),
                 new JProperty("flows", flows),
                 new JProperty("components", components));
+        }
+
+        /// <summary>The change set check-ins go to: the chosen current one while it is active, else the last active one, else null.</summary>
+        public static string CurrentChangeSet(ScmData scm, ScmConfiguration configuration)
+        {
+            if (configuration.CurrentChangeSetId != null && configuration.History.Contains(configuration.CurrentChangeSetId)
+                && scm.RequireChangeSet(configuration.CurrentChangeSetId).Active)
+                return configuration.CurrentChangeSetId;
+            return configuration.History.LastOrDefault(id => scm.RequireChangeSet(id).Active);
         }
 
         public static string OwnerName(ScmData scm, string ownerItemId)

@@ -46,6 +46,27 @@ namespace RepositoryServerStub
                 changeSet.Modified = DateTime.UtcNow;
                 return ScmJson.ChangeSet(s, changeSet, null);
             });
+            Add(registry, scm, "createChangeSet", (s, r, u) =>
+            {
+                ScmWorkspaceRecord workspace = s.RequireWorkspace(Require(r, "workspaceId"));
+                ScmConfiguration configuration = s.RequireConfiguration(workspace, Require(r, "componentId"));
+                ScmChangeSetRecord changeSet = s.NewChangeSet(configuration.ComponentId, u.ItemId, (string)r["comment"]);
+                configuration.History.Add(changeSet.ItemId);
+                if ((bool?)r["current"] ?? false)
+                    configuration.CurrentChangeSetId = changeSet.ItemId;
+                ScmData.Touch(workspace);
+                return ScmJson.ChangeSet(s, changeSet, configuration);
+            });
+            Add(registry, scm, "setCurrent", (s, r, u) =>
+            {
+                ScmWorkspaceRecord workspace = s.RequireWorkspace(Require(r, "workspaceId"));
+                ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
+                ScmConfiguration configuration = s.RequireConfiguration(workspace, changeSet.ComponentId);
+                if (!changeSet.Active || !configuration.History.Contains(changeSet.ItemId))
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "Only an active change set of " + workspace.Name + " can be current.");
+                configuration.CurrentChangeSetId = changeSet.ItemId;
+                return new JObject();
+            });
             Add(registry, scm, "complete", (s, r, u) =>
             {
                 foreach (string id in Strings(r["changeSetIds"]))

@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.sync;
 using Tests.core;
@@ -53,6 +54,38 @@ namespace Tests.scm
 
             Assert.False(Directory.Exists(Path.Combine(sandbox, "App")));
             Assert.Empty(filesystemClient.GetSyncView(sandbox, null).Workspaces);
+        }
+
+        [Fact]
+        public void AuthorsChangeSets()
+        {
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+            string readme = Path.Combine(sandbox, "App", "readme.txt");
+            string main = Path.Combine(sandbox, "App", "src", "main.c");
+
+            string docs = filesystemClient.CreateNewChangeSet(sandbox, url, workspace, standIns.Component, "Docs", null).ChangeSetItemId;
+            File.WriteAllText(readme, "Documented\n");
+            Assert.Equal(docs, Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted));
+
+            string code = filesystemClient.CreateNewChangeSet(sandbox, url, workspace, standIns.Component, "Code", null).ChangeSetItemId;
+            File.WriteAllText(main, "int main() { return 3; }\n");
+            Assert.Equal(code, Assert.Single(filesystemClient.CheckInChanges(sandbox, main, null).ChangeSetsCommitted));
+
+            // Back to the first one: it becomes current again, and gets a better comment.
+            filesystemClient.SetCurrentChangeSet(sandbox, new ParmsSetCurrentChangeSet
+            {
+                workspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace },
+                changeSetItemId = docs,
+            }, null);
+            File.WriteAllText(readme, "Documented better\n");
+            Assert.Equal(docs, Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted));
+            filesystemClient.SetChangeSetComment(url, docs, "Documentation", null);
+
+            ComponentSyncDTO component = Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components);
+            Assert.Equal(docs, component.CurrentOutgoingChangeSetItemId);
+            Assert.Equal(new[] { "Documentation", "Code" }, component.OutgoingChangeSetsAfterBasis.Select(c => c.ChangeSetComment).ToArray());
+            Assert.Equal("Documentation", standIns.Server.Scm.ChangeSetComment(docs));
         }
 
         [Fact]
