@@ -48,8 +48,8 @@ namespace FilesystemDaemonStub
             // relativeLoadPath, workspace, componentItemId, folderItemIds[], fileItemIds[] },
             // versionablesToLoad[] { sandboxPath, relativeLoadPath, alternativeName, workspace,
             // componentItemId, versionableItemId }, preserveLocalChanges }): writes the folders and
-            // files of the workspace into the sandbox. A local change in the way is overwritten
-            // unless local changes are to be preserved; then the load stops with a fault.
+            // files of the workspace into the sandbox. Loading what is loaded already (a reload)
+            // writes what changed and keeps local changes when they are to be preserved.
             host.Post(Service, "loadCFA", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("componentVersionablesToLoad", "componentVersionablesToLoad.folderItemIds",
@@ -269,8 +269,13 @@ namespace FilesystemDaemonStub
                     throw DaemonFault.ItemNotFound("Versionable", root.Key);
                 string name = root.Value ?? (string)rootItem["name"];
                 string sharePath = prefix.Length == 0 ? name : prefix + "/" + name;
-                if (preserveLocalChanges && sandbox.Metadata.Shares.Any(s => s.Path == sharePath) && sandbox.LocalChanges().Any(c => c.Share.Path == sharePath))
-                    throw DaemonFault.Conflict("The sandbox has local changes in " + sharePath + ".");
+                ShareRecord loaded = sandbox.Metadata.Shares.FirstOrDefault(s => s.Path == sharePath);
+                if (loaded != null && loaded.WorkspaceId == workspaceId && loaded.ComponentId == componentId && loaded.ItemId == root.Key)
+                {
+                    // A reload: what changed is written, local changes stay when they are to be preserved.
+                    SandboxUpdater.Update(sandbox, repository, workspaceId, componentId, new List<ShareRecord> { loaded }, preserveLocalChanges);
+                    continue;
+                }
                 shares.Add(new ShareRecord
                 {
                     Path = sharePath,

@@ -26,15 +26,21 @@ namespace FilesystemDaemonStub
                 {
                     List<ShareRecord> shares = sandbox.Metadata.Shares.Where(s => s.WorkspaceId == workspaceId && s.ComponentId == componentId).ToList();
                     if (shares.Count > 0)
-                        Update(sandbox, repository, workspaceId, componentId, shares);
+                        Update(sandbox, repository, workspaceId, componentId, shares, true);
                 }
             }
         }
 
-        private static void Update(Sandbox sandbox, RepositoryConnection repository, string workspaceId, string componentId, List<ShareRecord> shares)
+        /// <summary>
+        /// Brings the given shares of one sandbox up to date; local changes are kept, or
+        /// overwritten when <paramref name="keepLocalChanges"/> is false.
+        /// </summary>
+        public static void Update(Sandbox sandbox, RepositoryConnection repository, string workspaceId, string componentId, List<ShareRecord> shares, bool keepLocalChanges)
         {
             Tree tree = Tree.Fetch(repository, workspaceId, componentId);
-            HashSet<string> locallyChanged = new HashSet<string>(sandbox.LocalChanges(workspaceId, componentId).Select(c => c.Path), StringComparer.Ordinal);
+            HashSet<string> locallyChanged = new HashSet<string>(keepLocalChanges
+                ? sandbox.LocalChanges(workspaceId, componentId).Select(c => c.Path)
+                : Enumerable.Empty<string>(), StringComparer.Ordinal);
 
             // What each share should hold now: sandbox path to item.
             Dictionary<string, JObject> wanted = new Dictionary<string, JObject>(StringComparer.Ordinal);

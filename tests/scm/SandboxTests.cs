@@ -3,6 +3,7 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
+using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
 using Tests.core;
 using Xunit;
@@ -86,6 +87,35 @@ namespace Tests.scm
             Assert.Equal(docs, component.CurrentOutgoingChangeSetItemId);
             Assert.Equal(new[] { "Documentation", "Code" }, component.OutgoingChangeSetsAfterBasis.Select(c => c.ChangeSetComment).ToArray());
             Assert.Equal("Documentation", standIns.Server.Scm.ChangeSetComment(docs));
+        }
+
+        [Fact]
+        public void AnOutOfSyncSandboxIsFoundAndReloaded()
+        {
+            // The same workspace in two sandboxes: a check-in from one leaves the other out of sync.
+            string other = standIns.NewSandbox("other");
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            filesystemClient.LoadWorkspace(other, standIns.Repository, workspace, null, null);
+            File.WriteAllText(Path.Combine(sandbox, "App", "readme.txt"), "Changed here\n");
+            filesystemClient.CheckInChanges(sandbox, Path.Combine(sandbox, "App", "readme.txt"), null);
+
+            VerifyInSyncResultDTO verified = filesystemClient.GetOutOfSyncItems(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, null, false, null);
+            ShareDTO outOfSync = Assert.Single(verified.OutOfSyncShares);
+            Assert.Equal(other, outOfSync.SandboxPath);
+            Assert.Equal(new[] { "App" }, outOfSync.Path.Segments);
+
+            // A check-in from the sandbox that is out of sync is cancelled.
+            string main = Path.Combine(other, "App", "src", "main.c");
+            File.WriteAllText(main, "int main() { return 4; }\n");
+            Assert.True(filesystemClient.CheckInChanges(other, main, null).Cancelled);
+
+            // Reloading brings it up to date and keeps its local change.
+            filesystemClient.LoadWorkspace(other, standIns.Repository, workspace, null, true, false, null, null);
+            Assert.Equal("Changed here\n", File.ReadAllText(Path.Combine(other, "App", "readme.txt")));
+            Assert.Equal("int main() { return 4; }\n", File.ReadAllText(main));
+            Assert.Empty(filesystemClient.GetOutOfSyncItems(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, null, false, null).OutOfSyncShares);
+            Assert.False(filesystemClient.CheckInChanges(other, main, null).Cancelled);
+            Assert.Equal("int main() { return 4; }\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/src/main.c"));
         }
 
         [Fact]
