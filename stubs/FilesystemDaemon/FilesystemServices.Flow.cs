@@ -292,14 +292,11 @@ namespace FilesystemDaemonStub
 
         private static string BaselineComponent(Update update, string baselineId)
         {
-            JObject workspace = (JObject)update.Repository.Operation("workspace", new JObject(new JProperty("workspaceId", update.WorkspaceId)));
-            foreach (JObject component in Dtos.Objects(workspace["components"]))
-            {
-                JObject baseline = component["baseline"] as JObject;
-                if (baseline != null && (string)baseline["itemId"] == baselineId)
-                    return (string)component["componentId"];
-            }
-            throw DaemonFault.BadParameter("The component of baseline " + baselineId + " is needed.");
+            JObject answer = (JObject)update.Repository.Operation("baselines", new JObject(new JProperty("ids", new JArray(baselineId))));
+            JObject baseline = Dtos.Objects(answer["baselines"]).FirstOrDefault();
+            if (baseline == null)
+                throw DaemonFault.ItemNotFound("Baseline", baselineId);
+            return (string)baseline["componentId"];
         }
 
         /// <summary>

@@ -63,6 +63,7 @@ namespace FilesystemDaemonStub
             RegisterSandboxes(host, state);
             RegisterChanges(host, state);
             RegisterFlow(host, state);
+            RegisterBaselines(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>

@@ -81,6 +81,22 @@ namespace RepositoryServerStub
                 s.NewBaseline(s.RequireWorkspace(Require(r, "workspaceId")), Require(r, "componentId"), (string)r["name"], (string)r["comment"], u.ItemId)));
             Add(registry, scm, "createSnapshot", (s, r, u) => ScmJson.Snapshot(s,
                 s.NewSnapshot(s.RequireWorkspace(Require(r, "workspaceId")), (string)r["name"], (string)r["comment"], u.ItemId)));
+            Add(registry, scm, "snapshots", (s, r, u) =>
+            {
+                string workspaceId = Require(r, "workspaceId");
+                return new JObject(new JProperty("snapshots", new JArray(s.Snapshots.Where(b => b.WorkspaceId == workspaceId)
+                    .Select(b => ScmJson.Snapshot(s, b)).Cast<object>().ToArray())));
+            });
+            Add(registry, scm, "baselines", (s, r, u) =>
+            {
+                List<string> ids = Strings(r["ids"]);
+                string componentId = (string)r["componentId"];
+                return new JObject(new JProperty("baselines", new JArray(s.Baselines
+                    .Where(b => ids.Count == 0 || ids.Contains(b.ItemId))
+                    .Where(b => componentId == null || b.ComponentId == componentId)
+                    .OrderByDescending(b => b.Number)
+                    .Select(b => ScmJson.Baseline(s, b)).Cast<object>().ToArray())));
+            });
             Add(registry, scm, "lock", Lock);
             Add(registry, scm, "unlock", Unlock);
         }
