@@ -76,7 +76,9 @@ namespace FilesystemDaemonStub
                         new JProperty("activeChangeSetIds", active),
                         new JProperty("readScope", ReadScope("public_scope", null)),
                         new JProperty("rootFolder", component["rootFolderId"]),
-                        new JProperty("atBaseline", component["baseline"] != null && component["baseline"].Type != JTokenType.Null));
+                        new JProperty("atBaseline", component["atBaseline"]));
+                    if (component["ownerItemId"] != null && component["ownerItemId"].Type != JTokenType.Null)
+                        dto.Add("owner", OwnerHandle((string)component["ownerType"], (string)component["ownerItemId"]));
                     if (component["current"] != null && component["current"].Type != JTokenType.Null)
                         dto.Add("currentChangeSetId", component["current"]);
                     JObject baseline = component["baseline"] as JObject;

@@ -72,7 +72,11 @@ namespace FilesystemDaemonStub
                 foreach (JObject change in FormTree.Objects(parms.SelectToken("configurationChanges.components")))
                 {
                     string cmd = (string)change["cmd"];
-                    if (cmd == "addComponent" || cmd == "replaceComponent")
+                    if (cmd == "addComponent" && change["componentItemId"] == null)
+                    {
+                        adds.Add(new JObject(new JProperty("name", change["name"])));
+                    }
+                    else if (cmd == "addComponent" || cmd == "replaceComponent")
                     {
                         if (cmd == "replaceComponent")
                             removes.Add(change["componentItemId"]);
@@ -93,7 +97,8 @@ namespace FilesystemDaemonStub
                 JObject result = new JObject(
                     new JProperty("cancelled", false),
                     new JProperty("workspace", Dtos.WorkspaceDetails(workspace, repository, url, true, true)),
-                    new JProperty("componentsAdded", new JArray(workspace["components"].Where(c => !had.Contains((string)c["componentId"]))
+                    new JProperty("componentsCreated", workspace["componentsCreated"] ?? new JArray()),
+                    new JProperty("componentsAdded", new JArray(workspace["components"].Where(c => !had.Contains((string)c["componentId"]) && !Created(workspace, (string)c["componentId"]))
                         .Select(c => new JObject(
                             new JProperty("componentItemId", c["componentId"]),
                             new JProperty("workspaceItemId", workspace["itemId"]),
@@ -152,6 +157,11 @@ namespace FilesystemDaemonStub
                     new JProperty("workspaceDetails", details),
                     new JProperty("errors", errors)));
             }));
+        }
+
+        private static bool Created(JObject workspace, string componentId)
+        {
+            return Dtos.Objects(workspace["componentsCreated"]).Any(c => (string)c["itemId"] == componentId);
         }
 
         private static string RequireToken(JObject parms, string path)

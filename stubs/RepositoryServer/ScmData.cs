@@ -398,12 +398,29 @@ namespace RepositoryServerStub
             return component;
         }
 
-        /// <summary>A configuration of a new component: just its root folder.</summary>
+        /// <summary>A configuration of a new component: just its root folder, at the component's initial baseline.</summary>
         internal ScmConfiguration NewConfiguration(ScmComponentRecord component)
         {
             ScmConfiguration configuration = new ScmConfiguration { ComponentId = component.ItemId };
             ScmVersionableRecord root = RequireVersionable(component.RootFolderId);
             configuration.States.Add(root.ItemId, root.States.Keys.First());
+            ScmBaselineRecord initial = Baselines.FirstOrDefault(b => b.ComponentId == component.ItemId && b.Number == 1);
+            if (initial == null)
+            {
+                initial = new ScmBaselineRecord
+                {
+                    ItemId = RepositoryData.NewId(),
+                    Number = component.NextBaselineNumber++,
+                    Name = "Initial Baseline",
+                    ComponentId = component.ItemId,
+                    CreatorItemId = component.OwnerType == ContributorOwner ? component.OwnerItemId : null,
+                    Created = component.Modified,
+                    Configuration = configuration.CopyAs(component.ItemId),
+                };
+                initial.Configuration.BaselineId = initial.ItemId;
+                Baselines.Add(initial);
+            }
+            configuration.BaselineId = initial.ItemId;
             return configuration;
         }
 

@@ -42,7 +42,10 @@ namespace RepositoryServerStub
                     new JProperty("history", new JArray(configuration.History.Cast<object>().ToArray())),
                     new JProperty("active", new JArray(configuration.History.Where(id => scm.RequireChangeSet(id).Active).Cast<object>().ToArray())),
                     new JProperty("current", CurrentChangeSet(scm, configuration)),
+                    new JProperty("ownerItemId", component.OwnerItemId),
+                    new JProperty("ownerType", component.OwnerType),
                     new JProperty("baseline", baseline != null ? Baseline(scm, baseline) : null),
+                    new JProperty("atBaseline", baseline != null && baseline.Configuration.History.SequenceEqual(configuration.History)),
                     new JProperty("conflicts", new JArray(configuration.Conflicts.Values.Select(c => Conflict(scm, configuration, c)).Cast<object>().ToArray()))));
             }
             return new JObject(

@@ -230,8 +230,9 @@ namespace RepositoryServerStub
         /// <summary>
         /// {workspaceId, name, description, readScope, readScopeDefersTo, ownerItemId, ownerType,
         /// flowsToRemove[], flows[{targetId, incoming, outgoing}], defaultIncoming, defaultOutgoing,
-        /// currentIncoming, currentOutgoing, addComponents[{componentId, seedId}], removeComponents[],
-        /// lockPatterns}
+        /// currentIncoming, currentOutgoing, addComponents[{componentId, seedId} or {name}],
+        /// removeComponents[], lockPatterns}; an added component without an id is a new one (the
+        /// answer lists it under <c>componentsCreated</c>).
         /// </summary>
         private static JObject PutWorkspace(ScmData scm, JObject request, UserRecord user)
         {
@@ -291,8 +292,19 @@ namespace RepositoryServerStub
                 if (workspace.Configurations.RemoveAll(c => c.ComponentId == componentId) == 0)
                     throw new ServiceFault(404, ServiceFault.ItemNotFoundClass, "The component " + componentId + " is not in " + workspace.Name + ".");
             }
+            JArray created = new JArray();
             foreach (JObject add in (request["addComponents"] as JArray ?? new JArray()).OfType<JObject>())
             {
+                if (add["componentId"] == null || add["componentId"].Type == JTokenType.Null)
+                {
+                    // A new component, owned as the workspace is (a stream's by its process area).
+                    ScmComponentRecord fresh = workspace.IsStream
+                        ? scm.NewComponent(Require(add, "name"), workspace.OwnerItemId, workspace.OwnerType)
+                        : scm.NewComponent(Require(add, "name"), user.ItemId, ScmData.ContributorOwner);
+                    workspace.Configurations.Add(scm.NewConfiguration(fresh));
+                    created.Add(new JObject(new JProperty("itemId", fresh.ItemId), new JProperty("name", fresh.Name)));
+                    continue;
+                }
                 ScmComponentRecord component = scm.RequireComponent(Require(add, "componentId"));
                 if (workspace.Configurations.Any(c => c.ComponentId == component.ItemId))
                     continue;
@@ -320,7 +332,9 @@ namespace RepositoryServerStub
                 workspace.Configurations.Add(seed != null ? seed.CopyAs(component.ItemId) : scm.NewConfiguration(component));
             }
             ScmData.Touch(workspace);
-            return ScmJson.Workspace(scm, workspace);
+            JObject result = ScmJson.Workspace(scm, workspace);
+            result.Add("componentsCreated", created);
+            return result;
         }
 
         private static void SetFlowFlag(ScmData scm, ScmWorkspaceRecord workspace, string targetId, Action<ScmFlow, bool> set)
@@ -482,7 +496,6 @@ namespace RepositoryServerStub
                 }
                 foreach (IGrouping<string, ScmChange> chain in byComponent.SelectMany(c => c.Changes).GroupBy(c => c.ItemId))
                     ScmData.SetState(configuration, chain.Key, chain.Last().AfterStateId);
-                configuration.BaselineId = null;
             }
             ScmData.Touch(target);
             return new JObject(new JProperty("delivered", new JArray(changeSets.Select(c => c.ItemId).Cast<object>().ToArray())));

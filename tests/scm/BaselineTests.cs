@@ -44,7 +44,7 @@ namespace Tests.scm
             CreateBaselineResultDTO created = filesystemClient.CreateBaselines(BaselineRequest("First"), null);
             BaselineDTO first = Assert.Single(created.Baselines);
             Assert.Equal("First", first.Name);
-            Assert.Equal(1, first.Id);
+            Assert.Equal(2, first.Id);
             Assert.Equal(standIns.Component, first.ComponentItemId);
             Assert.Equal("First", Assert.Single(filesystemClient.GetBaselines(standIns.Repository, workspace, standIns.Component, null).BaselineHistoryEntriesInWorkspace).Baseline.Name);
 
@@ -64,7 +64,7 @@ namespace Tests.scm
             List<BaselineSetWorkingCopy> snapshots = filesystemClient.GetSnapshots(standIns.Repository,
                 ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, workspace, null).Workspace, null);
             Assert.Equal(new[] { "Snap" }, snapshots.Select(s => s.Name).ToArray());
-            Assert.Equal(new[] { "Snap", "First" }, filesystemClient.GetBaselines(standIns.Repository, null, standIns.Component, null).BaselinesInRepository.Select(b => b.Name).ToArray());
+            Assert.Equal(new[] { "Snap", "First", "Initial Baseline" }, filesystemClient.GetBaselines(standIns.Repository, null, standIns.Component, null).BaselinesInRepository.Select(b => b.Name).ToArray());
 
             ParmsWorkspaceComponentReplaceWithBaseline replace = new ParmsWorkspaceComponentReplaceWithBaseline
             {
@@ -85,7 +85,7 @@ namespace Tests.scm
 
             Assert.True(result.Cancelled);
             Assert.Equal(1, Assert.Single(result.ConfigurationsWithUncheckedInChanges).ChangeCount);
-            Assert.Empty(filesystemClient.GetBaselines(standIns.Repository, null, standIns.Component, null).BaselinesInRepository ?? new BaselineDTO[0]);
+            Assert.Equal(new[] { "Initial Baseline" }, filesystemClient.GetBaselines(standIns.Repository, null, standIns.Component, null).BaselinesInRepository.Select(b => b.Name).ToArray());
         }
 
         private ParmsCreateBaselines BaselineRequest(string name)

@@ -6,6 +6,7 @@ using com.ibm.team.repository;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
+using Workspace = com.ibm.team.scm.Workspace;
 using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 using Tests.core;
 using Xunit;
@@ -62,6 +63,29 @@ namespace Tests.scm
             TeamRepositoryException e = Assert.Throws<TeamRepositoryException>(() =>
                 ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null));
             Assert.Equal(404, e.StatusCode);
+        }
+
+        [Fact]
+        public void CreatesAddsAndRemovesComponents()
+        {
+            string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+            Workspace dto = ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, workspace, null).Workspace;
+
+            List<IHierarchicalComponentWorkingCopy> afterCreate = filesystemClient.CreateNewComponentForWorkspace(standIns.Repository, dto, "Docs", null);
+            Assert.Equal(new[] { "Core", "Docs" }, afterCreate.Select(c => c.Name).OrderBy(n => n).ToArray());
+            string docs = afterCreate.Single(c => c.Name == "Docs").ItemId;
+            Assert.Contains("Docs", ScmClient.DefaultInstance.GetAllComponentsInRepository(standIns.Repository, null).Select(c => c.Name));
+
+            List<IHierarchicalComponentWorkingCopy> afterRemove = filesystemClient.DeleteComponentFromWorkspace(standIns.Repository, dto, docs, null);
+            Assert.Equal(new[] { "Core" }, afterRemove.Select(c => c.Name).ToArray());
+
+            // Added again from another workspace that has it: with that one's configuration.
+            string other = standIns.Server.Scm.AddWorkspace("alice", "Alice Other", null, docs);
+            standIns.Server.Scm.CommitFiles(other, docs, "alice", "Docs content", new Dictionary<string, string> { { "Guide/intro.txt", "Intro\n" } });
+            ComponentWorkingCopy docsCopy = new ComponentWorkingCopy(docs, "Docs", dto, standIns.Repository, standIns.Server.GetUserItemId("alice"), 1, "Initial Baseline", false, new SourceArtifactVisibility("public_scope", null));
+            List<ComponentWorkingCopy> afterAdd = filesystemClient.AddComponentsToWorkspace(standIns.Repository, workspace, new List<string> { standIns.Component }, other, new List<ComponentWorkingCopy> { docsCopy }, null);
+            Assert.Equal(new[] { "Core", "Docs" }, afterAdd.Select(c => c.Name).OrderBy(n => n).ToArray());
+            Assert.Equal("Intro\n", standIns.Server.Scm.FileContent(workspace, docs, "Guide/intro.txt"));
         }
 
         [Fact]
