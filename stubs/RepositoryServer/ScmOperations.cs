@@ -341,7 +341,14 @@ namespace RepositoryServerStub
         {
             if (targetId == null)
                 return;
-            ScmFlow chosen = workspace.Flows.FirstOrDefault(f => f.TargetId == targetId);
+            // The workspace itself stands for "none".
+            ScmFlow chosen = targetId == workspace.ItemId ? null : workspace.Flows.FirstOrDefault(f => f.TargetId == targetId);
+            if (chosen == null && targetId == workspace.ItemId)
+            {
+                foreach (ScmFlow flow in workspace.Flows)
+                    set(flow, false);
+                return;
+            }
             if (chosen == null)
                 throw ServiceFault.BadParameter("The workspace " + workspace.Name + " has no flow target " + targetId + ".");
             foreach (ScmFlow flow in workspace.Flows)

@@ -89,6 +89,23 @@ namespace Tests.scm
         }
 
         [Fact]
+        public void ChangesTheFlowTargetOfAWorkspace()
+        {
+            string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+            string feature = standIns.Server.Scm.AddStream(standIns.ProjectArea, "Feature", standIns.Component);
+
+            filesystemClient.AddOrChangeWorkspaceFlowTarget(standIns.Repository, workspace, standIns.Repository, feature, true, true, true, true, null);
+
+            WorkspaceDetailsDTO details = filesystemClient.GetWorkspaceDetails(standIns.Repository, workspace, false, true, null);
+            Assert.Equal(2, details.FlowEntries.Length);
+            WorkspaceFlowEntryDTO current = details.FlowEntries.Single(f => f.CurrentIncomingFlow);
+            Assert.Equal(feature, current.WorkspaceItemId);
+            Assert.True(current.CurrentOutgoingFlow && current.DefaultIncomingFlow && current.DefaultOutgoingFlow);
+            WorkspaceFlowEntryDTO main = details.FlowEntries.Single(f => f.WorkspaceItemId == standIns.Stream);
+            Assert.False(main.CurrentIncomingFlow || main.CurrentOutgoingFlow);
+        }
+
+        [Fact]
         public void CreatesAStreamOfTheProjectArea()
         {
             StreamWorkingCopy stream = filesystemClient.CreateStream(standIns.Repository, "Feature", "A feature stream",
