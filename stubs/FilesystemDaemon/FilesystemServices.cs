@@ -64,6 +64,7 @@ namespace FilesystemDaemonStub
             RegisterChanges(host, state);
             RegisterFlow(host, state);
             RegisterBaselines(host, state);
+            RegisterLocks(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>

@@ -15,9 +15,10 @@ namespace RepositoryServerStub
     /// <list type="bullet">
     /// <item><c>whoAmI</c>, <c>workspace</c>, <c>tree</c>, <c>states</c>, <c>changeSets</c>: read;</item>
     /// <item><c>createWorkspace</c>, <c>putWorkspace</c>, <c>deleteWorkspace</c>, <c>createComponent</c>: workspaces and streams;</item>
-    /// <item><c>commit</c>, <c>setComment</c>, <c>complete</c>: check in;</item>
+    /// <item><c>commit</c>, <c>createChangeSet</c>, <c>setCurrent</c>, <c>setComment</c>, <c>complete</c>: check in;</item>
     /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
-    /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>lock</c>, <c>unlock</c>: baselines, snapshots, locks.</item>
+    /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
+    /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks.</item>
     /// </list>
     /// </summary>
     internal static class ScmOperations
@@ -99,6 +100,7 @@ namespace RepositoryServerStub
             });
             Add(registry, scm, "lock", Lock);
             Add(registry, scm, "unlock", Unlock);
+            Add(registry, scm, "locks", Locks);
         }
 
         private static void Add(ServiceRegistry registry, ScmData scm, string name, Operation operation)
@@ -672,45 +674,74 @@ namespace RepositoryServerStub
                 new JProperty("stateId", result));
         }
 
-        /// <summary>{streamId, componentId, itemIds[]}: locks the versionables for the user.</summary>
+        /// <summary>
+        /// {streamId, componentId, itemIds[]}: locks the versionables for the user. Answers those
+        /// it locked (or the user held already) and those someone else holds ({itemId, ownerItemId}).
+        /// </summary>
         private static JObject Lock(ScmData scm, JObject request, UserRecord user)
         {
             ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
             string componentId = Require(request, "componentId");
             JArray locked = new JArray();
+            JArray refused = new JArray();
             foreach (string itemId in Strings(request["itemIds"]))
             {
+                scm.RequireVersionable(itemId);
                 ScmLockRecord existing = scm.Locks.FirstOrDefault(l => l.StreamId == stream.ItemId && l.VersionableId == itemId);
                 if (existing != null && existing.OwnerItemId != user.ItemId)
                 {
-                    UserRecord holder = scm.Data.FindUserByItemId(existing.OwnerItemId);
-                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
-                        "The file is locked by " + (holder != null ? holder.Name : existing.OwnerItemId) + " in " + stream.Name + ".");
+                    refused.Add(new JObject(new JProperty("itemId", itemId), new JProperty("ownerItemId", existing.OwnerItemId)));
+                    continue;
                 }
                 if (existing == null)
                     scm.Locks.Add(new ScmLockRecord { StreamId = stream.ItemId, ComponentId = componentId, VersionableId = itemId, OwnerItemId = user.ItemId, Date = DateTime.UtcNow });
                 locked.Add(itemId);
             }
-            return new JObject(new JProperty("locked", locked));
+            return new JObject(new JProperty("locked", locked), new JProperty("refused", refused));
         }
 
-        /// <summary>{streamId, itemIds[], force}: releases the locks (others' only with force).</summary>
+        /// <summary>
+        /// {streamId, itemIds[], force}: releases the locks; another's only with force (else it
+        /// is answered under <c>refused</c>).
+        /// </summary>
         private static JObject Unlock(ScmData scm, JObject request, UserRecord user)
         {
             ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
             bool force = (bool?)request["force"] ?? false;
             JArray unlocked = new JArray();
+            JArray refused = new JArray();
             foreach (string itemId in Strings(request["itemIds"]))
             {
                 ScmLockRecord existing = scm.Locks.FirstOrDefault(l => l.StreamId == stream.ItemId && l.VersionableId == itemId);
                 if (existing == null)
                     continue;
                 if (existing.OwnerItemId != user.ItemId && !force)
-                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "The lock belongs to someone else.");
+                {
+                    refused.Add(new JObject(new JProperty("itemId", itemId), new JProperty("ownerItemId", existing.OwnerItemId)));
+                    continue;
+                }
                 scm.Locks.Remove(existing);
                 unlocked.Add(itemId);
             }
-            return new JObject(new JProperty("unlocked", unlocked));
+            return new JObject(new JProperty("unlocked", unlocked), new JProperty("refused", refused));
+        }
+
+        /// <summary>{streamId}: the locks of the stream, with who holds them.</summary>
+        private static JObject Locks(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
+            return new JObject(
+                new JProperty("streamName", stream.Name),
+                new JProperty("locks", new JArray(scm.Locks.Where(l => l.StreamId == stream.ItemId).Select(l =>
+                {
+                    UserRecord owner = scm.Data.FindUserByItemId(l.OwnerItemId);
+                    return new JObject(
+                        new JProperty("componentId", l.ComponentId),
+                        new JProperty("itemId", l.VersionableId),
+                        new JProperty("ownerItemId", l.OwnerItemId),
+                        new JProperty("ownerName", owner != null ? owner.Name : null),
+                        new JProperty("ownerUserId", owner != null ? owner.UserId : null));
+                }).Cast<object>().ToArray())));
         }
     }
 }
