@@ -214,9 +214,10 @@ namespace FilesystemDaemonStub
                 new JProperty("repositoryUrl", active.RepositoryUrl),
                 new JProperty("hiddenChanges", 0),
                 new JProperty("inaccessibleChanges", 0),
-                new JProperty("workItems", new JArray(((JArray)changeSet["workItems"] ?? new JArray()).Select(w => new JObject(
+                new JProperty("workItems", new JArray(Dtos.Objects(changeSet["workItems"]).Select(w => new JObject(
                     new JProperty("id", nextId++),
-                    new JProperty("workItemItemId", w))).Cast<object>().ToArray())),
+                    new JProperty("label", w["label"]),
+                    new JProperty("workItemItemId", w["itemId"]))).Cast<object>().ToArray())),
                 new JProperty("changes", new JArray(folders.OrderBy(f => f.Key, StringComparer.Ordinal).Select(f => new JObject(
                     new JProperty("id", nextId++),
                     new JProperty("path", Hint(f.Key)),

@@ -30,10 +30,14 @@ namespace RepositoryServerStub
         internal readonly List<ScmSnapshotRecord> Snapshots = new List<ScmSnapshotRecord>();
         internal readonly List<ScmLockRecord> Locks = new List<ScmLockRecord>();
 
-        internal ScmData(RepositoryData data)
+        internal ScmData(RepositoryData data, WorkItemServices workItems)
         {
             Data = data;
+            WorkItems = workItems;
         }
+
+        /// <summary>The work items change sets are linked to.</summary>
+        internal WorkItemServices WorkItems { get; private set; }
 
         internal object Sync
         {
@@ -236,10 +240,28 @@ namespace RepositoryServerStub
         {
             lock (Sync)
             {
-                ScmChangeSetRecord changeSet = RequireChangeSet(changeSetId);
-                if (!changeSet.WorkItemIds.Contains(workItemItemId))
-                    changeSet.WorkItemIds.Add(workItemItemId);
+                Link(RequireChangeSet(changeSetId), workItemItemId, true);
             }
+        }
+
+        /// <summary>The item ids of the work items a change set is linked to.</summary>
+        public IList<string> WorkItemsOf(string changeSetId)
+        {
+            lock (Sync)
+            {
+                return RequireChangeSet(changeSetId).WorkItemIds.ToList();
+            }
+        }
+
+        /// <summary>Links a change set to a work item of the repository, or takes the link away.</summary>
+        internal void Link(ScmChangeSetRecord changeSet, string workItemItemId, bool add)
+        {
+            if (add && WorkItems.Get(workItemItemId) == null)
+                throw ServiceFault.ItemNotFound("WorkItem", workItemItemId);
+            changeSet.WorkItemIds.Remove(workItemItemId);
+            if (add)
+                changeSet.WorkItemIds.Add(workItemItemId);
+            changeSet.Modified = DateTime.UtcNow;
         }
 
         #endregion

@@ -137,7 +137,13 @@ namespace RepositoryServerStub
                 new JProperty("modified", Wire.Date(changeSet.Modified)),
                 new JProperty("active", changeSet.Active),
                 new JProperty("changes", changes),
-                new JProperty("workItems", new JArray(changeSet.WorkItemIds.Cast<object>().ToArray())));
+                new JProperty("workItems", new JArray(changeSet.WorkItemIds.Select(id =>
+                {
+                    WorkItemSnapshot workItem = scm.WorkItems.Get(id);
+                    return new JObject(
+                        new JProperty("itemId", id),
+                        new JProperty("label", workItem != null ? workItem.Id + ": " + workItem.Summary : id));
+                }).Cast<object>().ToArray())));
         }
 
         public static JObject Conflict(ScmData scm, ScmConfiguration configuration, ScmConflict conflict)

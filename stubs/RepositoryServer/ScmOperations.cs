@@ -15,7 +15,8 @@ namespace RepositoryServerStub
     /// <list type="bullet">
     /// <item><c>whoAmI</c>, <c>workspace</c>, <c>tree</c>, <c>states</c>, <c>changeSets</c>: read;</item>
     /// <item><c>createWorkspace</c>, <c>putWorkspace</c>, <c>deleteWorkspace</c>, <c>createComponent</c>: workspaces and streams;</item>
-    /// <item><c>commit</c>, <c>createChangeSet</c>, <c>setCurrent</c>, <c>setComment</c>, <c>complete</c>: check in;</item>
+    /// <item><c>commit</c>, <c>createChangeSet</c>, <c>setCurrent</c>, <c>setComment</c>, <c>complete</c>,
+    /// <c>linkWorkItem</c>: check in, and the change sets' work items;</item>
     /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
     /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
     /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks.</item>
@@ -67,6 +68,12 @@ namespace RepositoryServerStub
                     throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "Only an active change set of " + workspace.Name + " can be current.");
                 configuration.CurrentChangeSetId = changeSet.ItemId;
                 return new JObject();
+            });
+            Add(registry, scm, "linkWorkItem", (s, r, u) =>
+            {
+                ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
+                s.Link(changeSet, Require(r, "workItemItemId"), !((bool?)r["remove"] ?? false));
+                return ScmJson.ChangeSet(s, changeSet, null);
             });
             Add(registry, scm, "complete", (s, r, u) =>
             {

@@ -1,0 +1,36 @@
+// Stand-in for the local source-control daemon: the work items of change sets.
+using Newtonsoft.Json.Linq;
+
+namespace FilesystemDaemonStub
+{
+    /// <summary>
+    /// The methods of <c>IFileSystemWorkItemRestClient</c> that link change sets to work items
+    /// (the link is kept by the repository with the change set).
+    /// </summary>
+    internal static class WorkItemServices
+    {
+        public const string Service = "com.ibm.team.filesystem.client.workitems.IFileSystemWorkItemRestClient";
+
+        public static void Register(DaemonHost host, DaemonState state)
+        {
+            // void postAddWorkItem / postRemoveWorkItem(ParmsPostChangeSetWorkItem { repositoryUrl,
+            // changeSetId, workItemItemId, workspaceId })
+            host.Post(Service, "addWorkItem", call => Link(state, call, false));
+            host.Post(Service, "removeWorkItem", call => Link(state, call, true));
+        }
+
+        private static JObject Link(DaemonState state, DaemonCall call, bool remove)
+        {
+            lock (state.Sync)
+            {
+                RepositoryConnection repository = state.Repository(call.Get("repositoryUrl"));
+                repository.Operation("linkWorkItem", new JObject(
+                    new JProperty("changeSetId", call.Get("changeSetId")),
+                    new JProperty("workItemItemId", call.Get("workItemItemId")),
+                    new JProperty("remove", remove)));
+                state.Channel.Refresh();
+                return Reply.Void();
+            }
+        }
+    }
+}
