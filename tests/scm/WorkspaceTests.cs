@@ -55,6 +55,13 @@ namespace Tests.scm
             Assert.True(flow.CurrentIncomingFlow && flow.CurrentOutgoingFlow && flow.DefaultIncomingFlow && flow.DefaultOutgoingFlow);
             Assert.Equal(standIns.Server.GetUserItemId("alice"), details.Owner.ItemId);
 
+            // The editor's save: name, description and visibility.
+            WorkspaceDetailsDTO saved = filesystemClient.SaveChangesToWorkspace(standIns.Repository, created.DTO.ItemId, "Alice Edited", "Edited description",
+                false, null, "public_scope", null, null, null, null, null, null, null);
+            Assert.Equal("Alice Edited", saved.Name);
+            Assert.Equal("public_scope", saved.ReadScope.ReadScope);
+            Assert.Equal("Edited description", ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null).Workspace.Description);
+
             filesystemClient.RenameWorkspace(standIns.Repository, created.DTO, "Alice Renamed", null);
             Assert.Equal("Alice Renamed", ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null).Workspace.Name);
 
