@@ -56,6 +56,9 @@ namespace FilesystemDaemonStub
                 Console.Out.Flush();
                 host.RunWhileHeld(firstClientTimeout, lingerTime);
             }
+            // Exits at once: a connection a client left open, or a call still being answered,
+            // would otherwise hold the process up at shutdown.
+            Environment.Exit(0);
             return 0;
         }
 
