@@ -20,30 +20,23 @@ using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.changesummary.ui;
 using com.ibm.team.filesystem.changeset.ui;
-using com.ibm.team.filesystem.client.copyfileareas;
-using com.ibm.team.filesystem.changeset.common;
-using com.ibm.team.filesystem.rest.client.sandbox;
 using com.ibm.team.scm.common;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.feeds;
 using com.ibm.team.scm.ui.options;
 using com.ibm.team.scm.ui.preferences.pages;
 using com.ibm.team.scm.ui.historyview.options;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.internalwrapper;
-using com.ibm.team.filesystem.rest.client.structure;
 using com.ibm.team.scm.ui.historyview;
-using com.ibm.team.scm.ui.actions;
-using com.ibm.team.scm.ui.utils;
 using com.ibm.team.scm.ui.graphicalbaseline;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.scm.ui.filebrowser;
 using Microsoft.VisualStudio.TextManager.Interop;
 using com.ibm.team.scm.ui.commands;
+using com.ibm.team.foundation.ui.search;
 
 namespace com.ibm.team.scm.ui {
 #pragma warning disable 0618

@@ -1,16 +1,15 @@
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.ui.util;
+using ChangeSetCheckinParms = com.ibm.team.scm.ui.operationparms.ChangeSetCheckinParms;
 using com.ibm.team.scm.workitem.data;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.filesystem.client.utils;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.scm.ui.authentication;
 using System.Windows;
 using System.Windows.Threading;
 using com.ibm.team.filesystem.common.exceptions;
@@ -18,7 +17,6 @@ using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.scm.ui;
-using com.ibm.team.scm.ui.@internal;
 using com.ibm.team.scm.workitem.handlers;
 using com.ibm.team.RTC.NET.diagnostic;
 

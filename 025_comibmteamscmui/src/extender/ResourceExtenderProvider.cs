@@ -11,20 +11,14 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.jazzproperties;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.scm.ui.itemssources;
-using com.ibm.team.scm.ui.utils;
 
 using com.ibm.team.foundation.core.io;
 
 using EnvDTE;
 
-using com.ibm.team.workitem.viz.client;
 
 using com.ibm.team.filesystem.client;
-using com.ibm.team.jazz.foundation.plugin.jazzresources;
-using com.ibm.team.filesystem.client.daemon;
 
-using com.ibm.team.foundation.common.text;
-using com.ibm.team.foundation.common.text.services;
 
 using Microsoft.VisualStudio.Shell;
 
@@ -41,7 +35,7 @@ namespace com.ibm.team.scm.ui.extender
     ///    GetExtender - Asks for the specific extender by name - returns the extender.
     ///    GetProperties - Extender asks for the properties of the attached file/folder
     /// </summary>
-    public class ResourceExtenderProvider : IExtenderProvider
+    public class ResourceExtenderProvider : EnvDTE.IExtenderProvider
     {
         private static string extenderName = "ResourceExtender";
 

@@ -9,14 +9,13 @@ namespace com.ibm.team.build.ui
     using com.ibm.team.repository.common;
 
     using com.ibm.team.build.data;
-    using com.ibm.team.build.ui.widgets;
     using System.Windows.Forms;
     using System.Windows.Forms.Layout;
     using com.ibm.team.foundation.ui.wpf;
     using com.ibm.team.build.util;
     using com.ibm.team.build.resources;
 
-    using BuildProvider = com.ibm.team.build.menucontributions.RequestBuildProvider.BuildProvider;
+    using static com.ibm.team.build.menucontributions.RequestBuildProvider;
 
     /// <summary>
     /// Interaction logic for PropertyEditor.xaml

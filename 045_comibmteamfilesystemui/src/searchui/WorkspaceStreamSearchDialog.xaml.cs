@@ -7,7 +7,6 @@ using System.Collections.ObjectModel;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.process.common;
-using com.ibm.team.process.common.service.dto;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
@@ -17,6 +16,9 @@ using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.validationrules;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchdata;
+using OwnerType = com.ibm.team.filesystem.ui.searchdata.OwnerType;
+using RepositoryInfo = com.ibm.team.filesystem.ui.searchdata.RepositoryInfo;
+using UserData = com.ibm.team.filesystem.ui.searchdata.UserData;
 
 namespace com.ibm.team.filesystem.ui.searchui
 {

@@ -25,9 +25,9 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rest.dto;
+using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.scm.ui.workspaces;
 
 namespace com.ibm.team.scm.ui.dialogs
 {

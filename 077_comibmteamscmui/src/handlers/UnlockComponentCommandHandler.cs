@@ -7,20 +7,15 @@ using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.scm.ui.commands;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Windows;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.filesystem.rest.client;
-using com.ibm.team.scm.common.@internal.rest.client.core;
 using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
 using System.Windows.Threading;
-using com.ibm.team.filesystem.client.@internal.rest.parameters;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.wrappers;
 using System;
@@ -60,7 +55,7 @@ namespace com.ibm.team.scm.ui.handlers
 		protected UnlockComponentCommandHandler( TreeView parentUI, ICommand command ) : base(parentUI, command)
 		{
 			TreeItem selected = (TreeItem) parentUI.SelectedItem;
-            Object wrapped = selected.Handle;
+            object wrapped = selected.Handle;
 			if ( wrapped is ComponentWorkingCopy )
 			{
 				try

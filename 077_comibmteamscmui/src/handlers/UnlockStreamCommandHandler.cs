@@ -4,23 +4,16 @@ using System.Windows.Input;
 
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core;
 using com.ibm.team.foundation.core.operationrunner;
 using System.Windows;
 using com.ibm.team.scm.ui.resources;
-using com.ibm.team.filesystem.client.@internal;
 using com.ibm.team.filesystem.rest.client;
-using com.ibm.team.scm.common.@internal.rest.client.core;
 using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.filesystem.client;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.common.events;
 using System.Windows.Threading;
-using com.ibm.team.filesystem.client.@internal.rest.parameters;
-using com.ibm.team.scm.common.@internal;
 using com.ibm.team.scm.common.wrappers;
-using com.ibm.team.scm.common.@internal.dto;
 using System;
 using com.ibm.team.repository;
 using com.ibm.team.filesystem.rest.client.core;
@@ -48,7 +41,7 @@ namespace com.ibm.team.scm.ui.handlers
 		public UnlockStreamCommandHandler( TreeView parentUI ) : base(parentUI)
 		{
 			TreeItem selected = (TreeItem) parentUI.SelectedItem;
-            Object wrapped = selected.Handle;
+            object wrapped = selected.Handle;
 			if ( wrapped is StreamWorkingCopy )
 			{
 				stream = wrapped as StreamWorkingCopy;

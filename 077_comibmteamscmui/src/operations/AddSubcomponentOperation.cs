@@ -6,9 +6,7 @@ using com.ibm.team.foundation.core.operations;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.util;
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.@internal.dto;
 using com.ibm.team.scm.rest.dto;
-using commonjazz_resources = CommonJazzLibrary.resources.CommonJazzUILibraryResources;
 
 
 
