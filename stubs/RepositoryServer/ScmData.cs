@@ -30,10 +30,14 @@ namespace RepositoryServerStub
         internal readonly List<ScmSnapshotRecord> Snapshots = new List<ScmSnapshotRecord>();
         internal readonly List<ScmLockRecord> Locks = new List<ScmLockRecord>();
 
-        internal ScmData(RepositoryData data)
+        internal ScmData(RepositoryData data, WorkItemServices workItems)
         {
             Data = data;
+            WorkItems = workItems;
         }
+
+        /// <summary>The work items change sets are linked to.</summary>
+        internal WorkItemServices WorkItems { get; private set; }
 
         internal object Sync
         {
@@ -236,10 +240,28 @@ namespace RepositoryServerStub
         {
             lock (Sync)
             {
-                ScmChangeSetRecord changeSet = RequireChangeSet(changeSetId);
-                if (!changeSet.WorkItemIds.Contains(workItemItemId))
-                    changeSet.WorkItemIds.Add(workItemItemId);
+                Link(RequireChangeSet(changeSetId), workItemItemId, true);
             }
+        }
+
+        /// <summary>The item ids of the work items a change set is linked to.</summary>
+        public IList<string> WorkItemsOf(string changeSetId)
+        {
+            lock (Sync)
+            {
+                return RequireChangeSet(changeSetId).WorkItemIds.ToList();
+            }
+        }
+
+        /// <summary>Links a change set to a work item of the repository, or takes the link away.</summary>
+        internal void Link(ScmChangeSetRecord changeSet, string workItemItemId, bool add)
+        {
+            if (add && WorkItems.Get(workItemItemId) == null)
+                throw ServiceFault.ItemNotFound("WorkItem", workItemItemId);
+            changeSet.WorkItemIds.Remove(workItemItemId);
+            if (add)
+                changeSet.WorkItemIds.Add(workItemItemId);
+            changeSet.Modified = DateTime.UtcNow;
         }
 
         #endregion
@@ -398,12 +420,29 @@ namespace RepositoryServerStub
             return component;
         }
 
-        /// <summary>A configuration of a new component: just its root folder.</summary>
+        /// <summary>A configuration of a new component: just its root folder, at the component's initial baseline.</summary>
         internal ScmConfiguration NewConfiguration(ScmComponentRecord component)
         {
             ScmConfiguration configuration = new ScmConfiguration { ComponentId = component.ItemId };
             ScmVersionableRecord root = RequireVersionable(component.RootFolderId);
             configuration.States.Add(root.ItemId, root.States.Keys.First());
+            ScmBaselineRecord initial = Baselines.FirstOrDefault(b => b.ComponentId == component.ItemId && b.Number == 1);
+            if (initial == null)
+            {
+                initial = new ScmBaselineRecord
+                {
+                    ItemId = RepositoryData.NewId(),
+                    Number = component.NextBaselineNumber++,
+                    Name = "Initial Baseline",
+                    ComponentId = component.ItemId,
+                    CreatorItemId = component.OwnerType == ContributorOwner ? component.OwnerItemId : null,
+                    Created = component.Modified,
+                    Configuration = configuration.CopyAs(component.ItemId),
+                };
+                initial.Configuration.BaselineId = initial.ItemId;
+                Baselines.Add(initial);
+            }
+            configuration.BaselineId = initial.ItemId;
             return configuration;
         }
 
@@ -514,9 +553,10 @@ namespace RepositoryServerStub
         }
 
         /// <summary>
-        /// Applies a change set to a configuration (an accept): each change whose before state is
-        /// the one the configuration has moves it to the after state; a change the configuration
-        /// has already is skipped; any other leaves a conflict. Returns the conflicts it left.
+        /// Applies a change set to a configuration (an accept): each change whose before state (or
+        /// a state it merged) is the one the configuration has moves it to the after state; a
+        /// change the configuration has already is skipped; any other leaves a conflict. Returns
+        /// the conflicts it left.
         /// </summary>
         internal List<ScmConflict> Apply(ScmConfiguration configuration, ScmChangeSetRecord changeSet)
         {
@@ -527,7 +567,7 @@ namespace RepositoryServerStub
             {
                 string current;
                 configuration.States.TryGetValue(change.ItemId, out current);
-                if (current == change.BeforeStateId)
+                if (current == change.BeforeStateId || (current != null && change.MergeStateIds.Contains(current)))
                     SetState(configuration, change.ItemId, change.AfterStateId);
                 else if (current != change.AfterStateId)
                 {
@@ -549,7 +589,8 @@ namespace RepositoryServerStub
 
         /// <summary>
         /// The versionables whose changes in the change set the configuration can't take as they
-        /// are: it has another state than the change's before state (and not its after state).
+        /// are: it has another state than the change's before state, its after state or a state
+        /// the change merged.
         /// </summary>
         internal List<string> Collisions(ScmConfiguration configuration, ScmChangeSetRecord changeSet)
         {
@@ -558,7 +599,7 @@ namespace RepositoryServerStub
             {
                 string current;
                 configuration.States.TryGetValue(change.ItemId, out current);
-                if (current != change.BeforeStateId && current != change.AfterStateId)
+                if (current != change.BeforeStateId && current != change.AfterStateId && !(current != null && change.MergeStateIds.Contains(current)))
                     collisions.Add(change.ItemId);
             }
             return collisions;

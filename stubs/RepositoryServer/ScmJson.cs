@@ -41,7 +41,11 @@ namespace RepositoryServerStub
                     new JProperty("rootFolderId", component.RootFolderId),
                     new JProperty("history", new JArray(configuration.History.Cast<object>().ToArray())),
                     new JProperty("active", new JArray(configuration.History.Where(id => scm.RequireChangeSet(id).Active).Cast<object>().ToArray())),
+                    new JProperty("current", CurrentChangeSet(scm, configuration)),
+                    new JProperty("ownerItemId", component.OwnerItemId),
+                    new JProperty("ownerType", component.OwnerType),
                     new JProperty("baseline", baseline != null ? Baseline(scm, baseline) : null),
+                    new JProperty("atBaseline", baseline != null && baseline.Configuration.History.SequenceEqual(configuration.History)),
                     new JProperty("conflicts", new JArray(configuration.Conflicts.Values.Select(c => Conflict(scm, configuration, c)).Cast<object>().ToArray()))));
             }
             return new JObject(
@@ -58,6 +62,15 @@ namespace RepositoryServerStub
                 new JProperty("lockPatterns", workspace.ExclusiveFileLockPatterns),
                 new JProperty("flows", flows),
                 new JProperty("components", components));
+        }
+
+        /// <summary>The change set check-ins go to: the chosen current one while it is active, else the last active one, else null.</summary>
+        public static string CurrentChangeSet(ScmData scm, ScmConfiguration configuration)
+        {
+            if (configuration.CurrentChangeSetId != null && configuration.History.Contains(configuration.CurrentChangeSetId)
+                && scm.RequireChangeSet(configuration.CurrentChangeSetId).Active)
+                return configuration.CurrentChangeSetId;
+            return configuration.History.LastOrDefault(id => scm.RequireChangeSet(id).Active);
         }
 
         public static string OwnerName(ScmData scm, string ownerItemId)
@@ -124,7 +137,13 @@ namespace RepositoryServerStub
                 new JProperty("modified", Wire.Date(changeSet.Modified)),
                 new JProperty("active", changeSet.Active),
                 new JProperty("changes", changes),
-                new JProperty("workItems", new JArray(changeSet.WorkItemIds.Cast<object>().ToArray())));
+                new JProperty("workItems", new JArray(changeSet.WorkItemIds.Select(id =>
+                {
+                    WorkItemSnapshot workItem = scm.WorkItems.Get(id);
+                    return new JObject(
+                        new JProperty("itemId", id),
+                        new JProperty("label", workItem != null ? workItem.Id + ": " + workItem.Summary : id));
+                }).Cast<object>().ToArray())));
         }
 
         public static JObject Conflict(ScmData scm, ScmConfiguration configuration, ScmConflict conflict)

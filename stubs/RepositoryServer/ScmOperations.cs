@@ -15,9 +15,11 @@ namespace RepositoryServerStub
     /// <list type="bullet">
     /// <item><c>whoAmI</c>, <c>workspace</c>, <c>tree</c>, <c>states</c>, <c>changeSets</c>: read;</item>
     /// <item><c>createWorkspace</c>, <c>putWorkspace</c>, <c>deleteWorkspace</c>, <c>createComponent</c>: workspaces and streams;</item>
-    /// <item><c>commit</c>, <c>setComment</c>, <c>complete</c>: check in;</item>
+    /// <item><c>commit</c>, <c>createChangeSet</c>, <c>setCurrent</c>, <c>setComment</c>, <c>complete</c>,
+    /// <c>linkWorkItem</c>: check in, and the change sets' work items;</item>
     /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
-    /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>lock</c>, <c>unlock</c>: baselines, snapshots, locks.</item>
+    /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
+    /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks.</item>
     /// </list>
     /// </summary>
     internal static class ScmOperations
@@ -46,6 +48,33 @@ namespace RepositoryServerStub
                 changeSet.Modified = DateTime.UtcNow;
                 return ScmJson.ChangeSet(s, changeSet, null);
             });
+            Add(registry, scm, "createChangeSet", (s, r, u) =>
+            {
+                ScmWorkspaceRecord workspace = s.RequireWorkspace(Require(r, "workspaceId"));
+                ScmConfiguration configuration = s.RequireConfiguration(workspace, Require(r, "componentId"));
+                ScmChangeSetRecord changeSet = s.NewChangeSet(configuration.ComponentId, u.ItemId, (string)r["comment"]);
+                configuration.History.Add(changeSet.ItemId);
+                if ((bool?)r["current"] ?? false)
+                    configuration.CurrentChangeSetId = changeSet.ItemId;
+                ScmData.Touch(workspace);
+                return ScmJson.ChangeSet(s, changeSet, configuration);
+            });
+            Add(registry, scm, "setCurrent", (s, r, u) =>
+            {
+                ScmWorkspaceRecord workspace = s.RequireWorkspace(Require(r, "workspaceId"));
+                ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
+                ScmConfiguration configuration = s.RequireConfiguration(workspace, changeSet.ComponentId);
+                if (!changeSet.Active || !configuration.History.Contains(changeSet.ItemId))
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "Only an active change set of " + workspace.Name + " can be current.");
+                configuration.CurrentChangeSetId = changeSet.ItemId;
+                return new JObject();
+            });
+            Add(registry, scm, "linkWorkItem", (s, r, u) =>
+            {
+                ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
+                s.Link(changeSet, Require(r, "workItemItemId"), !((bool?)r["remove"] ?? false));
+                return ScmJson.ChangeSet(s, changeSet, null);
+            });
             Add(registry, scm, "complete", (s, r, u) =>
             {
                 foreach (string id in Strings(r["changeSetIds"]))
@@ -60,8 +89,25 @@ namespace RepositoryServerStub
                 s.NewBaseline(s.RequireWorkspace(Require(r, "workspaceId")), Require(r, "componentId"), (string)r["name"], (string)r["comment"], u.ItemId)));
             Add(registry, scm, "createSnapshot", (s, r, u) => ScmJson.Snapshot(s,
                 s.NewSnapshot(s.RequireWorkspace(Require(r, "workspaceId")), (string)r["name"], (string)r["comment"], u.ItemId)));
+            Add(registry, scm, "snapshots", (s, r, u) =>
+            {
+                string workspaceId = Require(r, "workspaceId");
+                return new JObject(new JProperty("snapshots", new JArray(s.Snapshots.Where(b => b.WorkspaceId == workspaceId)
+                    .Select(b => ScmJson.Snapshot(s, b)).Cast<object>().ToArray())));
+            });
+            Add(registry, scm, "baselines", (s, r, u) =>
+            {
+                List<string> ids = Strings(r["ids"]);
+                string componentId = (string)r["componentId"];
+                return new JObject(new JProperty("baselines", new JArray(s.Baselines
+                    .Where(b => ids.Count == 0 || ids.Contains(b.ItemId))
+                    .Where(b => componentId == null || b.ComponentId == componentId)
+                    .OrderByDescending(b => b.Number)
+                    .Select(b => ScmJson.Baseline(s, b)).Cast<object>().ToArray())));
+            });
             Add(registry, scm, "lock", Lock);
             Add(registry, scm, "unlock", Unlock);
+            Add(registry, scm, "locks", Locks);
         }
 
         private static void Add(ServiceRegistry registry, ScmData scm, string name, Operation operation)
@@ -193,8 +239,9 @@ namespace RepositoryServerStub
         /// <summary>
         /// {workspaceId, name, description, readScope, readScopeDefersTo, ownerItemId, ownerType,
         /// flowsToRemove[], flows[{targetId, incoming, outgoing}], defaultIncoming, defaultOutgoing,
-        /// currentIncoming, currentOutgoing, addComponents[{componentId, seedId}], removeComponents[],
-        /// lockPatterns}
+        /// currentIncoming, currentOutgoing, addComponents[{componentId, seedId} or {name}],
+        /// removeComponents[], lockPatterns}; an added component without an id is a new one (the
+        /// answer lists it under <c>componentsCreated</c>).
         /// </summary>
         private static JObject PutWorkspace(ScmData scm, JObject request, UserRecord user)
         {
@@ -254,8 +301,19 @@ namespace RepositoryServerStub
                 if (workspace.Configurations.RemoveAll(c => c.ComponentId == componentId) == 0)
                     throw new ServiceFault(404, ServiceFault.ItemNotFoundClass, "The component " + componentId + " is not in " + workspace.Name + ".");
             }
+            JArray created = new JArray();
             foreach (JObject add in (request["addComponents"] as JArray ?? new JArray()).OfType<JObject>())
             {
+                if (add["componentId"] == null || add["componentId"].Type == JTokenType.Null)
+                {
+                    // A new component, owned as the workspace is (a stream's by its process area).
+                    ScmComponentRecord fresh = workspace.IsStream
+                        ? scm.NewComponent(Require(add, "name"), workspace.OwnerItemId, workspace.OwnerType)
+                        : scm.NewComponent(Require(add, "name"), user.ItemId, ScmData.ContributorOwner);
+                    workspace.Configurations.Add(scm.NewConfiguration(fresh));
+                    created.Add(new JObject(new JProperty("itemId", fresh.ItemId), new JProperty("name", fresh.Name)));
+                    continue;
+                }
                 ScmComponentRecord component = scm.RequireComponent(Require(add, "componentId"));
                 if (workspace.Configurations.Any(c => c.ComponentId == component.ItemId))
                     continue;
@@ -283,14 +341,23 @@ namespace RepositoryServerStub
                 workspace.Configurations.Add(seed != null ? seed.CopyAs(component.ItemId) : scm.NewConfiguration(component));
             }
             ScmData.Touch(workspace);
-            return ScmJson.Workspace(scm, workspace);
+            JObject result = ScmJson.Workspace(scm, workspace);
+            result.Add("componentsCreated", created);
+            return result;
         }
 
         private static void SetFlowFlag(ScmData scm, ScmWorkspaceRecord workspace, string targetId, Action<ScmFlow, bool> set)
         {
             if (targetId == null)
                 return;
-            ScmFlow chosen = workspace.Flows.FirstOrDefault(f => f.TargetId == targetId);
+            // The workspace itself stands for "none".
+            ScmFlow chosen = targetId == workspace.ItemId ? null : workspace.Flows.FirstOrDefault(f => f.TargetId == targetId);
+            if (chosen == null && targetId == workspace.ItemId)
+            {
+                foreach (ScmFlow flow in workspace.Flows)
+                    set(flow, false);
+                return;
+            }
             if (chosen == null)
                 throw ServiceFault.BadParameter("The workspace " + workspace.Name + " has no flow target " + targetId + ".");
             foreach (ScmFlow flow in workspace.Flows)
@@ -393,7 +460,6 @@ namespace RepositoryServerStub
                 if (key != null)
                     keys[key] = itemId;
                 ScmVersionableState state = scm.ChangeState(configuration, changeSet, itemId, (string)change["name"], parentId, bytes);
-                configuration.Conflicts.Remove(itemId);
                 result.Add(new JObject(new JProperty("key", key), new JProperty("itemId", itemId), new JProperty("stateId", state.StateId)));
             }
             ScmData.Touch(workspace);
@@ -404,8 +470,10 @@ namespace RepositoryServerStub
 
         /// <summary>
         /// {sourceId, targetId, changeSetIds[]}: adds the change sets (completed) to the target,
-        /// in the order the source holds them. Fails when the target changed one of their
-        /// versionables itself: those changes have to be accepted first.
+        /// in the order the source holds them; each versionable they change gets the state the
+        /// last of them gives it. Fails when the target changed one of those versionables itself
+        /// (its state is none of the states the change sets start from, pass through or merged):
+        /// those changes have to be accepted first.
         /// </summary>
         private static JObject Deliver(ScmData scm, JObject request, UserRecord user)
         {
@@ -416,41 +484,69 @@ namespace RepositoryServerStub
                 .Where(ids.Contains).Select(scm.RequireChangeSet).ToList();
             if (changeSets.Count != ids.Distinct().Count())
                 throw ServiceFault.BadParameter("Only change sets of " + source.Name + " can be delivered from it.");
-            foreach (ScmChangeSetRecord changeSet in changeSets)
+            foreach (IGrouping<string, ScmChangeSetRecord> byComponent in changeSets.GroupBy(c => c.ComponentId))
             {
-                ScmConfiguration configuration = target.Configurations.FirstOrDefault(c => c.ComponentId == changeSet.ComponentId);
+                ScmConfiguration configuration = target.Configurations.FirstOrDefault(c => c.ComponentId == byComponent.Key);
                 if (configuration == null)
                     throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
-                        "The component of change set " + changeSet.ItemId + " is not in " + target.Name + ".");
-                if (scm.Collisions(configuration, changeSet).Count > 0)
-                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
-                        target.Name + " has changes to the same files that " + source.Name + " has not accepted; accept them first.",
-                        new JObject(new JProperty("changeSetItemId", changeSet.ItemId)));
+                        "The component of change set " + byComponent.First().ItemId + " is not in " + target.Name + ".");
+                foreach (IGrouping<string, ScmChange> chain in byComponent.SelectMany(c => c.Changes).GroupBy(c => c.ItemId))
+                {
+                    HashSet<string> known = new HashSet<string>(chain.SelectMany(c => new[] { c.BeforeStateId, c.AfterStateId }.Concat(c.MergeStateIds)));
+                    string current;
+                    configuration.States.TryGetValue(chain.Key, out current);
+                    if (!known.Contains(current))
+                        throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
+                            target.Name + " has changes to the same files that " + source.Name + " has not accepted; accept them first.",
+                            new JObject(new JProperty("versionableItemId", chain.Key)));
+                }
             }
-            foreach (ScmChangeSetRecord changeSet in changeSets)
+            foreach (IGrouping<string, ScmChangeSetRecord> byComponent in changeSets.GroupBy(c => c.ComponentId))
             {
-                ScmConfiguration configuration = target.Configurations.First(c => c.ComponentId == changeSet.ComponentId);
-                changeSet.Active = false;
-                scm.Apply(configuration, changeSet);
-                configuration.BaselineId = null;
+                ScmConfiguration configuration = target.Configurations.First(c => c.ComponentId == byComponent.Key);
+                foreach (ScmChangeSetRecord changeSet in byComponent)
+                {
+                    changeSet.Active = false;
+                    if (!configuration.History.Contains(changeSet.ItemId))
+                        configuration.History.Add(changeSet.ItemId);
+                }
+                foreach (IGrouping<string, ScmChange> chain in byComponent.SelectMany(c => c.Changes).GroupBy(c => c.ItemId))
+                    ScmData.SetState(configuration, chain.Key, chain.Last().AfterStateId);
             }
             ScmData.Touch(target);
             return new JObject(new JProperty("delivered", new JArray(changeSets.Select(c => c.ItemId).Cast<object>().ToArray())));
         }
 
         /// <summary>
-        /// {workspaceId, changeSetIds[]}: adds the change sets to the workspace. Answers the state
-        /// changes it made ({componentId, itemId, before, after}) and the conflicts it left.
+        /// {workspaceId, changeSetIds[], dryRun?}: adds the change sets to the workspace. Answers
+        /// the state changes it made ({componentId, itemId, before, after}), the conflicts it left,
+        /// and for each conflict the workspace's active change sets that changed the versionable
+        /// (<c>overlaps</c>). A dry run answers the same and changes nothing.
         /// </summary>
         private static JObject Accept(ScmData scm, JObject request, UserRecord user)
         {
             ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            bool dryRun = (bool?)request["dryRun"] ?? false;
+            Dictionary<string, ScmConfiguration> configurations = new Dictionary<string, ScmConfiguration>(StringComparer.Ordinal);
             JArray changes = new JArray();
             JArray conflicts = new JArray();
+            HashSet<string> overlaps = new HashSet<string>(StringComparer.Ordinal);
             foreach (string id in Strings(request["changeSetIds"]))
             {
                 ScmChangeSetRecord changeSet = scm.RequireChangeSet(id);
-                ScmConfiguration configuration = scm.RequireConfiguration(workspace, changeSet.ComponentId);
+                ScmConfiguration configuration;
+                if (!configurations.TryGetValue(changeSet.ComponentId, out configuration))
+                {
+                    configuration = scm.RequireConfiguration(workspace, changeSet.ComponentId);
+                    if (dryRun)
+                    {
+                        ScmConfiguration copy = configuration.CopyAs(configuration.ComponentId);
+                        foreach (KeyValuePair<string, ScmConflict> conflict in configuration.Conflicts)
+                            copy.Conflicts.Add(conflict.Key, conflict.Value);
+                        configuration = copy;
+                    }
+                    configurations.Add(changeSet.ComponentId, configuration);
+                }
                 Dictionary<string, string> before = changeSet.Changes.ToDictionary(c => c.ItemId, c =>
                 {
                     string s;
@@ -458,7 +554,15 @@ namespace RepositoryServerStub
                     return s;
                 });
                 foreach (ScmConflict conflict in scm.Apply(configuration, changeSet))
+                {
                     conflicts.Add(ScmJson.Conflict(scm, configuration, conflict));
+                    foreach (string active in configuration.History.Where(h => h != changeSet.ItemId))
+                    {
+                        ScmChangeSetRecord other = scm.RequireChangeSet(active);
+                        if (other.Active && other.Changes.Any(c => c.ItemId == conflict.ItemId))
+                            overlaps.Add(other.ItemId);
+                    }
+                }
                 foreach (ScmChange change in changeSet.Changes)
                 {
                     string after;
@@ -467,8 +571,12 @@ namespace RepositoryServerStub
                         changes.Add(StateChange(configuration.ComponentId, change.ItemId, before[change.ItemId], after));
                 }
             }
-            ScmData.Touch(workspace);
-            return new JObject(new JProperty("changes", changes), new JProperty("conflicts", conflicts));
+            if (!dryRun)
+                ScmData.Touch(workspace);
+            return new JObject(
+                new JProperty("changes", changes),
+                new JProperty("conflicts", conflicts),
+                new JProperty("overlaps", new JArray(overlaps.Cast<object>().ToArray())));
         }
 
         private static JObject StateChange(string componentId, string itemId, string before, string after)
@@ -573,45 +681,74 @@ namespace RepositoryServerStub
                 new JProperty("stateId", result));
         }
 
-        /// <summary>{streamId, componentId, itemIds[]}: locks the versionables for the user.</summary>
+        /// <summary>
+        /// {streamId, componentId, itemIds[]}: locks the versionables for the user. Answers those
+        /// it locked (or the user held already) and those someone else holds ({itemId, ownerItemId}).
+        /// </summary>
         private static JObject Lock(ScmData scm, JObject request, UserRecord user)
         {
             ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
             string componentId = Require(request, "componentId");
             JArray locked = new JArray();
+            JArray refused = new JArray();
             foreach (string itemId in Strings(request["itemIds"]))
             {
+                scm.RequireVersionable(itemId);
                 ScmLockRecord existing = scm.Locks.FirstOrDefault(l => l.StreamId == stream.ItemId && l.VersionableId == itemId);
                 if (existing != null && existing.OwnerItemId != user.ItemId)
                 {
-                    UserRecord holder = scm.Data.FindUserByItemId(existing.OwnerItemId);
-                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass,
-                        "The file is locked by " + (holder != null ? holder.Name : existing.OwnerItemId) + " in " + stream.Name + ".");
+                    refused.Add(new JObject(new JProperty("itemId", itemId), new JProperty("ownerItemId", existing.OwnerItemId)));
+                    continue;
                 }
                 if (existing == null)
                     scm.Locks.Add(new ScmLockRecord { StreamId = stream.ItemId, ComponentId = componentId, VersionableId = itemId, OwnerItemId = user.ItemId, Date = DateTime.UtcNow });
                 locked.Add(itemId);
             }
-            return new JObject(new JProperty("locked", locked));
+            return new JObject(new JProperty("locked", locked), new JProperty("refused", refused));
         }
 
-        /// <summary>{streamId, itemIds[], force}: releases the locks (others' only with force).</summary>
+        /// <summary>
+        /// {streamId, itemIds[], force}: releases the locks; another's only with force (else it
+        /// is answered under <c>refused</c>).
+        /// </summary>
         private static JObject Unlock(ScmData scm, JObject request, UserRecord user)
         {
             ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
             bool force = (bool?)request["force"] ?? false;
             JArray unlocked = new JArray();
+            JArray refused = new JArray();
             foreach (string itemId in Strings(request["itemIds"]))
             {
                 ScmLockRecord existing = scm.Locks.FirstOrDefault(l => l.StreamId == stream.ItemId && l.VersionableId == itemId);
                 if (existing == null)
                     continue;
                 if (existing.OwnerItemId != user.ItemId && !force)
-                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "The lock belongs to someone else.");
+                {
+                    refused.Add(new JObject(new JProperty("itemId", itemId), new JProperty("ownerItemId", existing.OwnerItemId)));
+                    continue;
+                }
                 scm.Locks.Remove(existing);
                 unlocked.Add(itemId);
             }
-            return new JObject(new JProperty("unlocked", unlocked));
+            return new JObject(new JProperty("unlocked", unlocked), new JProperty("refused", refused));
+        }
+
+        /// <summary>{streamId}: the locks of the stream, with who holds them.</summary>
+        private static JObject Locks(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
+            return new JObject(
+                new JProperty("streamName", stream.Name),
+                new JProperty("locks", new JArray(scm.Locks.Where(l => l.StreamId == stream.ItemId).Select(l =>
+                {
+                    UserRecord owner = scm.Data.FindUserByItemId(l.OwnerItemId);
+                    return new JObject(
+                        new JProperty("componentId", l.ComponentId),
+                        new JProperty("itemId", l.VersionableId),
+                        new JProperty("ownerItemId", l.OwnerItemId),
+                        new JProperty("ownerName", owner != null ? owner.Name : null),
+                        new JProperty("ownerUserId", owner != null ? owner.UserId : null));
+                }).Cast<object>().ToArray())));
         }
     }
 }

@@ -1,8 +1,11 @@
 using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
+using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.repository;
 using Tests.core;
 using Xunit;
 
@@ -53,6 +56,94 @@ namespace Tests.scm
 
             Assert.False(Directory.Exists(Path.Combine(sandbox, "App")));
             Assert.Empty(filesystemClient.GetSyncView(sandbox, null).Workspaces);
+        }
+
+        [Fact]
+        public void AuthorsChangeSets()
+        {
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+            string readme = Path.Combine(sandbox, "App", "readme.txt");
+            string main = Path.Combine(sandbox, "App", "src", "main.c");
+
+            string docs = filesystemClient.CreateNewChangeSet(sandbox, url, workspace, standIns.Component, "Docs", null).ChangeSetItemId;
+            File.WriteAllText(readme, "Documented\n");
+            Assert.Equal(docs, Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted));
+
+            string code = filesystemClient.CreateNewChangeSet(sandbox, url, workspace, standIns.Component, "Code", null).ChangeSetItemId;
+            File.WriteAllText(main, "int main() { return 3; }\n");
+            Assert.Equal(code, Assert.Single(filesystemClient.CheckInChanges(sandbox, main, null).ChangeSetsCommitted));
+
+            // Back to the first one: it becomes current again, and gets a better comment.
+            filesystemClient.SetCurrentChangeSet(sandbox, new ParmsSetCurrentChangeSet
+            {
+                workspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace },
+                changeSetItemId = docs,
+            }, null);
+            File.WriteAllText(readme, "Documented better\n");
+            Assert.Equal(docs, Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted));
+            filesystemClient.SetChangeSetComment(url, docs, "Documentation", null);
+
+            ComponentSyncDTO component = Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components);
+            Assert.Equal(docs, component.CurrentOutgoingChangeSetItemId);
+            Assert.Equal(new[] { "Documentation", "Code" }, component.OutgoingChangeSetsAfterBasis.Select(c => c.ChangeSetComment).ToArray());
+            Assert.Equal("Documentation", standIns.Server.Scm.ChangeSetComment(docs));
+        }
+
+        [Fact]
+        public void AnOutOfSyncSandboxIsFoundAndReloaded()
+        {
+            // The same workspace in two sandboxes: a check-in from one leaves the other out of sync.
+            string other = standIns.NewSandbox("other");
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            filesystemClient.LoadWorkspace(other, standIns.Repository, workspace, null, null);
+            File.WriteAllText(Path.Combine(sandbox, "App", "readme.txt"), "Changed here\n");
+            filesystemClient.CheckInChanges(sandbox, Path.Combine(sandbox, "App", "readme.txt"), null);
+
+            VerifyInSyncResultDTO verified = filesystemClient.GetOutOfSyncItems(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, null, false, null);
+            ShareDTO outOfSync = Assert.Single(verified.OutOfSyncShares);
+            Assert.Equal(other, outOfSync.SandboxPath);
+            Assert.Equal(new[] { "App" }, outOfSync.Path.Segments);
+
+            // A check-in from the sandbox that is out of sync is cancelled.
+            string main = Path.Combine(other, "App", "src", "main.c");
+            File.WriteAllText(main, "int main() { return 4; }\n");
+            Assert.True(filesystemClient.CheckInChanges(other, main, null).Cancelled);
+
+            // Reloading brings it up to date and keeps its local change.
+            filesystemClient.LoadWorkspace(other, standIns.Repository, workspace, null, true, false, null, null);
+            Assert.Equal("Changed here\n", File.ReadAllText(Path.Combine(other, "App", "readme.txt")));
+            Assert.Equal("int main() { return 4; }\n", File.ReadAllText(main));
+            Assert.Empty(filesystemClient.GetOutOfSyncItems(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, null, false, null).OutOfSyncShares);
+            Assert.False(filesystemClient.CheckInChanges(other, main, null).Cancelled);
+            Assert.Equal("int main() { return 4; }\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/src/main.c"));
+        }
+
+        [Fact]
+        public void LinksAChangeSetToAWorkItem()
+        {
+            string workItem = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "defect", "Fix the readme", "alice");
+            int number = standIns.Server.WorkItems.Get(workItem).Id;
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            string readme = Path.Combine(sandbox, "App", "readme.txt");
+            File.WriteAllText(readme, "Fixed\n");
+            string changeSet = Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted);
+            string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+
+            FilesystemWorkItemClient.DefaultInstance.AddWorkItem(url, workspace, changeSet, workItem, null);
+
+            ChangeSetSyncDTO outgoing = Assert.Single(Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components).OutgoingChangeSetsAfterBasis);
+            WorkItemSyncDTO linked = Assert.Single(outgoing.WorkItems);
+            Assert.Equal(workItem, linked.WorkItemItemId);
+            Assert.Equal(number + ": Fix the readme", linked.Label);
+            Assert.Equal(new[] { workItem }, standIns.Server.Scm.WorkItemsOf(changeSet));
+
+            FilesystemWorkItemClient.DefaultInstance.RemoveWorkItem(url, workspace, changeSet, workItem, null);
+            Assert.Empty(standIns.Server.Scm.WorkItemsOf(changeSet));
+
+            TeamRepositoryException e = Assert.Throws<TeamRepositoryException>(() =>
+                FilesystemWorkItemClient.DefaultInstance.AddWorkItem(url, workspace, changeSet, "_NoSuchWorkItem000000000", null));
+            Assert.Equal(404, e.StatusCode);
         }
 
         [Fact]

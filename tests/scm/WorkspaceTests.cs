@@ -6,6 +6,7 @@ using com.ibm.team.repository;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
+using Workspace = com.ibm.team.scm.Workspace;
 using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 using Tests.core;
 using Xunit;
@@ -54,6 +55,13 @@ namespace Tests.scm
             Assert.True(flow.CurrentIncomingFlow && flow.CurrentOutgoingFlow && flow.DefaultIncomingFlow && flow.DefaultOutgoingFlow);
             Assert.Equal(standIns.Server.GetUserItemId("alice"), details.Owner.ItemId);
 
+            // The editor's save: name, description and visibility.
+            WorkspaceDetailsDTO saved = filesystemClient.SaveChangesToWorkspace(standIns.Repository, created.DTO.ItemId, "Alice Edited", "Edited description",
+                false, null, "public_scope", null, null, null, null, null, null, null);
+            Assert.Equal("Alice Edited", saved.Name);
+            Assert.Equal("public_scope", saved.ReadScope.ReadScope);
+            Assert.Equal("Edited description", ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null).Workspace.Description);
+
             filesystemClient.RenameWorkspace(standIns.Repository, created.DTO, "Alice Renamed", null);
             Assert.Equal("Alice Renamed", ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null).Workspace.Name);
 
@@ -62,6 +70,46 @@ namespace Tests.scm
             TeamRepositoryException e = Assert.Throws<TeamRepositoryException>(() =>
                 ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, created.DTO.ItemId, null));
             Assert.Equal(404, e.StatusCode);
+        }
+
+        [Fact]
+        public void CreatesAddsAndRemovesComponents()
+        {
+            string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+            Workspace dto = ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, workspace, null).Workspace;
+
+            List<IHierarchicalComponentWorkingCopy> afterCreate = filesystemClient.CreateNewComponentForWorkspace(standIns.Repository, dto, "Docs", null);
+            Assert.Equal(new[] { "Core", "Docs" }, afterCreate.Select(c => c.Name).OrderBy(n => n).ToArray());
+            string docs = afterCreate.Single(c => c.Name == "Docs").ItemId;
+            Assert.Contains("Docs", ScmClient.DefaultInstance.GetAllComponentsInRepository(standIns.Repository, null).Select(c => c.Name));
+
+            List<IHierarchicalComponentWorkingCopy> afterRemove = filesystemClient.DeleteComponentFromWorkspace(standIns.Repository, dto, docs, null);
+            Assert.Equal(new[] { "Core" }, afterRemove.Select(c => c.Name).ToArray());
+
+            // Added again from another workspace that has it: with that one's configuration.
+            string other = standIns.Server.Scm.AddWorkspace("alice", "Alice Other", null, docs);
+            standIns.Server.Scm.CommitFiles(other, docs, "alice", "Docs content", new Dictionary<string, string> { { "Guide/intro.txt", "Intro\n" } });
+            ComponentWorkingCopy docsCopy = new ComponentWorkingCopy(docs, "Docs", dto, standIns.Repository, standIns.Server.GetUserItemId("alice"), 1, "Initial Baseline", false, new SourceArtifactVisibility("public_scope", null));
+            List<ComponentWorkingCopy> afterAdd = filesystemClient.AddComponentsToWorkspace(standIns.Repository, workspace, new List<string> { standIns.Component }, other, new List<ComponentWorkingCopy> { docsCopy }, null);
+            Assert.Equal(new[] { "Core", "Docs" }, afterAdd.Select(c => c.Name).OrderBy(n => n).ToArray());
+            Assert.Equal("Intro\n", standIns.Server.Scm.FileContent(workspace, docs, "Guide/intro.txt"));
+        }
+
+        [Fact]
+        public void ChangesTheFlowTargetOfAWorkspace()
+        {
+            string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+            string feature = standIns.Server.Scm.AddStream(standIns.ProjectArea, "Feature", standIns.Component);
+
+            filesystemClient.AddOrChangeWorkspaceFlowTarget(standIns.Repository, workspace, standIns.Repository, feature, true, true, true, true, null);
+
+            WorkspaceDetailsDTO details = filesystemClient.GetWorkspaceDetails(standIns.Repository, workspace, false, true, null);
+            Assert.Equal(2, details.FlowEntries.Length);
+            WorkspaceFlowEntryDTO current = details.FlowEntries.Single(f => f.CurrentIncomingFlow);
+            Assert.Equal(feature, current.WorkspaceItemId);
+            Assert.True(current.CurrentOutgoingFlow && current.DefaultIncomingFlow && current.DefaultOutgoingFlow);
+            WorkspaceFlowEntryDTO main = details.FlowEntries.Single(f => f.WorkspaceItemId == standIns.Stream);
+            Assert.False(main.CurrentIncomingFlow || main.CurrentOutgoingFlow);
         }
 
         [Fact]
