@@ -42,6 +42,12 @@ namespace com.ibm.team.foundation.ui
         public event SelectedItemsHandler SelectedItemsEvent;
         #endregion
 
+        /// <summary>
+        /// While true, items that code selects are added to the selection as with Ctrl, so that
+        /// several items can be selected one after the other.
+        /// </summary>
+        public bool IsMultiselectProgramatically { get; set; }
+
         #region public methods
         public List<object> GetSelectedItems()
         {
@@ -95,7 +101,7 @@ namespace com.ibm.team.foundation.ui
                     selected.AddRange(list);
                 }
             }
-            else if ((((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)))
+            else if ((((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)) || IsMultiselectProgramatically)
             {
                 //Item selection toggling
                 if (selected.Contains(item))

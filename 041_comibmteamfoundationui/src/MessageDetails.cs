@@ -52,6 +52,15 @@ namespace com.ibm.team.foundation.ui
         public MessageDetails(string message) : this(message, null, null, null)
         {
         }
+
+        /// <summary>
+        /// Construct a new details object with the specified message and message ID.
+        /// </summary>
+        /// <param name="message">The message text</param>
+        /// <param name="messageId">The message ID</param>
+        public MessageDetails(string message, string messageId) : this(message, messageId, null, null)
+        {
+        }
         
         /// <summary>
         /// Construct a new details object with the specified message details.

@@ -25,6 +25,11 @@ namespace com.ibm.team.foundation.ui {
         GridViewColumnHeader _lastHeaderClicked;    //the last sorted upon element in the list, if none was yet clicked we take the default "by column order" sorting and this will be null
         ListSortDirection _lastDirection;       //the last sorted upon direction in the list
 
+        /// <summary>
+        /// Called with the sort after each sort the user asks for, e.g. to store it.
+        /// </summary>
+        public Func<SortDescription, bool> PostSortHandler { get; set; }
+
         public SortableListView() {
             AddHandler(ButtonBase.ClickEvent, new RoutedEventHandler(GridViewColumnHeaderClickedHandler));
         }
@@ -43,6 +48,9 @@ namespace com.ibm.team.foundation.ui {
                     SortDescription sd = new SortDescription(sortBy, direction);
                     dataView.SortDescriptions.Add(sd);
                     dataView.Refresh();
+                    if (PostSortHandler != null) {
+                        PostSortHandler(sd);
+                    }
                 }
                 catch (Exception e) {
                     RTCTrace.Msg(TraceLevel.Warning, "Error Registering Sort Description for property" + sortBy);

@@ -17,5 +17,10 @@ namespace com.ibm.team.foundation.ui
         /// The prompt of the error report while no entry is selected.
         /// </summary>
         public static readonly string SelectEntryToShowError = UiUtilsResources.SelectEntryToShowError;
+
+        /// <summary>
+        /// The label of the button that skips the step asked about and goes on.
+        /// </summary>
+        public static readonly string SkipAndContinue = UiUtilsResources.SkipAndContinue;
     }
 }

@@ -33,12 +33,25 @@ namespace com.ibm.team.foundation.ui.util
             WINDOWS_EXPLORER,
             JAZZHUB,
             NONE,
+            // Pages without a topic of their own open the getting started topic.
+            COLLAB_SOURCE_TO_PROJ_AREA,
+            ChangeSummaryView,
+            SnowOwlChat,
+            Troubleshooting_ScriptingRTC_MessageCodes_MessageCodes,
 
             // Other spellings callers use for the pages above.
             HelpMain = MAIN_PAGE,
             rtcdebugview = LOG_VIEW,
             PendingChanges = PENDING_CHANGES,
-            TeamAdvisor = TEAM_ADVISOR
+            TeamAdvisor = TEAM_ADVISOR,
+            TEAM_FOUNDATION_HELP = MAIN_PAGE,
+            TEAM_ARTIFACTS_SCREEN = TAN,
+            BUILD_RESULTS_LIST_VIEW = BUILD,
+            WORKITEM_ERROR_MESSAGES_ID = WORKITEMS,
+            CHANGE_SETS = PENDING_CHANGES,
+            SCMOpenWorkspace = SANDBOX_EXPLORER,
+            TEAM_PROJECT_EXPLORER_CHANGE_MANAGEMENT_OTHER_VIEWS = HISTORY,
+            CommunicationFailure = CLIENT_SERVER_CONNECTION_ERROR
         };
 
         public static void ShowRTCHelp(HelpPage page)

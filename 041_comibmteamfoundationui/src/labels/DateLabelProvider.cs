@@ -32,6 +32,19 @@ namespace com.ibm.team.foundation.ui.labels
         }
 
         /// <summary>
+        /// Creates an absolute date label to the second from a timestamp (milliseconds since
+        /// 1/1/1970 GMT), in local time: the short date and the long time.
+        /// </summary>
+        public static string GetDateLabelWithSecondsFromTimeStamp(long timeStamp)
+        {
+            DateTime date = new DateTime(1970, 1, 1, 0, 0, 0, 0).AddSeconds(timeStamp / 1000d).ToLocalTime();
+            return String.Format(
+                UiUtilsResources.DateLabelProvider_date_format_normal,
+                GetShortDatePattern(date),
+                date.ToString(CultureInfo.CurrentCulture.DateTimeFormat.LongTimePattern));
+        }
+
+        /// <summary>
         /// Creates a date label from a String that is in a standard date format.  If the
         /// string provides is in a correct date format it will use it's value unless
         /// there is an error parsing it.

@@ -42,6 +42,21 @@ namespace com.ibm.team.foundation.ui.labels
         }
 
         /// <summary>
+        /// Returns the first line of the given text, with "..." after it when lines follow, so
+        /// that a multi-line comment fits a single-line label. Null and empty text are returned
+        /// unchanged.
+        /// </summary>
+        public static string TruncateToSingleLine(string text)
+        {
+            if (string.IsNullOrEmpty(text))
+            {
+                return text;
+            }
+            int end = text.IndexOfAny(new char[] { '\r', '\n' });
+            return end < 0 ? text : text.Substring(0, end) + "...";
+        }
+
+        /// <summary>
         /// Returns the given string with the RTC Control Characters Replaced by whitespace.
         /// </summary>
         public static string RemoveControlCharacters(string s)

@@ -831,6 +831,15 @@ namespace com.ibm.team.foundation.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to N/A.
+        /// </summary>
+        internal static string NaString {
+            get {
+                return ResourceManager.GetString("NaString", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to No entries available.
         /// </summary>
         internal static string NoEntriesAvailable {
@@ -1178,6 +1187,15 @@ namespace com.ibm.team.foundation.ui.resources {
         internal static string ShowDetails {
             get {
                 return ResourceManager.GetString("ShowDetails", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Skip and Continue.
+        /// </summary>
+        internal static string SkipAndContinue {
+            get {
+                return ResourceManager.GetString("SkipAndContinue", resourceCulture);
             }
         }
         

@@ -28,7 +28,7 @@ namespace com.ibm.team.foundation.ui.wpf
         /// <summary>
         /// Shows the window modally through the current client UI provider.
         /// </summary>
-        public static bool? ShowModalDialog(Window window)
+        public static bool? ShowModalDialog(this Window window)
         {
             return ClientUIEnvironment.CurrentClientUIProvider.ShowModalDialog(window);
         }
@@ -36,7 +36,7 @@ namespace com.ibm.team.foundation.ui.wpf
         /// <summary>
         /// Shows the window modally so that dialogs it opens may come above it.
         /// </summary>
-        public static bool? ShowModalDialogOverridableByChildren(Window window)
+        public static bool? ShowModalDialogOverridableByChildren(this Window window)
         {
             return ClientUIEnvironment.CurrentClientUIProvider.ShowModalDialogOverridableByChildren(window);
         }

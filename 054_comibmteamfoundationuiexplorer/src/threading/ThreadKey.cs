@@ -7,6 +7,9 @@ namespace com.ibm.team.foundation.ui.explorer.threading
     {
         RtcShellNotification,
         RtcContextMenu,
-        Desktop
+        Desktop,
+        TK_USER,
+        BackgroundThread,
+        _POST_TO_UI_THREAD_ASYNC_KEY
     }
 }

@@ -69,6 +69,40 @@ namespace com.ibm.team.foundation.ui.explorer.utils
         }
 
         /// <summary>
+        /// Helper method to fetch an image resource (an icon or a picture) as an image for a
+        /// Windows Forms menu item
+        /// </summary>
+        /// <param name="imageResourceName"></param>
+        /// <returns>the image or null</returns>
+        public static System.Drawing.Image GetImage(string imageResourceName)
+        {
+            try
+            {
+                StreamResourceInfo sResInfo = Application.GetResourceStream(GetImageUri(imageResourceName));
+                using (System.IO.Stream stream = sResInfo.Stream)
+                {
+                    if (imageResourceName.EndsWith(".ico", StringComparison.OrdinalIgnoreCase))
+                    {
+                        using (System.Drawing.Icon icon = new System.Drawing.Icon(stream))
+                        {
+                            return icon.ToBitmap();
+                        }
+                    }
+                    // The bitmap copy no longer needs the stream, which is closed here.
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+                    {
+                        return new System.Drawing.Bitmap(image);
+                    }
+                }
+            }
+            catch (Exception exp)
+            {
+                RTCTrace.Exception(exp);
+            }
+            return null;
+        }
+
+        /// <summary>
         /// Helper method to fetch the icon resource and return an instance of WrapperIcon
         /// </summary>
         /// <param name="embeddedIconResourceName"></param>
