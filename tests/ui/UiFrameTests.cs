@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using RTCShellPreferencesManager = com.ibm.team.foundation.core.explorer.preferences.RTCShellPreferencesManager;
 using com.ibm.team.foundation.core.preferences;
+using com.ibm.team.foundation.preference.data;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.filters;
 using Xunit;
@@ -11,7 +12,8 @@ using Xunit;
 namespace Tests.ui
 {
     // Logic under the shared UI frame that runs without WPF: how tree nodes and filter menus are
-    // ordered, and how the Explorer host keeps its compare-tool options.
+    // ordered, how the Explorer host keeps its compare-tool options, and what the product options
+    // page stores in the Visual Studio preference provider.
     public class UiFrameTests
     {
         private static TreeItem Node(string name, string groupOrder)
@@ -102,6 +104,18 @@ namespace Tests.ui
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void SubscribeOnCommentIsKeptByTheVisualStudioPreferenceProvider()
+        {
+            VisualStudioPreferenceProvider provider = new VisualStudioPreferenceProvider();
+            // The general options page reads and writes the client's provider as IPreferenceProvider.
+            IPreferenceProvider client = provider;
+
+            Assert.True(client.AutoSubscribeOnComment);
+            client.AutoSubscribeOnComment = false;
+            Assert.False(provider.AutoSubscribeOnComment);
         }
     }
 }

@@ -10,7 +10,7 @@ namespace com.ibm.team.foundation.preference.data
     /// and falls back to the base provider's values until then. Notification and
     /// subscribe-on-comment settings live only in this object's fields.
     /// </summary>
-    public class VisualStudioPreferenceProvider : DefaultPreferenceProvider
+    public class VisualStudioPreferenceProvider : DefaultPreferenceProvider, IPreferenceProvider
     {
         private WebBrowserOptionPage webBrowserOptionPage;
         private JazzHubOptionPage jazzHubOptionPage;
