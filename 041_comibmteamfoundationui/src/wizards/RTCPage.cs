@@ -31,6 +31,13 @@ namespace com.ibm.team.foundation.ui.wizards
             Controller = wizardController;
         }
 
+        /// <summary>
+        /// Called by the controller when the wizard closes; pages drop their subscriptions here.
+        /// </summary>
+        public virtual void Cleanup()
+        {
+        }
+
         #region IWizardNavigation members
 
         public virtual void GoBack()

@@ -98,6 +98,17 @@ namespace com.ibm.team.foundation.ui.wizards
             {
                 RTCTrace.Msg(TraceLevel.Error, "Failed to create a wizard dialog: " + e);
             }
+            finally
+            {
+                Cleanup();
+            }
+        }
+
+        /// <summary>
+        /// Runs once the wizard dialog has closed; controllers release what their pages hold.
+        /// </summary>
+        protected virtual void Cleanup()
+        {
         }
 
         #endregion
