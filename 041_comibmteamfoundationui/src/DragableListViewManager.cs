@@ -1,6 +1,8 @@
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.ui.util;
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Controls;
@@ -20,6 +22,7 @@ namespace com.ibm.team.foundation.ui {
         /// </summary>
         protected const double MIN_WIDTH = 25.0;
         protected readonly GetDragObject getDragObject;
+        protected readonly GetDragObjects getDragObjects;
 
         private readonly ListView listView;
         private readonly DragDeltaEventHandler dragDeltaEventHandler;
@@ -31,6 +34,20 @@ namespace com.ibm.team.foundation.ui {
         /// A delegate used to get the object to drag for a list item
         /// </summary>
         public delegate Object GetDragObject(Object item);
+
+        /// <summary>
+        /// A delegate used to get the objects to drag for the selected list items; false when
+        /// there is nothing to drag
+        /// </summary>
+        public delegate bool GetDragObjects(IList selectedItems, out List<RTCDragObject> dragObjects);
+
+        /// <summary>
+        /// Drags all selected items: one drag object goes out as itself, several as an array.
+        /// </summary>
+        public DragableListViewManager(ListView listView, GetDragObjects getDragObjects)
+            : this(listView, (GetDragObject)null) {
+            this.getDragObjects = getDragObjects;
+        }
 
         /// <summary>
         /// Attaches handlers to the list view, which then holds this manager alive until Dispose
@@ -109,6 +126,19 @@ namespace com.ibm.team.foundation.ui {
                         // back.
                         dragData.SetData("RTCDragDataFormat", dragObject);
                         // Blocks until the drop completes; only copying is offered.
+                        DragDrop.DoDragDrop(listBox, dragData, DragDropEffects.Copy);
+                    } catch (Exception e) {
+                        RTCTrace.Msg(TraceLevel.Warning, "Error responding to DragEvent :DoDragDrop " + e.Message);
+                    }
+                }
+            }
+            else if (getDragObjects != null)
+            {
+                List<RTCDragObject> dragObjects;
+                if (getDragObjects(listBox.SelectedItems, out dragObjects)) {
+                    try {
+                        DataObject dragData = new DataObject();
+                        dragData.SetData("RTCDragDataFormat", dragObjects.Count == 1 ? (Object)dragObjects[0] : dragObjects.ToArray());
                         DragDrop.DoDragDrop(listBox, dragData, DragDropEffects.Copy);
                     } catch (Exception e) {
                         RTCTrace.Msg(TraceLevel.Warning, "Error responding to DragEvent :DoDragDrop " + e.Message);

@@ -80,7 +80,7 @@ namespace com.ibm.team.foundation.ui.dialogs
             : this(parent, dialogTitle, message, icon, buttons, defaultButton, closeResult, null as String[])
         {
         }
-        public BasicMessageDialog(DependencyObject parent, String dialogTitle, String message, Icon icon, MessageBoxResult[] buttons, MessageBoxResult defaultButton, String[] buttonLabels)
+        public BasicMessageDialog(DependencyObject parent, String dialogTitle, String message, Icon icon, MessageBoxResult[] buttons, MessageBoxResult defaultButton, params String[] buttonLabels)
             : this(parent, dialogTitle, message, icon, buttons, defaultButton, defaultButton, buttonLabels)
         {
         }
@@ -89,7 +89,7 @@ namespace com.ibm.team.foundation.ui.dialogs
         /// Every other constructor ends here. closeResult is stored after the content is built, so
         /// it becomes Result when the window closes without a button click.
         /// </summary>
-        public BasicMessageDialog(DependencyObject parent, String dialogTitle, String message, Icon icon, MessageBoxResult[] buttons, MessageBoxResult defaultButton, MessageBoxResult closeResult, String[] buttonLabels)
+        public BasicMessageDialog(DependencyObject parent, String dialogTitle, String message, Icon icon, MessageBoxResult[] buttons, MessageBoxResult defaultButton, MessageBoxResult closeResult, params String[] buttonLabels)
         {
             WPFUtil.ParentToWin32Window(parent, this);
             InitializeComponent();

@@ -35,6 +35,17 @@ namespace com.ibm.team.foundation.ui.dialogs
         }
 
         /// <summary>
+        /// Constructor with a message that tells what to select; it is shown below the list.
+        /// </summary>
+        public SimpleSelectionDialog(DependencyObject parent, string dialogTitle, string message,
+                                                    List<SelectionListItem> itemsToDisplay,
+                                                    int width, int height)
+            : this(parent, dialogTitle, itemsToDisplay, width, height)
+        {
+            SetDialogContent(new TextBlock { Text = message, TextWrapping = TextWrapping.Wrap });
+        }
+
+        /// <summary>
         /// Constructor with a boolean flag to hide radioGrid for the contributor picker.
         /// </summary>
         public SimpleSelectionDialog(DependencyObject parent, string dialogTitle,

@@ -6,7 +6,7 @@ using System.Diagnostics;
 
 namespace com.ibm.team.foundation.ui.explorer.utils
 {
-    public static class ExplorerImageCollection
+    public class ExplorerImageCollection
     {
         private const string PackName = "pack://application:,,,/";
         private const string ComponentResourcePath = ";component/images/";
