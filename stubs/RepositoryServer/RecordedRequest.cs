@@ -26,8 +26,14 @@ namespace RepositoryServerStub
         /// <summary>The user id of the session the request came with, or null.</summary>
         public string UserId { get; private set; }
 
+        /// <summary>The reply; its status is set before the client can read the body.</summary>
+        internal System.Net.HttpListenerResponse Response { get; set; }
+
         /// <summary>The HTTP status of the reply.</summary>
-        public int StatusCode { get; internal set; }
+        public int StatusCode
+        {
+            get { return Response != null ? Response.StatusCode : 0; }
+        }
 
         public override string ToString()
         {
