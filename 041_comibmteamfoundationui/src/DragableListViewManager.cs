@@ -23,6 +23,7 @@ namespace com.ibm.team.foundation.ui {
         protected const double MIN_WIDTH = 25.0;
         protected readonly GetDragObject getDragObject;
         protected readonly GetDragObjects getDragObjects;
+        private readonly DragDropEffects allowedEffects = DragDropEffects.Copy;
 
         private readonly ListView listView;
         private readonly DragDeltaEventHandler dragDeltaEventHandler;
@@ -43,10 +44,13 @@ namespace com.ibm.team.foundation.ui {
 
         /// <summary>
         /// Drags all selected items: one drag object goes out as itself, several as an array.
+        /// The effects offered are a parameter with a default, so that a null delegate still
+        /// picks the single-item constructor.
         /// </summary>
-        public DragableListViewManager(ListView listView, GetDragObjects getDragObjects)
+        public DragableListViewManager(ListView listView, GetDragObjects getDragObjects, DragDropEffects allowedEffects = DragDropEffects.Copy)
             : this(listView, (GetDragObject)null) {
             this.getDragObjects = getDragObjects;
+            this.allowedEffects = allowedEffects;
         }
 
         /// <summary>
@@ -139,7 +143,7 @@ namespace com.ibm.team.foundation.ui {
                     try {
                         DataObject dragData = new DataObject();
                         dragData.SetData("RTCDragDataFormat", dragObjects.Count == 1 ? (Object)dragObjects[0] : dragObjects.ToArray());
-                        DragDrop.DoDragDrop(listBox, dragData, DragDropEffects.Copy);
+                        DragDrop.DoDragDrop(listBox, dragData, allowedEffects);
                     } catch (Exception e) {
                         RTCTrace.Msg(TraceLevel.Warning, "Error responding to DragEvent :DoDragDrop " + e.Message);
                     }
