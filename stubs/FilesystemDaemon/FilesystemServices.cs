@@ -65,6 +65,7 @@ namespace FilesystemDaemonStub
             RegisterFlow(host, state);
             RegisterBaselines(host, state);
             RegisterLocks(host, state);
+            RegisterChangeSets(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>

@@ -19,10 +19,12 @@ namespace RepositoryServerStub
     /// <c>linkWorkItem</c>: check in, and the change sets' work items;</item>
     /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
     /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
-    /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks.</item>
+    /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks;</item>
+    /// <item><c>suspend</c>, <c>resume</c>, <c>removeSuspended</c>, <c>undoChanges</c>: change sets taken
+    /// out of a workspace and back (ScmOperations.ChangeSets.cs).</item>
     /// </list>
     /// </summary>
-    internal static class ScmOperations
+    internal static partial class ScmOperations
     {
         public const string Service = "stand-in.IScmOperations";
 
@@ -108,6 +110,7 @@ namespace RepositoryServerStub
             Add(registry, scm, "lock", Lock);
             Add(registry, scm, "unlock", Unlock);
             Add(registry, scm, "locks", Locks);
+            RegisterChangeSets(registry, scm);
         }
 
         private static void Add(ServiceRegistry registry, ScmData scm, string name, Operation operation)

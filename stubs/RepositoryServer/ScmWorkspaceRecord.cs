@@ -32,6 +32,9 @@ namespace RepositoryServerStub
 
         public readonly List<ScmFlow> Flows = new List<ScmFlow>();
         public readonly List<ScmConfiguration> Configurations = new List<ScmConfiguration>();
+
+        /// <summary>The change sets suspended from the workspace (item ids), to be resumed or dropped.</summary>
+        public readonly List<string> Suspended = new List<string>();
     }
 
     /// <summary>A flow target of a workspace or stream.</summary>

@@ -114,7 +114,30 @@ namespace Tests.scm
                 if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("USERPROFILE")))
                     Environment.SetEnvironmentVariable("USERPROFILE", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
                 ClientEnvironment.CurrentApplicationInstallRegistry = new TestInstallRegistry(folder);
+                // What the source-control package sets from its auto-lock options page.
+                if (com.ibm.team.scm.client.ScmClient.DefaultInstance.AutoLockOptions == null)
+                    com.ibm.team.scm.client.ScmClient.DefaultInstance.AutoLockOptions = new TestAutoLockOptions();
                 thirdPartyFolder = folder;
+            }
+        }
+
+        /// <summary>The auto-lock options of the test host: no automatic locks, and locks are left as they are.</summary>
+        private sealed class TestAutoLockOptions : com.ibm.team.scm.common.IAutoLockOptions
+        {
+            public bool PromptNotifyBeforeLock
+            {
+                get { return false; }
+            }
+
+            public bool EnableAutoLock { get; set; }
+            public string DeliverLockedAction { get; set; }
+            public string SuspendLockedAction { get; set; }
+            public string DiscardLockedAction { get; set; }
+            public string UndoLockedAction { get; set; }
+            public string ResumeLockedAction { get; set; }
+
+            public void Save()
+            {
             }
         }
 
