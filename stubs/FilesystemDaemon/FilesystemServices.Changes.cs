@@ -145,6 +145,38 @@ namespace FilesystemDaemonStub
                 return Reply.Object(Dtos.ChangeSetNamespace + ".UndoLocalChangesResultDTO", new JObject(new JProperty("cancelled", false)));
             }));
 
+            // void postMoveResources(ParmsMoveResources { moves[] { sandboxPath, source, dest } }):
+            // moves (or renames) files and folders in the sandbox (paths absolute or relative to
+            // it); each is a local change until it is checked in. A move may not leave its component.
+            host.Post(Service, "moveResources", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("moves");
+                foreach (JObject move in FormTree.Objects(parms["moves"]))
+                {
+                    Sandbox sandbox = Sandbox.Open((string)move["sandboxPath"] ?? state.SandboxRoot);
+                    if (sandbox == null)
+                        throw DaemonFault.Conflict("Nothing is loaded in " + (string)move["sandboxPath"] + ".");
+                    string source = sandbox.RelativePath((string)move["source"]);
+                    string destination = sandbox.RelativePath((string)move["dest"]);
+                    if (string.IsNullOrEmpty(source) || string.IsNullOrEmpty(destination))
+                        throw DaemonFault.BadParameter("A move needs a source and a destination in the sandbox.");
+                    ShareRecord from = sandbox.ShareOf(source);
+                    ShareRecord to = sandbox.ShareOf(destination);
+                    if (from == null || to == null || from.WorkspaceId != to.WorkspaceId || from.ComponentId != to.ComponentId)
+                        throw DaemonFault.Conflict("Only a move within the component of " + source + " can be made in the sandbox.");
+                    try
+                    {
+                        sandbox.Move(source, destination);
+                    }
+                    catch (System.IO.IOException e)
+                    {
+                        throw DaemonFault.Conflict(e.Message);
+                    }
+                }
+                state.Channel.Refresh();
+                return Reply.Void();
+            }));
+
             // VerifyInSyncResultDTO getVerifyInSync(ParmsVerifyInSync { workspace, componentItemIds[] }):
             // the shares whose loaded states the workspace no longer has.
             host.Get(Service, "verifyInSync", call => Locked(state, () =>
@@ -248,10 +280,23 @@ namespace FilesystemDaemonStub
                 }
                 else
                 {
-                    request.Add(new JObject(
+                    JObject json = new JObject(
                         new JProperty("key", change.Path),
-                        new JProperty("itemId", change.Item.ItemId),
-                        new JProperty("content", Convert.ToBase64String(File.ReadAllBytes(sandbox.FullPath(change.Path))))));
+                        new JProperty("itemId", change.Item.ItemId));
+                    if (change.Kind == LoadedItem.File)
+                        json.Add("content", Convert.ToBase64String(File.ReadAllBytes(sandbox.FullPath(change.Path))));
+                    if (change.MovedFrom != null)
+                    {
+                        // A move: the new name, and the new parent (a folder loaded, or added in this check-in).
+                        LoadedItem parent;
+                        sandbox.Metadata.Items.TryGetValue(parentPath, out parent);
+                        json.Add("name", name);
+                        if (parent != null)
+                            json.Add("parentId", parent.ItemId);
+                        else
+                            json.Add("parentKey", parentPath);
+                    }
+                    request.Add(json);
                 }
             }
             JObject answer = (JObject)repository.Operation("commit", new JObject(
@@ -291,6 +336,14 @@ namespace FilesystemDaemonStub
         /// <summary>Undoes one local change: the loaded state is written again, an addition is deleted.</summary>
         private static void Revert(DaemonState state, Sandbox sandbox, LocalChange change)
         {
+            if (change.MovedFrom != null)
+            {
+                // A move goes back first; a content change is then undone where it was loaded.
+                sandbox.Move(change.Path, change.MovedFrom);
+                if (!change.ContentChanged)
+                    return;
+                change.Path = change.MovedFrom;
+            }
             string full = sandbox.FullPath(change.Path);
             if (change.Added)
             {

@@ -168,6 +168,8 @@ namespace FilesystemDaemonStub
             Metadata.Items.TryGetValue(relative, out loaded);
             if (loaded == null)
                 changes.Add(new LocalChange { Path = relative, Kind = LoadedItem.Folder, Added = true, Share = share });
+            else if (loaded.MovedFrom != null)
+                changes.Add(new LocalChange { Path = relative, Kind = LoadedItem.Folder, MovedFrom = loaded.MovedFrom, Item = loaded, Share = share });
             foreach (string directory in Directory.GetDirectories(full).OrderBy(d => d, StringComparer.Ordinal))
             {
                 string name = Path.GetFileName(directory);
@@ -182,9 +184,42 @@ namespace FilesystemDaemonStub
                 LoadedItem item;
                 if (!Metadata.Items.TryGetValue(path, out item))
                     changes.Add(new LocalChange { Path = path, Kind = LoadedItem.File, Added = true, Share = share });
-                else if (item.Kind == LoadedItem.File && item.Hash != Hash(File.ReadAllBytes(file)))
-                    changes.Add(new LocalChange { Path = path, Kind = LoadedItem.File, ContentChanged = true, Item = item, Share = share });
+                else if (item.Kind == LoadedItem.File && (item.MovedFrom != null || item.Hash != Hash(File.ReadAllBytes(file))))
+                    changes.Add(new LocalChange { Path = path, Kind = LoadedItem.File, ContentChanged = item.Hash != Hash(File.ReadAllBytes(file)), MovedFrom = item.MovedFrom, Item = item, Share = share });
             }
+        }
+
+        /// <summary>
+        /// Moves (or renames) a file or folder of a share on disk and in the metadata: what was
+        /// loaded below the old path is now below the new one, and the item remembers where it
+        /// was loaded, so that the move is a local change until it is checked in or undone.
+        /// Moving it back where it was loaded leaves no change.
+        /// </summary>
+        public void Move(string source, string destination)
+        {
+            string from = FullPath(source);
+            string to = FullPath(destination);
+            if (Directory.Exists(to) || File.Exists(to))
+                throw new IOException("There is already a file or folder at " + destination + ".");
+            Directory.CreateDirectory(Path.GetDirectoryName(to));
+            if (Directory.Exists(from))
+                Directory.Move(from, to);
+            else if (File.Exists(from))
+                File.Move(from, to);
+            else
+                throw new FileNotFoundException("There is no file or folder at " + source + ".");
+            Update(m =>
+            {
+                foreach (string key in m.Items.Keys.Where(k => k == source || k.StartsWith(source + "/", StringComparison.Ordinal)).ToList())
+                {
+                    LoadedItem item = m.Items[key];
+                    m.Items.Remove(key);
+                    m.Items[destination + key.Substring(source.Length)] = item;
+                }
+                LoadedItem moved;
+                if (m.Items.TryGetValue(destination, out moved))
+                    moved.MovedFrom = (moved.MovedFrom ?? source) == destination ? null : moved.MovedFrom ?? source;
+            });
         }
 
         /// <summary>Writes a file of a repository state and records it as loaded.</summary>
@@ -267,6 +302,9 @@ namespace FilesystemDaemonStub
         public string ComponentId;
         public string WorkspaceId;
         public string Hash;
+
+        /// <summary>The path it was loaded at, when it was moved in the sandbox since (null: not moved).</summary>
+        public string MovedFrom;
     }
 
     /// <summary>One local change: an addition, a deletion or a content change.</summary>
@@ -277,6 +315,10 @@ namespace FilesystemDaemonStub
         public bool Added;
         public bool Deleted;
         public bool ContentChanged;
+
+        /// <summary>The path the item was loaded at, for a move (or rename) in the sandbox; else null.</summary>
+        public string MovedFrom;
+
         public LoadedItem Item;
         public ShareRecord Share;
     }

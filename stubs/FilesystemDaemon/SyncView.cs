@@ -177,7 +177,7 @@ namespace FilesystemDaemonStub
                 string folder = path != null && path.Contains("/") ? path.Substring(0, path.LastIndexOf('/')) : string.Empty;
                 string before = (string)change["before"];
                 string after = (string)change["after"];
-                bool moved = (string)change["beforeParent"] != null && (string)change["afterParent"] != null && (string)change["beforeParent"] != (string)change["afterParent"];
+                bool moved = before != null && after != null && ((string)change["beforeParent"] != (string)change["afterParent"] || (string)change["beforeName"] != (string)change["name"]);
                 JObject dto = new JObject(
                     new JProperty("id", nextId++),
                     new JProperty("addType", before == null),
@@ -258,9 +258,11 @@ namespace FilesystemDaemonStub
                     new JProperty("attributesType", false),
                     new JProperty("contentType", change.ContentChanged),
                     new JProperty("deletionType", change.Deleted),
-                    new JProperty("moveType", false),
+                    new JProperty("moveType", change.MovedFrom != null),
                     new JProperty("name", change.Path.Substring(change.Path.LastIndexOf('/') + 1)),
                     new JProperty("path", Hint(change.Path)),
+                    new JProperty("originalPath", Hint(change.MovedFrom ?? change.Path)),
+                    new JProperty("resultingPath", Hint(change.Path)),
                     new JProperty("sandboxPath", sandbox.Root),
                     new JProperty("targetVersionableItemId", change.Item != null ? change.Item.ItemId : null),
                     new JProperty("targetVersionableStateId", change.Item != null ? change.Item.StateId : null),

@@ -120,6 +120,7 @@ namespace RepositoryServerStub
                     new JProperty("before", change.BeforeStateId),
                     new JProperty("after", change.AfterStateId),
                     new JProperty("name", named != null ? named.Name : null),
+                    new JProperty("beforeName", before != null ? before.Name : null),
                     new JProperty("beforeParent", before != null ? before.ParentId : null),
                     new JProperty("afterParent", after != null ? after.ParentId : null),
                     new JProperty("mergeStates", new JArray(change.MergeStateIds.Cast<object>().ToArray())));

@@ -13,7 +13,8 @@ namespace RepositoryServerStub
     /// <c>IScmRichClientRestService</c> (see <see cref="ScmRichService"/>) that the client's
     /// <c>ScmClient</c> calls, answered from <see cref="ScmData"/>. A repository workspace is seen
     /// by its owner, or by everyone when its read scope is public; streams are seen by everyone.
-    /// The operations service of the daemon stand-in is registered here too (see <see cref="ScmOperations"/>).
+    /// The operations service of the daemon stand-in is registered here too (see <see cref="ScmOperations"/>),
+    /// and the services of file history and change summaries (see <see cref="ScmFileServices"/>).
     /// </summary>
     internal static class ScmServices
     {
@@ -23,6 +24,7 @@ namespace RepositoryServerStub
         public static void Register(ServiceRegistry registry, ScmData scm)
         {
             ScmOperations.Register(registry, scm);
+            ScmFileServices.Register(registry, scm);
 
             // WorkspaceListDTO getWorkspaces(ParmsGetWorkspaces { ownerItemId, projectAreaItemId }):
             // the owner's workspaces; the streams of a project area (and its team areas); else every

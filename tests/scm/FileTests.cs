@@ -1,0 +1,89 @@
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.rest;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.repository;
+using com.ibm.team.scm.ui.annotations;
+using Tests.core;
+using Xunit;
+
+namespace Tests.scm
+{
+    // The jobs on single files: annotate (the repository's blame, then the blame calculator on the
+    // local text), and move or rename in the sandbox, checked in as moves.
+    [Collection(RepositoryClientCollection.Name)]
+    public class FileTests : System.IDisposable
+    {
+        private readonly ScmStandIns standIns = new ScmStandIns();
+        private readonly FilesystemClient filesystemClient = FilesystemClient.DefaultInstance;
+        private readonly string workspace;
+        private readonly string sandbox;
+        private readonly string readme;
+
+        public FileTests()
+        {
+            workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Files", standIns.Stream);
+            sandbox = standIns.NewSandbox("files");
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            readme = Path.Combine(sandbox, "App", "readme.txt");
+        }
+
+        public void Dispose()
+        {
+            standIns.Dispose();
+        }
+
+        [Fact]
+        public void AnnotatesAFileLineByLine()
+        {
+            string initial = standIns.Server.Scm.ChangeSetHistory(workspace, standIns.Component).Single();
+            File.WriteAllText(readme, "Hello\nWorld\n");
+            string changeSet = Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted);
+            string fileId = Outgoing().Changes.SelectMany(f => f.Changes).Single().VersionableItemId;
+
+            ParmsGetBlame parms = new ParmsGetBlame { workspaceItemId = workspace, componentItemId = standIns.Component, fileItemId = fileId };
+            string[] blame = filesystemClient.GetBlame(parms, standIns.Repository, null);
+            Assert.Equal(new[] { initial, changeSet, initial }, blame);
+
+            // A line added locally is nobody's yet.
+            Assert.Equal(new[] { null, initial, changeSet, initial }, new BlameCalculator().processChange("New\nHello\nWorld\n", "Hello\nWorld\n", blame));
+
+            parms.fileItemId = Outgoing().ChangeSetItemId;
+            Assert.ThrowsAny<TeamRepositoryException>(() => filesystemClient.GetBlame(parms, standIns.Repository, null));
+        }
+
+        [Fact]
+        public void RenamesAndMovesInTheSandboxAndChecksThemIn()
+        {
+            filesystemClient.Rename(sandbox, readme, Path.Combine(sandbox, "App", "README.md"), null);
+            filesystemClient.Move(sandbox, "App/src", "App/source", null);
+
+            Assert.True(File.Exists(Path.Combine(sandbox, "App", "source", "main.c")));
+            LocalChangeSyncDTO[] changes = Component().Unresolved.SelectMany(f => f.LocalChanges).OrderBy(c => c.Path).ToArray();
+            Assert.Equal(new[] { "/App/README.md", "/App/source" }, changes.Select(c => c.Path));
+            Assert.All(changes, c => Assert.True(c.MoveType));
+            Assert.Equal("/App/readme.txt", changes[0].OriginalPath);
+
+            // A move onto another file is refused.
+            Assert.Equal(409, Assert.Throws<TeamRepositoryException>(() => filesystemClient.Move(sandbox, "App/README.md", "App/source/main.c", null)).StatusCode);
+
+            filesystemClient.CheckInChanges(sandbox, Path.Combine(sandbox, "App"), null);
+            Assert.Empty(Component().Unresolved);
+            Assert.All(Outgoing().Changes.SelectMany(f => f.Changes), c => Assert.True(c.MoveType));
+            Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/README.md"));
+            Assert.NotNull(standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/source/main.c"));
+            Assert.Null(standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/readme.txt"));
+        }
+
+        private ComponentSyncDTO Component()
+        {
+            return Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components);
+        }
+
+        private ChangeSetSyncDTO Outgoing()
+        {
+            return Assert.Single(Component().OutgoingChangeSetsAfterBasis);
+        }
+    }
+}
