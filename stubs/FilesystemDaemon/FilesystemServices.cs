@@ -66,6 +66,7 @@ namespace FilesystemDaemonStub
             RegisterBaselines(host, state);
             RegisterLocks(host, state);
             RegisterChangeSets(host, state);
+            RegisterPatches(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>

@@ -247,6 +247,9 @@ namespace FilesystemDaemonStub
         /// <summary>Sandbox-relative path ('/' separated) to the state loaded there.</summary>
         public Dictionary<string, LoadedItem> Items = new Dictionary<string, LoadedItem>(StringComparer.Ordinal);
 
+        /// <summary>The pending patches of the sandbox, to be merged into it or dropped.</summary>
+        public List<PatchRecord> Patches = new List<PatchRecord>();
+
         /// <summary>The id of the sandbox (its metadata), made when it is first loaded.</summary>
         public string Id = Guid.NewGuid().ToString("N");
     }
@@ -280,6 +283,17 @@ namespace FilesystemDaemonStub
                 return Path + componentPath.Substring(RemotePath.Length);
             return null;
         }
+    }
+
+    /// <summary>A pending patch: a change set (or its inverse) to apply to a component of a workspace loaded in the sandbox.</summary>
+    internal sealed class PatchRecord
+    {
+        public string Id;
+        public string RepositoryUrl;
+        public string WorkspaceId;
+        public string ComponentId;
+        public string ChangeSetId;
+        public bool Reverse;
     }
 
     /// <summary>A workspace a sandbox works with.</summary>

@@ -12,7 +12,8 @@ using Xunit;
 namespace Tests.scm
 {
     // Change sets taken out of a workspace and back: suspend, resume, discard (the Pending Changes
-    // view's operations), and undoing some changes of a checked-in change set.
+    // view's operations), undoing some changes of a checked-in change set, and change sets reversed
+    // into pending patches that are merged into the sandbox or dropped.
     [Collection(RepositoryClientCollection.Name)]
     public class ChangeSetTests : System.IDisposable
     {
@@ -95,6 +96,39 @@ namespace Tests.scm
             filesystemClient.CompleteChangeSets(sandbox, new ParmsCompleteChangeSets { workspace = new ParmsWorkspace { repositoryUrl = standIns.Repository.ConnectionInfo.RepositoryURI, workspaceItemId = workspace }, changeSetItemIds = new[] { changeSet } }, null);
             undo = new UndoCheckedInChangesOperation(Outgoing().SelectMany(cs => cs.changeSet.Changes.SelectMany(f => f.Changes).Select(c => new ChangeArtifact(cs, c))).ToList());
             Assert.Equal(409, Assert.Throws<TeamRepositoryException>(() => undo.Run(null)).StatusCode);
+        }
+
+        [Fact]
+        public void ReversesAChangeSetIntoAPatchAndMergesIt()
+        {
+            string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+            File.WriteAllText(readme, "Changed\n");
+            string changeSet = Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted);
+
+            string patchId = Assert.Single(filesystemClient.ReverseChangeSets(new ParmsAcceptAsPatch { repositoryUrl = url, changeSetItemIds = new[] { changeSet }, reverse = true }, null).PendingPatchIds);
+            ChangeSetSyncDTO patch = Assert.Single(PendingPatches());
+            Assert.Equal(patchId, patch.ChangeSetItemId);
+            Assert.Equal("/App/readme.txt", patch.Changes.SelectMany(f => f.Changes).Single().PathHint);
+
+            MergePatchDTO merged = filesystemClient.MergePatches(sandbox, new ParmsMergePatch { pendingPatchIds = new[] { patchId } }, null);
+            Assert.True(merged.SomeHunksMatched);
+            Assert.False(merged.SomeHunksFailed);
+            Assert.Equal("Hello\n", File.ReadAllText(readme));
+            Assert.Equal("/App/readme.txt", Component().Unresolved.SelectMany(f => f.LocalChanges).Single().Path);
+            Assert.Empty(PendingPatches());
+
+            // A patch that no longer fits the file stays pending, and can be dropped.
+            File.WriteAllText(readme, "Other\n");
+            patchId = Assert.Single(filesystemClient.ReverseChangeSets(new ParmsAcceptAsPatch { repositoryUrl = url, changeSetItemIds = new[] { changeSet }, reverse = true }, null).PendingPatchIds);
+            Assert.True(filesystemClient.MergePatches(sandbox, new ParmsMergePatch { pendingPatchIds = new[] { patchId } }, null).SomeHunksFailed);
+            Assert.Equal("Other\n", File.ReadAllText(readme));
+            filesystemClient.RemovePatches(sandbox, new ParmsRemovePatch { pendingPatchIds = PendingPatches().Select(p => p.ChangeSetItemId).ToArray() }, null);
+            Assert.Empty(PendingPatches());
+        }
+
+        private ChangeSetSyncDTO[] PendingPatches()
+        {
+            return filesystemClient.GetPendingPatches(sandbox, new ParmsPendingPatches { repositoryUrl = standIns.Repository.ConnectionInfo.RepositoryURI }, null).Patches;
         }
 
         private ComponentSyncDTO Component()
