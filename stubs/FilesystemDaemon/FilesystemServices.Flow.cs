@@ -144,6 +144,9 @@ namespace FilesystemDaemonStub
             public List<string> ChangeSets = new List<string>();
             public List<string> ComponentIds = new List<string>();
             public List<KeyValuePair<string, JObject>> Replacements = new List<KeyValuePair<string, JObject>>();
+
+            /// <summary>Change sets with a gap, to be queued for porting instead of accepted.</summary>
+            public List<string> Ports = new List<string>();
         }
 
         private static JObject WorkspaceUpdate(DaemonState state, JObject parms)
@@ -228,6 +231,40 @@ namespace FilesystemDaemonStub
                 cancelled.Add("configurationsWithUncheckedInChanges", uncheckedIn);
                 return cancelled;
             }
+            // Change sets with a gap (the workspace lacks change sets they build on): the caller
+            // accepts the change sets that fill it too ("no"), queues them to be ported
+            // ("continue"), or is told of them.
+            string gapDirection = (string)parms.SelectToken("workspaceUpdateDilemmaHandler.gapDirection");
+            JArray gap = new JArray();
+            foreach (Update update in updates.Where(u => u.ChangeSets.Count > 0))
+            {
+                JObject evaluation = (JObject)update.Repository.Operation("accept", new JObject(
+                    new JProperty("workspaceId", update.WorkspaceId),
+                    new JProperty("changeSetIds", new JArray(update.ChangeSets.Cast<object>().ToArray())),
+                    new JProperty("dryRun", true)));
+                List<string> gaps = FormTree.Strings(evaluation["gaps"]);
+                if (gaps.Count == 0)
+                    continue;
+                if (gapDirection == "no")
+                    update.ChangeSets.InsertRange(0, FormTree.Strings(evaluation["gapFillers"]).Where(f => !update.ChangeSets.Contains(f)));
+                else if (gapDirection == "continue")
+                {
+                    update.ChangeSets.RemoveAll(gaps.Contains);
+                    update.Ports.AddRange(gaps);
+                }
+                else
+                    gap.Add(new JObject(
+                        new JProperty("changeSetItemIds", new JArray(gaps.Cast<object>().ToArray())),
+                        new JProperty("handlingSuspended", false),
+                        new JProperty("repositoryId", update.Repository.RepositoryId),
+                        new JProperty("repositoryURL", update.RepositoryUrl),
+                        new JProperty("workspaceItemId", update.WorkspaceId)));
+            }
+            if (gap.Count > 0)
+            {
+                cancelled.Add("gap", gap);
+                return cancelled;
+            }
             // Accepts that would conflict with the workspace's active change sets.
             JArray overlap = new JArray();
             foreach (Update update in updates.Where(u => u.ChangeSets.Count > 0))
@@ -254,7 +291,7 @@ namespace FilesystemDaemonStub
             if (FormTree.Bool(parms["evaluateRequestOnly"], false))
                 return new JObject(new JProperty("cancelled", false));
 
-            bool alreadyInHistory = updates.All(u => u.ChangeSets.Count == 0 && u.Replacements.Count == 0);
+            bool alreadyInHistory = updates.All(u => u.ChangeSets.Count == 0 && u.Replacements.Count == 0 && u.Ports.Count == 0);
             foreach (Update update in updates)
             {
                 if (update.ChangeSets.Count > 0)
@@ -262,6 +299,15 @@ namespace FilesystemDaemonStub
                     update.Repository.Operation("accept", new JObject(
                         new JProperty("workspaceId", update.WorkspaceId),
                         new JProperty("changeSetIds", new JArray(update.ChangeSets.Cast<object>().ToArray()))));
+                }
+                if (update.Ports.Count > 0)
+                {
+                    JObject found = (JObject)update.Repository.Operation("changeSets", new JObject(new JProperty("ids", new JArray(update.Ports.Cast<object>().ToArray()))));
+                    foreach (IGrouping<string, JObject> byComponent in Dtos.Objects(found["changeSets"]).GroupBy(c => (string)c["componentId"]))
+                        update.Repository.Operation("queuePorts", new JObject(
+                            new JProperty("workspaceId", update.WorkspaceId),
+                            new JProperty("componentId", byComponent.Key),
+                            new JProperty("changeSetIds", new JArray(byComponent.Select(c => c["itemId"]).ToArray()))));
                 }
                 foreach (KeyValuePair<string, JObject> replacement in update.Replacements)
                 {

@@ -67,6 +67,7 @@ namespace FilesystemDaemonStub
             RegisterLocks(host, state);
             RegisterChangeSets(host, state);
             RegisterPatches(host, state);
+            RegisterPorts(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>

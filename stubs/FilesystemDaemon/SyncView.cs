@@ -126,7 +126,7 @@ namespace FilesystemDaemonStub
                 new JProperty("localWorkspaceItemId", workspace["itemId"]),
                 new JProperty("localWorkspaceName", workspace["name"]),
                 new JProperty("islocalStream", workspace["stream"]),
-                new JProperty("acceptQueueSize", 0L));
+                new JProperty("acceptQueueSize", (long?)component["acceptQueueSize"] ?? 0L));
             if (component["current"] != null && component["current"].Type != JTokenType.Null)
                 json.Add("currentOutgoingChangeSetItemId", component["current"]);
             if (target != null)

@@ -28,6 +28,12 @@ namespace RepositoryServerStub
         /// <summary>The active change set check-ins go to when none is named (null: the last active one).</summary>
         public string CurrentChangeSetId;
 
+        /// <summary>The change sets waiting to be ported into the configuration, in the order they go.</summary>
+        public readonly List<string> AcceptQueue = new List<string>();
+
+        /// <summary>The port in progress (null: none).</summary>
+        public ScmPort CurrentPort;
+
         public ScmConfiguration CopyAs(string componentId)
         {
             ScmConfiguration copy = new ScmConfiguration { ComponentId = componentId, BaselineId = BaselineId };
@@ -49,5 +55,26 @@ namespace RepositoryServerStub
         public string ChangeSetId;
         public string AncestorStateId;
         public string ProposedStateId;
+    }
+
+    /// <summary>
+    /// A port in progress: the changes of a change set of elsewhere brought into the configuration
+    /// one by one, into a target change set.
+    /// </summary>
+    internal sealed class ScmPort
+    {
+        public string SourceChangeSetId;
+        public string TargetChangeSetId;
+        public readonly List<ScmPortChange> Changes = new List<ScmPortChange>();
+    }
+
+    /// <summary>One change of a port: the source's change of a versionable, and whether it is resolved.</summary>
+    internal sealed class ScmPortChange
+    {
+        public string ItemId;
+        public string Kind;
+        public string BeforeStateId;
+        public string AfterStateId;
+        public bool Resolved;
     }
 }

@@ -42,6 +42,7 @@ namespace RepositoryServerStub
                     new JProperty("history", new JArray(configuration.History.Cast<object>().ToArray())),
                     new JProperty("active", new JArray(configuration.History.Where(id => scm.RequireChangeSet(id).Active).Cast<object>().ToArray())),
                     new JProperty("current", CurrentChangeSet(scm, configuration)),
+                    new JProperty("acceptQueueSize", configuration.AcceptQueue.Count),
                     new JProperty("suspended", new JArray(workspace.Suspended.Where(id => scm.RequireChangeSet(id).ComponentId == configuration.ComponentId).Cast<object>().ToArray())),
                     new JProperty("ownerItemId", component.OwnerItemId),
                     new JProperty("ownerType", component.OwnerType),

@@ -21,7 +21,9 @@ namespace RepositoryServerStub
     /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
     /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks;</item>
     /// <item><c>suspend</c>, <c>resume</c>, <c>removeSuspended</c>, <c>undoChanges</c>: change sets taken
-    /// out of a workspace and back (ScmOperations.ChangeSets.cs).</item>
+    /// out of a workspace and back (ScmOperations.ChangeSets.cs);</item>
+    /// <item><c>queuePorts</c>, <c>ports</c>, <c>startPort</c>, <c>updatePort</c>, <c>completePort</c>,
+    /// <c>abortPort</c>, <c>removePorts</c>, <c>reorderPorts</c>: ports (ScmOperations.Ports.cs).</item>
     /// </list>
     /// </summary>
     internal static partial class ScmOperations
@@ -111,6 +113,7 @@ namespace RepositoryServerStub
             Add(registry, scm, "unlock", Unlock);
             Add(registry, scm, "locks", Locks);
             RegisterChangeSets(registry, scm);
+            RegisterPorts(registry, scm);
         }
 
         private static void Add(ServiceRegistry registry, ScmData scm, string name, Operation operation)
@@ -524,7 +527,9 @@ namespace RepositoryServerStub
         /// {workspaceId, changeSetIds[], dryRun?}: adds the change sets to the workspace. Answers
         /// the state changes it made ({componentId, itemId, before, after}), the conflicts it left,
         /// and for each conflict the workspace's active change sets that changed the versionable
-        /// (<c>overlaps</c>). A dry run answers the same and changes nothing.
+        /// (<c>overlaps</c>), the change sets with a gap (<c>gaps</c>) and the change sets that
+        /// would fill it (<c>gapFillers</c>, oldest first). A dry run answers the same and changes
+        /// nothing.
         /// </summary>
         private static JObject Accept(ScmData scm, JObject request, UserRecord user)
         {
@@ -534,6 +539,8 @@ namespace RepositoryServerStub
             JArray changes = new JArray();
             JArray conflicts = new JArray();
             HashSet<string> overlaps = new HashSet<string>(StringComparer.Ordinal);
+            JArray gaps = new JArray();
+            List<string> gapFillers = new List<string>();
             foreach (string id in Strings(request["changeSetIds"]))
             {
                 ScmChangeSetRecord changeSet = scm.RequireChangeSet(id);
@@ -556,6 +563,13 @@ namespace RepositoryServerStub
                     configuration.States.TryGetValue(c.ItemId, out s);
                     return s;
                 });
+                List<string> fillers = GapFillers(scm, configuration, changeSet);
+                if (fillers.Count > 0)
+                {
+                    gaps.Add(changeSet.ItemId);
+                    foreach (string filler in fillers.Where(f => !gapFillers.Contains(f)))
+                        gapFillers.Add(filler);
+                }
                 foreach (ScmConflict conflict in scm.Apply(configuration, changeSet))
                 {
                     conflicts.Add(ScmJson.Conflict(scm, configuration, conflict));
@@ -579,7 +593,29 @@ namespace RepositoryServerStub
             return new JObject(
                 new JProperty("changes", changes),
                 new JProperty("conflicts", conflicts),
-                new JProperty("overlaps", new JArray(overlaps.Cast<object>().ToArray())));
+                new JProperty("overlaps", new JArray(overlaps.Cast<object>().ToArray())),
+                new JProperty("gaps", gaps),
+                new JProperty("gapFillers", new JArray(gapFillers.OrderBy(id => scm.RequireChangeSet(id).Created).Cast<object>().ToArray())));
+        }
+
+        /// <summary>
+        /// The change sets a configuration lacks that made the states a change set's changes start
+        /// from, where the configuration has another state: without them the change set has a gap.
+        /// </summary>
+        private static List<string> GapFillers(ScmData scm, ScmConfiguration configuration, ScmChangeSetRecord changeSet)
+        {
+            List<string> fillers = new List<string>();
+            foreach (ScmChange change in changeSet.Changes.Where(c => c.BeforeStateId != null))
+            {
+                string current;
+                configuration.States.TryGetValue(change.ItemId, out current);
+                if (current == change.BeforeStateId || current == change.AfterStateId || (current != null && change.MergeStateIds.Contains(current)))
+                    continue;
+                fillers.AddRange(scm.ChangeSets.Values.Where(cs => cs.ComponentId == changeSet.ComponentId && cs.ItemId != changeSet.ItemId
+                    && !configuration.History.Contains(cs.ItemId) && !fillers.Contains(cs.ItemId)
+                    && cs.Changes.Any(c => c.ItemId == change.ItemId && c.AfterStateId == change.BeforeStateId)).Select(cs => cs.ItemId).ToList());
+            }
+            return fillers;
         }
 
         private static JObject StateChange(string componentId, string itemId, string before, string after)

@@ -1,9 +1,12 @@
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.repository;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.annotations;
 using Tests.core;
 using Xunit;
@@ -11,7 +14,8 @@ using Xunit;
 namespace Tests.scm
 {
     // The jobs on single files: annotate (the repository's blame, then the blame calculator on the
-    // local text), and move or rename in the sandbox, checked in as moves.
+    // local text), move or rename in the sandbox, checked in as moves, and the change summary of
+    // change sets (the consolidated changes the Change Summary view shows).
     [Collection(RepositoryClientCollection.Name)]
     public class FileTests : System.IDisposable
     {
@@ -74,6 +78,28 @@ namespace Tests.scm
             Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/README.md"));
             Assert.NotNull(standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/source/main.c"));
             Assert.Null(standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/readme.txt"));
+        }
+
+        [Fact]
+        public void SummarizesTheChangesOfChangeSets()
+        {
+            string one = standIns.Server.Scm.CommitFiles(workspace, standIns.Component, "alice", "One", new Dictionary<string, string> { { "App/readme.txt", "One\n" } });
+            string two = standIns.Server.Scm.CommitFiles(workspace, standIns.Component, "alice", "Two", new Dictionary<string, string> { { "App/readme.txt", "Two\n" }, { "App/new.txt", "New\n" } });
+
+            ScmConsolidatedChangesComponentReport report = Assert.Single(ScmClient.DefaultInstance.GetConsolidatedChangesReport(standIns.Repository, new[] { one, two }, 0, null).Reports);
+            Assert.Equal(new[] { one, two }, report.ChangeSetInfos.Select(c => c.ItemId));
+            ScmConsolidatedItemChanges readmeChanges = report.ItemChanges.Single(i => i.Names.Contains("readme.txt"));
+            Assert.Equal(2, readmeChanges.Kind);
+            Assert.Equal(2, readmeChanges.Changes.Length);
+            Assert.True(readmeChanges.SingleLineOfDescent);
+            Assert.Equal(1, report.ItemChanges.Single(i => i.Names.Contains("new.txt")).Kind);
+
+            ScmConsolidatedParentInfo parent = Assert.Single(report.ParentInfos);
+            Assert.Equal(2, parent.AffectedItemIndices.Length);
+            ScmConsolidatedChangeSetsPathReport paths = ScmClient.DefaultInstance.GetConsolidatedParentPaths(standIns.Repository, new[] { one, two }, new[] { parent.ItemId }, new string[0], workspace, null, null);
+            Assert.Equal("/App", Assert.Single(paths.ParentPathInfos).PossiblePaths[0]);
+
+            Assert.ThrowsAny<TeamRepositoryException>(() => ScmClient.DefaultInstance.GetConsolidatedChangesReport(standIns.Repository, new[] { "no-such-change-set" }, 0, null));
         }
 
         private ComponentSyncDTO Component()

@@ -4,9 +4,12 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.dilemma;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.client.operations.port;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
+using com.ibm.team.filesystem.rest.client.patch;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository;
 using Tests.core;
 using Xunit;
@@ -15,8 +18,9 @@ namespace Tests.scm
 {
     // The flow jobs: deliver outgoing change sets to the stream, accept them in another
     // workspace (the accept operation the Pending Changes view runs), conflicts and their
-    // resolution, replacing a component, and the dilemmas on the way (unchecked-in changes, an
-    // accept that overlaps an active change set, a deliver that must accept first).
+    // resolution, replacing a component, porting a change set with a gap, and the dilemmas on the
+    // way (unchecked-in changes, an accept that overlaps an active change set, a deliver that must
+    // accept first, a gap, a port with unresolved changes).
     [Collection(RepositoryClientCollection.Name)]
     public class FlowTests : System.IDisposable
     {
@@ -172,6 +176,44 @@ namespace Tests.scm
             Assert.Empty(Component(secondSandbox).OutgoingChangeSetsAfterBasis);
         }
 
+        [Fact]
+        public void AChangeSetWithAGapIsPorted()
+        {
+            string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+            Change(firstSandbox, "App/readme.txt", "A\n");
+            Deliver(first, firstSandbox);
+            string b = Change(firstSandbox, "App/readme.txt", "B\n");
+            Deliver(first, firstSandbox);
+
+            // Accepting B alone leaves a gap (A is missing); going on queues B as a port.
+            WorkspaceUpdateByAcceptOperation accept = AcceptOperation(secondSandbox, b);
+            Assert.False(accept.Run(null));
+            Assert.Equal(new[] { b }, Assert.Single(accept.Result.Gap).ChangeSetItemIds);
+            accept = AcceptOperation(secondSandbox, b);
+            accept.WorkspaceUpdateDilemmaHandler.gapDirection = DilemmaInstructions.CONTINUE;
+            Assert.True(accept.Run(null));
+            ParmsGetAcceptQueue queue = new ParmsGetAcceptQueue { workspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = second }, componentItemId = standIns.Component };
+            Assert.Equal(b, Assert.Single(filesystemClient.GetPorts(queue, null).AcceptQueue).SourceId);
+            Assert.Equal(1, Component(secondSandbox).AcceptQueueSize);
+
+            StartPortOperation start = new StartPortOperation(url, second, standIns.Component, null);
+            Assert.True(start.Run(null));
+            VersionableChangeDTO change = Assert.Single(start.Result.CurrentPatch.Changes);
+            Assert.False(change.Resolved);
+
+            // It can't be completed while a change is unresolved.
+            CompleteCurrentPortOperation complete = new CompleteCurrentPortOperation(url, second, standIns.Component, false);
+            Assert.False(complete.Run(null));
+            Assert.Single(complete.Result.UnresolvedChanges);
+
+            Assert.True(new UpdateCurrentPortOperation(url, second, standIns.Component, new[] { change.VersionableItemId }, "resolve_with_proposed").Run(new NullProgressMonitor()));
+            Assert.Equal("B\n", File.ReadAllText(Path.Combine(secondSandbox, "App", "readme.txt")));
+            Assert.True(new CompleteCurrentPortOperation(url, second, standIns.Component, false).Run(null));
+            Assert.Empty(filesystemClient.GetPorts(queue, null).AcceptQueue);
+            Assert.Equal("B\n", standIns.Server.Scm.FileContent(second, standIns.Component, "App/readme.txt"));
+            Assert.False(Assert.Single(Component(secondSandbox).OutgoingChangeSetsAfterBasis).IsActive);
+        }
+
         /// <summary>Changes a file in the sandbox and checks it in; returns the change set.</summary>
         private string Change(string sandbox, string path, string content)
         {
@@ -201,12 +243,12 @@ namespace Tests.scm
         }
 
         /// <summary>The accept of every incoming change set of the sandbox's component, as the Pending Changes view builds it.</summary>
-        private WorkspaceUpdateByAcceptOperation AcceptOperation(string sandbox)
+        private WorkspaceUpdateByAcceptOperation AcceptOperation(string sandbox, string only = null)
         {
             WorkspaceSyncDTO workspace = Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces);
             WorkspaceArtifact workspaceArtifact = new WorkspaceArtifact(sandbox, workspace);
             ComponentArtifact componentArtifact = new ComponentArtifact(workspaceArtifact, Assert.Single(workspace.Components));
-            List<ChangeSetArtifact> changeSets = componentArtifact.component.IncomingChangeSetsAfterBasis
+            List<ChangeSetArtifact> changeSets = componentArtifact.component.IncomingChangeSetsAfterBasis.Where(cs => only == null || cs.ChangeSetItemId == only)
                 .Select(cs => new ChangeSetArtifact(componentArtifact, cs, ArtifactStatus.Incoming)).ToList();
             return new WorkspaceUpdateByAcceptOperation(new List<WorkspaceArtifact>(), new List<ComponentArtifact>(), new List<BaselineArtifact>(), changeSets);
         }
