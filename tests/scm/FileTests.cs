@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.repository;
@@ -15,7 +16,8 @@ namespace Tests.scm
 {
     // The jobs on single files: annotate (the repository's blame, then the blame calculator on the
     // local text), move or rename in the sandbox, checked in as moves, and the change summary of
-    // change sets (the consolidated changes the Change Summary view shows).
+    // change sets (the consolidated changes the Change Summary view shows), and comparing versions
+    // in the external compare tool.
     [Collection(RepositoryClientCollection.Name)]
     public class FileTests : System.IDisposable
     {
@@ -102,6 +104,41 @@ namespace Tests.scm
             Assert.ThrowsAny<TeamRepositoryException>(() => ScmClient.DefaultInstance.GetConsolidatedChangesReport(standIns.Repository, new[] { "no-such-change-set" }, 0, null));
         }
 
+        [Fact]
+        public void ComparesVersionsInTheExternalCompareTool()
+        {
+            string output = Path.Combine(Path.GetDirectoryName(sandbox), Path.GetFileName(sandbox) + "-compared.txt");
+            string arguments = "-c \"cat '${file1Path}' '${file2Path}' > '" + output + ".new' && mv '" + output + ".new' '" + output + "'\"";
+            OpenCompareEditor.Options = new TestCompareOptions { UseExternalEditor = true, SupportsCompare = true, TwoWayExecutable = "/bin/sh", TwoWayRemoteArguments = arguments, TwoWayLocalArguments = arguments };
+            try
+            {
+                File.WriteAllText(readme, "Changed\n");
+                filesystemClient.CheckInChanges(sandbox, readme, null);
+                ChangeSyncDTO change = Outgoing().Changes.SelectMany(f => f.Changes).Single();
+
+                OpenCompareEditor.OpenOnChangeSync(standIns.Repository.ConnectionInfo.RepositoryURI, sandbox, change, null);
+                Assert.Equal("Hello\nChanged\n", Compared(output));
+
+                File.WriteAllText(readme, "Local\n");
+                OpenCompareEditor.OpenOnChangeAndLocal(standIns.Repository.ConnectionInfo.RepositoryURI, sandbox, change.VersionableItemId, change.AfterStateId, readme, null);
+                Assert.Equal("Changed\nLocal\n", Compared(output));
+            }
+            finally
+            {
+                OpenCompareEditor.Options = null;
+            }
+        }
+
+        /// <summary>What the compare tool wrote, once it has run.</summary>
+        private static string Compared(string output)
+        {
+            for (int i = 0; i < 100 && !File.Exists(output); i++)
+                System.Threading.Thread.Sleep(100);
+            string text = File.ReadAllText(output);
+            File.Delete(output);
+            return text;
+        }
+
         private ComponentSyncDTO Component()
         {
             return Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components);
@@ -110,6 +147,38 @@ namespace Tests.scm
         private ChangeSetSyncDTO Outgoing()
         {
             return Assert.Single(Component().OutgoingChangeSetsAfterBasis);
+        }
+
+        /// <summary>The host's external compare options (the options page in Visual Studio).</summary>
+        private sealed class TestCompareOptions : com.ibm.team.scm.common.IExternalCompareOptions
+        {
+            public string Name { get; set; }
+            public string DisplayName { get; set; }
+            public bool SupportsCompare { get; set; }
+            public string TwoWayExecutable { get; set; }
+            public string TwoWayLocalArguments { get; set; }
+            public string TwoWayRemoteArguments { get; set; }
+            public bool SupportsThreeWayCompare { get; set; }
+            public string ThreeWayExecutable { get; set; }
+            public string ThreeWayArguments { get; set; }
+            public bool SupportsAuto { get; set; }
+            public string AutoExecutable { get; set; }
+            public string AutoArguments { get; set; }
+            public bool UseExternalEditor { get; set; }
+            public int ExternalEditorFilterInstruction { get; set; }
+            public string ExternalEditorFilter { get; set; }
+            public bool UseExternalAuto { get; set; }
+            public int ExternalAutoFilterInstruction { get; set; }
+            public string ExternalAutoFilter { get; set; }
+            public string CompareProperties { get; set; }
+
+            public void PreOpen()
+            {
+            }
+
+            public void Save()
+            {
+            }
         }
     }
 }
