@@ -1,5 +1,5 @@
-// Stand-in for the local source-control daemon: suspending, resuming and discarding change sets, and
-// undoing checked-in changes.
+// Stand-in for the local source-control daemon: suspending, resuming and discarding change sets,
+// undoing checked-in changes, and moves in the repository.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -11,6 +11,8 @@ namespace FilesystemDaemonStub
     {
         private static void RegisterChangeSets(DaemonHost host, DaemonState state)
         {
+            RegisterMovesInRepository(host, state);
+
             // SuspendResultDTO postSuspendChangeSets(ParmsSuspendChangeSets { workspace,
             // changeSetItemIds[], pendingChangesDilemmaHandler }): the change sets leave the
             // workspace and are kept as its suspended ones; the sandboxes lose their changes.
@@ -61,6 +63,42 @@ namespace FilesystemDaemonStub
                 SandboxUpdater.Update(state, repository, workspaceId, components);
                 state.Channel.Refresh();
                 return Reply.Object(Dtos.ChangeSetNamespace + ".UndoCheckedInChangesResultDTO", new JObject(new JProperty("cancelled", false)));
+            }));
+        }
+
+        /// <summary>
+        /// MoveFoldersInWorkspaceResultDTO postMoveVersionablesInWorkspace(ParmsMoveVersionablesInWorkspace
+        /// { moveWithinComponentRequests[] { workspace, componentItemId, versionablesToMove[],
+        /// parentFolderItemIds[], changeSetComment }, moveAcrossComponentRequests[] { workspace,
+        /// sourceComponentItemId, targetComponentItemId, versionablesToMove[], parentFolderItemIds[],
+        /// sourceChangeSetComment, targetChangeSetComment } }): moves in the repository, checked in
+        /// as change sets of their own; the sandboxes follow.
+        /// </summary>
+        private static void RegisterMovesInRepository(DaemonHost host, DaemonState state)
+        {
+            host.Post(Service, "moveVersionablesInWorkspace", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("moveWithinComponentRequests", "moveWithinComponentRequests.versionablesToMove", "moveWithinComponentRequests.parentFolderItemIds",
+                    "moveAcrossComponentRequests", "moveAcrossComponentRequests.versionablesToMove", "moveAcrossComponentRequests.parentFolderItemIds");
+                List<JObject> requests = FormTree.Objects(parms["moveWithinComponentRequests"]).Concat(FormTree.Objects(parms["moveAcrossComponentRequests"])).ToList();
+                foreach (JObject request in requests)
+                {
+                    string workspaceId = RequireToken(request, "workspace.workspaceItemId");
+                    RepositoryConnection repository = state.Repository((string)request.SelectToken("workspace.repositoryUrl"));
+                    string sourceId = (string)request["componentItemId"] ?? RequireToken(request, "sourceComponentItemId");
+                    string targetId = (string)request["targetComponentItemId"] ?? sourceId;
+                    repository.Operation("moveItems", new JObject(
+                        new JProperty("workspaceId", workspaceId),
+                        new JProperty("sourceComponentId", sourceId),
+                        new JProperty("targetComponentId", targetId),
+                        new JProperty("itemIds", new JArray(FormTree.Objects(request["versionablesToMove"]).Select(v => v["itemId"]).ToArray())),
+                        new JProperty("parentIds", new JArray(FormTree.Strings(request["parentFolderItemIds"]).Cast<object>().ToArray())),
+                        new JProperty("comment", request["changeSetComment"] ?? request["sourceChangeSetComment"]),
+                        new JProperty("targetComment", request["targetChangeSetComment"])));
+                    SandboxUpdater.Update(state, repository, workspaceId, new[] { sourceId, targetId });
+                }
+                state.Channel.Refresh();
+                return Reply.Object(Dtos.WorkspaceNamespace + ".MoveFoldersInWorkspaceResultDTO", new JObject(new JProperty("cancelled", false)));
             }));
         }
 

@@ -25,6 +25,69 @@ namespace RepositoryServerStub
                 return new JObject();
             });
             Add(registry, scm, "undoChanges", UndoChanges);
+            Add(registry, scm, "moveItems", MoveItems);
+        }
+
+        /// <summary>
+        /// {workspaceId, sourceComponentId, targetComponentId, itemIds[], parentIds[], comment,
+        /// targetComment}: moves versionables in the repository, under the given folders (one for
+        /// all, or one each), in completed change sets of the user. Within a component it is one
+        /// change set of moves; to another component, one that deletes them from the source and
+        /// one that adds them (with what is below them) to the target. Fails, changing nothing,
+        /// when a folder already has an item of that name. Answers the change sets.
+        /// </summary>
+        private static JObject MoveItems(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord workspace = scm.RequireWorkspace(Require(request, "workspaceId"));
+            ScmConfiguration source = scm.RequireConfiguration(workspace, Require(request, "sourceComponentId"));
+            ScmConfiguration target = scm.RequireConfiguration(workspace, (string)request["targetComponentId"] ?? source.ComponentId);
+            List<string> itemIds = Strings(request["itemIds"]);
+            List<string> parentIds = Strings(request["parentIds"]);
+            List<KeyValuePair<ScmVersionableState, string>> moves = new List<KeyValuePair<ScmVersionableState, string>>();
+            for (int i = 0; i < itemIds.Count; i++)
+            {
+                string stateId;
+                if (!source.States.TryGetValue(itemIds[i], out stateId))
+                    throw ServiceFault.ItemNotFound("Versionable", itemIds[i]);
+                string parentId = parentIds.Count == 0 ? null : parentIds[Math.Min(i, parentIds.Count - 1)];
+                if (parentId == null || !target.States.ContainsKey(parentId))
+                    throw ServiceFault.BadParameter("The folder to move into is not in the target component.");
+                ScmVersionableState state = scm.StateOf(itemIds[i], stateId);
+                if (scm.ChildId(target, parentId, state.Name) != null)
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "There is already an item named " + state.Name + " in that folder.");
+                moves.Add(new KeyValuePair<ScmVersionableState, string>(state, parentId));
+            }
+            ScmChangeSetRecord changeSet = scm.NewChangeSet(source.ComponentId, user.ItemId, (string)request["comment"]);
+            source.History.Add(changeSet.ItemId);
+            List<ScmChangeSetRecord> made = new List<ScmChangeSetRecord> { changeSet };
+            if (target == source)
+            {
+                foreach (KeyValuePair<ScmVersionableState, string> move in moves)
+                    scm.ChangeState(source, changeSet, move.Key.ItemId, move.Key.Name, move.Value, move.Key.Content);
+            }
+            else
+            {
+                ScmChangeSetRecord added = scm.NewChangeSet(target.ComponentId, user.ItemId, (string)request["targetComment"]);
+                target.History.Add(added.ItemId);
+                made.Add(added);
+                foreach (KeyValuePair<ScmVersionableState, string> move in moves)
+                {
+                    // The item and everything below it, parents first.
+                    List<ScmVersionableState> subtree = new List<ScmVersionableState> { move.Key };
+                    for (int i = 0; i < subtree.Count; i++)
+                        subtree.AddRange(source.States.Select(e => scm.StateOf(e.Key, e.Value)).Where(st => st.ParentId == subtree[i].ItemId));
+                    scm.RemoveState(source, changeSet, move.Key.ItemId);
+                    foreach (ScmVersionableState state in subtree)
+                    {
+                        scm.RequireVersionable(state.ItemId).ComponentId = target.ComponentId;
+                        scm.ChangeState(target, added, state.ItemId, state.Name, state == move.Key ? move.Value : state.ParentId, state.Content);
+                    }
+                }
+            }
+            foreach (ScmChangeSetRecord record in made)
+                record.Active = false;
+            ScmData.Touch(workspace);
+            return new JObject(new JProperty("changeSets", new JArray(made.Select(c => ScmJson.ChangeSet(scm, c, null)).Cast<object>().ToArray())));
         }
 
         /// <summary>

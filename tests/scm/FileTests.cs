@@ -4,6 +4,7 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest;
+using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.repository;
 using com.ibm.team.scm.client;
@@ -15,9 +16,9 @@ using Xunit;
 namespace Tests.scm
 {
     // The jobs on single files: annotate (the repository's blame, then the blame calculator on the
-    // local text), move or rename in the sandbox, checked in as moves, and the change summary of
-    // change sets (the consolidated changes the Change Summary view shows), and comparing versions
-    // in the external compare tool.
+    // local text), move or rename in the sandbox, checked in as moves, move in the repository to
+    // another component, the change summary of change sets (the consolidated changes the Change
+    // Summary view shows), and comparing versions in the external compare tool.
     [Collection(RepositoryClientCollection.Name)]
     public class FileTests : System.IDisposable
     {
@@ -80,6 +81,26 @@ namespace Tests.scm
             Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/README.md"));
             Assert.NotNull(standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/source/main.c"));
             Assert.Null(standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/readme.txt"));
+        }
+
+        [Fact]
+        public void MovesAFileToAnotherComponentInTheRepository()
+        {
+            string docs = standIns.Server.Scm.AddComponent("Docs", "alice");
+            string both = standIns.Server.Scm.AddWorkspace("alice", "Alice Both", standIns.Stream, standIns.Component, docs);
+            standIns.Server.Scm.CommitFiles(both, docs, "alice", "Docs", new Dictionary<string, string> { { "Docs/index.txt", "Index\n" } });
+            string other = standIns.NewSandbox("both");
+            filesystemClient.LoadWorkspace(other, standIns.Repository, both, null, null);
+            ResourcePropertiesDTO source = filesystemClient.GetResourceProperties(other, Path.Combine(other, "App", "readme.txt"), null);
+
+            // The destination must be in a component.
+            Assert.Throws<TeamRepositoryException>(() => new MoveInRepositoryOperation(source, other, null, null, null).Run(null));
+
+            Assert.True(new MoveInRepositoryOperation(source, Path.Combine(other, "Docs"), null, null, null).Run(null));
+            Assert.Equal("Hello\n", File.ReadAllText(Path.Combine(other, "Docs", "readme.txt")));
+            Assert.False(File.Exists(Path.Combine(other, "App", "readme.txt")));
+            Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(both, docs, "Docs/readme.txt"));
+            Assert.Null(standIns.Server.Scm.FileContent(both, standIns.Component, "App/readme.txt"));
         }
 
         [Fact]
