@@ -68,6 +68,7 @@ namespace FilesystemDaemonStub
             RegisterChangeSets(host, state);
             RegisterPatches(host, state);
             RegisterPorts(host, state);
+            RegisterChangeExplorer(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>

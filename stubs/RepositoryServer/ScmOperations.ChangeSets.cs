@@ -26,6 +26,15 @@ namespace RepositoryServerStub
             });
             Add(registry, scm, "undoChanges", UndoChanges);
             Add(registry, scm, "moveItems", MoveItems);
+            // {snapshotId}: one snapshot with its baselines (what a compare with it reads).
+            Add(registry, scm, "snapshot", (s, r, u) =>
+            {
+                string id = Require(r, "snapshotId");
+                ScmSnapshotRecord snapshot = s.Snapshots.FirstOrDefault(b => b.ItemId == id);
+                if (snapshot == null)
+                    throw ServiceFault.ItemNotFound("BaselineSet", id);
+                return ScmJson.Snapshot(s, snapshot);
+            });
         }
 
         /// <summary>

@@ -21,7 +21,8 @@ namespace RepositoryServerStub
     /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
     /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks;</item>
     /// <item><c>suspend</c>, <c>resume</c>, <c>removeSuspended</c>, <c>undoChanges</c>: change sets taken
-    /// out of a workspace and back, and <c>moveItems</c>: moves in the repository (ScmOperations.ChangeSets.cs);</item>
+    /// out of a workspace and back, <c>moveItems</c>: moves in the repository, and <c>snapshot</c>
+    /// (ScmOperations.ChangeSets.cs);</item>
     /// <item><c>queuePorts</c>, <c>ports</c>, <c>startPort</c>, <c>updatePort</c>, <c>completePort</c>,
     /// <c>abortPort</c>, <c>removePorts</c>, <c>reorderPorts</c>: ports (ScmOperations.Ports.cs).</item>
     /// </list>

@@ -9,6 +9,7 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.patch;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository;
 using Tests.core;
@@ -18,9 +19,10 @@ namespace Tests.scm
 {
     // The flow jobs: deliver outgoing change sets to the stream, accept them in another
     // workspace (the accept operation the Pending Changes view runs), conflicts and their
-    // resolution, replacing a component, porting a change set with a gap, and the dilemmas on the
-    // way (unchecked-in changes, an accept that overlaps an active change set, a deliver that must
-    // accept first, a gap, a port with unresolved changes).
+    // resolution, replacing a component, porting a change set with a gap, comparing a workspace
+    // with its stream and the stream with a snapshot (the change set explorer's input), and the
+    // dilemmas on the way (unchecked-in changes, an accept that overlaps an active change set, a
+    // deliver that must accept first, a gap, a port with unresolved changes).
     [Collection(RepositoryClientCollection.Name)]
     public class FlowTests : System.IDisposable
     {
@@ -212,6 +214,39 @@ namespace Tests.scm
             Assert.Empty(filesystemClient.GetPorts(queue, null).AcceptQueue);
             Assert.Equal("B\n", standIns.Server.Scm.FileContent(second, standIns.Component, "App/readme.txt"));
             Assert.False(Assert.Single(Component(secondSandbox).OutgoingChangeSetsAfterBasis).IsActive);
+        }
+
+        [Fact]
+        public void ComparesAWorkspaceWithTheStreamAndTheStreamWithASnapshot()
+        {
+            string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+            string snapshot = standIns.Server.Scm.CreateSnapshot(standIns.Stream, "Before", "bob");
+            string delivered = Change(firstSandbox, "App/readme.txt", "Delivered\n");
+            Deliver(first, firstSandbox);
+            string outgoing = Change(secondSandbox, "App/src/main.c", "int main() { return 3; }\n");
+
+            IFilesystemRestClient client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(secondSandbox, null);
+            ParmsCompareCE compare = new ParmsCompareCE
+            {
+                context1 = new ParmsContext { repositoryUrl = url, itemId = second, type = "workspace" },
+                context2 = new ParmsContext { repositoryUrl = url, itemId = standIns.Stream, type = "workspace" },
+            };
+            string input = client.postCompareCE(compare, null);
+            Assert.Equal(new[] { standIns.Component }, client.getComponentsCE(new ParmsGetComponentsCE { inputId = input, incoming = true }, null).ChangedComponents);
+            Assert.Equal(new[] { delivered }, ChangedIn(client, input, true));
+            Assert.Equal(new[] { outgoing }, ChangedIn(client, input, false));
+            client.postDeallocateCE(new ParmsDeallocateCE { inputID = input }, null);
+            Assert.Throws<TeamRepositoryException>(() => client.getComponentsCE(new ParmsGetComponentsCE { inputId = input, incoming = true }, null));
+
+            compare.context1 = new ParmsContext { repositoryUrl = url, itemId = snapshot, type = "baselineset" };
+            input = client.postCompareCE(compare, null);
+            Assert.Equal(new[] { delivered }, ChangedIn(client, input, true));
+            Assert.Empty(ChangedIn(client, input, false));
+        }
+
+        private string[] ChangedIn(IFilesystemRestClient client, string input, bool incoming)
+        {
+            return client.getChangedComponentCE(new ParmsGetChangedComponentCE { inputId = input, incoming = incoming, componentItemId = standIns.Component }, null).ChangeSets;
         }
 
         /// <summary>Changes a file in the sandbox and checks it in; returns the change set.</summary>

@@ -1,0 +1,109 @@
+// Stand-in for the local source-control daemon: the comparisons the change set explorer shows (two
+// workspaces, streams, baselines or snapshots, as the change sets one has and the other lacks).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace FilesystemDaemonStub
+{
+    internal static partial class FilesystemServices
+    {
+        /// <summary>The comparisons set up and not yet let go, by input id: the two contexts' change sets per component.</summary>
+        private static readonly Dictionary<string, KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>> Comparisons =
+            new Dictionary<string, KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>>(StringComparer.Ordinal);
+
+        private static void RegisterChangeExplorer(DaemonHost host, DaemonState state)
+        {
+            // String postCompareCE(ParmsCompareCE { context1, context2 { repositoryUrl, itemId, type },
+            // component, includedComponents[] }): sets up the comparison of the two contexts (of
+            // one component, or of those included); answers its input id.
+            host.Post(Service, "compareCE", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("includedComponents");
+                List<string> included = FormTree.Strings(parms["includedComponents"]);
+                if (parms["component"] != null)
+                    included.Add((string)parms["component"]);
+                Dictionary<string, List<string>> first = ContextHistories(state, (JObject)parms["context1"], included);
+                Dictionary<string, List<string>> second = ContextHistories(state, (JObject)parms["context2"], included);
+                string id = Guid.NewGuid().ToString("N");
+                Comparisons[id] = new KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>(first, second);
+                return Reply.Primitive("string", id);
+            }));
+
+            // CESyncDTO getComponentsCE(ParmsGetComponentsCE { inputId, incoming }): the components
+            // the second context adds, removes, or has other change sets of (incoming: the change
+            // sets it has that the first lacks; else the other way round).
+            host.Get(Service, "componentsCE", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters();
+                bool incoming = FormTree.Bool(parms["incoming"], true);
+                KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> comparison = Comparison((string)parms["inputId"]);
+                Dictionary<string, List<string>> from = incoming ? comparison.Key : comparison.Value;
+                Dictionary<string, List<string>> to = incoming ? comparison.Value : comparison.Key;
+                return Reply.Object(Dtos.SyncNamespace + ".CESyncDTO", new JObject(
+                    new JProperty("addedComponents", new JArray(to.Keys.Where(c => !from.ContainsKey(c)).Cast<object>().ToArray())),
+                    new JProperty("removedComponents", new JArray(from.Keys.Where(c => !to.ContainsKey(c)).Cast<object>().ToArray())),
+                    new JProperty("changedComponents", new JArray(to.Keys.Where(c => from.ContainsKey(c) && to[c].Except(from[c]).Any()).Cast<object>().ToArray()))));
+            }));
+
+            // CEComponentSyncDTO getChangedComponentCE(ParmsGetChangedComponentCE { inputId, incoming,
+            // componentItemId }): the change sets of the component one context has and the other lacks.
+            host.Get(Service, "changedComponentCE", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters();
+                bool incoming = FormTree.Bool(parms["incoming"], true);
+                KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> comparison = Comparison((string)parms["inputId"]);
+                string componentId = (string)parms["componentItemId"];
+                List<string> from, to;
+                (incoming ? comparison.Key : comparison.Value).TryGetValue(componentId, out from);
+                (incoming ? comparison.Value : comparison.Key).TryGetValue(componentId, out to);
+                return Reply.Object(Dtos.SyncNamespace + ".CEComponentSyncDTO", new JObject(
+                    new JProperty("changeSets", new JArray((to ?? new List<string>()).Except(from ?? new List<string>()).Cast<object>().ToArray())),
+                    new JProperty("baselines", new JArray())));
+            }));
+
+            // void postDeallocateCE(ParmsDeallocateCE { inputID }): lets the comparison go.
+            host.Post(Service, "deallocateCE", call => Locked(state, () =>
+            {
+                Comparisons.Remove(call.Get("inputID") ?? string.Empty);
+                return Reply.Void();
+            }));
+        }
+
+        private static KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> Comparison(string id)
+        {
+            KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> comparison;
+            if (id == null || !Comparisons.TryGetValue(id, out comparison))
+                throw DaemonFault.ItemNotFound("ChangeExplorerInput", id);
+            return comparison;
+        }
+
+        /// <summary>
+        /// The change sets of each component of a context: a workspace or stream, a baseline, or a
+        /// snapshot ("baselineset"); only the included components when some are named.
+        /// </summary>
+        private static Dictionary<string, List<string>> ContextHistories(DaemonState state, JObject context, List<string> included)
+        {
+            if (context == null)
+                throw DaemonFault.BadParameter("A comparison needs two contexts.");
+            RepositoryConnection repository = state.Repository((string)context["repositoryUrl"]);
+            string itemId = (string)context["itemId"];
+            IEnumerable<JObject> configurations;
+            switch ((string)context["type"])
+            {
+                case "baseline":
+                    configurations = Dtos.Objects(((JObject)repository.Operation("baselines", new JObject(new JProperty("ids", new JArray(itemId)))))["baselines"]);
+                    break;
+                case "baselineset":
+                    configurations = Dtos.Objects(((JObject)repository.Operation("snapshot", new JObject(new JProperty("snapshotId", itemId))))["baselines"]);
+                    break;
+                default:
+                    configurations = Dtos.Objects(((JObject)repository.Operation("workspace", new JObject(new JProperty("workspaceId", itemId))))["components"]);
+                    break;
+            }
+            return configurations.Where(c => included.Count == 0 || included.Contains((string)c["componentId"]))
+                .ToDictionary(c => (string)c["componentId"], c => c["history"].Select(t => (string)t).ToList(), StringComparer.Ordinal);
+        }
+    }
+}
