@@ -20,7 +20,7 @@ namespace com.ibm.team.scm.ui {
             // Only special opens of a file ending in ".sln", in any letter case, are tried as
             // solutions.
             if ( special && SOLUTION_EXTENSION.Equals( ResilientPath.GetExtension( path ), StringComparison.OrdinalIgnoreCase ) ) {
-                success = SolutionUtils.OpenSolution( path );
+                success = com.ibm.team.filesystem.client.ScmUtil.OpenSolution( path );
             }
             
             // When the solution fails to open, or the file is not a solution, it is opened as an

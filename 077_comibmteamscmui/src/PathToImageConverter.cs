@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Windows.Data;
+using System.Runtime.InteropServices;
+using com.ibm.team.filesystem.ui;
 
 namespace com.ibm.team.scm.ui
 {

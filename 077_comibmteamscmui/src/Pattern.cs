@@ -5,7 +5,6 @@ using com.ibm.team.filesystem.rest.client.ignores;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.ui.labels;
-using resources = com.ibm.team.scm.ui.resources.SCMUILibraryResources;
 
 
 namespace com.ibm.team.scm.ui
@@ -67,11 +66,11 @@ namespace com.ibm.team.scm.ui
                 // shown as local.
                 if (givenScope == "project-global" || givenScope == "directory-recursive")
                 {
-                    return resources.GLOBAL_SCOPE;
+                    return resources.SCMUILibraryResources.GLOBAL_SCOPE;
                 }
                 else
                 {
-                    return resources.LOCAL_SCOPE;
+                    return resources.SCMUILibraryResources.LOCAL_SCOPE;
                 }
             }
         }

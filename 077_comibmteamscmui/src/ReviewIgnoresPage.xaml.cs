@@ -76,7 +76,7 @@ namespace com.ibm.team.scm.ui
         {
             List<Pattern> currPatternList = new List<Pattern>();
 
-            monitor = monitor.BeginWork(SCMUILibraryResources.SEARCHING_IGNORE_RULES, 10 * shareRoots.Count);
+            monitor.BeginWork(SCMUILibraryResources.SEARCHING_IGNORE_RULES, 10 * shareRoots.Count);
             try
             {
 

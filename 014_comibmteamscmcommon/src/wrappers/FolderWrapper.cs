@@ -14,7 +14,7 @@ namespace com.ibm.team.scm.common.wrappers {
         private readonly Folder folderItem;
         private readonly Value describingDTO;
 
-        public FolderWrapper(ComponentWrapper componentWrapper, string folderId, Folder folderItem, Value describingDTO) {
+        public FolderWrapper(ComponentWrapper componentWrapper, string folderId, Folder folderItem, Value describingDTO = null) {
             AssertNotNull("componentWrapper", componentWrapper);
             AssertNotNullOrEmpty("folderId", folderId);
 

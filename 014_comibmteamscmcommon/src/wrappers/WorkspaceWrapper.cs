@@ -18,7 +18,7 @@ public class WorkspaceWrapper : Wrapper
 	public const string TYPEID_WS = "workspace"; //$NON-NLS-1$
 	public const string TYPEID_STREAM = "stream"; //$NON-NLS-1$
 
-	public WorkspaceWrapper(string repositoryURL, string itemId, string name, Workspace workspace, Value describingDTO, bool isStream)
+	public WorkspaceWrapper(string repositoryURL, string itemId, string name, Workspace workspace, Value describingDTO = null, bool isStream = false)
 	{
 		// The URL and item id must be non-empty. The name may be empty but not null.
 		AssertNotNullOrEmpty("repositoryURL", repositoryURL); //$NON-NLS-1$

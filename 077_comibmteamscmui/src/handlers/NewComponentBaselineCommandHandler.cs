@@ -18,6 +18,7 @@ using com.ibm.team.scm.ui.util;
 using com.ibm.team.filesystem.rest.client.workspace;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.client.dilemma;
+using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.client;
 
 

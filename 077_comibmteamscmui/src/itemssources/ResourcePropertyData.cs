@@ -262,8 +262,8 @@ namespace com.ibm.team.scm.ui.itemssources
                 repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(this.RepositoryURI);
 
                 if (FilesystemClient.DefaultInstance.GetFlowTargetInfo(repository, resourcePath, this.SandboxPath, this.WorkspaceId, this.ComponentId,
-                    ref incomingRepo, ref isLatest, ref incomingWorkspace, ref mainWorkspace, ref outgoingRepo, ref noOutgoing, ref outgoingWs,
-                    ref currentComponentId, new SubProgressMonitor(monitor, 20)
+                    out incomingRepo, out isLatest, out incomingWorkspace, out mainWorkspace, out outgoingRepo, out noOutgoing, out outgoingWs,
+                    out currentComponentId, new SubProgressMonitor(monitor, 20)
                     ))
                 {
                     // Locks are searched in the outgoing flow target, not in the current

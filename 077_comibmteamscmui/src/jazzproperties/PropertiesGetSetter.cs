@@ -272,8 +272,8 @@ namespace com.ibm.team.scm.ui.jazzproperties {
                                                         string.Format(SCMUILibraryResources.InvalidMimeTypeMessage,
                                                                       result.MimeTypeFailures[0].MimeType),
                                                                       SystemIcons.Warning, BasicMessageDialog.OK_Cancel,
-                                                                      MessageBoxResult.OK, SCMUILibraryResources.Continue,
-                                                                      SCMUILibraryResources.Cancel);
+                                                                      MessageBoxResult.OK, new[] { SCMUILibraryResources.Continue,
+                                                                      SCMUILibraryResources.Cancel });
 
                             WPFUtil.ShowModalDialog(dialog);
                             // Either answer retries the same change with the decision stored, so

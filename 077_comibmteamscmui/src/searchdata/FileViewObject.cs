@@ -1,6 +1,7 @@
 using System;
 using System.ComponentModel;
 using com.ibm.team.filesystem;
+using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
@@ -289,16 +290,16 @@ namespace com.ibm.team.scm.ui.searchdata
         /// </summary>
         private void RefreshLockStatusOfVersionableInBackground()
         {
-            OperationRunner<Object, Object> runner =
-                new OperationRunner<Object, Object>(new HiddenProgressViewer());
-            runner.Run(delegate(Object opInput, IProgressMonitor monitor)
+            OperationRunner<object, object> runner =
+                new OperationRunner<object, object>(new HiddenProgressViewer());
+            runner.Run(delegate(object opInput, IProgressMonitor monitor)
             {
                 LockedItemsCache.RefreshLockStatusForVersionable(ComponentId, ItemId, GetVersionableItemType(), GetVersionableItemTypeNamespace(), monitor);
                 return null;
             },
             null
             ,
-            delegate(Object opInput, Object result, bool cancelled, Exception error)
+            delegate(object opInput, object result, bool cancelled, Exception error)
             {
                 UpdateLockDetailsForFile(this, ComponentId, ItemId);
             }

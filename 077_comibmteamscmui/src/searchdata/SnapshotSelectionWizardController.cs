@@ -68,11 +68,11 @@ namespace com.ibm.team.scm.ui.searchdata {
         }
         #endregion
 
-        public override void OnReturn(object sender, WizardReturnEventArgs e) {
+        public override void OnReturn(object sender, com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs e) {
 
             // Finished only on FINISH with at least one snapshot selected. Any other result,
             // including FINISH with nothing selected, counts as not finished.
-            if (e.Result == WizardResult.FINISH && data.SelectedSnapshots != null && data.SelectedSnapshots.Count > 0) {
+            if (e.Result == com.ibm.team.foundation.ui.wizards.WizardResult.FINISH && data.SelectedSnapshots != null && data.SelectedSnapshots.Count > 0) {
                 data.IsFinished = true;
             } else {
                 data.IsFinished = false;

@@ -9,6 +9,7 @@ using System.Windows.Shapes;
 using System.Windows.Threading;
 using System.Threading;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.exceptions;
 using com.ibm.team.filesystem.common.wrappers;

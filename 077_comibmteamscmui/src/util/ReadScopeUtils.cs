@@ -24,6 +24,16 @@ namespace com.ibm.team.scm.ui.util
 	public static class ReadScopeUtils
 	{
 		/// <summary>
+		/// The read permission modes of an item, as the repository numbers them.
+		/// </summary>
+		private enum Visibility
+		{
+			PUBLIC = 0,
+			PRIVATE = 1,
+			SHARED = 2
+		}
+
+		/// <summary>
 		/// Compared with the context argument in the public branch; when equal, the item is
 		/// reported as private scope rather than a project-scoped public one.
 		/// </summary>

@@ -107,7 +107,7 @@ namespace com.ibm.team.scm.ui.util
         {
             BasicMessageDialog bmd = new BasicMessageDialog(null, Alias.CRASH_DETECTED_TITLE,
                 string.Format(Alias.REBUILD_MESSAGE_PART1, sandbox) + Alias.REBUILD_MESSAGE_PART2
-                , System.Drawing.SystemIcons.Question, BasicMessageDialog.OK_Cancel, System.Windows.MessageBoxResult.OK, Alias.REPAIR_NOW, Alias.REPAIR_LATER);
+                , System.Drawing.SystemIcons.Question, BasicMessageDialog.OK_Cancel, System.Windows.MessageBoxResult.OK, new[] { Alias.REPAIR_NOW, Alias.REPAIR_LATER });
             // The sandbox travels with the modeless dialog so the shared click handler knows what
             // to repair.
             bmd.ModelessData = sandbox;
@@ -123,7 +123,7 @@ namespace com.ibm.team.scm.ui.util
             // RepairRequired. Migrating therefore runs the same metadata repair.
             BasicMessageDialog bmd = new BasicMessageDialog(null, Alias.MIGRATION_REQUIRED_TITLE,
                 string.Format(Alias.MIGRATE_MESSAGE_PART1, sandbox) + Alias.REBUILD_MESSAGE_PART2
-                , System.Drawing.SystemIcons.Question, BasicMessageDialog.OK_Cancel, System.Windows.MessageBoxResult.OK, Alias.MIGRATE_NOW, Alias.MIGRATE_LATER);
+                , System.Drawing.SystemIcons.Question, BasicMessageDialog.OK_Cancel, System.Windows.MessageBoxResult.OK, new[] { Alias.MIGRATE_NOW, Alias.MIGRATE_LATER });
             bmd.ModelessData = sandbox;
             bmd.ButtonClickEvent += new EventHandler<BasicMessageDialog.ButtonClickEventArgs>(Rebuild_ButtonClickEvent);
             WPFUtil.ShowWindow(bmd);

@@ -171,7 +171,7 @@ namespace com.ibm.team.scm.ui.util
 					// Arguments fill placeholders {0} to {4} in this order; a null description is
 					// formatted as empty text.
 					tooltip = String.Format(SCMUILibraryResources.WORKSPACE_TOOLTIP_WITH_VISIBILITY_DESCRIPTION, 
-							new Object[] { this.Name, repo, user, visibility, desc });
+							new object[] { this.Name, repo, user, visibility, desc });
 				}
 			}
 			else if (type == ScmTreeItemType.STREAM)
@@ -216,13 +216,13 @@ namespace com.ibm.team.scm.ui.util
                         }
                         // The locker's name is the sixth argument, placeholder {5}.
                         tooltip = String.Format(SCMUILibraryResources.STREAM_TOOLTIP_WITH_VISIBILITY_DESCRIPTION_LOCKED_BY,
-                                new Object[] { this.Name, repo, owner, visibility, desc, lockedByName });
+                                new object[] { this.Name, repo, owner, visibility, desc, lockedByName });
                     }
 					else
 					{
 						Overlay2 = null;
 						tooltip = String.Format(SCMUILibraryResources.STREAM_TOOLTIP_WITH_VISIBILITY_DESCRIPTION,
-								new Object[] { this.Name, repo, owner, visibility, desc });
+								new object[] { this.Name, repo, owner, visibility, desc });
 					}
 				}
 			}

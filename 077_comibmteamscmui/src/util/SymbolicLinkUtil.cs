@@ -7,6 +7,7 @@ using System.Diagnostics;
 using System.Security.Permissions;
 using System.Security;
 using Microsoft.Win32.SafeHandles;
+using com.ibm.team.filesystem.ui;
 using System.IO;
 
 namespace com.ibm.team.scm.ui.util

@@ -10,7 +10,7 @@ namespace com.ibm.team.scm.ui.wizards
     /// This Window is to be used in main function of the wizards, which are not the part of
     /// RTC application.
     /// </summary>
-    public partial class WizardMainDialogBox : NavigationWindow
+    public partial class WizardMainDialogBox : System.Windows.Navigation.NavigationWindow
     {
 
         /// <summary>

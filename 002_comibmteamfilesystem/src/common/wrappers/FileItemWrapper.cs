@@ -22,7 +22,7 @@ namespace com.ibm.team.filesystem.common.wrappers
         /// <summary>
         /// fileItemStateId and describingDTO may be null; name may be empty but not null.
         /// </summary>
-        public FileItemWrapper(ComponentWrapper componentWrapper, string fileItemId, string name, string fileItemStateId, Value describingDTO)
+        public FileItemWrapper(ComponentWrapper componentWrapper, string fileItemId, string name, string fileItemStateId, Value describingDTO = null)
         {
             Wrapper.AssertNotNull("componentWrapper", componentWrapper);
             Wrapper.AssertNotNullOrEmpty("fileItemId", fileItemId);

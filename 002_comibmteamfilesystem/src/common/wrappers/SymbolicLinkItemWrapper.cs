@@ -25,7 +25,7 @@ namespace com.ibm.team.filesystem.common.wrappers
         /// symlink and describingDTO may be null; symlinkItemId must be non-empty and name
         /// non-null.
         /// </summary>
-        public SymbolicLinkItemWrapper(ComponentWrapper componentWrapper, string symlinkItemId, string name, SymbolicLink symlink, Value describingDTO)
+        public SymbolicLinkItemWrapper(ComponentWrapper componentWrapper, string symlinkItemId, string name, SymbolicLink symlink, Value describingDTO = null)
         {
             Wrapper.AssertNotNull("componentWrapper", componentWrapper);
             Wrapper.AssertNotNullOrEmpty("symlinkItemId", symlinkItemId);

@@ -32,7 +32,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         /// Returns false only when the user cancels. closeAll is set only when a different copy
         /// file area, compared ignoring case, has to be disconnected first.
         /// </summary>
-        public bool ContinueDisconnect(DependencyObject parent, String dialogTitle, String loadPath, out Boolean closeAll)
+        public bool ContinueDisconnect(DependencyObject parent, String dialogTitle, String loadPath, ref Boolean closeAll)
         {
             closeAll = false;
             String disconnectPath = SyncCache.Instance.GetCopyFileArea();

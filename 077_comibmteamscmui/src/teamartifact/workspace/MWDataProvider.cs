@@ -1675,7 +1675,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
         private bool ContainsRootItem(TreeView treeView)
         {
             bool contained = false;
-            foreach (Object child in treeView.Items)
+            foreach (object child in treeView.Items)
             {
                 if (child == rootItem)
                 {

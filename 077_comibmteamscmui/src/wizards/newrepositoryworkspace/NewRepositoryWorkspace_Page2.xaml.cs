@@ -293,7 +293,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
         private void OnClickFinishButton(object sender, RoutedEventArgs e)
         {            
             // When we hit the finish button, we are done
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, this.Controller.WizardData));
+            this.Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.FINISH, this.Controller.WizardData));
         }
 
 

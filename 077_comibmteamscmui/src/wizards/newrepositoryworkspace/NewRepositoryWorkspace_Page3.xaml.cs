@@ -202,7 +202,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                     wizardData.Load = (bool)CheckBox_Load.IsChecked;
                 }
             }
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, this.Controller.WizardData));
+            this.Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.FINISH, this.Controller.WizardData));
         }
 
         /// <summary>

@@ -101,7 +101,7 @@ namespace com.ibm.team.scm.ui.wizards.NewRepositoryWorkspace
 
         private void OnClickFinishButton(object sender, System.Windows.RoutedEventArgs e)
         {
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, this.Controller.WizardData));
+            this.Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.FINISH, this.Controller.WizardData));
         }
     }
 }

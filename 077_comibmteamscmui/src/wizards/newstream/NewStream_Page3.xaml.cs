@@ -218,7 +218,7 @@ namespace com.ibm.team.scm.ui.wizards.newstream
 
         public override void Finish()
         {
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, Controller.WizardData));
+            this.Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.Finished, Controller.WizardData));
         }
 
     }

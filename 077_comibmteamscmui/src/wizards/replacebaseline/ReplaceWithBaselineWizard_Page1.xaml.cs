@@ -82,7 +82,7 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
             // checkbox state; the checkbox already saved its own value as it changed.
             ScmPreferences.Instance.ReplaceBaselineWithHierarchy = data.ReplaceWithHierarchy;
             this.DeRegisterActionDelegates();
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, this.Controller.WizardData));
+            this.Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.FINISH, this.Controller.WizardData));
             return;
         }
 
@@ -112,7 +112,7 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
             // Finish button does.
             data.SelectedBaseline = baselinePicker.SelectedBaseline;
             DeRegisterActionDelegates();
-            Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, Controller.WizardData));
+            Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.FINISH, Controller.WizardData));
         }
         #endregion
 

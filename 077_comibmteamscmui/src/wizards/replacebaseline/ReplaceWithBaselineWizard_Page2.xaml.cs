@@ -38,7 +38,7 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
         private void OnClickFinishButton(object sender, RoutedEventArgs e)
         {
             ScmPreferences.Instance.ReplaceBaselineWithHierarchy = data.ReplaceWithHierarchy;
-            this.Controller.OnReturn(this, new WizardReturnEventArgs(WizardResult.FINISH, this.Controller.WizardData));
+            this.Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.FINISH, this.Controller.WizardData));
         }
 
         private void OnClickCancelButton(object sender, RoutedEventArgs a)

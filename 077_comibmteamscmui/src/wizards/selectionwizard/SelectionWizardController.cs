@@ -169,7 +169,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             // If operation ran without any error 
             if (result == true)
             {
-                this.OnReturn(this, new WizardReturnEventArgs(WizardResult.OK, WizardData));
+                this.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.OK, WizardData));
             }
         }
 
