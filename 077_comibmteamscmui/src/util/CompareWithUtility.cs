@@ -41,7 +41,7 @@ namespace com.ibm.team.scm.ui.util
 			files.Add(currentFile);
 			// The file list holds only currentFile. The comparison runs in the callback passed
 			// here, after login, because the trailing true makes the login asynchronous.
-			FilesystemUtil.DoLoginOperation(sandbox, files.ToArray(), SCMUILibraryResources.CompareWithPrevious, delegate	
+			FilesystemUtil.DoLoginOperation(sandbox, files.ToArray(), SCMUILibraryResources.CompareWithPrevious, (System.Threading.ThreadStart)delegate
 			{
 				ComparePostLogin(sandbox, currentFile);
 			}, true /* asynch */);
@@ -119,7 +119,7 @@ namespace com.ibm.team.scm.ui.util
 		{
 			List<String> files = new List<String>();
 			files.Add(currentFile);
-			FilesystemUtil.DoLoginOperation(sandbox, files.ToArray(), SCMUILibraryResources.CompareWithRemote, delegate	
+			FilesystemUtil.DoLoginOperation(sandbox, files.ToArray(), SCMUILibraryResources.CompareWithRemote, (System.Threading.ThreadStart)delegate
 			{
 				CompareWithRemotePostLogin(sandbox, currentFile);
 			}, true /* asynch */);

@@ -219,7 +219,7 @@ namespace com.ibm.team.scm.ui.util {
                 if (topLevelFolders.Count == 0)
                     return;
 
-                FilesystemUtil.DoLoginOperation(sandbox, topLevelFolders, SCMUILibraryResources.REFRESH_REMOTE_CHANGES, delegate() {
+                FilesystemUtil.DoLoginOperation(sandbox, topLevelFolders, SCMUILibraryResources.REFRESH_REMOTE_CHANGES, (System.Threading.ThreadStart)delegate() {
                     RefreshRemoteChangesWithProgress(sandbox);
                 },
                 false);

@@ -180,7 +180,7 @@ namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
         public override void Finish()
         {
             this.TopStackPanel.ClearError();
-            ProgressMonitorDialog progressMonitorDialog = new ProgressMonitorDialog(Controller.Parent, true);
+            ProgressMonitorDialog progressMonitorDialog = new ProgressMonitorDialog(Controller.Parent, Controller.DialogTitle);
             OperationRunner<RemoteFileSelectionData, BaselineDTO[]> operation = new OperationRunner<RemoteFileSelectionData, BaselineDTO[]>(progressMonitorDialog);
             operation.Run(GetBaselineFromSnapshot, data, GetBaselineFromSnapshotCompleted);
         }

@@ -118,7 +118,7 @@ namespace com.ibm.team.scm.ui.wizards.remotefileselectionwizard
         {
             this.TopStackPanel.ClearError();
 
-            ProgressMonitorDialog progressMonitorDialog = new ProgressMonitorDialog(this.Controller.Parent, true);
+            ProgressMonitorDialog progressMonitorDialog = new ProgressMonitorDialog(this.Controller.Parent, this.Controller.DialogTitle);
             OperationRunner<RemoteFileSelectionData, WorkspaceDTO> operation = new OperationRunner<RemoteFileSelectionData, WorkspaceDTO>(progressMonitorDialog);
             operation.Run(GetWorkspaceInfo, data, GetWorkspaceInfoCompleted);
         }

@@ -5,7 +5,7 @@ using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.client;
 
-namespace com.ibm.team.scm.ui.usercontrols.workspacepermission.com.ibm.team.scm.ui.itemssources
+namespace com.ibm.team.scm.ui.itemssources
 {
     /// <summary>
     /// List box row for a project area, showing its display name beside the shared project-area
