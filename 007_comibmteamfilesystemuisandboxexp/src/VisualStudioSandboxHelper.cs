@@ -4,6 +4,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
     using System.IO;
     using System.Windows;
     using com.ibm.team.filesystem.client;
+    using com.ibm.team.filesystem.ui.resources;
     using com.ibm.team.filesystem.ui.sandboxexplorer.resources;
     using com.ibm.team.foundation.core.operationrunner;
     using com.ibm.team.foundation.ui;
@@ -117,6 +118,23 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
             {
                 monitor.Done();
             }
+        }
+
+        /// <summary>
+        /// Cancel is the default. The message tells whether the open solution is closed too.
+        /// </summary>
+        public bool CanDisconnectSandbox(DependencyObject parent)
+        {
+            string message = (ScmUtil.GetSolutionDirectory() == string.Empty) ? SandboxExplorerResources.Disonnect_cfa_dialog_message : SandboxExplorerResources.Disconnect_dialog_message;
+            return MessageDialog.OkCancel(parent, FilesystemUILibraryResources.UNSET_SANDBOX_DIALOG_TITLE, message, MessageBoxResult.Cancel) == MessageBoxResult.OK;
+        }
+
+        /// <summary>
+        /// Disconnects the sandbox; an open solution is closed with it.
+        /// </summary>
+        public void UnsetSandbox(IProgressMonitor monitor)
+        {
+            DeleteSandbox(!string.IsNullOrEmpty(ScmUtil.GetSolutionDirectory()), monitor);
         }
     }
 }

@@ -140,7 +140,7 @@ namespace com.ibm.team.filesystem.ui
             // Requires the package to implement IScmFunctions; otherwise this throws a null
             // reference.
             IScmFunctions ScmFunctions = this.Package as IScmFunctions;
-            IVsSccProject2[] allProjects = ScmFunctions.GetLoadedControllableProjects();
+            IList<IVsSccProject2> allProjects = ScmFunctions.GetLoadedControllableProjects();
             foreach (IVsSccProject2 loadedControllableProject in allProjects)
             {
                 string loadedprojectFileName = ScmFunctions.GetProjectFileName(loadedControllableProject);

@@ -1,5 +1,6 @@
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.client.rest;
 using com.ibm.team.filesystem.common.events;
 using com.ibm.team.filesystem.common.wrappers;
@@ -667,7 +668,7 @@ namespace com.ibm.team.filesystem.ui {
                 selecteditem.Selected = false;
             }
 
-            List<PCTreeItem> uuItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.OUTGOING_CHANGESET, treeItemRoots, true);
+            PCTreeItem uuItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.OUTGOING_CHANGESET, treeItemRoots, true);
             foreach (PCTreeItem item in uuItems) {
                 ChangeSetSyncDTO dto = item.Handle as ChangeSetSyncDTO;
                 if (dto != null && dto.ChangeSetItemId.Equals(changesetItemId)) {
@@ -696,7 +697,7 @@ namespace com.ibm.team.filesystem.ui {
                 selecteditem.Selected = false;
             }
 
-            List<PCTreeItem> workspaceItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.WORKSPACE, treeItemRoots, true);
+            PCTreeItem workspaceItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.WORKSPACE, treeItemRoots, true);
             foreach (PCTreeItem item in workspaceItems) {
                 WorkspaceSyncDTO dto = item.Handle as WorkspaceSyncDTO;
                 if (dto != null && dto.WorkspaceItemId.Equals(workspaceItemId)) {
@@ -722,7 +723,7 @@ namespace com.ibm.team.filesystem.ui {
                 selecteditem.Selected = false;
             }
 
-            List<PCTreeItem> compItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.COMPONENT, treeItemRoots, true);
+            PCTreeItem compItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.COMPONENT, treeItemRoots, true);
             foreach (PCTreeItem item in compItems) {
                 ComponentSyncDTO dto = item.Handle as ComponentSyncDTO;
                 if (dto != null && dto.ComponentItemId.Equals(componentItemId)) {
@@ -748,7 +749,7 @@ namespace com.ibm.team.filesystem.ui {
                 selecteditem.Selected = false;
             }
 
-            List<PCTreeItem> outgoingItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.CHANGE_OUTGOING, treeItemRoots, true);
+            PCTreeItem outgoingItems = TreeItemsUtil.GetTreeItemCollectionOfType(this, PCTreeItemType.CHANGE_OUTGOING, treeItemRoots, true);
             foreach (PCTreeItem item in outgoingItems) {
                 ChangeSyncDTO dto = item.Handle as ChangeSyncDTO;
                 if (dto != null && FilesystemClient.IsFile(dto)) {

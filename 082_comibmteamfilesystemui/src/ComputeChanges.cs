@@ -8,6 +8,13 @@ namespace com.ibm.team.filesystem.ui
         REMOTE,
         LOCAL_REMOTE,
         LOCAL,
-        AUTOMATIC
+        AUTOMATIC,
+        None = AUTOMATIC,
+        RemoteOnly = REMOTE,
+        Remote = REMOTE,
+        LocalAndRemote = LOCAL_REMOTE,
+        Both = LOCAL_REMOTE,
+        LocalOnly = LOCAL,
+        Local = LOCAL
     }
 }

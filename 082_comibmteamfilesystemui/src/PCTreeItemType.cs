@@ -76,6 +76,21 @@ namespace com.ibm.team.filesystem.ui
 
         NO_ASSOC_WORKITEM_BUCKET,
 
-        UNEXPANDED_BASELINES_BUCKET
+        UNEXPANDED_BASELINES_BUCKET,
+
+        /// <summary>
+        /// Names the Visual Studio pending changes view uses for the node kinds above.
+        /// </summary>
+        Component = COMPONENT,
+        Folder = UNRESOLVED_FOLDER,
+        File = LOCALCHANGE,
+        FileChange = CHANGE_OUTGOING,
+        IncomingFile = CHANGE_INCOMING,
+        IncomingFileChange = CHANGE_INCOMING,
+        IncomingFileMove = CHANGE_INCOMING,
+        IncomingFileTextConflict = CONFLICT,
+        IncomingNameConflictRenameRenameFile = CONFLICT,
+        IncomingNameConflictRenameUpdateFile = CONFLICT,
+        IncomingNameConflictUpdateUpdateFile = CONFLICT
     }
 }

@@ -28,6 +28,7 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common.preferences;
+using Object = System.Object;
 
 namespace com.ibm.team.filesystem.ui {
     /// <summary>

@@ -18,7 +18,7 @@ using ScmComponent2 = com.ibm.team.scm.rich.rest.dto.ScmComponent2;
 	    /// <param name="workspaceWrapper">the wrapper for the workspace that contains the component</param>
 	    /// <param name="componentName">the component name, not null</param>
 	    /// <param name="componentId">the component id</param>
-	    public ComponentWrapper(WorkspaceWrapper workspaceWrapper, string componentId, string componentName, Value describingDTO)
+	    public ComponentWrapper(WorkspaceWrapper workspaceWrapper, string componentId, string componentName, Value describingDTO = null)
 	    {
 		    // The workspace is required because its item id and repository URL are copied into
 		    // this wrapper. Component id and name must also be non-empty.
@@ -52,7 +52,7 @@ using ScmComponent2 = com.ibm.team.scm.rich.rest.dto.ScmComponent2;
 	    /// This overload passes a null workspace id, so WorkspaceId and WorkspaceWrapper both stay
 	    /// null.
 	    /// </summary>
-	    public ComponentWrapper(string repositoryURL, string componentId, string componentName, Value describingDTO) : this(repositoryURL, componentId, componentName, null, describingDTO) //$NON-NLS-1$
+	    public ComponentWrapper(string repositoryURL, string componentId, string componentName, Value describingDTO = null) : this(repositoryURL, componentId, componentName, null, describingDTO) //$NON-NLS-1$
 	    {
 	    }
 

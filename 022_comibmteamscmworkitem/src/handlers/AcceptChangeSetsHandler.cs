@@ -62,6 +62,13 @@ namespace com.ibm.team.scm.workitem.handlers {
         private readonly string _sandox = string.Empty;
 
         /// <summary>
+        /// The operations are made and run in PerformExecute, so this single-operation hook is unused.
+        /// </summary>
+        protected override AbstractOperation CreateOperation(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea) {
+            return null;
+        }
+
+        /// <summary>
         /// Ignores the command arguments; everything needed was captured in the constructor.
         /// </summary>
         protected override void PerformExecute(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea) {

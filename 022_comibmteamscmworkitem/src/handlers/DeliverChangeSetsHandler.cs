@@ -24,7 +24,7 @@ namespace com.ibm.team.scm.workitem.handlers {
     /// Delivers a fixed list of outgoing change sets from one sandbox, building their artifacts
     /// under a progress dialog first.
     /// </summary>
-    sealed class DeliverChangesetsHandler : DeliverVersionablesHandler {
+    sealed class DeliverChangesetsHandler : GenericDeliverHandler {
         
         private readonly List<OutgoingFileSyncInformation> _outgoingFileSyncInformation = new List<OutgoingFileSyncInformation>();
 
@@ -33,7 +33,7 @@ namespace com.ibm.team.scm.workitem.handlers {
         /// </summary>
         public DeliverChangesetsHandler(string sandbox,
                 IEnumerable<OutgoingFileSyncInformation> outgoingSyncInfoList, 
-                DeliverScmPreferences deliverOptions) : base(sandbox, null, deliverOptions) {
+                DeliverScmPreferences deliverOptions) : base(null, sandbox, null, null, null, null, deliverOptions) {
             if (outgoingSyncInfoList == null) {
                 return;
             }

@@ -64,6 +64,14 @@ namespace com.ibm.team.scm.workitem.handlers
             }     
         }
 
+        /// <summary>
+        /// The operations are made and run in PerformExecute, so this single-operation hook is unused.
+        /// </summary>
+        protected override AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs ea)
+        {
+            return null;
+        }
+
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs ea)
         {
             DoAccept();

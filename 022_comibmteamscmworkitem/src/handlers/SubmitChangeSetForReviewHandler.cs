@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Input;
 using com.ibm.team.filesystem.ui.util;
+using com.ibm.team.filesystem.ui.handlers;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;

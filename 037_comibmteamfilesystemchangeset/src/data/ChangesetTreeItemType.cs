@@ -56,6 +56,8 @@ namespace com.ibm.team.filesystem.changeset.data
         /// </summary>
         GROUP = 9,
 
+        ONLY_IN_GROUP = GROUP,
+
         /// <summary>
         /// related group
         /// </summary>

@@ -63,7 +63,7 @@ namespace com.ibm.team.filesystem.changeset.data
         {
             // The CFA is created up front with no repository; it is exposed as the current working
             // CFA for later calls.
-            CurrentWorkingCFA = Util.GetCFA(repository: null, createCFA: true);
+            CurrentWorkingCFA = Util.GetCFA(null, true);
             this.compareComponentID = compareComponentID;
             this.inputUUID = inputUUID;
             this.isIncoming = isIncoming;

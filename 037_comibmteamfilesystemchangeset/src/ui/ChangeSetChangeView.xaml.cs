@@ -1,5 +1,6 @@
 using com.ibm.team.filesystem.changeset.data;
 using PendingChildrenComputer = com.ibm.team.filesystem.changeset.data.PendingChildrenComputer;
+using UnresolvedChildrenPlaceholderItem = com.ibm.team.filesystem.changeset.data.UnresolvedChildrenPlaceholderItem;
 using com.ibm.team.filesystem.changeset.ui.menu;
 using com.ibm.team.filesystem.changeset.resources;
 using com.ibm.team.filesystem.changeset.util;

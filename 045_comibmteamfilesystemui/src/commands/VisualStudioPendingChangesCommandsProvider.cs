@@ -433,5 +433,20 @@ namespace com.ibm.team.filesystem.ui.commands
                 return VisualStudioPendingChangesCommands.CompareWithRemote;
             }
         }
+
+        /// <summary>
+        /// Visual Studio has no command of its own for these two; the common ones are used.
+        /// </summary>
+        public RoutedUICommand OpenInExternalCompareToolCommand {
+            get {
+                return PendingChangesCommands.OpenInExternalCompareTool;
+            }
+        }
+
+        public RoutedUICommand TransferLocksCommand {
+            get {
+                return PendingChangesCommands.UpdatingLockedResources;
+            }
+        }
     }
 }

@@ -16,7 +16,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 	/// <seealso cref="WorkspaceUpdateByAcceptHandler"/>
 	public class AcceptHandler : WorkspaceUpdateByAcceptHandler, IMenuItemProvider
     {
-        public enum CommandSource { CONTEXTMENU = 0, BUTTON = 1 }
+        public enum CommandSource { CONTEXTMENU = 0, BUTTON = 1, Toolbar = BUTTON }
 
         private readonly AbstractPendingChangesControl control;
         private readonly bool isHierarchicalComponentOp;
@@ -60,6 +60,14 @@ namespace com.ibm.team.filesystem.ui.handlers
                 MenuGroup = MenuGroup.Update,
                 Relevance = 8
             };
+        }
+
+        /// <summary>
+        /// The operations are made and run in PerformExecute, so this single-operation hook is unused.
+        /// </summary>
+        protected override AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs ea)
+        {
+            return null;
         }
 
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs ea)

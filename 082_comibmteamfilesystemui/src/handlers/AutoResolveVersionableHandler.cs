@@ -36,6 +36,14 @@ namespace com.ibm.team.filesystem.ui.handlers
             _versionable = versionable;
         }
 
+        /// <summary>
+        /// The operations are made and run in PerformExecute, so this single-operation hook is unused.
+        /// </summary>
+        protected override AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs ea)
+        {
+            return null;
+        }
+
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs ea)
         {
             // Seeds the count with one so the base class has a nonzero value before the real count

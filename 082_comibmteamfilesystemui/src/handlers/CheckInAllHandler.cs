@@ -22,7 +22,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         /// </summary>
         public enum CommandSource
         {
-            CONTEXTMENU, BUTTON
+            CONTEXTMENU, BUTTON, Toolbar = BUTTON
         };
 
         #region Constructors

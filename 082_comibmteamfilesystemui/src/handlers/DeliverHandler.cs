@@ -32,7 +32,8 @@ namespace com.ibm.team.filesystem.ui.handlers
 		public enum CommandSource
 		{
 			CONTEXTMENU,
-			BUTTON
+			BUTTON,
+			Toolbar = BUTTON
 		}
 		private bool isHierarchicalComponentOp = false;
 		public DeliverHandler(AbstractPendingChangesControl control)

@@ -27,6 +27,14 @@ namespace com.ibm.team.filesystem.ui.handlers
             _versionable = versionable;
         }
 
+        /// <summary>
+        /// The operations are made and run in PerformExecute, so this single-operation hook is unused.
+        /// </summary>
+        protected override com.ibm.team.foundation.core.operations.AbstractOperation CreateOperation(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea)
+        {
+            return null;
+        }
+
         protected override void PerformExecute(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea)
         {
             // If the user declines the confirmation, nothing is fetched or changed.
@@ -109,6 +117,14 @@ namespace com.ibm.team.filesystem.ui.handlers
             _versionable = versionable;
         }
 
+        /// <summary>
+        /// The operations are made and run in PerformExecute, so this single-operation hook is unused.
+        /// </summary>
+        protected override com.ibm.team.foundation.core.operations.AbstractOperation CreateOperation(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea)
+        {
+            return null;
+        }
+
         protected override void PerformExecute(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea)
         {
             if (!ConfirmResolveOnce())
@@ -181,6 +197,14 @@ namespace com.ibm.team.filesystem.ui.handlers
         {
             _sandbox = sandbox;
             _versionable = versionable;
+        }
+
+        /// <summary>
+        /// The operations are made and run in PerformExecute, so this single-operation hook is unused.
+        /// </summary>
+        protected override com.ibm.team.foundation.core.operations.AbstractOperation CreateOperation(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea)
+        {
+            return null;
         }
 
         protected override void PerformExecute(object sender, System.Windows.Input.ExecutedRoutedEventArgs ea)

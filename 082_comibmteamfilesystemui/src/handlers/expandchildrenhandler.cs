@@ -25,7 +25,8 @@ namespace com.ibm.team.filesystem.ui.handlers
 		public enum CommandSource
 		{
 			CONTEXTMENU,
-			BUTTON
+			BUTTON,
+			Toolbar = BUTTON
 		}
 
 		private readonly AbstractPendingChangesControl control;

@@ -7,6 +7,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
     {
         SANDBOX,
         FOLDER,
-        FILE
+        FILE,
+        Folder = FOLDER,
+        File = FILE
     }
 }

@@ -182,7 +182,7 @@ namespace com.ibm.team.filesystem.ui.handlers.port
             return base.PostRun(operation, exceptionOrCancelled);
         }
 
-        internal override bool ValidateSelection(System.Collections.Generic.List<UiUtils.PCTreeItem> selection)
+        internal override bool ValidateSelection(System.Collections.Generic.List<PCTreeItem> selection)
         {
             return ValidateSelection(RepositoryUrl, WorkspaceId, ComponentId);
         }

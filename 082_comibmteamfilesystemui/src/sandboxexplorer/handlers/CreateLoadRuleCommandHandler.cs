@@ -28,7 +28,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
         /// <summary>
         /// The command source
         /// </summary>
-        public enum CommandSource { CONTEXTMENU, BUTTON }
+        public enum CommandSource { CONTEXTMENU, BUTTON, SANDBOX_CONTROL = BUTTON }
         /// <summary>
         /// The tree view is kept as a field because the completion callback runs later and still
         /// needs it as the owner for error dialogs.

@@ -19,7 +19,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
         /// <summary>
         /// The command source.  Used if the action is performed from either the menu or a toolbar button.
         /// </summary>
-        public enum CommandSource { CONTEXTMENU, BUTTON }
+        public enum CommandSource { CONTEXTMENU, BUTTON, SANDBOX_CONTROL = BUTTON }
         private TreeView parent;
         private String folder;
 
