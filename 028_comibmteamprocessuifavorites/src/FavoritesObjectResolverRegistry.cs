@@ -7,6 +7,7 @@ using System.Windows;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.process.ui.favorites.persistence;
+using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.repository.common;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.RTC.NET.diagnostic;

@@ -10,6 +10,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common.events;
+using com.ibm.team.repository.client.internalimpl;
 
 namespace com.ibm.team.process.ui.teamartifacts
 {
@@ -77,8 +78,8 @@ namespace com.ibm.team.process.ui.teamartifacts
                         if(tArea.ParentProjectId.Equals(projectAreaUUID)) 
                         {
                             teamAreas.Add(tArea);
-                            // Only the team areas that are kept get the wide view hint.
-                            tArea.ViewHint = com.ibm.team.foundation.core.wrappers.WrapperViewContext.WIDE;
+                            // Only the team areas that are kept get the team artifacts view hint.
+                            tArea.ViewHint = com.ibm.team.foundation.core.wrappers.WrapperViewContext.TEAM_ARTIFACT;
                         }
                     }
                 }

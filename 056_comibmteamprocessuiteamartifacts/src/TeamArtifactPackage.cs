@@ -709,8 +709,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             var myCommand = sender as OleMenuCommand;
             if (null != myCommand)
             {
-                // The dashboard command's label is taken from the invitation resource string.
-                myCommand.Text = TeamArtifactsResources.ACCEPT_TEAM_INVITATION;
+                myCommand.Text = com.ibm.team.process.ui.teamdashboard.resources.TeamDashboardResources.ToolWindowTitle;
             }
         }
 

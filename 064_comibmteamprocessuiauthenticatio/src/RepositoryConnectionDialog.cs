@@ -23,7 +23,12 @@ using com.ibm.team.repository;
 
 namespace com.ibm.team.process.ui.authentication
 {
-    public enum RepositoryConnectionPageErrorID { ERROR_NONE = 0, REPSITORY_EXISTS, INVALID_URI, INVALID_USER, INVALID_HOST_PART, INVALID_TIMEOUT };
+    public enum RepositoryConnectionPageErrorID { ERROR_NONE = 0, REPSITORY_EXISTS, INVALID_URI, INVALID_USER, INVALID_HOST_PART, INVALID_TIMEOUT,
+        PASSWORD_WITHOUT_USERNAME, USERNAME_WITHOUT_PASSWORD, NO_DISPLAY_NAME, DISPLAY_NAME_NOT_UNIQUE, OSLC_URI_INVALID,
+        CONNECTION_REFUSED, UNKNOWN_HOST_EXCEPTION, REQUEST_FAILED, SERVER_ERROR, X509_CERTIFICATE_ERROR, SMART_CARD_READER_ACTION_CANCELED,
+        NO_REALM_OR_KDC, INVALID_KERBEROS_FILE_PATH, KERBEROS_CONFIG_CHANGE_RESTART_REQUIRED,
+        NONE = ERROR_NONE, NO_ERROR = ERROR_NONE, INVALID_URL = INVALID_URI, NO_URI = INVALID_URI, INVALID_URLFORMAT = INVALID_HOST_PART, INVALID_CHAR = INVALID_HOST_PART,
+        NO_USERNAME_AND_PASSWORD = INVALID_USER };
 
     /// <summary>
     /// Interaction logic for RepositoryConnectionDialog.xaml
@@ -124,7 +129,7 @@ namespace com.ibm.team.process.ui.authentication
             /// parent stays null here, which makes PerformLogin build its prompts from the
             /// dispatcher.
             /// </summary>
-            public LoginInput(Dispatcher dispatcher, ITeamRepository repository, Boolean isBlocking) : this(null, repository, isBlocking)
+            public LoginInput(Dispatcher dispatcher, ITeamRepository repository, Boolean isBlocking) : this((DependencyObject)null, repository, isBlocking)
             {
                 this.dispatcher = dispatcher;
             }

@@ -32,6 +32,9 @@ namespace com.ibm.team.process.ui.authentication
         private string USERID = "userid";
         private string CERTIFICATESTORE = "certificatestore";
         private string URI = "uri";
+        private string KERBEROSREALM = "kerberosrealm";
+        private string KERBEROSKDC = "kerberoskdc";
+        private string KERBEROSCONFIGFILE = "kerberosconfigfile";
 
         public RepositoryConnectionPagePreferencesManager()
         {
@@ -72,6 +75,21 @@ namespace com.ibm.team.process.ui.authentication
             return GetPreferencesOfType(CERTIFICATESTORE);
         }
 
+        internal List<string> GetKerberosRealms()
+        {
+            return GetPreferencesOfType(KERBEROSREALM);
+        }
+
+        internal List<string> GetKerberosKDCs()
+        {
+            return GetPreferencesOfType(KERBEROSKDC);
+        }
+
+        internal List<string> GetKerberosConfigFiles()
+        {
+            return GetPreferencesOfType(KERBEROSCONFIGFILE);
+        }
+
         /// <summary>
         /// Each history entry is a "preference" record whose id is the stored value and whose
         /// "type" attribute names the list it belongs to; records without a type are skipped.
@@ -110,6 +128,21 @@ namespace com.ibm.team.process.ui.authentication
         public void StoreCertificateStore(string certificateStore)
         {
             StorePreference(certificateStore, CERTIFICATESTORE);
+        }
+
+        public void StoreKerberosRealms(string realm)
+        {
+            StorePreference(realm, KERBEROSREALM);
+        }
+
+        public void StoreKerberosKDCs(string kdc)
+        {
+            StorePreference(kdc, KERBEROSKDC);
+        }
+
+        public void StoreKerberosConfigFiles(string configFile)
+        {
+            StorePreference(configFile, KERBEROSCONFIGFILE);
         }
 
         /// <summary>

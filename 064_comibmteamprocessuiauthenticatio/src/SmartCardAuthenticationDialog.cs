@@ -210,7 +210,8 @@ namespace com.ibm.team.process.ui.authentication
             exp = null;
             try
             {
-                certificate = CertificateUtil.GetCertificateFromPersonalStore(repository.ConnectionInfo.SmartCardAlias);
+                CertificateWrapper found = CertificateUtil.GetCertificateFromPersonalStore(repository.ConnectionInfo.SmartCardAlias, null);
+                certificate = (found != null) ? found.Certificate : null;
             }
             catch (Exception)
             {

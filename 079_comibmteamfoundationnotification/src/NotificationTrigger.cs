@@ -132,15 +132,15 @@ namespace com.ibm.team.foundation.notificationframework
                 return false;
             }
             // handle Severity
-            if (!ShowInfo && ( notificationInfo.Severity == SEVERITY.INFO ))
+            if (!ShowInfo && ( notificationInfo.Severity == NotificationInfo.INFO ))
             {
                 return false;
             }
-            if (!ShowWarning && ( notificationInfo.Severity == SEVERITY.WARNING ))
+            if (!ShowWarning && ( notificationInfo.Severity == NotificationInfo.WARNING ))
             {
                 return false;
             }
-            if (!ShowError && ( notificationInfo.Severity == SEVERITY.ERROR ))
+            if (!ShowError && ( notificationInfo.Severity == NotificationInfo.ERROR ))
             {
                 return false;
             }

@@ -580,7 +580,7 @@ namespace com.ibm.team.process.ui.richhover
                 request.PreAuthenticate = true;
 
                 request.Headers["X-Requested-With"] = "XMLHttpRequest";
-                com.ibm.team.foundation.service.WebRequestInvocationProxy.SetClientVersionHeaderValue(request);                
+                request.Headers.Set("X-com-ibm-team-configuration-versions", com.ibm.team.foundation.core.client.ClientVersion.GetClientVersionHeaderValue());                
                 request.UserAgent = "RTC_VS_Client spnego-enabled";
 
                 // A cookie from a browser sign-in takes precedence. Its JSESSIONID is echoed in

@@ -331,6 +331,31 @@ namespace com.ibm.team.process.ui.usercontrols
             runner.Run(RetrieveUsers, searchParms, ShowUsers);
         }
 
+        /// <summary>
+        /// Completion of the server search, on the UI thread: shows the users found, or reports
+        /// the error. A cancelled search leaves the list as it is.
+        /// </summary>
+        private void ShowUsers(UserSearchParameters searchParms, List<ContributorWorkingCopy> contributors, bool isCancelled, Exception error)
+        {
+            progressBar.Visibility = Visibility.Hidden;
+            this.searchUsersButton.IsEnabled = !String.IsNullOrEmpty(this.searchUsersText.Text);
+            if (isCancelled)
+            {
+                return;
+            }
+            if (error != null)
+            {
+                com.ibm.team.foundation.ui.ExceptionHandler.Handle(parent, errorDialogTitle, ProcessUIResources.SearchUsers_ERROR_SEARCHING_USERS, error);
+                return;
+            }
+            ObservableCollection<ContributorWorkingCopy> foundList = new ObservableCollection<ContributorWorkingCopy>(contributors ?? new List<ContributorWorkingCopy>());
+            matchingUsersListBox.DataContext = foundList;
+            if (foundList.Count == 0)
+                this.matchingUsersLabel.Content = String.Format(ProcessUIResources.SearchUsers_MATCHING_USERS_FOUND_LABEL, foundList.Count);
+            else
+                this.matchingUsersLabel.Content = ProcessUIResources.SearchUsers_MATCHING_USERS_LABEL;
+        }
+
         private void CancelSearch()
         {
             if (runner != null)

@@ -39,7 +39,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
             if (parameter is CustomTreeView)
             {
                 CustomTreeView treeView = (CustomTreeView)parameter;
-                System.Collections.Generic.List<Object> selectedItems = treeView.GetSelectedItems();
+                System.Collections.Generic.List<object> selectedItems = treeView.GetSelectedItems();
                 foreach (object selectedItem in selectedItems)
                 {
                     if (selectedItem is TreeItem)

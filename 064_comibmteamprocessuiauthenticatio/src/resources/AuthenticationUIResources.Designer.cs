@@ -489,6 +489,60 @@ namespace com.ibm.team.process.ui.authentication.resources {
                 return ResourceManager.GetString("USERNAME_PASSWORD_AUTH_TYPE", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select Kerberos Configuration File….
+        /// </summary>
+        internal static string BROWSE_CONFIG_FILE_TITLE {
+            get {
+                return ResourceManager.GetString("BROWSE_CONFIG_FILE_TITLE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The Kerberos configuration file does not exist..
+        /// </summary>
+        internal static string INVALID_KERBEROS_CONFIG_PATH {
+            get {
+                return ResourceManager.GetString("INVALID_KERBEROS_CONFIG_PATH", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Kerberos.
+        /// </summary>
+        internal static string KERBEROS_AUTH_TYPE {
+            get {
+                return ResourceManager.GetString("KERBEROS_AUTH_TYPE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to You must specify both a Kerberos realm and a KDC, or neither..
+        /// </summary>
+        internal static string NO_REALM_OR_KDC {
+            get {
+                return ResourceManager.GetString("NO_REALM_OR_KDC", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Changes to the Kerberos configuration take effect after you restart the client..
+        /// </summary>
+        internal static string RESTART_NEEDED_MESSAGE {
+            get {
+                return ResourceManager.GetString("RESTART_NEEDED_MESSAGE", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Windows Integrated Authentication.
+        /// </summary>
+        internal static string WINDOWS_INTEGRATED_AUTH_TYPE {
+            get {
+                return ResourceManager.GetString("WINDOWS_INTEGRATED_AUTH_TYPE", resourceCulture);
+            }
+        }
     }
 }
 

@@ -196,7 +196,7 @@ namespace com.ibm.team.process.ui.teamadvisor.data
 
         /// <summary>
         /// The severity shows on the root as an overlay on the shared operation icon. Any severity
-        /// other than ERROR, WARN or OK gets no overlay.
+        /// other than ERROR, WARNING or SUCCESS gets no overlay.
         /// </summary>
         private static Uri GetOverlay(OperationData operationData)
         {
@@ -204,9 +204,9 @@ namespace com.ibm.team.process.ui.teamadvisor.data
             {
                 case Severity.ERROR:
                     return ImageUtil.GetImageUri(ImageUtil.ERROR_OVR); 
-                case Severity.WARN:
+                case Severity.WARNING:
                     return ImageUtil.GetImageUri(ImageUtil.WARN_OVR);
-                case Severity.OK:
+                case Severity.SUCCESS:
                     return ImageUtil.GetImageUri(ImageUtil.SUCCESS_OVR); 
             }
             return null; 
@@ -227,9 +227,9 @@ namespace com.ibm.team.process.ui.teamadvisor.data
             {
                 case Severity.ERROR:
                     return ImageUtil.GetImageUri(ImageUtil.ERROR_OBJ); 
-                case Severity.WARN:
+                case Severity.WARNING:
                     return ImageUtil.GetImageUri(ImageUtil.WARNING_OBJ); 
-                case Severity.OK:
+                case Severity.SUCCESS:
                     return ImageUtil.GetImageUri(ImageUtil.SUCCESS_OBJ); 
             }
             return null; 

@@ -17,7 +17,7 @@ namespace com.ibm.team.process.ui.teamadvisor.menucontributions
         /// </summary>
         public override void CreateMenuItems(Selection selection, System.Collections.Generic.ICollection<ContributedMenuItem> result)
         {
-            if (!selection.AreAllOfType(new [] {typeof(AdviseDataWrapper)}))
+            if (!selection.AreAllOfType(typeof(AdviseDataWrapper)))
                 return; 
 
             ContributedMenuItem removeMenu = new ContributedMenuItem();

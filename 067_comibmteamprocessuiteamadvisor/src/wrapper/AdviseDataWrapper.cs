@@ -37,9 +37,9 @@ namespace com.ibm.team.process.ui.teamadvisor.wrapper
             this.repositoryURL = data.RepositoryURL;
             this.Data = data;
 
-            // Marks the wrapper as a contribution context so context menu contributors can handle
+            // Marks the wrapper as a team advisor context so context menu contributors can handle
             // it as advice.
-            ViewHint = WrapperViewContext.CONTRIBUTION;
+            ViewHint = WrapperViewContext.TEAM_ADVISOR;
         }
 
         /// <summary>

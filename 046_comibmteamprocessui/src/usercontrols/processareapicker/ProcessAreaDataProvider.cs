@@ -223,6 +223,23 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
             return new List<TeamAreaWorkingCopy>();
         }
 
+        /// <summary>
+        /// The members of the team area; like the lookups above, repository errors are traced and
+        /// give an empty list.
+        /// </summary>
+        private List<ContributorWorkingCopy> GetUsersForTeamArea(TeamAreaWorkingCopy teamArea, IProgressMonitor monitor)
+        {
+            try
+            {
+                return processClient.GetContributorsForTeamArea(teamArea.Repository, teamArea.ItemId, monitor);
+            }
+            catch (TeamRepositoryException e)
+            {
+                RTCTrace.Msg(TraceLevel.Warning, e.ToString() );
+            }
+            return new List<ContributorWorkingCopy>();
+        }
+
         internal List<TeamAreaWorkingCopy> GetChildrenItemsForProjectArea(ProjectAreaWorkingCopy projectArea, IProgressMonitor monitor)
         {
             try

@@ -31,7 +31,7 @@ namespace com.ibm.team.process.ui.authentication {
 			this.foregroundLogin = isBlocking;
 		}
 
-		public CommonLoginInput(Dispatcher dispatcher, ITeamRepository repository, bool isBlocking) : this(null, repository, isBlocking) {
+		public CommonLoginInput(Dispatcher dispatcher, ITeamRepository repository, bool isBlocking) : this((DependencyObject)null, repository, isBlocking) {
 			this.dispatcher = dispatcher;
 		}
 	}

@@ -144,13 +144,13 @@ namespace com.ibm.team.foundation.notificationframework.alerts
 		/// </summary>
 		private void UpdateAutoCloseTimeout(NotificationInfo info)
 		{
-			if (info.Severity == NotificationSeverity.Error)
+			if (info.Severity == NotificationInfo.ERROR)
 			{
 				AutoCloseTimeout = ERROR_TIMEOUT;
 				return;
 			}
 			else
-				if (info.Severity == NotificationSeverity.Warning && AutoCloseTimeout < WARNING_TIMEOUT)
+				if (info.Severity == NotificationInfo.WARNING && AutoCloseTimeout < WARNING_TIMEOUT)
 				{
 					AutoCloseTimeout = WARNING_TIMEOUT;
 					return;
