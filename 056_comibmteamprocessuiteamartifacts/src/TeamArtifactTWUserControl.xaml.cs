@@ -130,7 +130,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 				// Get the currect filter setting
 				TAFilterType currentFilterType = filterManager.GetFilterType();
 				// Compare with clicked menu item's tag
-				TAFilterType newFilterType = allFilter ? TAFilterType.ALL : ( teamFilter ? TAFilterType.MY_PROJECT_TEAMS : TAFilterType.MY_FILTER);
+				TAFilterType newFilterType = allFilter ? TAFilterType.ALL : ( teamFilter ? TAFilterType.MYTEAM : TAFilterType.CUSTOM);
 				// Nothing is saved or refreshed when the chosen mode is already active, so
 				// clicking the checked item costs nothing.
 				if (!currentFilterType.Equals(newFilterType))
@@ -189,8 +189,8 @@ namespace com.ibm.team.process.ui.teamartifacts
 					filterManager.AddProcessAreaFilter(updatedTA.Repository.RepositoryId, updatedTA.Parent.DTO.ItemId, updatedTA.ItemId, treeDown);
 				}
 				// Refresh tree only if currect filter type is MY_FILTER, and update preference
-				bool wasnotMyFilter = !filterManager.GetFilterType().Equals(TAFilterType.MY_FILTER);
-				filterManager.SetFilterType(TAFilterType.MY_FILTER);
+				bool wasnotMyFilter = !filterManager.GetFilterType().Equals(TAFilterType.CUSTOM);
+				filterManager.SetFilterType(TAFilterType.CUSTOM);
 				// Persist TAN filter settings
 				filterManager.SavePreference();
 				// Update filter menu items
@@ -224,7 +224,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 			List<ProjectAreaWorkingCopy> affectedPAs = GetAffectedPAList(selectedPAs, selectedTAs);
 			List<TreeItem> selectedPATANodes = new List<TreeItem>();
 			// Do new Refresh method
-			foreach (Object item in this.TreeView_TeamArtifactsTW.Items)
+			foreach (object item in this.TreeView_TeamArtifactsTW.Items)
 			{
 				if (item is TATreeItem)
 				{
@@ -301,7 +301,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 				return;
 			}
 			// In top level, find the refreshed project area item
-			foreach (Object item in tree.Items)
+			foreach (object item in tree.Items)
 			{
 				TATreeItem tATreeItem = item as TATreeItem;
 				if (null != tATreeItem)
@@ -350,8 +350,8 @@ namespace com.ibm.team.process.ui.teamartifacts
 		{
 			TAFilterType type = filterManager.GetFilterType();
 			MenuItem_All.IsChecked = TAFilterType.ALL.Equals(type);
-			MenuItem_MyProjectTeams.IsChecked = TAFilterType.MY_PROJECT_TEAMS.Equals(type);
-			MenuItem_MyFilter.IsChecked = TAFilterType.MY_FILTER.Equals(type);
+			MenuItem_MyProjectTeams.IsChecked = TAFilterType.MYTEAM.Equals(type);
+			MenuItem_MyFilter.IsChecked = TAFilterType.CUSTOM.Equals(type);
 		}
 		#endregion //Filter
 
@@ -549,12 +549,12 @@ namespace com.ibm.team.process.ui.teamartifacts
 		/// </summary>
 		private List<TreeItem> GetSelectedItems(CustomTreeView treeView)
 		{
-			List<Object> allSelectedItems = treeView.GetSelectedItems();
+			List<object> allSelectedItems = treeView.GetSelectedItems();
 			List<TreeItem> returnItems = new List<TreeItem>();
-			List<Object> itemsContainer = new List<Object>();
+			List<object> itemsContainer = new List<object>();
 			if (allSelectedItems.Count == 0) return returnItems;
 
-			foreach (Object item in allSelectedItems)
+			foreach (object item in allSelectedItems)
 			{
 				if ((item is TreeItem))
 				{

@@ -25,6 +25,17 @@ namespace com.ibm.team.foundation.notificationframework {
         private int fPriority = PRIORITY_LOWEST;
 
         /// <summary>
+        /// The priorities by the attention a notification asks for, from a message that stays out
+        /// of the way to one the user has to confirm.
+        /// </summary>
+        public static class NotificationPriority {
+            public const int NON_MODAL           = PRIORITY_LOW;
+            public const int POP_UP_AUTO_DISMISS = PRIORITY_NORMAL;
+            public const int PROMPT_FOR_ACK      = PRIORITY_HIGH;
+            public const int QUICK_CONFIRM       = PRIORITY_HIGHEST;
+        }
+
+        /// <summary>
         /// Constants to define how much user attention should be taken by
         /// the notification.
         /// </summary>

@@ -5,6 +5,7 @@ namespace com.ibm.team.process.ui.jazzhub.wizards.connecttoprojectarea
     /// </summary>
     public enum JazzHubConnectionPageErrorID
     {
-        ERROR_NONE, REPSITORY_EXISTS, INVALID_URI, INVALID_USER, INVALID_HOST_PART, INVALID_TIMEOUT, USER_READONLY
+        ERROR_NONE, REPSITORY_EXISTS, INVALID_URI, INVALID_USER, INVALID_HOST_PART, INVALID_TIMEOUT, USER_READONLY,
+        NONE = ERROR_NONE
     }
 }
