@@ -65,6 +65,10 @@ namespace FilesystemDaemonStub
             RegisterFlow(host, state);
             RegisterBaselines(host, state);
             RegisterLocks(host, state);
+            RegisterChangeSets(host, state);
+            RegisterPatches(host, state);
+            RegisterPorts(host, state);
+            RegisterChangeExplorer(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>
