@@ -6,7 +6,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.workitem.ui.explorer.settings;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.client;
-using Core = com.ibm.team.workitem.ui.utils.Core;
 using com.ibm.team.workitem.ui.explorer;
 using com.ibm.team.workitem.ui.explorer.attributes;
 

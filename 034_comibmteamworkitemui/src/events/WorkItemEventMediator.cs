@@ -27,6 +27,16 @@ namespace com.ibm.team.workitem.ui.events
         {
         }
 
+        /// <summary>
+        /// Raised when a saved query is renamed.
+        /// </summary>
+        public event EventHandler<QueryChangeEventArgs> QueryTitleChangedEvent;
+
+        /// <summary>
+        /// Raised when a query is created.
+        /// </summary>
+        public event EventHandler<QueryChangeEventArgs> NewQueryCreatedEvent;
+
         public static WorkItemEventMediator DefaultInstance
         {
             get

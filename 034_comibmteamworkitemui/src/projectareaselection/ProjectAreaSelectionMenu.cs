@@ -7,6 +7,7 @@ using com.ibm.team.repository.client;
 using com.ibm.team.process.common;
 using System.Windows.Controls;
 using System;
+using DefaultProjectAreaChangedEventHandler = com.ibm.team.workitem.ui.projectareaselection.ConnectedProjectAreas.DefaultProjectAreaChangedEventHandler;
 namespace com.ibm.team.workitem.ui.projectareaselection {
     public class ProjectAreaSelectionMenu {
         private readonly ConnectedProjectAreas projectAreas;

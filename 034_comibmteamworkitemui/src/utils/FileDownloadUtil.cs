@@ -28,7 +28,6 @@ using com.ibm.team.process.client;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.workitem.common.rest.internalrest;
 using com.ibm.team.workitem.rest.dto;
-using jazfs = com.ibm.team.jfs.app.json;
 using com.ibm.team.workitem.rest;
 using com.ibm.team.workitem.common.rest;
 using com.ibm.team.repository.service.rest;

@@ -410,7 +410,7 @@ namespace com.ibm.team.build.data
                                 treeItem.Handle = wrapper;
                                 // The warning icon is used only for engines with WARN status;
                                 // every other status gets the normal engine icon.
-                                treeItem.Icon = (wrapper.EngineStatus == BuildEngineStatusType.WARN) ? BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_ENGINE_WARN_ICON) : BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_ENGINE_ICON);
+                                treeItem.Icon = (wrapper.EngineStatus == BuildEngineStatusType.WARNING) ? BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_ENGINE_WARN_ICON) : BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_ENGINE_ICON);
                                 treeItems.Add(treeItem);
                             }
                             submonitor.Worked(1);

@@ -91,7 +91,7 @@ namespace com.ibm.team.build.teamartifact
                         ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
                         if (repo != null && repo.State == TeamRepositoryState.Connected)
                         {
-                            BuildUICommandHandlers.RefreshBuildDefinition(wrapper, null, treeItem);
+                            BuildUICommandHandlers.RefreshBuildDefinition(wrapper, (System.Windows.Threading.Dispatcher)null, treeItem);
                         }
                     }
                 }

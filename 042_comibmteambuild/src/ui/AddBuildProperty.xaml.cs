@@ -125,7 +125,7 @@ namespace com.ibm.team.build.ui
             }
             BuildPropertyData bhtdata = new BuildPropertyData(buildPropertyCtrl.propNameText.Text, internalPropertyValue, buildPropertyCtrl.propDescriptionText.Text, isHidden);
             // Marked NEW so the caller can tell added properties apart from existing ones.
-            bhtdata.Status = BuildPropertyStatus.NEW;
+            bhtdata.Status = BuildPropertyStatus.ADD;
             return bhtdata;
         }
 

@@ -215,7 +215,7 @@ namespace com.ibm.team.build.ui
                                          null,
                                          null)
             {
-                Status = BuildPropertyStatus.CHANGED
+                Status = BuildPropertyStatus.MODIFY
             };
             
         }

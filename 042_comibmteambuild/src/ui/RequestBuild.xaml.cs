@@ -125,7 +125,7 @@ namespace com.ibm.team.build.ui
 					    // A required, non-generic workspace property named as the source build
 					    // workspace is kept aside and marked modified so it is always sent.
 					    PvtBuildWorksapceData = new BuildPropertyData(buildProperty.Name, buildProperty.Value, buildProperty.Description, buildProperty.Hidden, buildProperty.Kind, false, true);
-						PvtBuildWorksapceData.Status = BuildPropertyStatus.MODIFIED;
+						PvtBuildWorksapceData.Status = BuildPropertyStatus.MODIFY;
 					}
 					else if (shouldDisplayProperty(buildProperty))
 					{
@@ -182,8 +182,8 @@ namespace com.ibm.team.build.ui
 			{
 				// Properties left unchanged are not returned, so only edits and additions are
 				// sent.
-				if (bpItem.PropertyData.Status == BuildPropertyStatus.MODIFIED ||
-				    bpItem.PropertyData.Status == BuildPropertyStatus.NEW)
+				if (bpItem.PropertyData.Status == BuildPropertyStatus.MODIFY ||
+				    bpItem.PropertyData.Status == BuildPropertyStatus.ADD)
 				{
 					newModifiedProperties.Add(bpItem.PropertyData);
 				}
@@ -261,7 +261,7 @@ namespace com.ibm.team.build.ui
 						propertyDescriptionlabel.Text = bpItem.Description;
 						// Status is set after UpdateBuildPropertyData so the edit is counted as
 						// modified whatever the update did to it.
-						bpItem.PropertyData.Status = BuildPropertyStatus.MODIFIED;
+						bpItem.PropertyData.Status = BuildPropertyStatus.MODIFY;
 					}
 				}
 			}

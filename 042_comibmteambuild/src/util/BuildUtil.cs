@@ -81,13 +81,13 @@ namespace com.ibm.team.build.util
             return BuildImageCollection.GetImageUri(path);
         }
         /// <summary>
-        /// Any status other than INFO, ERROR or WARNING falls back to the plain definition icon.
+        /// Any status other than OK, ERROR or WARNING falls back to the plain definition icon.
         /// </summary>
         public static System.Uri GetDefinitionIcon(BuildDefinitionStatus status)
         {
             switch (status)
             {
-                case BuildDefinitionStatus.INFO:
+                case BuildDefinitionStatus.OK:
                     return BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_STATUS_OK);
                 case BuildDefinitionStatus.ERROR:
                     return BuildImageCollection.GetImageUri(BuildImageCollection.BUILD_STATUS_ERROR);
@@ -307,7 +307,7 @@ namespace com.ibm.team.build.util
                     return com.ibm.team.build.resources.BuildUIResources.BuildEngineWarning;
                 case BuildEngineStatusType.BUSY:
                     return com.ibm.team.build.resources.BuildUIResources.BuildEngineBusy;
-                case BuildEngineStatusType.NOAGENT:
+                case BuildEngineStatusType.INACTIVE:
                     return com.ibm.team.build.resources.BuildUIResources.BuildEngineInActive;
                 default:
                     return com.ibm.team.build.resources.BuildUIResources.BuildEngineIdle;

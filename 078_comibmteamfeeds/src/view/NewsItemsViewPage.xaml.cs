@@ -93,7 +93,7 @@ namespace com.ibm.team.feeds.view
                     titleDecorator.Channel = channel;
                 this.tblock.Text = fChannel.getTitle();
                 itemviewer = new ItemViewer(fChannel, 1, webcontrol, this);
-                ILabelProvider labelProvider = FeedManager.getDefault().GetLabelProvider(fChannel.FeedType);
+                IItemViewerLabelProvider labelProvider = FeedManager.getDefault().GetLabelProvider(fChannel.FeedType);
                 // Falls back to the default label provider when no provider is registered for the
                 // channel's feed type.
                 itemviewer.setLabelProvider(labelProvider == null ? new DefaultItemViewerLabelProvider() : labelProvider);

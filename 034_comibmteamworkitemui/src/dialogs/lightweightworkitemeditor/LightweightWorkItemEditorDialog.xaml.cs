@@ -28,6 +28,7 @@ using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
+using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
 
 namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor
 {

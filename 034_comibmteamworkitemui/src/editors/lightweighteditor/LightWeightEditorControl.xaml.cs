@@ -32,6 +32,7 @@ using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.wrappers;
+using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
 
 namespace com.ibm.team.workitem.ui.editors.lightweighteditor
 {

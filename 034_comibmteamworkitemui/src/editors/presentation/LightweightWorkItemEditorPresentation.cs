@@ -10,7 +10,6 @@ using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.foundation.core.operationrunner;
 
-using WidgetPresentationData = com.ibm.team.workitem.rest.dto.WidgetPresentationData;
 
 namespace com.ibm.team.workitem.ui.editors.presentation
 {

@@ -8,7 +8,6 @@ using com.ibm.team.workitem.rest;
 using com.ibm.team.workitem.rest.dto;
 
 using com.ibm.team.foundation.core.operationrunner;
-using WidgetPresentationData = com.ibm.team.workitem.rest.dto.WidgetPresentationData;
 
 namespace com.ibm.team.workitem.ui.editors.presentation
 {

@@ -25,6 +25,7 @@ using System.Text;
 using com.ibm.team.workitem.ui.utils.flowdocumentutils;
 using com.ibm.team.workitem.ui.wrappers;
 using System.Web;
+using ListDTO = com.ibm.team.workitem.rest.dto.ListDTO;
 
 namespace com.ibm.team.workitem.ui.editors.utils {
     public class EditorWorkItemUtils {

@@ -17,6 +17,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
     using com.ibm.team.workitem.ui.editors.presentation;
     using com.ibm.team.workitem.ui.editors.tabcontrols;
     using com.ibm.team.workitem.ui.resources;
+    using ListDTO = com.ibm.team.workitem.rest.dto.ListDTO;
 
     /// <summary>
     /// Interaction logic for EditorEnumerationListWidget.xaml

@@ -42,6 +42,7 @@ using com.ibm.team.foundation.ui;
 using System.Windows.Threading;
 using com.ibm.team.process.ui;
 using com.ibm.team.process.client;
+using Object = System.Object;
  
 
 namespace com.ibm.team.workitem.ui.editors.widgets

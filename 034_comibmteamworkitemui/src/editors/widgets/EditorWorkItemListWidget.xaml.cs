@@ -19,6 +19,7 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.editors.presentation;
 using System.Collections.ObjectModel;
+using ListDTO = com.ibm.team.workitem.rest.dto.ListDTO;
 
 namespace com.ibm.team.workitem.ui.editors.widgets
 {

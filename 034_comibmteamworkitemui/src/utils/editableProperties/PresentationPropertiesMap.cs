@@ -10,6 +10,7 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.common;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
+using Attribute = com.ibm.team.workitem.ui.explorer.attributes.Attribute;
 
 namespace com.ibm.team.workitem.ui.utils.editableProperties
 {

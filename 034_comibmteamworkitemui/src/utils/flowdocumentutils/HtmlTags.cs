@@ -82,6 +82,9 @@ namespace com.ibm.team.workitem.ui.utils.flowdocumentutils
         public const char STARTTAG = '<';
         public const char ENDTAG = '>';
         public const char FORWARDSLAH = '/';
+        public const char OpeningToken = STARTTAG;
+        public const char ClosingToken = ENDTAG;
+        public const char TagCloseSlash = FORWARDSLAH;
 
         /// <summary>
         /// The colon is part of the prefix, so a prefixed name is this value followed directly by

@@ -23,6 +23,8 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.wrappers;
 using com.ibm.team.workitem.ui.workitemhistory.data;
+using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
+using Object = System.Object;
 
 namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
 {

@@ -9,7 +9,6 @@ using System.Windows.Controls;
 using System.Windows.Documents;
 using com.ibm.team.foundation.ui.util;
 using System.Collections.ObjectModel;
-using InlineCollection = com.ibm.team.foundation.ui.util.InlineCollection;
 using System.Web;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.foundation.ui.labels;

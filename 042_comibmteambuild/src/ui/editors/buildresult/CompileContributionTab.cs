@@ -11,8 +11,6 @@ using System;
 using com.ibm.team.build.events;
 using com.ibm.team.build.ui.providers;
 using com.ibm.team.foundation.core.operationrunner;
-using BuildResult = com.ibm.team.repository.common.BuildResult;
-using BuildResults = com.ibm.team.repository.common.BuildResults;
 using System.Windows;
 using com.ibm.team.build.client.wrappers.compilation;
 using System.Collections.Generic;
