@@ -25,6 +25,7 @@ using com.ibm.team.msscci.common.ui.dialogs;
 using com.ibm.team.msscci.common.ui.tray;
 using com.ibm.team.msscci.common.util;
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.operations;
 using com.ibm.team.msscci.resources;
 using com.ibm.team.msscci.util;
@@ -167,7 +168,7 @@ namespace com.ibm.team.msscci.impl
         {
             try
             {
-                com.ibm.team.foundation.core.client.ClientEnvironment.ClientContext = com.ibm.team.foundation.core.client.ClientContext.PLUGIN;
+                com.ibm.team.foundation.core.client.ClientEnvironment.ClientContext = com.ibm.team.foundation.core.client.ClientContext.MSSCCI;
                 com.ibm.team.foundation.core.client.ClientEnvironment.CurrentApplicationInstallRegistry = new com.ibm.team.msscci.common.clientenv.InstallRegistryProvider();
                 com.ibm.team.foundation.core.client.ClientEnvironment.CurrentApplicationPreferencesStore = new com.ibm.team.msscci.common.clientenv.ApplicationPreferencesStore();
                 com.ibm.team.foundation.core.client.ClientEnvironment.CurrentLanguageProvider = new com.ibm.team.msscci.clientenv.LanguageProvider();

@@ -16,6 +16,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.common.@internal;
 using com.ibm.team.msscci.common.@internal.preferences;
 using com.ibm.team.msscci.resources;
@@ -26,7 +27,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.itemssources;
-using com.ibm.team.scm.ui.pendingchanges;
 
 namespace com.ibm.team.msscci.operations
 {
@@ -148,7 +148,7 @@ namespace com.ibm.team.msscci.operations
             IncomingFileSyncInformation[]    incomingChangeInformation   = null;
             OutgoingFileSyncInformation[]    outgoingChangeInformation   = null;
             SyncCache.Instance.GetChangesetDataForIncomingFiles(fullPathList.ToArray(), itemIdList.ToArray(), out   incomingChangeInformation, new SubProgressMonitor(monitor, 5));
-            SyncCache.Instance.GetChangesetDataForOutgoingFiles(fullPathList.ToArray(), itemIdList.ToArray(), out   outgoingChangeInformation, new SubProgressMonitor(monitor, 5));          
+            SyncCache.Instance.GetChangesetDataForOutgoingFiles(itemIdList.ToArray(), out   outgoingChangeInformation, new SubProgressMonitor(monitor, 5));          
 
             // Get a list of unresolved files
             List<string> unchangedResources = null;

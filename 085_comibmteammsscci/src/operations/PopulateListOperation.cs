@@ -10,16 +10,14 @@ using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.operationrunner;
 
 using com.ibm.team.repository.common;
-using com.ibm.team.repository.common.query;
-using com.ibm.team.repository.common.query.ast;
 
 using com.ibm.team.scm.common;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.ui.itemssources;
 
 using com.ibm.team.msscci.util;
 using com.ibm.team.msscci.common.@internal;
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.RTC.NET.diagnostic;
 
 using MsScciTypes = com.ibm.team.msscci.common.@internal.MsScciTypes;

@@ -22,12 +22,12 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.client;
-using com.ibm.team.scm.common.dto;
 
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.workitem.client; 
 
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.util;
 using com.ibm.team.msscci.resources;
 

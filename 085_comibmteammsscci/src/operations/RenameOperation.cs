@@ -16,6 +16,7 @@ using com.ibm.team.msscci.common.@internal;
 using com.ibm.team.msscci.common.@internal.preferences;
 using com.ibm.team.msscci.resources;
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;

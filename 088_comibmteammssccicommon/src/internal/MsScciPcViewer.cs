@@ -6,7 +6,6 @@ using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.msscci.resources;
-using com.ibm.team.msscci.common.bl;
 using com.ibm.team.msscci.common.ui.dialogs;
 
 namespace com.ibm.team.msscci.common.@internal

@@ -358,8 +358,15 @@ namespace com.ibm.team.msscci.common.@internal
             SCC_COMMAND_HISTORY = 0x7,
             SCC_COMMAND_RENAME = 0x8,
             SCC_COMMAND_PROPERTIES = 0x9,
-            SCC_COMMAND_OPTIONS = 0xa
+            SCC_COMMAND_OPTIONS = 0xa,
+            GET = SCC_COMMAND_GET, CHECKOUT = SCC_COMMAND_CHECKOUT, CHECKIN = SCC_COMMAND_CHECKIN, UNCHECKOUT = SCC_COMMAND_UNCHECKOUT,
+            ADD = SCC_COMMAND_ADD, REMOVE = SCC_COMMAND_REMOVE, DIFF = SCC_COMMAND_DIFF, HISTORY = SCC_COMMAND_HISTORY,
+            RENAME = SCC_COMMAND_RENAME, PROPERTIES = SCC_COMMAND_PROPERTIES, OPTIONS = SCC_COMMAND_OPTIONS
         }
+
+        public const int SCC_STATUS_CONTROLLED = (int)SccStatus.SCC_STATUS_CONTROLLED;
+        public const int SCC_STATUS_CHECKEDOUT = (int)SccStatus.SCC_STATUS_CHECKEDOUT;
+        public const int SCC_STATUS_DELETED = (int)SccStatus.SCC_STATUS_DELETED;
 
         public delegate int LpTextOutProc(string text, uint flag);
         public delegate bool PopDirListFunc(
@@ -388,6 +395,7 @@ namespace com.ibm.team.msscci.common.@internal
             SCC_MSG_RTN_CANCEL = -1,
             SCC_MSG_RTN_OK = 0,
             SCC_MSG_INFO = 1,
+            SCC_MSG_INFORMATION = SCC_MSG_INFO,
             SCC_MSG_WARNING = 2,
             SCC_MSG_ERROR = 3,
             SCC_MSG_STATUS = 4,

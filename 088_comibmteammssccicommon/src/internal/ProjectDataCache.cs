@@ -2,7 +2,6 @@ using System;
 using System.Runtime.InteropServices;
 using com.ibm.team.msscci.common.@internal;
 using com.ibm.team.scm.common;
-using JazzScmScciResources;
 
 namespace com.ibm.team.msscci.common.@internal
 {

@@ -15,7 +15,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
-using com.ibm.team.repository.client.util;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.msscci.resources;
 using com.ibm.team.RTC.NET.diagnostic;

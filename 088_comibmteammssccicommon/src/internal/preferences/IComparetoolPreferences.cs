@@ -1,5 +1,4 @@
 using System;
-using com.ibm.team.msscci.common.model;
 
 namespace com.ibm.team.msscci.common.@internal.preferences {
     /// <summary>

@@ -1,8 +1,6 @@
 using System;
 using System.ComponentModel;
 using System.Diagnostics;
-using com.ibm.team.filesystem.visualstudio;
-using com.ibm.team.foundation.common.util;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.core.tracing;
 

@@ -24,7 +24,6 @@ using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Drawing;
 using com.ibm.team.process.ui.authentication;
-using com.ibm.team.foundation.common.authentication;
 using com.ibm.team.process.ui.dialogs;
 
 namespace com.ibm.team.msscci.common.ui.usercontrols

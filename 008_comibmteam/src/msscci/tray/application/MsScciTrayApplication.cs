@@ -132,7 +132,7 @@ namespace com.ibm.team.msscci.tray.application
             try
             {
                 // set the client context
-                com.ibm.team.foundation.core.client.ClientEnvironment.ClientContext = ClientContext.TrayApplication;
+                com.ibm.team.foundation.core.client.ClientEnvironment.ClientContext = ClientContext.MSSCCI;
 
                 // set the application install registry provider
                 com.ibm.team.foundation.core.client.ClientEnvironment.CurrentApplicationInstallRegistry = new InstallRegistryProvider();

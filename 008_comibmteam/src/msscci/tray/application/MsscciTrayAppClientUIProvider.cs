@@ -37,6 +37,13 @@ namespace com.ibm.team.msscci.tray.application
             return new ProgressMonitorDialog(parent, title);
         }
 
+        public IProgressViewer GetNonModalStatusViewer(DependencyObject parent, string title, System.Windows.Controls.TextBlock statusMessageBar)
+        {
+            return new HiddenProgressViewer();
+        }
+
+        public bool OpenGraphicalBaselineInternally { get { return false; } }
+
         /// <summary>
         /// No specific UI
         /// </summary>

@@ -7,21 +7,14 @@ using System.Text;
 using System.Windows.Forms;
 
 using com.ibm.team.repository.service;
-using com.ibm.team.repository.service.serialization;
 
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.RTC.NET.soapcommand;
-using com.ibm.team.RTC.NET.json;
 
 using com.ibm.team.foundation.json;
-using com.ibm.team.foundation.serviceInterface;
 using com.ibm.team.process.ui.web;
 
 using com.ibm.team.foundation.service.jsondeserializer;
 
-using com.ibm.team.foundation.service.serialization.objecttree.patterns;
-using com.ibm.team.foundation.service.serialization.objecttree;
-using com.ibm.team.foundation.service.serialization;
 
 
 using com.ibm.team.process.ui.web.data;
