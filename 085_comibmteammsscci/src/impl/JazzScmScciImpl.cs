@@ -29,6 +29,8 @@ using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.operations;
 using com.ibm.team.msscci.resources;
 using com.ibm.team.msscci.util;
+using MsscciUtil = com.ibm.team.msscci.util.MsscciUtil;
+using TraceLogUtil = com.ibm.team.msscci.util.TraceLogUtil;
 using com.ibm.team.repository.common;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
@@ -46,7 +48,7 @@ namespace com.ibm.team.msscci.impl
 {
     [ComVisible(true)]
     [Guid("2A751800-D789-466B-A889-99563EDEBB8F")]
-    public class JazzScmScciImpl : IJazzScmScci
+    public class JazzScmScciImpl : IJazzScmScciPlus
     {
         protected const int JAZZ_SCM_SCCI_COMMENT_LEN = 4096;
 
@@ -829,7 +831,7 @@ namespace com.ibm.team.msscci.impl
                 if (resultCode == SCC_OK)
                 {
                     // Register with trayapp
-                    int retCode = TrayApplicationHelper.RegisterWithTrayApplication(HostToolInfo.DefaultInstance.ToolName, projectName, userSandboxPath, UniqueKey);
+                    int retCode = TrayApplicationHelper.RegisterWithTrayApplication(HostToolInfo.DefaultInstance.ToolName, projectName, userSandboxPath, UniqueKey, System.Diagnostics.Process.GetCurrentProcess().Id);
                     // A negative return from the tray helper means the registration failed.
                     if (retCode < 0)
                     {
@@ -889,7 +891,7 @@ namespace com.ibm.team.msscci.impl
                 MsScciPcViewer.Instance.ClosePendingChangesView();
 
                 // Deregister with trayapp
-                int retCode = TrayApplicationHelper.UnregisterWithTrayApplication(UniqueKey);
+                int retCode = TrayApplicationHelper.UnregisterWithTrayApplication(UniqueKey, s_activeInstances.Count <= 1);
                 if (retCode < 0)
                 {
                     RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, "Error unregistering with tray application: " + retCode);
@@ -1666,7 +1668,7 @@ namespace com.ibm.team.msscci.impl
                 SyncCache.Instance.GetChangesetDataForIncomingFiles(sourceWorkspaceRemotePaths.ToArray(),
                                                     sourceWorkspaceItemIds.ToArray(), out incomingChangesetIdsToData, null);
 
-                IncomingBaselineInformation[] incomingBaselineData = null;
+                BaselineSyncInformation[] incomingBaselineData = null;
                 SyncCache.Instance.GetIncomingBaselinesInformation(sourceComponentItemIds, out incomingBaselineData, null);
 
                 List<string> changesetIdsInConflict = null;
@@ -3157,6 +3159,150 @@ namespace com.ibm.team.msscci.impl
             }
 
             return resultCode;
+        }
+
+        private const int S_OK = 0;
+        private const int E_INVALIDARG = unchecked((int)0x80070057);
+
+        /// <summary>
+        /// Reads the user preference with the given MsScciTypes.ERtcSccUserPreference id: flags as
+        /// "True"/"False", the trace level as its number, the compare tool settings from the tool
+        /// in use. An unknown id, or a tool setting while no tool is chosen, gives E_INVALIDARG.
+        /// </summary>
+        public virtual int GetUserPreference(int userPrefId, ref string prefVal)
+        {
+            var scc = MsScciPreferenceManager.DefaultInstance.SccPreferences;
+            var compare = MsScciPreferenceManager.DefaultInstance.ExternalCompareToolPreferences;
+            var tool = compare.CurrentTool;
+            switch ((MsScciTypes.ERtcSccUserPreference)userPrefId)
+            {
+                case MsScciTypes.ERtcSccUserPreference.CHECKOUT_LOCKFILE: prefVal = scc.LockFileOnCheckout.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.UNDOCHECKOUT_UNLOCKFILE: prefVal = scc.UnlockFileOnUndoCheckout.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.CHECKIN_DELIVERCHANGES: prefVal = scc.DeliverChangesOnCheckIn.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.CHECKIN_UNLOCKFILEAFTERDELIVERING: prefVal = scc.UnlockFileOnDeliver.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.PENDINGCHANGES_AUTOOPENATSTARTUP: prefVal = scc.AutoOpenPendingChanges.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.ASSOCIATE_WORKITEM_CHECKIN: prefVal = scc.AssociateWorkitemOnCheckIn.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.GET_OVERWRITELOCAL: prefVal = scc.GetOverwriteLocal.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.MISCELLANEOUS_ALWAYSFETCHPROPERTIESFROMSERVER: prefVal = scc.MiscAlwaysFetchPropertiesFromServer.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.MISCELLANEOUS_GLOBALTRACELEVEL: prefVal = ((int)scc.GlobalTraceLevel).ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.REMOVE_KEEPLOCALFILE: prefVal = scc.KeepLocalFileAfterRemove.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.REMOVE_DELIVERFILES: prefVal = scc.DeliverFilesAfterRemove.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.RENAME_KEEPLOCALFILE: prefVal = scc.KeepLocalFileAfterRename.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.RENAME_DELIVERFILES: prefVal = scc.DeliverFilesAfterRename.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.UILANGUAGE_USESYSTEMLOCALE: prefVal = MsScciPreferenceManager.DefaultInstance.LanguagePreference.UseWinLanguageForUI.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_USEEXTERNALTOOL: prefVal = compare.UseExternalEditor.ToString(); break;
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOLTOUSE: prefVal = compare.CurrentToolName; break;
+                default:
+                    if (tool == null)
+                    {
+                        return E_INVALIDARG;
+                    }
+                    switch ((MsScciTypes.ERtcSccUserPreference)userPrefId)
+                    {
+                        case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYEXECUTABLEPATH: prefVal = tool.TwoWayCompareExecutable; break;
+                        case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYLOCALCOMPAREARGSFORMAT: prefVal = tool.TwoWayLocalArgs; break;
+                        case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYREMOTECOMPAREARGSFORMAT: prefVal = tool.TwoWayRemoteArgs; break;
+                        case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_SUPPORTSTHREEWAYCOMPARE: prefVal = tool.SupportsThreeWayCompare.ToString(); break;
+                        case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_THREEWAYEXECUTABLEPATH: prefVal = tool.ThreeWayCompareExecutable; break;
+                        case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_THREEWAYARGSFORMAT: prefVal = tool.ThreeWayCompareArgs; break;
+                        default: return E_INVALIDARG;
+                    }
+                    break;
+            }
+            return S_OK;
+        }
+
+        /// <summary>
+        /// Sets and stores the user preference with the given id. A value that does not convert
+        /// to the preference's type ("true"/"false" for flags, a number for the trace level), an
+        /// unknown id or a tool setting while no tool is chosen gives E_INVALIDARG.
+        /// </summary>
+        public virtual int SetUserPreference(int userPrefId, string prefVal)
+        {
+            var scc = MsScciPreferenceManager.DefaultInstance.SccPreferences;
+            var compare = MsScciPreferenceManager.DefaultInstance.ExternalCompareToolPreferences;
+            var tool = compare.CurrentTool;
+            var id = (MsScciTypes.ERtcSccUserPreference)userPrefId;
+            bool flag;
+            int number;
+            bool isFlag = Boolean.TryParse(prefVal, out flag);
+            switch (id)
+            {
+                case MsScciTypes.ERtcSccUserPreference.MISCELLANEOUS_GLOBALTRACELEVEL:
+                    if (!Int32.TryParse(prefVal, out number) || number < 0 || number > 4)
+                    {
+                        return E_INVALIDARG;
+                    }
+                    scc.GlobalTraceLevel = (System.Diagnostics.TraceLevel)number;
+                    return S_OK;
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOLTOUSE:
+                    compare.CurrentToolName = prefVal;
+                    compare.StoreExternalCompareEditor();
+                    return S_OK;
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYEXECUTABLEPATH:
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYLOCALCOMPAREARGSFORMAT:
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYREMOTECOMPAREARGSFORMAT:
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_THREEWAYEXECUTABLEPATH:
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_THREEWAYARGSFORMAT:
+                    if (tool == null)
+                    {
+                        return E_INVALIDARG;
+                    }
+                    if (id == MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYEXECUTABLEPATH) tool.TwoWayCompareExecutable = prefVal;
+                    else if (id == MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYLOCALCOMPAREARGSFORMAT) tool.TwoWayLocalArgs = prefVal;
+                    else if (id == MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_TWOWAYREMOTECOMPAREARGSFORMAT) tool.TwoWayRemoteArgs = prefVal;
+                    else if (id == MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_THREEWAYEXECUTABLEPATH) tool.ThreeWayCompareExecutable = prefVal;
+                    else tool.ThreeWayCompareArgs = prefVal;
+                    compare.StoreExternalCompareEditor();
+                    return S_OK;
+            }
+            if (!isFlag || (id == MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_SUPPORTSTHREEWAYCOMPARE && tool == null))
+            {
+                return E_INVALIDARG;
+            }
+            switch (id)
+            {
+                case MsScciTypes.ERtcSccUserPreference.CHECKOUT_LOCKFILE: scc.LockFileOnCheckout = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.UNDOCHECKOUT_UNLOCKFILE: scc.UnlockFileOnUndoCheckout = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.CHECKIN_DELIVERCHANGES: scc.DeliverChangesOnCheckIn = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.CHECKIN_UNLOCKFILEAFTERDELIVERING: scc.UnlockFileOnDeliver = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.PENDINGCHANGES_AUTOOPENATSTARTUP: scc.AutoOpenPendingChanges = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.ASSOCIATE_WORKITEM_CHECKIN: scc.AssociateWorkitemOnCheckIn = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.GET_OVERWRITELOCAL: scc.GetOverwriteLocal = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.MISCELLANEOUS_ALWAYSFETCHPROPERTIESFROMSERVER: scc.MiscAlwaysFetchPropertiesFromServer = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.REMOVE_KEEPLOCALFILE: scc.KeepLocalFileAfterRemove = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.REMOVE_DELIVERFILES: scc.DeliverFilesAfterRemove = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.RENAME_KEEPLOCALFILE: scc.KeepLocalFileAfterRename = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.RENAME_DELIVERFILES: scc.DeliverFilesAfterRename = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.UILANGUAGE_USESYSTEMLOCALE: MsScciPreferenceManager.DefaultInstance.LanguagePreference.UseWinLanguageForUI = flag; break;
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_USEEXTERNALTOOL: compare.UseExternalEditor = flag; compare.StoreExternalCompareEditor(); break;
+                case MsScciTypes.ERtcSccUserPreference.COMPARETOOL_TOOL_SUPPORTSTHREEWAYCOMPARE: tool.SupportsThreeWayCompare = flag; compare.StoreExternalCompareEditor(); break;
+                default: return E_INVALIDARG;
+            }
+            return S_OK;
+        }
+
+        /// <summary>
+        /// Shows the pending changes window of the open project's sandbox.
+        /// </summary>
+        public virtual int OpenPendingChangesView()
+        {
+            if (m_state != EJazzScmScciState.JAZZ_SCM_SCCI_STATE_CONNECTED || String.IsNullOrEmpty(SessionDataCache.SandboxPath))
+            {
+                return E_INVALIDARG;
+            }
+            MsScciPcViewer.Instance.ShowPendingChangesView(SessionDataCache.SandboxPath, false);
+            return S_OK;
+        }
+
+        public virtual int ClosePendingChangesView()
+        {
+            if (m_state != EJazzScmScciState.JAZZ_SCM_SCCI_STATE_CONNECTED)
+            {
+                return E_INVALIDARG;
+            }
+            MsScciPcViewer.Instance.ClosePendingChangesView();
+            return S_OK;
         }
     }
 }

@@ -197,7 +197,6 @@ namespace com.ibm.team.msscci.operations
 
                 OutgoingFileSyncInformation[] outgoingSyncInfo = null;
                 SyncCache.Instance.GetChangesetDataForOutgoingFiles(
-                        new[] { resourceProperty.FullPath },
                         new[] { resourceProperty.ItemId },
                         out outgoingSyncInfo,
                         new SubProgressMonitor(monitor, 10)

@@ -73,7 +73,7 @@ namespace com.ibm.team.msscci.operations
 				this.IsDifferent = false;
 
                 OutgoingFileSyncInformation[] outFileInfos = null;
-                SyncCache.Instance.GetChangesetDataForOutgoingFiles(new String[] { resourceProperty.FullPath }, new String[] { resourceProperty.ItemId }, out outFileInfos, new SubProgressMonitor(monitor, 10));
+                SyncCache.Instance.GetChangesetDataForOutgoingFiles(new String[] { resourceProperty.ItemId }, out outFileInfos, new SubProgressMonitor(monitor, 10));
 
 				IncomingFileSyncInformation[] Infos = null;
                 SyncCache.Instance.GetChangesetDataForIncomingFiles(new String[] { resourceProperty.FullPath }, new String[] { resourceProperty.ItemId }, out Infos, new SubProgressMonitor(monitor, 10));
@@ -99,7 +99,7 @@ namespace com.ibm.team.msscci.operations
 					// get remote state ID
 					String remoteStateId = null;
 					// 30%
-					VersionableDTO remoteVersionableDTO = FilesystemClient.DefaultInstance.GetRemoteItemInfo(remoteRepo, m_resourcePath, SessionDataCache.SandboxPath, resourceProperty.WorkspaceId, resourceProperty.TargetWorkspaceId, resourceProperty.TargetRepositoryURI, resourceProperty.ComponentId, resourceProperty.RemotePath, new SubProgressMonitor(monitor, 30));
+					com.ibm.team.scm.rich.rest.dto.ScmVersionable remoteVersionableDTO = FilesystemClient.DefaultInstance.GetRemoteItemInfo(remoteRepo, m_resourcePath, SessionDataCache.SandboxPath, resourceProperty.WorkspaceId, resourceProperty.TargetWorkspaceId, resourceProperty.TargetRepositoryURI, resourceProperty.ComponentId, resourceProperty.RemotePath, new SubProgressMonitor(monitor, 30));
 					if( remoteVersionableDTO == null || remoteVersionableDTO.Versionable == null )
 					{
 						// No remote versionable means the path has no server counterpart to

@@ -144,7 +144,7 @@ namespace com.ibm.team.msscci.operations
                     m_status[i] = SCC_STATUS_NOTCONTROLLED;
                     if (MsscciUtil.ValidateRepositoryConnections(TheDispatcher, itemSBRoot, SessionDataCache.SandboxPath, false, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out result, new SubProgressMonitor(monitor, 5)))
                     {
-                        VersionableDTO remoteInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(partnerRepo, vPath, SessionDataCache.SandboxPath,
+                        com.ibm.team.scm.rich.rest.dto.ScmVersionable remoteInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(partnerRepo, vPath, SessionDataCache.SandboxPath,
                     resourceProperties.WorkspaceId, resourceProperties.TargetWorkspaceId, resourceProperties.TargetRepositoryURI,
                     resourceProperties.ComponentId, resourceProperties.RemotePath, new SubProgressMonitor(monitor, 5));
 

@@ -135,8 +135,7 @@ namespace com.ibm.team.msscci.operations
                                                                     new SubProgressMonitor(monitor, 10));
 
                 OutgoingFileSyncInformation[] outgoingInfo = null;
-                SyncCache.Instance.GetChangesetDataForOutgoingFiles(new[] { sourceProperties.FullPath },
-                                                                    new[] { sourceProperties.ItemId }, out outgoingInfo,
+                SyncCache.Instance.GetChangesetDataForOutgoingFiles(new[] { sourceProperties.ItemId }, out outgoingInfo,
                                                                     new SubProgressMonitor(monitor, 10));
 
                 List<string> resourcesById = null;
@@ -164,7 +163,7 @@ namespace com.ibm.team.msscci.operations
                     // only when nothing is pending locally.
                     if (!FilesystemUtil.UndoLocalChanges(sourceRepo, sourceProperties.WorkspaceId,
                                                          sourceProperties.ComponentId, new List<string> { sourceProperties.ItemId },
-                                                         SessionDataCache.SandboxPath,
+                                                         SessionDataCache.SandboxPath, out _,
                                                          new SubProgressMonitor(monitor, perResourceWorkedUnit)))
                     {
                         TraceLogUtil.TraceError(

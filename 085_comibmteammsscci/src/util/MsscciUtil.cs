@@ -410,7 +410,7 @@ namespace com.ibm.team.msscci.util {
             monitor = ProgressMonitorUtil.BeginWork(monitor, JazzScmScciResourcesUtil.Getting_Resource, 40);
             try
             {
-                VersionableDTO itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository,
+                com.ibm.team.scm.rich.rest.dto.ScmVersionable itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository,
                     resourcePath, sandboxPath, wsItemId, targetWsItemId, targetRepositoryUri, componentId, remotePath, new SubProgressMonitor(monitor, 20));
                 if (itemInfo == null || itemInfo.Versionable == null)
                     return false;
@@ -436,7 +436,7 @@ namespace com.ibm.team.msscci.util {
                 else
                 {
                     String fileName = PathUtil.GetFileNameFromPath(resourcePath);
-                    String tempPath = FilesystemClient.DefaultInstance.GetRemoteFile(repository, itemInfo.Workspace.ItemId, componentId,
+                    String tempPath = FilesystemClient.DefaultInstance.GetRemoteFile(repository, itemInfo.Context.ItemId, componentId,
                     itemInfo.Versionable.ItemId, itemInfo.Versionable.StateId, fileName, null);
                     // A read-only local copy would make File.Copy with overwrite throw, so the
                     // attribute is cleared first.
@@ -622,7 +622,7 @@ namespace com.ibm.team.msscci.util {
             {
                 String fullPath = ResilientPath.GetFullPath(path);
                 monitor.Subtask = String.Format(JazzScmScciResourcesUtil.Getting_Resource_Subtask, fullPath);
-                VersionableDTO itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, fullPath, sandboxPath,
+                com.ibm.team.scm.rich.rest.dto.ScmVersionable itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, fullPath, sandboxPath,
                     wsItemId, targetWsItemId, targetRepositoryUri, compItemId, remotePath, new SubProgressMonitor(monitor, 10));
 
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, String.Format("MsScciUtil.EnumerateRemoteItems(): Enumerating remote item '{0}'. Item Valid = {1}", remotePath, !(itemInfo == null)));

@@ -23,6 +23,7 @@ using com.ibm.team.msscci.common.@internal;
 using com.ibm.team.msscci.common.clientenv;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.msscci.common.@internal.preferences;
+using BaseOperation = com.ibm.team.msscci.@internal.BaseOperation;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.share;
@@ -437,7 +438,7 @@ namespace com.ibm.team.msscci.common.util
 
             try
             {
-                VersionableDTO path = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, resourcePath, sandboxPath, wsItemId, targetWsItemId, targetRepositoryUri, componentId, remotePath, new SubProgressMonitor(monitor, 20));
+                com.ibm.team.scm.rich.rest.dto.ScmVersionable path = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, resourcePath, sandboxPath, wsItemId, targetWsItemId, targetRepositoryUri, componentId, remotePath, new SubProgressMonitor(monitor, 20));
 
                 if (path == null || path.Versionable == null)
                 {
@@ -467,7 +468,7 @@ namespace com.ibm.team.msscci.common.util
                     string fileName = PathUtil.GetFileNameFromPath(resourcePath);
 
                     string tmpFile = FilesystemClient.DefaultInstance.GetRemoteFile(repository,
-                        path.Workspace.ItemId,
+                        path.Context.ItemId,
                         componentId,
                         path.Versionable.ItemId,
                         path.Versionable.StateId,
@@ -657,7 +658,7 @@ namespace com.ibm.team.msscci.common.util
 
                 monitor.Subtask = string.Format(JazzScmScciResourcesUtil.Getting_Resource_Subtask, fullPath);
 
-                VersionableDTO versionableDTO = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, fullPath, sandboxPath, wsItemId, targetWsItemId, targetRepositoryUri, compItemId, remotePath, new SubProgressMonitor(monitor, 10));
+                com.ibm.team.scm.rich.rest.dto.ScmVersionable versionableDTO = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, fullPath, sandboxPath, wsItemId, targetWsItemId, targetRepositoryUri, compItemId, remotePath, new SubProgressMonitor(monitor, 10));
 
                 RTCTrace.Msg(TraceLevel.Verbose, String.Format("MsScciUtil.EnumerateRemoteItems(): Enumerating remote item '{0}'. Item Valid = {1}", remotePath, (versionableDTO != null)));
 
