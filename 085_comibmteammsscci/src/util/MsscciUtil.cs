@@ -952,10 +952,10 @@ namespace com.ibm.team.msscci.util {
             // Set from the RepositoryLoginCanceled event; read after PerformLogin returns to tell
             // a user cancel apart from a failed login.
             bool loginCancelled = false;
-            EventHandler<RepositoryOperationEventArgs> loginCanceledCb = delegate(Object o1, RepositoryOperationEventArgs e1) {
+            EventHandler<RepositoryOperationEventArgs> loginCanceledCb = delegate(object o1, RepositoryOperationEventArgs e1) {
                 loginCancelled = true;
             };
-            EventHandler<FailedRequestEventArgs> loginErrorCb = delegate(Object o2, FailedRequestEventArgs e2) {
+            EventHandler<FailedRequestEventArgs> loginErrorCb = delegate(object o2, FailedRequestEventArgs e2) {
                 ScmLoginErrorCb(dispatcher, repositoryURI, e2);
             };
 

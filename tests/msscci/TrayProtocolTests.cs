@@ -1,0 +1,31 @@
+using System.Collections.Generic;
+using com.ibm.team.msscci.socketserver;
+using Xunit;
+
+namespace Tests.msscci
+{
+    // The socket server's protocol (V11): a request is key=value lines starting with Command, the
+    // reply is the same properties with Result added. JazzTrayApplication is a WPF application,
+    // which Mono can't load, so the test hands the parsed request to the handlers the server
+    // looks up, as its handler thread does.
+    public class TrayProtocolTests
+    {
+        [Fact]
+        public void AnswersPingAndExitAndRejectsARequestWithoutCommand()
+        {
+            Assert.Equal("0", Send("Command=Ping")["Result"]);
+            Assert.Equal("0", Send("Command=Exit")["Result"]);
+            Assert.Equal("-1", Send("ContextId=3")["Result"]);
+            Assert.False(Send("Command=ping").ContainsKey("Result"));
+        }
+
+        internal static IDictionary<string, string> Send(params string[] lines)
+        {
+            Dictionary<string, string> properties = new Dictionary<string, string>();
+            foreach (string line in lines)
+                properties.Add(line.Substring(0, line.IndexOf('=')), line.Substring(line.IndexOf('=') + 1));
+            CommandHandlerRegistry.GetCommandHandler(properties).HandleCommand(properties);
+            return properties;
+        }
+    }
+}
