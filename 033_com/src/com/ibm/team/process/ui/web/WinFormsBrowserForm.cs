@@ -41,6 +41,7 @@ namespace com.ibm.team.process.ui.web {
         private String hostRequestedUrl;
         private bool eventsRegistered;
         private Process parentProcess;
+        private SynchronizationContext uiContext;
         private readonly WebBrowser webBrowser;
         private readonly Dictionary<String, RtcPipeStream> hostStreams = new Dictionary<String, RtcPipeStream>();
         private String pageActionEventsPipeName;
@@ -74,6 +75,7 @@ namespace com.ibm.team.process.ui.web {
             documentClicksPipeName = "doc_clicks" + pipeKey;
             menuEventsPipeName = "contribute_menu" + pipeKey;
             pageDirtyEventsPipeName = "page_dirty" + pipeKey;
+            uiContext = SynchronizationContext.Current ?? new WindowsFormsSynchronizationContext();
             try {
                 parentProcess = Process.GetProcessById(Int32.Parse(parentProcessId));
                 parentProcess.EnableRaisingEvents = true;
@@ -198,15 +200,16 @@ namespace com.ibm.team.process.ui.web {
             }
         }
 
+        /// <summary>
+        /// Messages from the pipes may come before the window has its handle, so they go through
+        /// the synchronization context of the thread that initialized the form.
+        /// </summary>
         private void RunOnUIThread(MethodInvoker action) {
-            if (IsDisposed) {
-                return;
-            }
-            if (InvokeRequired) {
-                BeginInvoke(action);
-            } else {
-                action();
-            }
+            uiContext.Post(delegate {
+                if (!IsDisposed) {
+                    action();
+                }
+            }, null);
         }
 
         #endregion
