@@ -117,7 +117,8 @@ namespace FilesystemDaemonStub
                 new JProperty("incomingChangeSetsAfterBasis", ChangeSets(sandbox, repository, active, target != null ? (string)target["itemId"] : null, componentId, incoming)),
                 new JProperty("outgoingBaselines", new JArray()),
                 new JProperty("incomingBaselines", new JArray()),
-                new JProperty("suspended", new JArray()),
+                new JProperty("suspended", ChangeSets(sandbox, repository, active, (string)workspace["itemId"], componentId,
+                    (component["suspended"] ?? new JArray()).Select(t => (string)t).ToList())),
                 new JProperty("unresolved", Unresolved(sandbox, active.WorkspaceId, componentId, repository, Dtos.Objects(component["conflicts"]).ToList())),
                 new JProperty("localRepositoryId", repository.RepositoryId),
                 new JProperty("localRepositoryUrl", active.RepositoryUrl),
@@ -125,7 +126,7 @@ namespace FilesystemDaemonStub
                 new JProperty("localWorkspaceItemId", workspace["itemId"]),
                 new JProperty("localWorkspaceName", workspace["name"]),
                 new JProperty("islocalStream", workspace["stream"]),
-                new JProperty("acceptQueueSize", 0L));
+                new JProperty("acceptQueueSize", (long?)component["acceptQueueSize"] ?? 0L));
             if (component["current"] != null && component["current"].Type != JTokenType.Null)
                 json.Add("currentOutgoingChangeSetItemId", component["current"]);
             if (target != null)
@@ -176,7 +177,7 @@ namespace FilesystemDaemonStub
                 string folder = path != null && path.Contains("/") ? path.Substring(0, path.LastIndexOf('/')) : string.Empty;
                 string before = (string)change["before"];
                 string after = (string)change["after"];
-                bool moved = (string)change["beforeParent"] != null && (string)change["afterParent"] != null && (string)change["beforeParent"] != (string)change["afterParent"];
+                bool moved = before != null && after != null && ((string)change["beforeParent"] != (string)change["afterParent"] || (string)change["beforeName"] != (string)change["name"]);
                 JObject dto = new JObject(
                     new JProperty("id", nextId++),
                     new JProperty("addType", before == null),
@@ -257,9 +258,11 @@ namespace FilesystemDaemonStub
                     new JProperty("attributesType", false),
                     new JProperty("contentType", change.ContentChanged),
                     new JProperty("deletionType", change.Deleted),
-                    new JProperty("moveType", false),
+                    new JProperty("moveType", change.MovedFrom != null),
                     new JProperty("name", change.Path.Substring(change.Path.LastIndexOf('/') + 1)),
                     new JProperty("path", Hint(change.Path)),
+                    new JProperty("originalPath", Hint(change.MovedFrom ?? change.Path)),
+                    new JProperty("resultingPath", Hint(change.Path)),
                     new JProperty("sandboxPath", sandbox.Root),
                     new JProperty("targetVersionableItemId", change.Item != null ? change.Item.ItemId : null),
                     new JProperty("targetVersionableStateId", change.Item != null ? change.Item.StateId : null),
