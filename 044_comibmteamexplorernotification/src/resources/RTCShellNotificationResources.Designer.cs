@@ -357,6 +357,15 @@ namespace com.ibm.team.explorer.notification.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Manage Workspace.
+        /// </summary>
+        internal static string ManageWorkArea {
+            get {
+                return ResourceManager.GetString("ManageWorkArea", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Manage Sandbox....
         /// </summary>
         internal static string ManageSandbox {
@@ -506,6 +515,15 @@ namespace com.ibm.team.explorer.notification.resources {
         internal static string OPEN_COPY_FILE_AREA {
             get {
                 return ResourceManager.GetString("OPEN_COPY_FILE_AREA", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Open Workspaces.
+        /// </summary>
+        internal static string OpenWorkAreas {
+            get {
+                return ResourceManager.GetString("OpenWorkAreas", resourceCulture);
             }
         }
         

@@ -154,8 +154,8 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
                   bool skipComment = false;
                   bool accepted = FilesystemUtil.GetChangeSetComment(null,
                                                                      !string.IsNullOrEmpty(oldComment) ? oldComment : string.Empty,
-                                                                     ref newComment,
-                                                                     ref skipComment);
+                                                                     out newComment,
+                                                                     out skipComment);
                   // A prompt that is neither accepted nor skipped cancels the deliver. A skip
                   // continues with whatever newComment holds.
                   if (!accepted && !skipComment)

@@ -135,8 +135,8 @@ namespace com.ibm.team.explorer.scm.workitems.menucontributions
                ScmWinExplorerUtils.RunBlockingUiDelegate(inparms.Dispatcher, new ThreadStart(delegate
                {
                   bool skipComment = false;
-                  bool accepted = FilesystemUtil.GetChangeSetComment(null, string.Empty, ref newComment,
-                                                                     ref skipComment);
+                  bool accepted = FilesystemUtil.GetChangeSetComment(null, string.Empty, out newComment,
+                                                                     out skipComment);
                   if (!accepted && !skipComment)
                   {
                      cancelDeliver = true;

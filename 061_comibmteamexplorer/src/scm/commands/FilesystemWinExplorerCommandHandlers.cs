@@ -3,6 +3,7 @@ using System.Windows.Controls;
 using com.ibm.team.explorer.sandbox.handlers;
 using com.ibm.team.filesystem.ui.sandboxexplorer.handlers;
 using com.ibm.team.scm.ui.handlers;
+using OpenInWindowsExplorerCommandHandler = com.ibm.team.explorer.sandbox.handlers.OpenInWindowsExplorerCommandHandler;
 
 
 namespace com.ibm.team.explorer.scm.commands

@@ -381,7 +381,7 @@ namespace com.ibm.team.explorer.scm.contextmenus.component {
 		/// Returns true for an empty selection. A non-ScmTreeItem or a non-hierarchical handle
 		/// returns false.
 		/// </summary>
-		private static bool AreAllSubcomponents(IEnumerable<Object> selectedObjects)
+		private static bool AreAllSubcomponents(IEnumerable<object> selectedObjects)
 		{
 		    foreach(object selectedObject in selectedObjects)
 		    {
@@ -440,7 +440,7 @@ namespace com.ibm.team.explorer.scm.contextmenus.component {
 		/// This checks the concrete HierarchicalComponentWorkingCopy type, not the interface used
 		/// in AreAllSubcomponents. Items of other types never count as subcomponents.
 		/// </summary>
-		private static bool NoSubcomponentInSelection(IEnumerable<Object> selectedObjects)
+		private static bool NoSubcomponentInSelection(IEnumerable<object> selectedObjects)
 		{
 			foreach (object selectedObject in selectedObjects)
 			{
