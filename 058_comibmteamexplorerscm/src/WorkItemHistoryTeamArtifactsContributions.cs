@@ -10,6 +10,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.events;
 using com.ibm.team.process.ui.internalimpl;
+using com.ibm.team.repository.explorer.repositoryconnections.events;
 using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.workitemhistory.data;

@@ -13,6 +13,7 @@ using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.tracing;
 using com.ibm.team.foundation.core.explorer.events;
+using LanguageOption = com.ibm.team.explorer.admin.GeneralProperties.LanguageOption;
 
 namespace com.ibm.team.explorer.admin {
     public partial class BasicGeneralProperties : UserControl, ISharedPageControl, INotifyPropertyChanged {

@@ -4,6 +4,7 @@ using System.Windows.Controls;
 using System.Diagnostics;
 using com.ibm.team.foundation.core.explorer.language;
 using com.ibm.team.foundation.core.explorer.preferences;
+using com.ibm.team.explorer.scm.events;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.preferences;
 using com.ibm.team.scm.common.events;
@@ -401,14 +402,14 @@ namespace com.ibm.team.explorer.admin {
 			// that was just stored.
 			if (ScmPreferences.Instance.ShowComponentCurrentBaseline != showComponentCurrentBaseline) {
 				ScmPreferences.Instance.ShowComponentCurrentBaseline = showComponentCurrentBaseline;
-				ScmPreferencesEventArgs scmArgs = new ScmPreferencesEventArgs(ScmPreferenceType.ShowComponentCurrentBaseline, ScmPreferences.Instance.ShowComponentCurrentBaseline);
+				ScmPreferencesEventArgs scmArgs = new ScmPreferencesEventArgs(ScmPreferenceType.SHOW_COMPONENT_CURRENT_BASELINE, ScmPreferences.Instance.ShowComponentCurrentBaseline);
 				ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, scmArgs);
             }
 
 			if (ScmPreferences.Instance.ShowComponentHierarchyInPC != showComponentHierarchy)
 			{
 				ScmPreferences.Instance.ShowComponentHierarchyInPC = showComponentHierarchy;
-				ScmPreferencesEventArgs componentHierarchyArgs = new ScmPreferencesEventArgs(ScmPreferenceType.ShowComponentHeirarchy, ScmPreferences.Instance.ShowComponentHierarchyInPC);
+				ScmPreferencesEventArgs componentHierarchyArgs = new ScmPreferencesEventArgs(ScmPreferenceType.SHOW_COMPONENT_HIERARCHY, ScmPreferences.Instance.ShowComponentHierarchyInPC);
 				ScmEventMediator.DefaultInstance.OnScmPreferencesChanged(this, componentHierarchyArgs);
 			}
 

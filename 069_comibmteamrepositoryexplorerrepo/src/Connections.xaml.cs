@@ -19,8 +19,9 @@ using com.ibm.team.process.ui.internalimpl;
 using System.Windows.Threading;
 using System.Threading;
 
-using RepositoryConnectionsNamespace;
+using com.ibm.team.repository.explorer.repositoryconnections.events;
 
+using com.ibm.team.repository.explorer.repositoryconnections.resources;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.foundation.ui.events;
 using com.ibm.team.foundation.core.operationrunner;
@@ -817,7 +818,7 @@ namespace com.ibm.team.repository.explorer.repositoryconnections
         {
             ItemCollection itemCollection = TreeView_Connections.Items;
 
-            foreach (Object obj in itemCollection)
+            foreach (object obj in itemCollection)
             {
                 TATreeItem customSCMTreeItem = obj as TATreeItem;
                 if (customSCMTreeItem != null)

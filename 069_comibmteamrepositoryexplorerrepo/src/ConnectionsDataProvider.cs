@@ -22,6 +22,8 @@ using com.ibm.team.process.common.events;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.repository.common.events;
 
+using com.ibm.team.repository.explorer.repositoryconnections.resources;
+using com.ibm.team.repository.explorer.repositoryconnections.events;
 namespace com.ibm.team.repository.explorer.repositoryconnections
 {
     /// <summary>

@@ -14,7 +14,7 @@ namespace com.ibm.team.repository.explorer.repositoryconnections
     /// </summary>
     public class ConnectionsItemTemplateSelector : DataTemplateSelector
     {
-        public override System.Windows.DataTemplate SelectTemplate(Object item, DependencyObject container)
+        public override System.Windows.DataTemplate SelectTemplate(object item, DependencyObject container)
         {
             if (item != null && item is TATreeItem)
             {

@@ -8,6 +8,7 @@ using System.Windows.Threading;
 using System.Threading;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.explorer.notification.resources;
+using com.ibm.team.explorer.notification.data;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.explorer.utils.interop;
 

@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.explorer.notification.data;
 using com.ibm.team.explorer.notification.events;
 using com.ibm.team.explorer.notification.handlers;
 using com.ibm.team.explorer.notification.resources;

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using com.ibm.team.RTC.NET.diagnostic;
+using com.ibm.team.explorer.notification.data;
 using com.ibm.team.explorer.notification.events;
 using com.ibm.team.explorer.notification.handlers;
 using com.ibm.team.explorer.notification.resources;

@@ -23,6 +23,7 @@ using com.ibm.team.process.common.events;
 using com.ibm.team.process.ui.internalimpl;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.repository.common;
+using com.ibm.team.repository.explorer.repositoryconnections.events;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.teamartifact.stream;

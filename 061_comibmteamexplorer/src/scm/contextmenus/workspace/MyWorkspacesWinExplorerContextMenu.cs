@@ -11,7 +11,6 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.service;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.ui.util;

@@ -17,7 +17,6 @@ using com.ibm.team.scm.ui.util;
 using Microsoft.Win32;
 using com.ibm.team.repository.common.service;
 using com.ibm.team.repository.client;
-using com.ibm.team.scm.common.@internal.rest.dto;
 using com.ibm.team.repository.service;
 using System.IO;
 using System.Windows.Controls;

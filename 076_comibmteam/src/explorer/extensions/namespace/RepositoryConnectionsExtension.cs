@@ -5,6 +5,7 @@ using com.ibm.team.explorer.scm;
 using com.ibm.team.foundation.core.client;
 using com.ibm.team.foundation.core.explorer.events;
 using com.ibm.team.foundation.core.explorer.preferences;
+using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.client;
 using com.ibm.team.foundation.ui.explorer.client;
 using com.ibm.team.foundation.ui.explorer.controls;
