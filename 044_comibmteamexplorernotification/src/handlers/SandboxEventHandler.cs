@@ -1,6 +1,5 @@
 using System;
 using com.ibm.team.explorer.notification.events;
-using com.ibm.team.explorer.notification.resources;
 using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.explorer.notification.handlers
@@ -30,11 +29,12 @@ namespace com.ibm.team.explorer.notification.handlers
         }
 
         /// <summary>
-        /// Reads the sandbox again: sets it anew as the working sandbox, then refreshes its changes.
+        /// Reloads the workspaces of the working sandbox (the one the tray shows) that are out of
+        /// sync with it.
         /// </summary>
         public static void OnReloadSandboxEvent(object sender, WorkAreaEventArgs eventArgs) {
             if (!string.IsNullOrEmpty(eventArgs.SandboxPath)) {
-                FilesystemSandboxUtil.SetSandboxWithRefresh(eventArgs.SandboxPath, RTCShellNotificationResources.ReloadSandboxHelp);
+                FilesystemUtil.ReloadLoadedWorkspaces();
             }
         }
     }

@@ -4,6 +4,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Documents;
 using com.ibm.team.explorer.extensions.deskband.resources;
+using com.ibm.team.explorer.scm.util;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.util;
 using com.ibm.team.foundation.core.utils;
@@ -11,7 +12,6 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.process.ui.authentication;
 using com.ibm.team.RTC.NET.diagnostic;
 using com.ibm.team.scm.ui.events;
-using RTCURIHelper=com.ibm.team.foundation.core.utils.URIHelper;
 
 namespace com.ibm.team.explorer.extensions.deskband
 {

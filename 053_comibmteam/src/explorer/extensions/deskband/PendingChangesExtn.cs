@@ -3,6 +3,7 @@ using System.Runtime.InteropServices;
 using com.ibm.team.explorer.extensions.common;
 using com.ibm.team.explorer.extensions.deskband.resources;
 using com.ibm.team.explorer.scm;
+using com.ibm.team.explorer.scm.util;
 using com.ibm.team.filesystem.ui;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.core.explorer.events;
