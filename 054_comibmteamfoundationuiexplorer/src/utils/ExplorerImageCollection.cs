@@ -6,7 +6,7 @@ using System.Diagnostics;
 
 namespace com.ibm.team.foundation.ui.explorer.utils
 {
-    public static class ExplorerImageCollection
+    public class ExplorerImageCollection
     {
         private const string PackName = "pack://application:,,,/";
         private const string ComponentResourcePath = ";component/images/";
@@ -66,6 +66,40 @@ namespace com.ibm.team.foundation.ui.explorer.utils
         public static string GetImagePath(string icon)
         {
             return icon;
+        }
+
+        /// <summary>
+        /// Helper method to fetch an image resource (an icon or a picture) as an image for a
+        /// Windows Forms menu item
+        /// </summary>
+        /// <param name="imageResourceName"></param>
+        /// <returns>the image or null</returns>
+        public static System.Drawing.Image GetImage(string imageResourceName)
+        {
+            try
+            {
+                StreamResourceInfo sResInfo = Application.GetResourceStream(GetImageUri(imageResourceName));
+                using (System.IO.Stream stream = sResInfo.Stream)
+                {
+                    if (imageResourceName.EndsWith(".ico", StringComparison.OrdinalIgnoreCase))
+                    {
+                        using (System.Drawing.Icon icon = new System.Drawing.Icon(stream))
+                        {
+                            return icon.ToBitmap();
+                        }
+                    }
+                    // The bitmap copy no longer needs the stream, which is closed here.
+                    using (System.Drawing.Image image = System.Drawing.Image.FromStream(stream))
+                    {
+                        return new System.Drawing.Bitmap(image);
+                    }
+                }
+            }
+            catch (Exception exp)
+            {
+                RTCTrace.Exception(exp);
+            }
+            return null;
         }
 
         /// <summary>
