@@ -22,6 +22,7 @@ using System.Threading;
 using com.ibm.team.repository.explorer.repositoryconnections.events;
 
 using com.ibm.team.repository.explorer.repositoryconnections.resources;
+using com.ibm.team.repository.explorer.repositoryconnections.contextmenus;
 using com.ibm.team.process.ui.dialogs;
 using com.ibm.team.foundation.ui.events;
 using com.ibm.team.foundation.core.operationrunner;
