@@ -6,7 +6,6 @@ using Microsoft.VisualStudio.TextManager.Interop;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.scm.ui.filemenu.handlers;
-using Settings = com.ibm.team.scm.Settings;
 using com.ibm.team.filesystem.client;
 using System.Windows.Automation;
 
@@ -70,7 +69,7 @@ namespace com.ibm.team.scm.ui.filemenu.menucontributions
             CommandBinding cb = new CommandBinding(ShowFileCommands.OpenLocalFile, handlerInst.CmdExecuted, handlerInst.CmdCanExecute);
             ContributedMenuItem mi = new ContributedMenuItem();
             mi.Command = ShowFileCommands.OpenLocalFile;
-            mi.Header = com.ibm.team.scm.ui.resources.ScmUILibraryCommonMessages.OpenLocalFile;
+            mi.Header = com.ibm.team.scm.ui.ScmUILibraryCommonMessages.OpenLocalFile;
             mi.CommandBindings.Add(cb);
             mi.MenuGroup = MenuGroup.Open;
             // Items in the same menu group are ordered by relevance, and the remote item uses 5.

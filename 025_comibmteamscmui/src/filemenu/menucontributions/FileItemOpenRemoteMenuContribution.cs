@@ -56,7 +56,7 @@ namespace com.ibm.team.scm.ui.filemenu.menucontributions
             CommandBinding cb = new CommandBinding(ShowFileCommands.OpenRemoteFile, handlerInst.CmdExecuted, handlerInst.CmdCanExecute);
             ContributedMenuItem mi = new ContributedMenuItem();
             mi.Command = ShowFileCommands.OpenRemoteFile;
-            mi.Header = com.ibm.team.scm.ui.resources.ScmUILibraryCommonMessages.OpenRemoteFile;
+            mi.Header = com.ibm.team.scm.ui.ScmUILibraryCommonMessages.OpenRemoteFile;
             mi.CommandBindings.Add(cb);
             mi.MenuGroup = MenuGroup.Open;
             // Kept below the local-open item's relevance of 6 so that item appears first.
