@@ -42,6 +42,8 @@ namespace RepositoryServerStub
                     new JProperty("history", new JArray(configuration.History.Cast<object>().ToArray())),
                     new JProperty("active", new JArray(configuration.History.Where(id => scm.RequireChangeSet(id).Active).Cast<object>().ToArray())),
                     new JProperty("current", CurrentChangeSet(scm, configuration)),
+                    new JProperty("acceptQueueSize", configuration.AcceptQueue.Count),
+                    new JProperty("suspended", new JArray(workspace.Suspended.Where(id => scm.RequireChangeSet(id).ComponentId == configuration.ComponentId).Cast<object>().ToArray())),
                     new JProperty("ownerItemId", component.OwnerItemId),
                     new JProperty("ownerType", component.OwnerType),
                     new JProperty("baseline", baseline != null ? Baseline(scm, baseline) : null),
@@ -119,6 +121,7 @@ namespace RepositoryServerStub
                     new JProperty("before", change.BeforeStateId),
                     new JProperty("after", change.AfterStateId),
                     new JProperty("name", named != null ? named.Name : null),
+                    new JProperty("beforeName", before != null ? before.Name : null),
                     new JProperty("beforeParent", before != null ? before.ParentId : null),
                     new JProperty("afterParent", after != null ? after.ParentId : null),
                     new JProperty("mergeStates", new JArray(change.MergeStateIds.Cast<object>().ToArray())));

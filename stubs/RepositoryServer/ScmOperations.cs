@@ -19,10 +19,15 @@ namespace RepositoryServerStub
     /// <c>linkWorkItem</c>: check in, and the change sets' work items;</item>
     /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
     /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
-    /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks.</item>
+    /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks;</item>
+    /// <item><c>suspend</c>, <c>resume</c>, <c>removeSuspended</c>, <c>undoChanges</c>: change sets taken
+    /// out of a workspace and back, <c>moveItems</c>: moves in the repository, and <c>snapshot</c>
+    /// (ScmOperations.ChangeSets.cs);</item>
+    /// <item><c>queuePorts</c>, <c>ports</c>, <c>startPort</c>, <c>updatePort</c>, <c>completePort</c>,
+    /// <c>abortPort</c>, <c>removePorts</c>, <c>reorderPorts</c>: ports (ScmOperations.Ports.cs).</item>
     /// </list>
     /// </summary>
-    internal static class ScmOperations
+    internal static partial class ScmOperations
     {
         public const string Service = "stand-in.IScmOperations";
 
@@ -108,6 +113,8 @@ namespace RepositoryServerStub
             Add(registry, scm, "lock", Lock);
             Add(registry, scm, "unlock", Unlock);
             Add(registry, scm, "locks", Locks);
+            RegisterChangeSets(registry, scm);
+            RegisterPorts(registry, scm);
         }
 
         private static void Add(ServiceRegistry registry, ScmData scm, string name, Operation operation)
@@ -521,7 +528,9 @@ namespace RepositoryServerStub
         /// {workspaceId, changeSetIds[], dryRun?}: adds the change sets to the workspace. Answers
         /// the state changes it made ({componentId, itemId, before, after}), the conflicts it left,
         /// and for each conflict the workspace's active change sets that changed the versionable
-        /// (<c>overlaps</c>). A dry run answers the same and changes nothing.
+        /// (<c>overlaps</c>), the change sets with a gap (<c>gaps</c>) and the change sets that
+        /// would fill it (<c>gapFillers</c>, oldest first). A dry run answers the same and changes
+        /// nothing.
         /// </summary>
         private static JObject Accept(ScmData scm, JObject request, UserRecord user)
         {
@@ -531,6 +540,8 @@ namespace RepositoryServerStub
             JArray changes = new JArray();
             JArray conflicts = new JArray();
             HashSet<string> overlaps = new HashSet<string>(StringComparer.Ordinal);
+            JArray gaps = new JArray();
+            List<string> gapFillers = new List<string>();
             foreach (string id in Strings(request["changeSetIds"]))
             {
                 ScmChangeSetRecord changeSet = scm.RequireChangeSet(id);
@@ -553,6 +564,13 @@ namespace RepositoryServerStub
                     configuration.States.TryGetValue(c.ItemId, out s);
                     return s;
                 });
+                List<string> fillers = GapFillers(scm, configuration, changeSet);
+                if (fillers.Count > 0)
+                {
+                    gaps.Add(changeSet.ItemId);
+                    foreach (string filler in fillers.Where(f => !gapFillers.Contains(f)))
+                        gapFillers.Add(filler);
+                }
                 foreach (ScmConflict conflict in scm.Apply(configuration, changeSet))
                 {
                     conflicts.Add(ScmJson.Conflict(scm, configuration, conflict));
@@ -576,7 +594,29 @@ namespace RepositoryServerStub
             return new JObject(
                 new JProperty("changes", changes),
                 new JProperty("conflicts", conflicts),
-                new JProperty("overlaps", new JArray(overlaps.Cast<object>().ToArray())));
+                new JProperty("overlaps", new JArray(overlaps.Cast<object>().ToArray())),
+                new JProperty("gaps", gaps),
+                new JProperty("gapFillers", new JArray(gapFillers.OrderBy(id => scm.RequireChangeSet(id).Created).Cast<object>().ToArray())));
+        }
+
+        /// <summary>
+        /// The change sets a configuration lacks that made the states a change set's changes start
+        /// from, where the configuration has another state: without them the change set has a gap.
+        /// </summary>
+        private static List<string> GapFillers(ScmData scm, ScmConfiguration configuration, ScmChangeSetRecord changeSet)
+        {
+            List<string> fillers = new List<string>();
+            foreach (ScmChange change in changeSet.Changes.Where(c => c.BeforeStateId != null))
+            {
+                string current;
+                configuration.States.TryGetValue(change.ItemId, out current);
+                if (current == change.BeforeStateId || current == change.AfterStateId || (current != null && change.MergeStateIds.Contains(current)))
+                    continue;
+                fillers.AddRange(scm.ChangeSets.Values.Where(cs => cs.ComponentId == changeSet.ComponentId && cs.ItemId != changeSet.ItemId
+                    && !configuration.History.Contains(cs.ItemId) && !fillers.Contains(cs.ItemId)
+                    && cs.Changes.Any(c => c.ItemId == change.ItemId && c.AfterStateId == change.BeforeStateId)).Select(cs => cs.ItemId).ToList());
+            }
+            return fillers;
         }
 
         private static JObject StateChange(string componentId, string itemId, string before, string after)

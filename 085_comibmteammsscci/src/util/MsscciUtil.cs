@@ -9,7 +9,6 @@ using System.Windows.Input;
 using System.Windows.Threading;
 using System.ComponentModel;
 
-using com.ibm.team.foundation.archive.rest.dto;
 using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
@@ -18,6 +17,7 @@ using com.ibm.team.foundation.dtos;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.common.@internal;
 using com.ibm.team.msscci.common.util;
 using com.ibm.team.msscci.common.@internal.preferences;
@@ -30,7 +30,6 @@ using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
 using com.ibm.team.repository.client.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
-using com.ibm.team.scm.common.dto;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.util;
@@ -411,7 +410,7 @@ namespace com.ibm.team.msscci.util {
             monitor = ProgressMonitorUtil.BeginWork(monitor, JazzScmScciResourcesUtil.Getting_Resource, 40);
             try
             {
-                VersionableDTO itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository,
+                com.ibm.team.scm.rich.rest.dto.ScmVersionable itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository,
                     resourcePath, sandboxPath, wsItemId, targetWsItemId, targetRepositoryUri, componentId, remotePath, new SubProgressMonitor(monitor, 20));
                 if (itemInfo == null || itemInfo.Versionable == null)
                     return false;
@@ -437,7 +436,7 @@ namespace com.ibm.team.msscci.util {
                 else
                 {
                     String fileName = PathUtil.GetFileNameFromPath(resourcePath);
-                    String tempPath = FilesystemClient.DefaultInstance.GetRemoteFile(repository, itemInfo.Workspace.ItemId, componentId,
+                    String tempPath = FilesystemClient.DefaultInstance.GetRemoteFile(repository, itemInfo.Context.ItemId, componentId,
                     itemInfo.Versionable.ItemId, itemInfo.Versionable.StateId, fileName, null);
                     // A read-only local copy would make File.Copy with overwrite throw, so the
                     // attribute is cleared first.
@@ -623,7 +622,7 @@ namespace com.ibm.team.msscci.util {
             {
                 String fullPath = ResilientPath.GetFullPath(path);
                 monitor.Subtask = String.Format(JazzScmScciResourcesUtil.Getting_Resource_Subtask, fullPath);
-                VersionableDTO itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, fullPath, sandboxPath,
+                com.ibm.team.scm.rich.rest.dto.ScmVersionable itemInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(repository, fullPath, sandboxPath,
                     wsItemId, targetWsItemId, targetRepositoryUri, compItemId, remotePath, new SubProgressMonitor(monitor, 10));
 
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, String.Format("MsScciUtil.EnumerateRemoteItems(): Enumerating remote item '{0}'. Item Valid = {1}", remotePath, !(itemInfo == null)));
@@ -953,10 +952,10 @@ namespace com.ibm.team.msscci.util {
             // Set from the RepositoryLoginCanceled event; read after PerformLogin returns to tell
             // a user cancel apart from a failed login.
             bool loginCancelled = false;
-            EventHandler<RepositoryOperationEventArgs> loginCanceledCb = delegate(Object o1, RepositoryOperationEventArgs e1) {
+            EventHandler<RepositoryOperationEventArgs> loginCanceledCb = delegate(object o1, RepositoryOperationEventArgs e1) {
                 loginCancelled = true;
             };
-            EventHandler<FailedRequestEventArgs> loginErrorCb = delegate(Object o2, FailedRequestEventArgs e2) {
+            EventHandler<FailedRequestEventArgs> loginErrorCb = delegate(object o2, FailedRequestEventArgs e2) {
                 ScmLoginErrorCb(dispatcher, repositoryURI, e2);
             };
 
