@@ -412,7 +412,7 @@ namespace com.ibm.team.scm.ui
                                 continue;
                             // Every configuration is visited, so both the Debug and the Release
                             // folders are ignored, not just the active configuration.
-                            foreach (Configuration config in configMgr)
+                            foreach (EnvDTE.Configuration config in configMgr)
                             {
                                 string outputPath = GetPathProperty(dteProject,
                                                                     config,
@@ -460,7 +460,7 @@ namespace com.ibm.team.scm.ui
             return null;
         }
 
-        private string GetPathProperty(Project project, Configuration configuration, string property)
+        private string GetPathProperty(Project project, EnvDTE.Configuration configuration, string property)
         {
             try
             {

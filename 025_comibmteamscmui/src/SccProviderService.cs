@@ -325,7 +325,7 @@ namespace com.ibm.team.scm.ui {
                 }
                 // Each listed item must implement IVsSccProject2. If it does not, the cast gives
                 // null and the call below throws.
-                foreach (Object solnItem in e.pscp2Projects) {
+                foreach (object solnItem in e.pscp2Projects) {
                     IVsSccProject2 pscp2Project = solnItem as IVsSccProject2;
                     SyncCache.LOG("SccProviderService.OnSyncStatusEventHandlerMain - refresh full project " + pscp2Project, TRACING.INFO);
                     // A zero count with null arrays asks the project to refresh the glyph of every

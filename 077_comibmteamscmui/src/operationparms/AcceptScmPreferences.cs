@@ -50,7 +50,12 @@ namespace com.ibm.team.scm.ui.operationparms
 
         public enum PendingChangesOption
         {
-            CheckinBeforeAccept, DontCheckin, UseDefault
+            CheckinBeforeAccept, DontCheckin, UseDefault,
+            CONTINUE, NO,
+            Continue = CONTINUE, CONTINUE_AFTER_STASH = CONTINUE,
+            NoThanks = NO, FAIL_FOR_UNSAVED_CHANGES = NO,
+            CheckInPendingChanges = CheckinBeforeAccept,
+            PreserveChanges = DontCheckin, KEEP_PENDING_CHANGES = DontCheckin
         }
     }
 }

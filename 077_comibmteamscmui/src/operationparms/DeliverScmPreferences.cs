@@ -47,7 +47,15 @@ namespace com.ibm.team.scm.ui.operationparms
         {
             CheckinBeforeDeliver,
             DontCheckin,
-            UseDefault
+            UseDefault,
+            NEVER_CONTINUE,
+            ALWAYS_CONTINUE,
+            WARNING,
+            DeliverNothingAndFail,
+            DeliverWithTwoWaySync,
+            PERFORM_OUTOFSYNC_OPERATION_NO_DELIVERED_CHANGES,
+            NEW_CHECKIN = CheckinBeforeDeliver,
+            KEEP_PENDING_CHANGES = DontCheckin
         }
     }
 }
