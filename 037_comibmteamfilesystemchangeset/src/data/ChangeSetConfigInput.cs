@@ -37,7 +37,14 @@ namespace com.ibm.team.filesystem.changeset.data
             /// <summary>
             /// Linked group mode
             /// </summary>
-            LinkedGroup = 3
+            LinkedGroup = 3,
+            /// <summary>
+            /// Other names of the compare mode
+            /// </summary>
+            COMPARE = Compare,
+            OPENMODE_COMPARE = Compare,
+            SHOW_CHANGESET_WITH_CONTEXT = Compare,
+            CHECK_OUTGOING_TO_FLOW = Compare
         }
         /// <summary>
         /// array of changesetid 

@@ -120,12 +120,12 @@ namespace com.ibm.team.scm.workitem.handlers
                             {
                                 // An itemOid link gives the UUID directly; an itemName link gives
                                 // a numeric display id that is parsed below.
-                                WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemOid/com.ibm.team.workitem.WorkItem/", ref itemId);
+                                WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemOid/com.ibm.team.workitem.WorkItem/", out itemId);
                             }
                             else if (link.Contains("/resource/itemName/com.ibm.team.workitem.WorkItem/"))
                             {
                                 string id = null;
-                                WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemName/com.ibm.team.workitem.WorkItem/", ref id);
+                                WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemName/com.ibm.team.workitem.WorkItem/", out id);
                                 int tempWorkItemId;
                                 // A name that is not an integer leaves workItemId at -1, so no
                                 // fetch is made and the link is skipped.

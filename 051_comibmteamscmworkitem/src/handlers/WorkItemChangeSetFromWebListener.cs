@@ -77,7 +77,7 @@ namespace com.ibm.team.scm.workitem.handlers
                         {
                             string id = null;
                             // Links by item OID yield an item id string; the numeric id stays 0.
-                            WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemOid/com.ibm.team.workitem.WorkItem/", ref id);
+                            WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemOid/com.ibm.team.workitem.WorkItem/", out id);
                             if (id != null)
                             {
                                 WorkItemWrapper wiWr = new WorkItemWrapper(args.RepoUrl, id, null, 0);
@@ -87,7 +87,7 @@ namespace com.ibm.team.scm.workitem.handlers
                         else if (link.Contains("/resource/itemName/com.ibm.team.workitem.WorkItem/"))
                         {
                             string name = null;
-                            WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemName/com.ibm.team.workitem.WorkItem/", ref name);
+                            WorkItemURIUtil.GetItemIdFromUrl(link, "/resource/itemName/com.ibm.team.workitem.WorkItem/", out name);
                             int id;
                             // Links by item name must parse as an int; a name such as "abc" is
                             // skipped rather than failing the whole menu.

@@ -59,7 +59,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 {
                     String uuidValueItemId = null;
                     String workspaceitemId = null;
-                    WebMenuUtil.GetParametersFromURL(href, ref uuidValueItemId, ref workspaceitemId);
+                    WebMenuUtil.GetParametersFromURL(href, out uuidValueItemId, out workspaceitemId);
                     // Links with no change-set item id get no wrapper and are skipped.
                     if (uuidValueItemId != null)
                     {

@@ -1111,7 +1111,7 @@ namespace com.ibm.team.scm.build.commands
                 if (resultWrapper != null)
                 {
                     string nameSpaceItemId = BuildClient.DefaultInstance.GetBuildWorkspace(repo, resultWrapper.BuildResultContributionsItemId);
-                    WorkspaceDTO workspace = ScmClient.DefaultInstance.GetWorkspace(repo, nameSpaceItemId, new SubProgressMonitor(monitor, 25));
+                    com.ibm.team.scm.rest.dto.WorkspaceDTO workspace = ScmClient.DefaultInstance.GetWorkspace(repo, nameSpaceItemId, new SubProgressMonitor(monitor, 25));
                     // The sub-monitor and this call each take 25 units, so with 10 + 50 earlier
                     // the declared 100 units add up.
                     monitor.Worked(25);
