@@ -26,8 +26,8 @@ using com.ibm.team.msscci.common.@internal;
 
 using com.ibm.team.msscci.resources;
 
-using com.ibm.team.scm.ui.utils; 
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.util;
 
 using com.ibm.team.RTC.NET.diagnostic;
@@ -144,7 +144,7 @@ namespace com.ibm.team.msscci.operations
                     m_status[i] = SCC_STATUS_NOTCONTROLLED;
                     if (MsscciUtil.ValidateRepositoryConnections(TheDispatcher, itemSBRoot, SessionDataCache.SandboxPath, false, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out result, new SubProgressMonitor(monitor, 5)))
                     {
-                        VersionableDTO remoteInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(partnerRepo, vPath, SessionDataCache.SandboxPath,
+                        com.ibm.team.scm.rich.rest.dto.ScmVersionable remoteInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(partnerRepo, vPath, SessionDataCache.SandboxPath,
                     resourceProperties.WorkspaceId, resourceProperties.TargetWorkspaceId, resourceProperties.TargetRepositoryURI,
                     resourceProperties.ComponentId, resourceProperties.RemotePath, new SubProgressMonitor(monitor, 5));
 
