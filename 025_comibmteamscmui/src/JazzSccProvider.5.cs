@@ -225,6 +225,11 @@ namespace com.ibm.team.scm.ui
             ShowToolWindow_PendingChangesView();
         }
 
+        void IPendingChangesViewProvider.ShowPendingChangesToolWindow()
+        {
+            ShowToolWindow_PendingChangesView();
+        }
+
         #endregion
 
         #region Port Editor

@@ -52,6 +52,17 @@ namespace Tests.sccui
         }
 
         [Fact]
+        public void DiscardedChangeSetLeavesTheWorkspace()
+        {
+            Assert.True(new CreateChangeSetOperation(new List<ComponentArtifact> { ComponentArtifact() }).Run(null));
+            string changeSet = Assert.Single(ComponentArtifact().component.OutgoingChangeSetsAfterBasis).ChangeSetItemId;
+
+            DiscardOperation discard = new DiscardOperation(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, new[] { changeSet });
+            Assert.True(discard.Run(null));
+            Assert.Empty(ComponentArtifact().component.OutgoingChangeSetsAfterBasis ?? new ChangeSetSyncDTO[0]);
+        }
+
+        [Fact]
         public void BaselineWaitsForUncheckedInChangesUntilTheUserGoesOn()
         {
             File.WriteAllText(Path.Combine(sandbox, "App", "readme.txt"), "Not checked in\n");

@@ -24,6 +24,7 @@ using com.ibm.team.scm.workitem.util;
 using com.ibm.team.scm.ui.util;
 
 using com.ibm.team.workitem.common;
+using IncomingBaselineInformation = com.ibm.team.filesystem.client.BaselineSyncInformation;
 
 namespace com.ibm.team.scm.workitem.handlers {
     /// <summary>

@@ -38,7 +38,13 @@ namespace com.ibm.team.scm.workitem.handlers
         {
             UNRESOLVED,
             UNRESOLVED_FOLDER,
-            UNRESOLVED_FILE
+            UNRESOLVED_FILE,
+            // The names the menu contributions pass: the pending changes node, a folder node and
+            // a file (change) node.
+            PC = UNRESOLVED,
+            NODE = UNRESOLVED,
+            UNRESOLVED_FOLDER_NODE = UNRESOLVED_FOLDER,
+            UNRESOLVED_CHANGE_API = UNRESOLVED_FILE
         }
 
         public override string ActionTitle

@@ -79,9 +79,8 @@ namespace com.ibm.team.scm.workitem.handlers {
                        return;
                    }
 
-                   // The sync infos and their artifacts are passed together and are expected to
-                   // describe the same change sets.
-                   this.RunDeliverWithChangesets(this._outgoingFileSyncInformation.ToArray(), changeSetArtifactList);
+                   // Only the change sets are delivered, with no workspace, component or baseline.
+                   this.RunDeliver(new List<WorkspaceArtifact>(), new List<ComponentArtifact>(), new List<BaselineArtifact>(), changeSetArtifactList);
 
                    return;
                }));

@@ -181,7 +181,7 @@ namespace com.ibm.team.scm.workitem.handlers {
       }
 
       // Run the deliver operation
-      RunOperationWithProgressViewer(deliverOperation, true);
+      RunOperationWithProgressViewer(deliverOperation);
     }
 
     protected override void HandleDeliverCancellationOrErrors(AbstractOperation operation,

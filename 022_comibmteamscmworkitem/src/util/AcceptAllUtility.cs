@@ -81,9 +81,9 @@ namespace com.ibm.team.scm.workitem.util
                     // are only consumed when a conflict check is enabled.
                     monitor = ProgressMonitorUtil.BeginWork(monitor, ScmWorkItemLibraryResources.FETCHING_CHANGES, 100);
                     // Fetch the Component Name Information
-                    SyncCache.Instance.GetComponentSyncInformation(sandbox, ref componentSyncInfos, new SubProgressMonitor(monitor, 10));
+                    SyncCache.Instance.GetComponentSyncInformation(sandbox, out componentSyncInfos, new SubProgressMonitor(monitor, 10));
                     SyncCache.Instance.GetIncomingChangesetDataForAllWorkspaces(out incomingFileSyncInfos, new SubProgressMonitor(monitor, 30));
-                    SyncCache.Instance.GetIncomingBaslineDataForAllWorkspaces(ref incomingBaselineInfos, new SubProgressMonitor(monitor, 20));
+                    SyncCache.Instance.GetIncomingBaslineDataForAllWorkspaces(out incomingBaselineInfos, new SubProgressMonitor(monitor, 20));
                     // Unresolved local changes are gathered only when at least one conflict check
                     // is on; otherwise both unresolved lists stay null, and the checks further
                     // down treat null as nothing to warn about.

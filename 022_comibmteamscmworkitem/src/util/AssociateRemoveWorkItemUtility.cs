@@ -97,7 +97,7 @@ namespace com.ibm.team.scm.workitem.util {
                     // traced and no dialog is shown.
                     if (outgoingChangeSetInfo.Length == 0)
                     {
-                        RTC.RTCTrace.Msg(TraceLevel.Warning, "OutgoingChangeSetInfo is of zero length");
+                        com.ibm.team.RTC.NET.diagnostic.RTCTrace.Msg(TraceLevel.Warning, "OutgoingChangeSetInfo is of zero length");
                         return;
                     }
 
@@ -417,7 +417,7 @@ namespace com.ibm.team.scm.workitem.util {
                     // dialog is shown.
                     if (repoUriToWorkItemInfos.Keys.Count == 0)
                     {
-                        RTC.RTCTrace.Msg(TraceLevel.Warning, "No work items to remove because no repository URIs were found");
+                        com.ibm.team.RTC.NET.diagnostic.RTCTrace.Msg(TraceLevel.Warning, "No work items to remove because no repository URIs were found");
                         return;
                     }
 
@@ -498,7 +498,7 @@ namespace com.ibm.team.scm.workitem.util {
                     
                     if (repoUriToWorkItemInfos.Keys.Count == 0)
                     {
-                        RTC.RTCTrace.Msg(TraceLevel.Warning, "No work items to remove because no repository URIs were found");
+                        com.ibm.team.RTC.NET.diagnostic.RTCTrace.Msg(TraceLevel.Warning, "No work items to remove because no repository URIs were found");
                         return;
                     }
                     

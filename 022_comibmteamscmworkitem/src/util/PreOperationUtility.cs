@@ -22,6 +22,22 @@ namespace com.ibm.team.scm.workitem.util
     internal class PreOperationUtility
     {
         /// <summary>
+        /// The same with the two steps given as lambdas or anonymous methods.
+        /// </summary>
+        public static void PreOperationLogin(DependencyObject parent, string sandbox, string[] sharedirArray, Action NoSharedPropertiesMethod, Action PostRunMethod)
+        {
+            PreOperationLogin(parent, sandbox, sharedirArray, (Delegate)NoSharedPropertiesMethod, (Delegate)PostRunMethod);
+        }
+
+        /// <summary>
+        /// The same with no parent window for the progress dialog.
+        /// </summary>
+        public static void PreOperationLogin(string sandbox, string[] sharedirArray, Action NoSharedPropertiesMethod, Action PostRunMethod)
+        {
+            PreOperationLogin(null, sandbox, sharedirArray, (Delegate)NoSharedPropertiesMethod, (Delegate)PostRunMethod);
+        }
+
+        /// <summary>
         /// The two delegates are invoked with no arguments through DynamicInvoke, so each must take
         /// no parameters.
         /// </summary>

@@ -24,7 +24,7 @@ namespace com.ibm.team.filesystem.ui.usercontrols
       /// acceptData must be set before InitializeChangeSetsPage runs, because that method reads
       /// resourceProperties.
       /// </summary>
-      public AcceptChangeSetDialog(AcceptData acceptData) : base()
+      internal AcceptChangeSetDialog(AcceptData acceptData) : base()
       {
          this.acceptData = acceptData;
          this.InitializeChangeSetsPage();
