@@ -103,6 +103,35 @@ using ScmComponent2 = com.ibm.team.scm.rich.rest.dto.ScmComponent2;
         public ComponentWrapper(ComponentWrapper wrapper) : this(wrapper.repositoryURL, wrapper.componentId, wrapper.componentName, wrapper.describingDTO, wrapper.scmComp)
         { }
 
+        /// <summary>
+        /// A workspace-relative component that a change set adds or removes as a subcomponent.
+        /// </summary>
+        public ComponentWrapper(WorkspaceWrapper workspaceWrapper, string componentId, string componentName, Value describingDTO, bool inaccessible, bool isSubComponentChange, bool notInWorkspaceOrStream) : this(workspaceWrapper, componentId, componentName, describingDTO)
+        {
+            IsInaccessible = inaccessible;
+            IsSubComponentChange = isSubComponentChange;
+            IsNotInWorkspaceOrStream = notInWorkspaceOrStream;
+        }
+
+        public ComponentWrapper(string repositoryURL, string componentId, string componentName, Value describingDTO, bool inaccessible) : this(repositoryURL, componentId, componentName, describingDTO)
+        {
+            IsInaccessible = inaccessible;
+        }
+
+        public ComponentWrapper(string repositoryURL, string componentId, string componentName, Value describingDTO, bool inaccessible, string workspaceId) : this(repositoryURL, componentId, componentName, workspaceId, describingDTO)
+        {
+            IsInaccessible = inaccessible;
+        }
+
+        /// <summary>The user may not read the component.</summary>
+        public bool IsInaccessible { get; private set; }
+
+        /// <summary>The component stands for a subcomponent added or removed by a change set.</summary>
+        public bool IsSubComponentChange { get; private set; }
+
+        /// <summary>The subcomponent is not in the workspace or stream.</summary>
+        public bool IsNotInWorkspaceOrStream { get; private set; }
+
         /// <returns> the underlying ScmComponent2 object from the Rich REST API</returns>
         public ScmComponent2 ScmComponent
         {
