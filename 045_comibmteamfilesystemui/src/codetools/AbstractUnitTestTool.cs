@@ -98,7 +98,7 @@ namespace com.ibm.team.filesystem.ui.codetools
                 List<SubOperationData> errData = new List<SubOperationData>(1);
                 errData.Add(new SubOperationData(string.Empty)
                 {
-                    Severity = Severity.Error,
+                    Severity = Severity.ERROR,
                     Message = String.Format(FilesystemUIResources.UnitTestRunFailedMsg, configData.ToolName),
                     Problem = FilesystemUIResources.UnitTestErrorMsgGenericHeader,
                     Data = GetXMLData(GetOutPutFileName(configData)),

@@ -130,7 +130,7 @@ namespace com.ibm.team.filesystem.ui.codetools
                         {
                             errData.Add(new SubOperationData(string.Empty)
                                             {
-                                                Severity = Severity.Error,
+                                                Severity = Severity.ERROR,
                                                 Message = string.Format(FilesystemUIResources.CodeAnalysisMsg, configData.ToolName),
                                                 Problem = FilesystemUIResources.ProjectOutputFileNotValdMsg,
                                                 Reason = string.Format(FilesystemUIResources.ProjectOutputFileNotValidError, pData.ProjectName)
@@ -167,7 +167,7 @@ namespace com.ibm.team.filesystem.ui.codetools
                                 aFile.Close();
                                 errData.Add(new SubOperationData(string.Empty)
                                 {
-                                    Severity = Severity.Error,
+                                    Severity = Severity.ERROR,
                                     Message = string.Format(FilesystemUIResources.CodeAnalysisMsg, configData.ToolName),
                                     Problem = string.Format(FilesystemUIResources.ProjectFailedAnalysisError, pData.ProjectName, configData.ToolName),
                                     Data = GetXMLData(pData, p.ExitCode == 0),
