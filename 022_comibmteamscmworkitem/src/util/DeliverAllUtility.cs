@@ -60,9 +60,9 @@ namespace com.ibm.team.scm.workitem.util
                         // the bar is not full until Done is called.
                         monitor = ProgressMonitorUtil.BeginWork(monitor, ScmWorkItemLibraryResources.FETCHING_CHANGES, 100);
 
-                        SyncCache.Instance.GetComponentSyncInformation(sandbox, ref componentSyncInfos,
+                        SyncCache.Instance.GetComponentSyncInformation(sandbox, out componentSyncInfos,
                                                                        new SubProgressMonitor(monitor, 10));
-                        SyncCache.Instance.GetOutgoingBaselineInformationForAllWorkspaces(sandbox, ref baselineSyncInfos,
+                        SyncCache.Instance.GetOutgoingBaselineInformationForAllWorkspaces(sandbox, out baselineSyncInfos,
                                                                                           new SubProgressMonitor(monitor, 10));
                         SyncCache.Instance.GetOutgoingChangesetDataForAllWorkspaces(out outgoingFileSyncInfos,
                                                                                     new SubProgressMonitor(monitor, 40));
@@ -123,7 +123,7 @@ namespace com.ibm.team.scm.workitem.util
                     if (ShouldAskForNewComment(outgoingFileSyncInfos))
                     {
                         var canceled = false;
-                        var succeeded = FilesystemUtil.GetChangeSetComment(parent, string.Empty, ref changeSetComment, ref canceled);
+                        var succeeded = FilesystemUtil.GetChangeSetComment(parent, string.Empty, out changeSetComment, out canceled);
                         // Cancelling the comment prompt still goes on to delivery with a null
                         // comment; only a failure that is not a cancel stops here.
                         if (!succeeded && !canceled) return;
