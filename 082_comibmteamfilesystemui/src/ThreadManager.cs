@@ -80,7 +80,7 @@ namespace com.ibm.team.filesystem.ui
             ThreadManagerParams tmpData = data as ThreadManagerParams;
             PCTreeItem root = tmpData.root;
             string cfa = tmpData.cfa;
-            List<PatchDTO> patches = tmpData.patches;
+            PendingPatchesDTO patches = tmpData.patches;
             SyncViewDTO syncViewDto = tmpData.syncViewDto;
             AbstractPendingChangesControl control = tmpData.control;
             ComputeChanges refreshType = tmpData.refreshType;
