@@ -135,5 +135,15 @@ public ChangeSetSourceDTO OriginalSource { get; set; }
 /// </summary>
 [DataMember(Name="linkedToChangeSetInOtherDirection", Order = 20)]
 public bool LinkedToChangeSetInOtherDirection { get; set; }
+/// <summary>
+/// the subcomponents this change set adds or removes
+/// </summary>
+[DataMember(Name="subComponentInfo", Order = 21)]
+public SubComponentSyncDTO[] SubComponentInfo { get; set; }
+/// <summary>
+/// the names of the iterations the change set's work items are planned for
+/// </summary>
+[DataMember(Name="plannedFor", Order = 22)]
+public string[] PlannedFor { get; set; }
 }
 }
