@@ -83,7 +83,7 @@ namespace com.ibm.team.workitem.ui.editors.utils {
             return string.Format(WorkItemUILibraryResources.EditorLinksTabTreeItemDisplayFormat, typeName, id, encodedSummary);
         }
 
-        internal static WorkItemDisplayWrapper GetWrapperObjectForEditorLinksTreeItem(WorkItemDTO workItem, ITeamRepository teamRepository, IProgressMonitor monitor) {
+        internal static WorkItemDisplayWrapper GetWrapperObjectForEditorLinksTreeItem(WorkItemDTO workItem, ITeamRepository teamRepository, IProgressMonitor monitor = null) {
             AttributeEntry[] attributes = workItem.Attributes;
             string summary = null;
             int id = 0;
@@ -113,7 +113,7 @@ namespace com.ibm.team.workitem.ui.editors.utils {
             WorkItemDisplayWrapper wrapper = new WorkItemDisplayWrapper(teamRepository.ConnectionInfo.RepositoryURI, workItem.ItemId, summary, id, stateGroup);
             return wrapper;
         }
-        internal static WorkItemDisplayWrapper GetWrapperObjectForEditorLinksTreeItem(WorkItemSummary workItem, ITeamRepository teamRepository, IProgressMonitor monitor) {
+        internal static WorkItemDisplayWrapper GetWrapperObjectForEditorLinksTreeItem(WorkItemSummary workItem, ITeamRepository teamRepository, IProgressMonitor monitor = null) {
             int? stateGroup = workItem.State == null ? (int?)null : workItem.State.StateGroup;
             WorkItemDisplayWrapper wrapper = new WorkItemDisplayWrapper(teamRepository.ConnectionInfo.RepositoryURI, workItem.ItemId, workItem.Summary, workItem.Id, stateGroup);
             return wrapper;

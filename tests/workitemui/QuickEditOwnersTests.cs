@@ -1,0 +1,32 @@
+using System.Linq;
+using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.workitem.client.operations;
+using com.ibm.team.workitem.query.rest.dto;
+using Tests.clients;
+using Tests.core;
+using Xunit;
+
+namespace Tests.workitemui
+{
+    // The quick edit dialog's owner list: the values the repository offers for the owner of a
+    // work item of the chosen type.
+    [Collection(RepositoryClientCollection.Name)]
+    public class QuickEditOwnersTests : ClientTestBase
+    {
+        public QuickEditOwnersTests()
+        {
+            Connect();
+        }
+
+        [Fact]
+        public void FetchesTheOwnersTheRepositoryOffers()
+        {
+            FetchOwnersOperation operation = new FetchOwnersOperation(OpenProjectArea(), "defect", null, null);
+
+            UIItemDTO[] owners = operation.FetchOwnerValues(new NullProgressMonitor());
+
+            Assert.Equal(new[] { "Alice Arden", "Bob Bryce" }, owners.Select(o => o.Label).OrderBy(l => l).ToArray());
+            Assert.Contains(owners, o => o.Id == AliceItemId);
+        }
+    }
+}
