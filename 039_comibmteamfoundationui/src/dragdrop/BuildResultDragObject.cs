@@ -1,7 +1,9 @@
 namespace com.ibm.team.foundation.ui.dragdrop
 {
     /// <summary>
-    /// A build result dragged from the build results view; the description is its label.
+    /// A build result dragged from the build results list, with the build definition it belongs
+    /// to; the description is its label. The caller sets ProjectAreaItemId to the owning project
+    /// area.
     /// </summary>
     public class BuildResultDragObject : RTCDragObject
     {
@@ -12,9 +14,6 @@ namespace com.ibm.team.foundation.ui.dragdrop
             this.buildDefinitionItemId = buildDefinitionItemId;
         }
 
-        /// <summary>
-        /// The item id of the build definition the result belongs to.
-        /// </summary>
         public string BuildDefinitonItemId
         {
             get { return buildDefinitionItemId; }

@@ -1,7 +1,8 @@
 namespace com.ibm.team.foundation.ui.dragdrop
 {
     /// <summary>
-    /// A work item dragged from a view; the description is its summary.
+    /// A work item dragged from a view: its item id, its number (Id) and its summary as the
+    /// description.
     /// </summary>
     public class WorkItemDragObject : RTCDragObject
     {
@@ -12,9 +13,6 @@ namespace com.ibm.team.foundation.ui.dragdrop
             this.id = id;
         }
 
-        /// <summary>
-        /// The number of the work item.
-        /// </summary>
         public int Id
         {
             get { return id; }

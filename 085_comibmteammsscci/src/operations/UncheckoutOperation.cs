@@ -16,6 +16,7 @@ using com.ibm.team.msscci.common.@internal;
 using com.ibm.team.msscci.common.@internal.preferences;
 using com.ibm.team.msscci.resources;
 using com.ibm.team.msscci.@internal;
+using SessionDataCache = com.ibm.team.msscci.@internal.SessionDataCache;
 using com.ibm.team.msscci.util;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
@@ -134,8 +135,7 @@ namespace com.ibm.team.msscci.operations
                                                                     new SubProgressMonitor(monitor, 10));
 
                 OutgoingFileSyncInformation[] outgoingInfo = null;
-                SyncCache.Instance.GetChangesetDataForOutgoingFiles(new[] { sourceProperties.FullPath },
-                                                                    new[] { sourceProperties.ItemId }, out outgoingInfo,
+                SyncCache.Instance.GetChangesetDataForOutgoingFiles(new[] { sourceProperties.ItemId }, out outgoingInfo,
                                                                     new SubProgressMonitor(monitor, 10));
 
                 List<string> resourcesById = null;
@@ -163,7 +163,7 @@ namespace com.ibm.team.msscci.operations
                     // only when nothing is pending locally.
                     if (!FilesystemUtil.UndoLocalChanges(sourceRepo, sourceProperties.WorkspaceId,
                                                          sourceProperties.ComponentId, new List<string> { sourceProperties.ItemId },
-                                                         SessionDataCache.SandboxPath,
+                                                         SessionDataCache.SandboxPath, out _,
                                                          new SubProgressMonitor(monitor, perResourceWorkedUnit)))
                     {
                         TraceLogUtil.TraceError(
