@@ -260,7 +260,7 @@ namespace com.ibm.team.workitem.ui.bindings
             // an exception is thrown.
             monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUILibraryResources.Current_WorkItem_Start_Working, 10);
 
-            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, wiWrapper.RepositoryURL);
+            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, wiWrapper.RepositoryURL);
             WorkItemDTO saveddWI = null;
             try
             {

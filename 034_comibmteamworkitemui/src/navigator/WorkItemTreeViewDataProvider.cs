@@ -533,5 +533,39 @@ namespace com.ibm.team.workitem.ui.navigator
         {
             this.WorkItemContribution = null;
         }
+
+        /// <summary>
+        /// The first node of the given type below the node (searched depth first through the
+        /// children already loaded); null when there is none.
+        /// </summary>
+        public static WorkItemTreeViewItem GetWorkItemNodeOfType(WorkItemTreeViewItem node, WorkItemTreeItemType type)
+        {
+            foreach (TreeItem child in node)
+            {
+                WorkItemTreeViewItem workItemChild = child as WorkItemTreeViewItem;
+                if (workItemChild == null)
+                {
+                    continue;
+                }
+                if (workItemChild.Type == type)
+                {
+                    return workItemChild;
+                }
+                WorkItemTreeViewItem found = GetWorkItemNodeOfType(workItemChild, type);
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+            return null;
+        }
+
+        /// <summary>
+        /// Fetches the children of the My Queries node of the project area: the user's queries.
+        /// </summary>
+        public static List<TreeItem> GetPersonalQueries(TreeItem personalQueriesItem, ProjectAreaWorkingCopy projectArea, IProgressMonitor monitor)
+        {
+            return new WorkItemTreeViewDataProvider(projectArea).personalQueriesSubItems_ChildrenProviders(personalQueriesItem, monitor);
+        }
     }
 }

@@ -159,7 +159,7 @@ namespace com.ibm.team.build.feeds
             channel.IsLimitAge = false;
             channel.setItemLimit(400);
             channel.setAgeLimit(0L);
-            channel.Info.Level = FeedsConstants.LEVEL_PROJECT_AREA;
+            channel.Info.Level = Level.PROJECT_AREA;
             // RepositoryId holds the repository URI. BuildNewsListener passes it on to look up the
             // current user.
             channel.Info.RepositoryId = repository.ConnectionInfo.RepositoryURI;

@@ -1,9 +1,11 @@
 using System;
 using System.Drawing;
 
+using com.ibm.team.feeds;
 using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.model;
 using com.ibm.team.feeds.view.labelprovider;
+using com.ibm.team.feeds.utils;
 
 namespace com.ibm.team.build.feeds
 {

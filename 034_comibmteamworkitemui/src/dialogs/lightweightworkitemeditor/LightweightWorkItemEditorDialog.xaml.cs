@@ -29,6 +29,7 @@ using com.ibm.team.workitem.ui.events;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
 using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
+using ReportInfoDTO = com.ibm.team.workitem.rest.dto.ReportInfoDTO;
 
 namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor
 {

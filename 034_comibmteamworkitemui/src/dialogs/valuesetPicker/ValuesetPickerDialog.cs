@@ -160,7 +160,7 @@ namespace com.ibm.team.workitem.ui.dialogs.valuesetPicker
                             suboperation.Reason = sb.ToString();
                         }
                         operation.AddAdvise(suboperation);
-                        CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(operation);
+                        CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(new OperationData[] { operation });
                     }
 
                 }

@@ -33,6 +33,7 @@ using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.wrappers;
 using OperationReportDTO = com.ibm.team.workitem.rest.dto.OperationReportDTO;
+using ReportInfoDTO = com.ibm.team.workitem.rest.dto.ReportInfoDTO;
 
 namespace com.ibm.team.workitem.ui.editors.lightweighteditor
 {

@@ -14,8 +14,10 @@ using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
+using com.ibm.team.workitem.ui.editors.presentation;
 using com.ibm.team.workitem.ui.editors.tabcontrols;
 using com.ibm.team.workitem.ui.resources;
+using ListDTO = com.ibm.team.workitem.rest.dto.ListDTO;
 
 
 namespace com.ibm.team.workitem.ui.editors.widgets

@@ -41,6 +41,7 @@ using com.ibm.team.workitem.ui.resources;
 using com.ibm.team.workitem.ui.utils;
 using com.ibm.team.workitem.ui.workitemhistory.events;
 using com.ibm.team.workitem.ui.wrappers;
+using Object = System.Object;
 using Type = System.Type;
 
 namespace com.ibm.team.workitem.ui.editors.widgets

@@ -32,6 +32,8 @@ using com.ibm.team.workitem.client;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.RTC.NET.diagnostic;
+using ListDTO = com.ibm.team.workitem.rest.dto.ListDTO;
+using ContributorDTO = com.ibm.team.workitem.rest.dto.ContributorDTO;
 
 namespace com.ibm.team.workitem.ui.editors.widgets
 {

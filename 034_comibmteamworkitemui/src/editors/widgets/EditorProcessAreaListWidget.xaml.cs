@@ -17,6 +17,8 @@ using com.ibm.team.workitem.query.rest.dto;
 using System.Diagnostics;
 using com.ibm.team.foundation.json;
 using com.ibm.team.workitem.rest.dto;
+using ListDTO = com.ibm.team.workitem.rest.dto.ListDTO;
+using Repository = com.ibm.team.repository.client.internalimpl.TeamRepository;
 
 namespace com.ibm.team.workitem.ui.editors.widgets
 {

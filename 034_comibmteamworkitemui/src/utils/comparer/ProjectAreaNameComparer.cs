@@ -4,6 +4,7 @@ using System.Collections;
 
 using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
 using com.ibm.team.vs.@internal.service.dto;
 
 namespace com.ibm.team.workitem.ui.utils.comparer

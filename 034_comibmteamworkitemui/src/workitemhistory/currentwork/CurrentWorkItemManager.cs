@@ -585,7 +585,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
          {
             //Validate the repository again
 
-            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, wiWrapper.RepositoryURL);
+            ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, wiWrapper.RepositoryURL);
 
             //we need to query the server for all details of the work item
             WorkItemDTO workItemDTO = WorkItemClient.DefaultInstance.GetWorkItem(wiWrapper.ItemId, repository, true, false, false, false, new SubProgressMonitor(monitor, 50));
@@ -640,7 +640,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
 
             if (resultWorkItem != null)
             {
-               ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, resultWorkItem.RepositoryURL);
+               ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, resultWorkItem.RepositoryURL);
 
                //do the change ownership and change the state?
                bool isConfirmed = ConfirmChangeOwnerState(resultWorkItem, repository);
@@ -678,7 +678,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
       private WorkItemDTO SaveWorkItem(WorkItemHistoryWrapper wiWrapper, IProgressMonitor monitor)
       {
          monitor = ProgressMonitorUtil.BeginWork(monitor, WorkItemUILibraryResources.Current_WorkItem_Start_Working, 10);
-         ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, wiWrapper.RepositoryURL);
+         ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, wiWrapper.RepositoryURL);
          WorkItemDTO savedWorkItem = null;
 
          try

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-namespace com.ibm.team.workitem.ui.operationhandlers
+namespace com.ibm.team.workitem.ui
 {
     /// <summary>
     /// The session cookies of the OSLC providers the user logged in to in the picker, by provider,
