@@ -784,5 +784,32 @@ namespace com.ibm.team.feeds.resources {
                 return ResourceManager.GetString("TriggerName_HighlightItem", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Filter.
+        /// </summary>
+        internal static string FeedFilteringLabel {
+            get {
+                return ResourceManager.GetString("FeedFilteringLabel", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Mark All as Read.
+        /// </summary>
+        internal static string Feed_Mark_all_news_read_Label {
+            get {
+                return ResourceManager.GetString("Feed_Mark_all_news_read_Label", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Refresh.
+        /// </summary>
+        internal static string Feed_Refresh_Label {
+            get {
+                return ResourceManager.GetString("Feed_Refresh_Label", resourceCulture);
+            }
+        }
     }
 }

@@ -20,6 +20,8 @@ using com.ibm.team.feeds.text;
 using com.ibm.team.feeds.view.labelprovider;
 using com.ibm.team.feeds.resources;
 using com.ibm.team.feeds.events;
+using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.labels;
 using System.Diagnostics;
 using System.Drawing;
 
