@@ -4,7 +4,7 @@ using System.Collections.Generic;
 
 namespace com.ibm.team.plans.client.wrappers
 {
-    public enum PlanType { DEVELOPMENT_LINE, ITERATION, CURR_PLAN, RELEASE_PLAN, PRODUCT_BACKLOG, PLAN };
+    public enum PlanType { DEVELOPMENT_LINE, ITERATION, CURR_PLAN, RELEASE_PLAN, PRODUCT_BACKLOG, PLAN, PLANS_DOMAIN, CURRENT_ITERATION = CURR_PLAN, CURRENT = CURR_PLAN, RELEASE = RELEASE_PLAN, BACKLOG = PRODUCT_BACKLOG };
 
     /// <summary>
     /// Tree node for the plans view: a development line, an iteration or a plan, with child nodes
