@@ -22,7 +22,13 @@ namespace com.ibm.team.filesystem.client.dilemma
             Instruction.predecessorContentDeletedInstruction = DilemmaInstructions.CANCEL;
             Instruction.nonPatchShareablesInstruction = DilemmaInstructions.CANCEL;
             Instruction.localConflictsInstruction = DilemmaInstructions.CANCEL;
+            LineDelimiterDilemma = new LineDelimiterDilemma(Instruction.lineDelimiterDilemmaHandler);
+            EncodingDilemma = new EncodingDilemma(Instruction.encodingDilemmaHandler);
         }
+
+        public LineDelimiterDilemma LineDelimiterDilemma { get; private set; }
+
+        public EncodingDilemma EncodingDilemma { get; private set; }
 
         public String PredecessorContentDeletedInstruction
         {

@@ -37,6 +37,120 @@ public class OpenCompareEditor
     /// </summary>
     private static string commandLine = "\"{0}\" {1}";
 
+    /// <summary>
+    /// Set for the length of one run started with CompareEditorArgs: true sends the external tool
+    /// whatever the UseExternalEditor preference says, false opens the built-in compare view.
+    /// When it is null, the preference decides.
+    /// </summary>
+    [ThreadStatic]
+    private static bool? externalCompare;
+
+    /// <summary>
+    /// The input of one compare run from the pending changes view: the artifact to open, and
+    /// whether it opens in the external compare tool rather than the built-in compare view.
+    /// </summary>
+    public class CompareEditorArgs
+    {
+        public PendingChangesArtifact Artifact
+        {
+            get;
+            set;
+        }
+
+        public bool OpenExternalCompare
+        {
+            get;
+            set;
+        }
+    }
+
+    /// <summary>
+    /// Why the external compare tool cannot be opened, with the title and message shown to the
+    /// user.
+    /// </summary>
+    public class ExternalCompareOptionsError
+    {
+        public string ErrorTitle
+        {
+            get;
+            set;
+        }
+
+        public string ErrorMessage
+        {
+            get;
+            set;
+        }
+    }
+
+    public static Object ToCompare(CompareEditorArgs args, IProgressMonitor monitor)
+    {
+        return OpenWith(args.OpenExternalCompare, false, delegate { return ToCompare(args.Artifact, monitor); });
+    }
+
+    public static Object ToMerge(CompareEditorArgs args, IProgressMonitor monitor)
+    {
+        return OpenWith(args.OpenExternalCompare, true, delegate { return ToMerge(args.Artifact, monitor); });
+    }
+
+    public static Object ToMergeLocal(CompareEditorArgs args, IProgressMonitor monitor)
+    {
+        return OpenWith(args.OpenExternalCompare, true, delegate { return ToMergeLocal(args.Artifact, monitor); });
+    }
+
+    public static void OpenOnChangeSync(string repoUrl, string cfa, ChangeSyncDTO change, bool openExternalCompare, IProgressMonitor monitor)
+    {
+        OpenWith(openExternalCompare, false, delegate { OpenOnChangeSync(repoUrl, cfa, change, monitor); return null; });
+    }
+
+    public static void OpenOnRawChange(string repoUrl, string cfa, string fileItemId, string beforeStateId, string beforePathHint,
+		string afterStateId, string afterPathHint, bool openExternalCompare, IProgressMonitor monitor)
+    {
+        OpenWith(openExternalCompare, false, delegate
+        {
+            OpenOnRawChange(repoUrl, cfa, fileItemId, beforeStateId, beforePathHint, afterStateId, afterPathHint, monitor);
+            return null;
+        });
+    }
+
+    /// <summary>
+    /// Runs open with the compare tool chosen by the caller instead of the preference. Before an
+    /// external run, the options must name a tool that supports the compare (and, for a merge,
+    /// the three-way compare) with an executable; otherwise an ExternalComparePreferencesException
+    /// carries the error, and nothing is opened.
+    /// </summary>
+    private static Object OpenWith(bool openExternalCompare, bool threeWay, Func<Object> open)
+    {
+        if (openExternalCompare)
+        {
+            if (Options != null)
+                Options.PreOpen();
+            if (Options == null || !Options.SupportsCompare || String.IsNullOrEmpty(Options.TwoWayExecutable)
+                || (threeWay && (!Options.SupportsThreeWayCompare || String.IsNullOrEmpty(Options.ThreeWayExecutable))))
+            {
+                ExternalCompareOptionsError error = new ExternalCompareOptionsError();
+                error.ErrorTitle = FilesystemClientResources.ExternalCompareOptionsError_Title;
+                error.ErrorMessage = threeWay ? FilesystemClientResources.ExternalCompareOptionsError_ThreeWayMessage
+                    : FilesystemClientResources.ExternalCompareOptionsError_Message;
+                throw new ExternalComparePreferencesException(error);
+            }
+        }
+        externalCompare = openExternalCompare;
+        try
+        {
+            return open();
+        }
+        finally
+        {
+            externalCompare = null;
+        }
+    }
+
+    private static bool UseExternalEditor()
+    {
+        return externalCompare.HasValue ? externalCompare.Value : Options.UseExternalEditor;
+    }
+
 
     /// <summary>
     /// Chooses the compare to open from the artifact's runtime type. Patch changes, local changes
@@ -386,7 +500,7 @@ public class OpenCompareEditor
     {
 	if (Options != null)
 	{
-	    if (!Options.UseExternalEditor || !Options.SupportsCompare)
+	    if (!UseExternalEditor() || !Options.SupportsCompare)
 		return null;
 	    ParmsExternalTool parms = new ParmsExternalTool();
 	    parms.externalTool = commandLine;
@@ -441,7 +555,7 @@ public class OpenCompareEditor
     {
 	if (Options != null)
 	{
-	    if (!Options.UseExternalEditor)
+	    if (!UseExternalEditor())
 		return null;
 	    return String.Format(commandLine, Options.TwoWayExecutable, arguments);
 	}
@@ -453,7 +567,7 @@ public class OpenCompareEditor
 	if (Options != null)
 	{
 	    // A three-way command line exists only when the tool declares three-way support.
-	    if (!Options.UseExternalEditor || !Options.SupportsThreeWayCompare)
+	    if (!UseExternalEditor() || !Options.SupportsThreeWayCompare)
 		return null;
 	    return String.Format(commandLine, Options.ThreeWayExecutable, Options.ThreeWayArguments);
 	}

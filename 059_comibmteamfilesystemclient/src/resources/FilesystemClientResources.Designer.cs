@@ -287,6 +287,24 @@ namespace com.ibm.team.filesystem.client.resources {
             }
         }
         
+        internal static string ExternalCompareOptionsError_Message {
+            get {
+                return ResourceManager.GetString("ExternalCompareOptionsError_Message", resourceCulture);
+            }
+        }
+        
+        internal static string ExternalCompareOptionsError_ThreeWayMessage {
+            get {
+                return ResourceManager.GetString("ExternalCompareOptionsError_ThreeWayMessage", resourceCulture);
+            }
+        }
+        
+        internal static string ExternalCompareOptionsError_Title {
+            get {
+                return ResourceManager.GetString("ExternalCompareOptionsError_Title", resourceCulture);
+            }
+        }
+        
         internal static string Fetching_unresolvedchanges_Progress {
             get {
                 return ResourceManager.GetString("Fetching_unresolvedchanges_Progress", resourceCulture);
