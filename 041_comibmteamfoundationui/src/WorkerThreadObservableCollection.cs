@@ -39,5 +39,17 @@ namespace com.ibm.team.foundation.ui
                 }
             }
         }
+
+        /// <summary>
+        /// Removes the items one by one, last first, so each listener is told of every removal
+        /// rather than of a reset.
+        /// </summary>
+        public void RemoveAllItems()
+        {
+            for (int i = Count - 1; i >= 0; i--)
+            {
+                RemoveAt(i);
+            }
+        }
     }
 }

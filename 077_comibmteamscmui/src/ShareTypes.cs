@@ -10,6 +10,11 @@ namespace com.ibm.team.scm.ui
         /// </summary>
         PROJECT,
         FOLDER,
-        FILE
+        FILE,
+        CREATE_A_STREAM,
+        NegotiateWorkspace,
+        Component,
+        Files = FILE,
+        Folders = FOLDER
     }
 }

@@ -30,8 +30,8 @@ namespace com.ibm.team.scm.ui.notifications
         /// </summary>
         private static readonly HashSet<String> CATEGORIES = new HashSet<String>
             {
-                FeedsConstants.DELIVERY_CATEGORY_ID,
-                FeedsConstants.BASELINE_DELIVERY_CATEGORY_ID,
+                com.ibm.team.scm.common.events.ScmEventConstants.EVENT_CATEGORY_DELIVERY,
+                com.ibm.team.scm.common.events.ScmEventConstants.EVENT_CATEGORY_BASELINEDELIVERY,
             };
 
         private const string WORKSPACE_ATTRIBUTE_NAME = "Workspace";

@@ -37,6 +37,8 @@ namespace com.ibm.team.scm.ui.itemssources
         public string TargetIncomingRepositoryURI { get; set; }
         public String TargetIncomingRepositoryUUID { get; private set; }
         public string TargetIncomingWorkspaceId { get; set; }
+        public string TargetRepositoryURI { get { return TargetIncomingRepositoryURI; } }
+        public string TargetWorkspaceId { get { return TargetIncomingWorkspaceId; } }
         public string TargetOutgoingRepositoryURI { get; set; }
         public String TargetOutgoingRepositoryUUID { get; private set; }
         public string TargetOutgoingWorkspaceId { get; set; }

@@ -7,5 +7,6 @@ namespace com.ibm.team.scm.ui.jazzproperties
         {
         IN_PLACE,
         ON_APPLY,
+        EDIT = ON_APPLY,
         }
     }

@@ -18,6 +18,12 @@ namespace com.ibm.team.foundation.core.client
         /// <summary>
         /// Team Explorer
         /// </summary>
-        MSSCCI
+        MSSCCI,
+
+        // Spellings the shared source-control code uses for the stand-alone shell (the Windows
+        // Explorer integration, the only context that runs in basic mode).
+        Standalone = SHELL,
+        LoggedIn = SHELL,
+        MINGLE_PLUGIN = SHELL
     };
 }

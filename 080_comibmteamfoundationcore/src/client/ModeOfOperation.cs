@@ -12,6 +12,8 @@ namespace com.ibm.team.foundation.core.client
         EXPERIENCED = Advanced,
         BASIC = Basic,
         BasicMode = Basic,
-        ModeBasic = Basic
+        ModeBasic = Basic,
+        Connected = Advanced,
+        GUI = Advanced
     }
 }

@@ -49,6 +49,8 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             TRACK_STREAM,
             LOAD_USING_LOADRULE,
             BROWSE_FOLDERS_LOAD,
+            Default = COMPONENT_LOAD,
+            DetectChanges = RELOAD_OUT_OF_SYNC, OpenLocation = RELOAD_OUT_OF_SYNC,
         };
 
         //Class properties
