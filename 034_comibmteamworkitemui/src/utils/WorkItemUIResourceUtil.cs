@@ -221,7 +221,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "Remove";
+                return WorkItemUILibraryResources.Remove;
             }
         }
 
