@@ -2,6 +2,7 @@ using System;
 using System.Runtime.Remoting.Messaging;
 using System.Text;
 
+using com.ibm.team.repository;
 using com.ibm.team.repository.common;
 using com.ibm.team.foundation.service;
 
@@ -53,6 +54,35 @@ namespace com.ibm.team.repository.service.rest.internalimpl
         {
             uri = ResolveUri(mc.GetArg(0) as String);
             body = mc.MethodName == "putContent" ? (mc.GetArg(1) as String ?? String.Empty) : String.Empty;
+        }
+
+        /// <summary>
+        /// A server behind the repository's proxy that wants an OAuth sign-in answers 401 with the
+        /// address of its sign-in page in X-jazz-web-oauth-url: that gives an
+        /// OSLCTeamRepositoryException with the reply, not a new login to the repository.
+        /// </summary>
+        protected override void CheckResponseForAuthentication(RequestState rs)
+        {
+            if (!String.IsNullOrEmpty(rs.Response.Headers["X-jazz-web-oauth-url"]))
+            {
+                TeamRepositoryException tre = new TeamRepositoryException(rs.Response.StatusDescription, rs.Response.ResponseUri.ToString(), (int)rs.Response.StatusCode, null, null, null);
+                rs.ThrownException = new OSLCTeamRepositoryException(tre, rs.Response);
+                return;
+            }
+            base.CheckResponseForAuthentication(rs);
+        }
+
+        protected override void EndCall(RequestState rs)
+        {
+            if (rs.ThrownException is OSLCTeamRepositoryException)
+            {
+                if (rs.ProgressMonitor != null)
+                {
+                    rs.ProgressMonitor.Done();
+                }
+                return;
+            }
+            base.EndCall(rs);
         }
 
         protected override void ConfigureRequest(RequestState rs)
