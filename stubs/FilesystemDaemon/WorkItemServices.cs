@@ -17,6 +17,22 @@ namespace FilesystemDaemonStub
             // changeSetId, workItemItemId, workspaceId })
             host.Post(Service, "addWorkItem", call => Link(state, call, false));
             host.Post(Service, "removeWorkItem", call => Link(state, call, true));
+
+            // RemoveChangeRequestDTO IFilesystemRestClient.postRemoveChangeRequest(
+            // ParmsPostRemoveChangeRequest { repositoryUrl, changeSetId, targetRepositoryUrl,
+            // targetOslcResourceUri, force }): the change set's link to the change request goes;
+            // the back link on the change request is the client's part, so backLinkRemoved is false.
+            host.Post(FilesystemServices.Service, "removeChangeRequest", call =>
+            {
+                lock (state.Sync)
+                {
+                    state.Repository(call.Get("repositoryUrl")).Operation("removeChangeRequest", new JObject(
+                        new JProperty("changeSetId", call.Get("changeSetId")),
+                        new JProperty("targetUri", call.Get("targetOslcResourceUri"))));
+                    state.Channel.Refresh();
+                    return Reply.Object(Dtos.ChangeSetNamespace + ".RemoveChangeRequestDTO", new JObject(new JProperty("backLinkRemoved", false)));
+                }
+            });
         }
 
         private static JObject Link(DaemonState state, DaemonCall call, bool remove)

@@ -34,6 +34,9 @@ namespace RepositoryServerStub
 
         public UserRecord User { get; private set; }
 
+        /// <summary>The body of the request as it came (null when it had none).</summary>
+        public string Body { get; internal set; }
+
         /// <summary>The path segments below the registered path.</summary>
         public string[] Segments
         {
@@ -74,6 +77,9 @@ namespace RepositoryServerStub
         public string ContentType;
         public byte[] Body;
 
+        /// <summary>Headers added to the reply.</summary>
+        public readonly Dictionary<string, string> Headers = new Dictionary<string, string>();
+
         public static ResourceReply Json(JToken json)
         {
             return new ResourceReply { ContentType = Wire.JsonContentType, Body = new UTF8Encoding(false).GetBytes(json.ToString(Formatting.None)) };
@@ -111,7 +117,7 @@ namespace RepositoryServerStub
         /// Answers the request when a handler's path is the request's path or a parent of it (the
         /// longest such path wins); false when none is.
         /// </summary>
-        public bool TryAnswer(string httpMethod, string path, List<KeyValuePair<string, string>> parameters, UserRecord user, HttpListenerResponse response)
+        public bool TryAnswer(string httpMethod, string path, List<KeyValuePair<string, string>> parameters, UserRecord user, HttpListenerResponse response, string body = null)
         {
             string key = httpMethod + " " + path.Trim('/');
             KeyValuePair<string, ResourceHandler> match = handlers
@@ -132,7 +138,7 @@ namespace RepositoryServerStub
                 string rest = key.Length > match.Key.Length ? key.Substring(match.Key.Length + 1) : string.Empty;
                 try
                 {
-                    reply = match.Value(new ResourceCall(httpMethod, path.Trim('/'), rest, parameters, user));
+                    reply = match.Value(new ResourceCall(httpMethod, path.Trim('/'), rest, parameters, user) { Body = body });
                 }
                 catch (ServiceFault fault)
                 {
@@ -140,6 +146,8 @@ namespace RepositoryServerStub
                 }
             }
             response.StatusCode = reply.StatusCode;
+            foreach (KeyValuePair<string, string> header in reply.Headers)
+                response.AddHeader(header.Key, header.Value);
             response.ContentType = reply.ContentType;
             response.ContentLength64 = reply.Body.Length;
             response.OutputStream.Write(reply.Body, 0, reply.Body.Length);

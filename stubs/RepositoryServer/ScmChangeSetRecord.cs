@@ -24,6 +24,9 @@ namespace RepositoryServerStub
 
         /// <summary>The work items the change set is linked to (item ids).</summary>
         public readonly List<string> WorkItemIds = new List<string>();
+
+        /// <summary>The change requests (OSLC) the change set is linked to: their address and comment.</summary>
+        public readonly List<KeyValuePair<string, string>> ChangeRequests = new List<KeyValuePair<string, string>>();
     }
 
     /// <summary>

@@ -244,6 +244,24 @@ namespace RepositoryServerStub
             }
         }
 
+        /// <summary>Links a change set to a change request (OSLC) at this address, with this comment.</summary>
+        public void LinkChangeRequest(string changeSetId, string changeRequestUri, string comment)
+        {
+            lock (Sync)
+            {
+                RequireChangeSet(changeSetId).ChangeRequests.Add(new KeyValuePair<string, string>(changeRequestUri, comment));
+            }
+        }
+
+        /// <summary>The addresses of the change requests a change set is linked to.</summary>
+        public IList<string> ChangeRequestsOf(string changeSetId)
+        {
+            lock (Sync)
+            {
+                return RequireChangeSet(changeSetId).ChangeRequests.Select(link => link.Key).ToList();
+            }
+        }
+
         /// <summary>The item ids of the work items a change set is linked to.</summary>
         public IList<string> WorkItemsOf(string changeSetId)
         {

@@ -233,7 +233,9 @@ namespace RepositoryServerStub
                 new JProperty("dateModified", Wire.Date(changeSet.Modified)),
                 new JProperty("componentItemId", changeSet.ComponentId),
                 new JProperty("authorId", changeSet.AuthorItemId),
-                new JProperty("oslcLinks", new JArray()));
+                new JProperty("oslcLinks", new JArray(changeSet.ChangeRequests.Select(link => new JObject(
+                    new JProperty("targetComment", link.Value),
+                    new JProperty("targetUri", link.Key))).Cast<object>().ToArray())));
             if (!excludeChanges)
             {
                 json.Add("changes", new JArray(changeSet.Changes.Select(change =>

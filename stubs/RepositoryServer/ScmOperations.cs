@@ -16,7 +16,7 @@ namespace RepositoryServerStub
     /// <item><c>whoAmI</c>, <c>workspace</c>, <c>tree</c>, <c>states</c>, <c>changeSets</c>: read;</item>
     /// <item><c>createWorkspace</c>, <c>putWorkspace</c>, <c>deleteWorkspace</c>, <c>createComponent</c>: workspaces and streams;</item>
     /// <item><c>commit</c>, <c>createChangeSet</c>, <c>setCurrent</c>, <c>setComment</c>, <c>complete</c>,
-    /// <c>linkWorkItem</c>: check in, and the change sets' work items;</item>
+    /// <c>linkWorkItem</c>, <c>removeChangeRequest</c>: check in, and the change sets' work items and change requests;</item>
     /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
     /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
     /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks;</item>
@@ -78,6 +78,14 @@ namespace RepositoryServerStub
             {
                 ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
                 s.Link(changeSet, Require(r, "workItemItemId"), !((bool?)r["remove"] ?? false));
+                return ScmJson.ChangeSet(s, changeSet, null);
+            });
+            Add(registry, scm, "removeChangeRequest", (s, r, u) =>
+            {
+                ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
+                string target = Require(r, "targetUri");
+                changeSet.ChangeRequests.RemoveAll(link => link.Key == target);
+                changeSet.Modified = DateTime.UtcNow;
                 return ScmJson.ChangeSet(s, changeSet, null);
             });
             Add(registry, scm, "complete", (s, r, u) =>
