@@ -84,6 +84,8 @@ namespace com.ibm.team.filesystem.ui
     public static String USER = @"images\user_obj.gif";
     public static String TEAM_AREA = @"images\team-area.gif";
     public static String PROJECT_AREA = @"images\project-area.gif";
+    public static String REPOSITORY_LOGIN = @"images\repository_logged_in.gif";
+    public static String REPOSITORY_LOGOUT = @"images\repository_rep.gif";
     public const string INCOMING_CHANGE_DIS = @"images\inchgdis_obj.gif";
     public const string OUTGOING_CHANGE = @"images\outchg_obj.gif";
     public const string OUTGOING_CHANGE_DIS = @"images\outchgdis_obj.gif";
@@ -218,7 +220,7 @@ namespace com.ibm.team.filesystem.ui
         SHFILEINFO shfileinfo = new SHFILEINFO();
 
         // SHGFI_ICON with SHGFI_SMALLICON requests the small icon for path, returned in hIcon.
-        Win32.SHGetFileInfo(path, 0, ref shfileinfo, (uint) Marshal.SizeOf(shfileinfo), (uint)(Win32.SHGFI.SHGFI_ICON | Win32.SHGFI.SHGFI_SMALLICON));
+        Win32.SHGetFileInfo(path, 0, ref shfileinfo, (uint) Marshal.SizeOf(shfileinfo), (uint)(Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON));
         // Int32Rect.Empty takes the whole icon, and FromEmptyOptions keeps its native size.
         return Imaging.CreateBitmapSourceFromHIcon(shfileinfo.hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
 

@@ -374,7 +374,7 @@ namespace com.ibm.team.filesystem.ui.data
             GetBaselinesDTO baselines = null;
             try
             {
-                baselines = client.postGetBaselines(parms, new SubProgressMonitor(monitor, 10));
+                baselines = client.getBaselines(parms, new SubProgressMonitor(monitor, 10));
             }
             finally
             {

@@ -1000,7 +1000,7 @@ namespace com.ibm.team.filesystem.ui.data
                                                         changeSetChangesetTreeItem.ContextIDType, true, true, true, new SubProgressMonitor(monitor, 80));
 
                 // Handle added and removed subcomponents first so that the structural layer will contain the most accurate component information
-                nodes.AddRange(PopulateSubComponentChanges(_changesetCollection, changeSetChangesetTreeItem, dto.SubComponentsAdded, dto.SubComponentsRemoved, rDP, new SubProgressMonitor(monitor, 20)));
+                nodes.AddRange(PopulateSubComponentChanges(_changesetCollection, changeSetChangesetTreeItem, (dto.SubComponentInfo ?? new SubComponentSyncDTO[0]).Where(s => s.ChangeType == "Addition").Select(s => s.ItemId).ToArray(), (dto.SubComponentInfo ?? new SubComponentSyncDTO[0]).Where(s => s.ChangeType == "Removal").Select(s => s.ItemId).ToArray(), rDP, new SubProgressMonitor(monitor, 20)));
 
                 var filesystemClientChanges = dto.Changes;
                 bool bHasUnresolvedPaths = false;

@@ -50,6 +50,11 @@ namespace com.ibm.team.filesystem.ui.handlers
             }
         }
 
+        public ResumeChangeSetHandler(AbstractPendingChangesControl control, FilesystemOperationContextManager contextManager)
+            : this(control, control.GetSelectedItems(), contextManager)
+        {
+        }
+
         public ResumeChangeSetHandler(AbstractPendingChangesControl control, List<ChangeSetWrapper> changeSetWrappers)
             : base(control, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.ResumeChangeSetsCommand)
         {

@@ -572,7 +572,7 @@ namespace com.ibm.team.filesystem.ui.portui
                     changeSetSyncDto.RepositoryUrl, null,
                     changeSetSyncDto.ComponentItemId, changeSetSyncDto.ComponentName,
                     changeSetSyncDto.ChangeSetItemId, changeSetSyncDto.ChangeSetComment,
-                    changeSetSyncDto.AuthorContributorItemId, changeSetSyncDto.AuthorContributorName);
+                    changeSetSyncDto.AuthorContributorItemId, changeSetSyncDto.AuthorContributorName, null, null, null, null);
                 var changeSets = new List<scm.common.wrappers.ChangeSetWrapper>() { changeSet };
                 MergeGapEventMediator.DefaultInstance.RaiseEventToOpenInChangeExplorer(this, new OpenInChangeExplorerEventArgs(changeSets));
             }

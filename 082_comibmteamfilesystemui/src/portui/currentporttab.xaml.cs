@@ -143,7 +143,7 @@ namespace com.ibm.team.filesystem.ui.portui
             // We rely on the UI-Blocking operations running the GetSyncView in a progress group (as well as ProcessPortingEditor) to show the busy cursor.
             // Because having a groupd already means, a busy cursor is already being shown.   
             //
-            TcFoundationOperation.OperationRunner<com.ibm.team.filesystem.ui.portui.PortEditorInput, TcFilesystemRest.SyncViewDTO> operation =
+            TcFoundationOperation.OperationRunner<PortEditorInput, TcFilesystemRest.SyncViewDTO> operation =
                 new TcFoundationOperation.OperationRunner<PortEditorInput, TcFilesystemRest.SyncViewDTO>(new TcFoundationOperation.HiddenProgressViewer());
 
             // The callback initializes the sections directly, so it must run where the section

@@ -48,10 +48,10 @@ namespace com.ibm.team.filesystem.ui.searchdata {
         /// nameMap works as a cache and is changed: resolved project and team names are added to
         /// it. Unknown results are not cached, so failed lookups are tried again on each call.
         /// </summary>
-        public static string GetName(string itemId, com.ibm.team.scm.ui.searchdata.OwnerType ownerType, com.ibm.team.repository.common.ITeamRepository repository, System.Collections.Generic.IDictionary<string, string> nameMap) {
+        public static string GetName(string itemId, OwnerType ownerType, com.ibm.team.repository.common.ITeamRepository repository, System.Collections.Generic.IDictionary<string, string> nameMap) {
             string toReturn;
             switch (ownerType) {
-                case com.ibm.team.scm.ui.searchdata.OwnerType.ProjectArea:
+                case OwnerType.ProjectArea:
                     if ((false == nameMap.TryGetValue(itemId, out toReturn)))
                     {
                         com.ibm.team.process.common.ProjectAreaWorkingCopy area = com.ibm.team.process.client.internalimpl.ProcessClient.GetInstance().GetProjectAreaByUUID(repository, itemId, null);
@@ -68,7 +68,7 @@ namespace com.ibm.team.filesystem.ui.searchdata {
                         }
                     }
                     break;
-                case com.ibm.team.scm.ui.searchdata.OwnerType.TeamArea:
+                case OwnerType.TeamArea:
                     if ((false == nameMap.TryGetValue(itemId, out toReturn)))
                     {
                         com.ibm.team.vs.@internal.service.dto.TeamAreaDTO area = com.ibm.team.process.client.internalimpl.ProcessClient.GetInstance().GetTeamAreaByUUID(repository, itemId, null);
@@ -86,7 +86,7 @@ namespace com.ibm.team.filesystem.ui.searchdata {
                         }
                     }
                     break;
-                case com.ibm.team.scm.ui.searchdata.OwnerType.Contributor:
+                case OwnerType.Contributor:
                     // Contributors are never fetched here. They must already be in nameMap, for
                     // example from GetUserDetails.
                     if ((false == nameMap.TryGetValue(itemId, out toReturn)))

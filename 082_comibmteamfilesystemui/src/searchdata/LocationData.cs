@@ -11,7 +11,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
 	{
 		private static string ANY_LOCATION = FilesystemUILibraryResources.AnyLocation;
 		private static string WORKSPACE_STREAM = FilesystemUILibraryResources.WorksapceOrStream;
-		private static string BASELINE = FilesystemUILibraryResources.Baseline;
+		private static string BASELINE = com.ibm.team.scm.ui.resources.SCMUILibraryResources.Baseline;
 		private static string STREAM = FilesystemUILibraryResources.Stream;
 
 		public string ItemID { get; private set; }

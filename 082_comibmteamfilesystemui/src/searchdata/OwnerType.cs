@@ -10,6 +10,10 @@ namespace com.ibm.team.filesystem.ui.searchdata {
         UNKNOWN = 0,
         CONTRIBUTOR = 1,
         PROJECT_AREA = 2,
-        TEAM_AREA = 3
+        TEAM_AREA = 3,
+        Unknown = UNKNOWN, NONE = UNKNOWN, OWNER_UNKNOWN = UNKNOWN,
+        contributor = CONTRIBUTOR, Contributor = CONTRIBUTOR, OWNER_CONTRIBUTOR = CONTRIBUTOR,
+        projectarea = PROJECT_AREA, ProjectArea = PROJECT_AREA, OWNER_PROJECT = PROJECT_AREA,
+        teamarea = TEAM_AREA, TeamArea = TEAM_AREA, OWNER_TEAM = TEAM_AREA
     }
 }

@@ -68,7 +68,7 @@ namespace com.ibm.team.filesystem.ui.searchui {
         /// </summary>
         private void ListView_Snapshots_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
             if (OnMouseDoubleClick_SnapshotList != null) {
-                ListViewItemWrapper listViewItemWrapper = EventUtil.getSourceListViewItem<ListBoxItem>(e);
+                Control listViewItemWrapper = EventUtil.getSourceListViewItem<ListBoxItem>(e);
                 if (listViewItemWrapper == null) {
                     return;
                 }

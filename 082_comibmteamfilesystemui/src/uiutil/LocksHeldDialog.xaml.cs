@@ -44,8 +44,8 @@ namespace com.ibm.team.filesystem.ui.uiutil
             // icon, so callers must compare the result against Yes or No rather than OK.
             if (toRelease)
             {
-                TextBlock_Message.Text = FilesystemUILibraryResources.LocksHeldDialog_ReleaseLockMessage;
-                TextBlock_DetailsMessage.Text = FilesystemUILibraryResources.LocksToReleaseLabel;
+                TextBlock_Message.Text = com.ibm.team.scm.ui.resources.SCMUILibraryResources.LocksHeldDialog_ReleaseLockMessage;
+                TextBlock_DetailsMessage.Text = com.ibm.team.scm.ui.resources.SCMUILibraryResources.LocksToReleaseLabel;
                 Button_OK.Visibility = Visibility.Collapsed;
                 Button_Yes.Visibility = Visibility.Visible;
                 Button_No.Visibility = Visibility.Visible;
@@ -196,7 +196,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
             /// string must expect them in that order.
             /// </summary>
             public String Decorator {
-                 get{ return String.Format(FilesystemUILibraryResources.LocksWereHeld_Decorator, StreamName, ComponentName); }
+                 get{ return String.Format(com.ibm.team.scm.ui.resources.SCMUILibraryResources.LocksWereHeld_Decorator, StreamName, ComponentName); }
             }
         }
 

@@ -10,6 +10,7 @@ using System.Text.RegularExpressions;
 
 using com.ibm.team.filesystem.ui.data;
 using PendingChildrenComputer = com.ibm.team.filesystem.ui.data.PendingChildrenComputer;
+using UnresolvedChildrenPlaceholderItem = com.ibm.team.filesystem.ui.data.UnresolvedChildrenPlaceholderItem;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui.client;

@@ -137,7 +137,7 @@ namespace com.ibm.team.filesystem.ui.util
                   ITeamRepository repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(flowTarget.RepositoryURL);
                   if (repository != null && repository.State != TeamRepositoryState.LOGGED_IN)
                   {
-                     RepositoryConnectionUtils.ValidateRepositoryConnection(null, repository.ConnectionInfo.RepositoryURI);
+                     RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, repository.ConnectionInfo.RepositoryURI);
                   }
                }
             }

@@ -106,7 +106,7 @@ namespace com.ibm.team.filesystem.ui.util
                             string targetItemId;
                             // A component has no selectable folder of its own, so its root folder
                             // becomes the target; any other selection is itself the target folder.
-                            if (dialog.Selection.ItemType == RepositoryItemType.Component)
+                            if (dialog.Selection.ItemType == RepositoryItemType.COMPONENT)
                             {
                                 targetItemId = dialog.getRootfolder(selection.ComponentId);
                             }

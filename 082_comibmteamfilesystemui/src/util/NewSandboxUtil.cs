@@ -81,7 +81,7 @@ namespace com.ibm.team.filesystem.ui.util
                 {
                     string operationName = IsBasicModeOfOperation() ? FilesystemUILibraryResources.SET_WORKAREA_DIALOG_TITLE
                         : FilesystemUILibraryResources.SET_SANDBOX_DIALOG_TITLE;
-                    OperationRunner<Object, Object> operation = new OperationRunner<Object, Object>(new ProgressMonitorDialog(parent, operationName));
+                    OperationRunner<object, object> operation = new OperationRunner<object, object>(new ProgressMonitorDialog(parent, operationName));
                     // Blocking keeps the user from acting on the old work area while the switch
                     // runs.
                     operation.IsBlocking = true;
