@@ -572,7 +572,7 @@ namespace com.ibm.team.filesystem.ui.portui
                     changeSetSyncDto.RepositoryUrl, null,
                     changeSetSyncDto.ComponentItemId, changeSetSyncDto.ComponentName,
                     changeSetSyncDto.ChangeSetItemId, changeSetSyncDto.ChangeSetComment,
-                    changeSetSyncDto.AuthorContributorItemId, changeSetSyncDto.AuthorContributorName, null, null, null, null);
+                    changeSetSyncDto.AuthorContributorItemId, changeSetSyncDto.AuthorContributorName, null, null, com.ibm.team.foundation.core.wrappers.WrapperContext.GAP_FILLING, null);
                 var changeSets = new List<scm.common.wrappers.ChangeSetWrapper>() { changeSet };
                 MergeGapEventMediator.DefaultInstance.RaiseEventToOpenInChangeExplorer(this, new OpenInChangeExplorerEventArgs(changeSets));
             }

@@ -588,7 +588,7 @@ namespace com.ibm.team.filesystem.ui.handlers.port
             // skipped and compare opens directly.
             if (resourceProperties != null) // If resourceProperties are null, it indicates versionable is missing / deleted and hence not checking for content-type / executable, and proceeding to compare editor
             {
-                FilesystemFileInfo resourceFileInfo = resourceProperties.FileProperties;
+                FilePropertiesDTO resourceFileInfo = resourceProperties.FileProperties;
 
                 // Executable files and anything whose content type does not start with "text"
                 // cannot be merged textually, so the user chooses between comparing and taking the

@@ -97,7 +97,7 @@ namespace com.ibm.team.filesystem.ui.handlers.port
 
             // The forced flag is set after construction, so it only affects operations created by
             // this handler.
-            AbstractOperation op = new UpdateCurrentPortOperation(RepositoryUrl, WorkspaceId, ComponentId,
+            UpdateCurrentPortOperation op = new UpdateCurrentPortOperation(RepositoryUrl, WorkspaceId, ComponentId,
                 versionableAndChangeDetails, resolutionType);
 
             //set ad forced operation
