@@ -96,7 +96,7 @@ namespace com.ibm.team.scm.ui.handlers
                     }
 
                     IList<Pattern> patterns = diag.NewPatterns;
-                    string[] ignoredFiles = diag.IgnoredFiles;
+                    IList<string> ignoredFiles = diag.IgnoredFiles;
                     rules = new ParmsJazzIgnoreRule[patterns.Count];
                     int i = 0;
                     foreach (Pattern pattern in patterns)

@@ -48,7 +48,7 @@ namespace com.ibm.team.scm.ui.searchui {
         private void ListView_Snapshots_MouseDoubleClick(object sender, MouseButtonEventArgs e) {
             if (OnMouseDoubleClick_SnapshotList != null) {
                 // A double-click on empty space or a header finds no item and is ignored.
-                ListBoxItem sender_ = EventUtil.getSourceListViewItem<ListBoxItem>(e);
+                ListBoxItem sender_ = EventUtil.getSourceListViewItem<ListBoxItem>(e) as ListBoxItem;
 
                 if (sender_ == null) {
                     return;

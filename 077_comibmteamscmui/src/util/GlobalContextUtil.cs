@@ -15,6 +15,7 @@ using com.ibm.team.filesystem.service.rest;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.calm.foundation.rest.dto;
+using com.ibm.team.calm.foundation.rcp.dto;
 
 namespace com.ibm.team.scm.ui.util
 {

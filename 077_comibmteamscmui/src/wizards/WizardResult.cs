@@ -5,6 +5,8 @@ namespace com.ibm.team.scm.ui.wizards
     /// </summary>
     public enum WizardResult
     {
-        Finished, Canceled
+        Finished, Canceled,
+
+        OK = Finished
     }
 }

@@ -21,6 +21,7 @@ using System.Collections.ObjectModel;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
+using WorkspaceDTO = com.ibm.team.filesystem.rest.client.core.WorkspaceDTO;
 
 namespace com.ibm.team.scm.ui.usercontrols.filesearch
 {
@@ -167,7 +168,7 @@ namespace com.ibm.team.scm.ui.usercontrols.filesearch
             {
                 Wrapper wrapper = ((FileViewObject)selectedItem).compWrapper;
                 FileViewObject fileObject = selectedItem as FileViewObject;
-                WorkspaceDTO workspaceDTO = fileObject.DTO;
+                WorkspaceDTO workspaceDTO = fileObject.DTO as WorkspaceDTO;
             }
             return null;
         }

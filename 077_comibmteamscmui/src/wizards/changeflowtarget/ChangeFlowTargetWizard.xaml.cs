@@ -20,6 +20,7 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.RTC.NET.diagnostic;
+using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 
 namespace com.ibm.team.scm.ui.wizards.changeflowtarget
 {

@@ -197,7 +197,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
             myWorkspaces = null;
             ProgressMonitorDialog pmd = new ProgressMonitorDialog(this.Controller.Parent, SCMUILibraryResources.FETCHING_WORKSPACES_TITLE);
 
-            OperationRunner<NewWorkspaceWizardData, Object> runner = new OperationRunner<NewWorkspaceWizardData, Object>(pmd);
+            OperationRunner<NewWorkspaceWizardData, object> runner = new OperationRunner<NewWorkspaceWizardData, object>(pmd);
             // Blocking, so myWorkspaces and ConfigurationData are filled before the caller reads
             // them.
             runner.IsBlocking = true;

@@ -47,7 +47,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace {
         /// Clears the tree first, so a disconnected repository leaves it empty and
         /// connectedProjectAreas false.
         /// </summary>
-        internal void Refresh(ITeamRepository selectedRepository, out bool connectedProjectAreas, IProgressMonitor monitor) {
+        internal void Refresh(ITeamRepository selectedRepository, out bool connectedProjectAreas, IProgressMonitor monitor = null) {
             connectedProjectAreas = false;
             items.Clear();
             if (selectedRepository.State == TeamRepositoryState.CONNECTED) {

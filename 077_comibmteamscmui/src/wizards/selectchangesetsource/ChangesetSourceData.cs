@@ -25,7 +25,7 @@ namespace com.ibm.team.scm.ui.wizards.selectchangesetsource
         public WorkspaceDTO workspaceDto;
 
         public ChangesetSourceData(ITeamRepository repository, Workspace workspace, String eventsKey)
-            : base(repository, workspace, eventsKey)
+            : base(repository, workspace, eventsKey, false)
         {
             summary_page_1 = SCMUILibraryResources.ChooseLocationMessage;
 

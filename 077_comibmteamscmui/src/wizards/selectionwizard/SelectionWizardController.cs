@@ -11,6 +11,8 @@ using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.RTC.NET.diagnostic;
 using System.Diagnostics;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.dialogs;
+using com.ibm.team.foundation.ui.wpf;
 using System.Windows.Controls;
 using System.Windows.Threading;
 using com.ibm.team.scm.rest.dto;
@@ -28,6 +30,7 @@ using com.ibm.team.foundation.ui.client;
 using System.Drawing;
 using System.Collections;
 using com.ibm.team.filesystem.common;
+using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 
 namespace com.ibm.team.scm.ui.wizards.selectionwizard
 {    
@@ -768,12 +771,17 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
         {
             if (buttonLabels.Length == 2)
             {
-                return MessageDialog.OkCancel(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message,
-                    SystemIcons.Question, MessageBoxResult.Cancel, buttonLabels);
+                BasicMessageDialog dialog = new BasicMessageDialog(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message,
+                    SystemIcons.Question, BasicMessageDialog.OK_Cancel, MessageBoxResult.Cancel, buttonLabels);
+                WPFUtil.ShowModalDialog(dialog);
+                return dialog.Result;
             }
             else if (buttonLabels.Length == 3)
             {
-                return MessageDialog.YesNoCancel(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message, MessageBoxResult.Cancel, buttonLabels);
+                BasicMessageDialog dialog = new BasicMessageDialog(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message,
+                    SystemIcons.Question, BasicMessageDialog.Yes_No_Cancel, MessageBoxResult.Cancel, buttonLabels);
+                WPFUtil.ShowModalDialog(dialog);
+                return dialog.Result;
             }
             return MessageBoxResult.Cancel;
         }

@@ -20,6 +20,7 @@ using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.ui.itemssources;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.RTC.NET.diagnostic;
+using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 
 namespace com.ibm.team.scm.ui.wizards.selectionwizard
 {
