@@ -330,6 +330,21 @@ namespace com.ibm.team.filesystem.changeset.ui
             }
         }
 
+        /// <summary>
+        /// Keeps the provider the worker built, which ShowChangeSets loads once the blocking run
+        /// returns. A cancelled or failed set-up keeps none (the previous input is already
+        /// released), so the view stays on the initial page; a failure is reported.
+        /// </summary>
+        private void WorkerCompleted(ChangeSetConfigInput input, RawChangeSetDataProvider result, bool isCancelled, Exception error)
+        {
+            Cursor = null;
+            rawDataProvider = isCancelled || error != null ? null : result;
+            if (error != null)
+            {
+                ExceptionHandler.HandleException(this, ChangeSetExplorerResources.ExploreChangeSets, ChangeSetExplorerResources.ProblemSettingUpCE, error);
+            }
+        }
+
         /**
          * Used to indicate that some operation is underway on the view
          * and that any other request that may cause the view to refresh shouldn't be allowed

@@ -14,6 +14,7 @@ using com.ibm.team.scm.ui;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.scm.service.rest;
+using ParmsLockSearchCriteria = com.ibm.team.scm.common.rest.ParmsLockSearchCriteria;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

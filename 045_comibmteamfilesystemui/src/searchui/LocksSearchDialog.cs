@@ -20,6 +20,7 @@ using com.ibm.team.repository.common;
 using com.ibm.team.scm;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.service.rest;
+using ParmsLockSearchCriteria = com.ibm.team.scm.common.rest.ParmsLockSearchCriteria;
 using com.ibm.team.scm.ui.dialogs;
 using com.ibm.team.scm.ui.searchdata;
 

@@ -5,6 +5,7 @@ using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.ui.registry;
 using com.ibm.team.scm.ui.historyview.commands;
 using com.ibm.team.scm.ui.historyview.handlers;
+using com.ibm.team.scm.ui.historyview.view;
 
 namespace com.ibm.team.scm.ui.historyview.menucontributions
 {

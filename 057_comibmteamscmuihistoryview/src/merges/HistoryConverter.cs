@@ -40,7 +40,7 @@ namespace com.ibm.team.scm.ui.historyview.merges {
             bool conflictPointFound = false;
 
             ArrayList lodList = new ArrayList();
-            MergeInfo predecessorDictionaryInfo = null;
+            global::com.ibm.team.scm.ui.merges.MergeInfo predecessorDictionaryInfo = null;
 
             if (history.HistoryEntries != null) {
                 foreach (ScmHistoryEntry historyData in history.HistoryEntries) {
@@ -49,7 +49,7 @@ namespace com.ibm.team.scm.ui.historyview.merges {
                     // The first entry starts the graph; every later entry is derived from its
                     // predecessor's row info.
                     if (predecessorDictionaryInfo == null) {
-                        predecessorDictionaryInfo = MergeInfo.ComputeFirstRow(lodList, iMergeData);
+                        predecessorDictionaryInfo = global::com.ibm.team.scm.ui.merges.MergeInfo.ComputeFirstRow(lodList, iMergeData);
                     } else {
                         predecessorDictionaryInfo = predecessorDictionaryInfo.ComputePredecessorRow(lodList, lodList, iMergeData);
                     }
@@ -90,7 +90,7 @@ namespace com.ibm.team.scm.ui.historyview.merges {
 
             // The entry must have been seen by the last Initialize; otherwise the lookup has no
             // row info for it.
-            MergeInfo dictionaryInfo = (MergeInfo)mergeData[entry];
+            global::com.ibm.team.scm.ui.merges.MergeInfo dictionaryInfo = (global::com.ibm.team.scm.ui.merges.MergeInfo)mergeData[entry];
             ListViewItem item = values[1] as ListViewItem;
             GridViewColumn column = values[2] as GridViewColumn;
             return PaintCanvas(dictionaryInfo, item, column);

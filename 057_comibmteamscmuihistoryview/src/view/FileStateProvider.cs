@@ -1,12 +1,10 @@
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository;
 using com.ibm.team.repository.common;
+using com.ibm.team.scm.ui.historyview.handlers;
 
 namespace com.ibm.team.scm.ui.historyview.view
 {
-    interface IFileStateProvider {
-        string GetFileState(ITeamRepository rep, IProgressMonitor monitor);
-    }
     /// <summary>
     /// Returns a state id that is already known, without contacting the repository, and marks the
     /// monitor done at once.

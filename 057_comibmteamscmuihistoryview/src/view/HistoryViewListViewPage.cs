@@ -14,6 +14,7 @@ using com.ibm.team.scm.common;
 using com.ibm.team.scm.common.events;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
+using com.ibm.team.scm.ui.historyview.merges;
 using com.ibm.team.scm.ui.historyview.view.inputs;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.rich.rest.dto;
@@ -256,6 +257,50 @@ namespace com.ibm.team.scm.ui.historyview.view
             arg.ComputeHistoryEntries(monitor);
 
             return null;
+        }
+
+        /// <summary>
+        /// Lists the entries the input computed, with the columns the input asks for, and shows
+        /// the list page. A load that a newer input replaced is ignored; a cancelled or failed one
+        /// goes back to the initial page, a failure with its error (an item the server no longer
+        /// has gives the plain "no data" message).
+        /// </summary>
+        private void WorkerCompleted(IHistoryInput input, Object result, bool isCancelled, Exception error)
+        {
+            historyView.Cursor = null;
+            if (!ReferenceEquals(historyView.GetCurrentInput(), input))
+                return;
+
+            if (isCancelled || error != null)
+            {
+                historyView.SetActiveViewPage("com.ibm.team.scm.ui.historyview.initial");
+                if (error != null)
+                {
+                    com.ibm.team.repository.TeamRepositoryException repositoryError = error as com.ibm.team.repository.TeamRepositoryException;
+                    String message = repositoryError != null && ITEM_NOT_FOUND.Equals(repositoryError.RemoteExceptionType)
+                        ? ScmUIHistoryViewResources.HistoryViewListViewPage_Item_Not_Found_error
+                        : ScmUIHistoryViewResources.HistoryViewListViewPage_error_description;
+                    ExceptionHandler.Handle(historyView, ScmUIHistoryViewResources.HistoryViewListViewPage_error_title, message, error);
+                }
+                return;
+            }
+
+            ScmItemHistory mergeHistory = input.MergeHistory;
+            if (mergeHistory != null)
+            {
+                HistoryConverter.Instance.Initialize(mergeHistory, historyListView.Background);
+            }
+            ShowColumn(historyGridView, mergesColumn, mergeHistory != null);
+            ShowColumn(historyGridView, descriptionColumn, input.ShowDescriptionColumn);
+            ShowColumn(historyGridView, AddedByColumn, input.ShowAddedByColumn);
+            ShowColumn(historyGridView, DateAddedColumn, input.ShowDateAddedColum);
+
+            historyListView.DataContext = input.HistoryEntries;
+            historyView.SetActiveViewPage("com.ibm.team.scm.ui.historyview.list");
+            historyView.SetLabelContent(input.Description);
+            historyView.UpdateRefreshTimeStamp(DateTime.Now.ToLocalTime());
+            historyView.UpdateToolbarBackList();
+            historyView.RaiseEntriesPopulated();
         }
 
         /// <summary>
@@ -571,6 +616,32 @@ namespace com.ibm.team.scm.ui.historyview.view
             // As in the main list, the menu opens only when the provider contributed items. If the
             // provider is null, nothing is contributed.
             e.Handled = true;
+        }
+
+        /// <summary>
+        /// Lists the intermediate states of the selected change set, newest first, with their
+        /// merge graph. A cancelled computation leaves the list as it is; a failed one is reported.
+        /// </summary>
+        private void ComputeChangeSetHistoryCompleted(string changeSetId, ChangeSetHistoryResult result, bool isCancelled, Exception error)
+        {
+            if (isCancelled)
+                return;
+            if (error != null)
+            {
+                ExceptionHandler.Handle(historyView, ScmUIHistoryViewResources.CheckinHistory_error_title,
+                    ScmUIHistoryViewResources.CheckinHistory_error_description, error);
+                return;
+            }
+            // The input may have changed meanwhile to one without change set history.
+            if (result == null || result.IntermediateHistory == null || historyView.ChangeSetHistoryProvider == null)
+            {
+                ClearChangeSetHistoryView();
+                return;
+            }
+
+            IntermediateStateHistoryConverter.Instance.Initialize(result.IntermediateHistory);
+            changeSetHistoryView.DataContext = new ObservableCollection<IntermediateChangeSetStateViewItem>(
+                historyView.ChangeSetHistoryProvider.GetIntermediateChangeSetEntries(result.IntermediateHistory, result.ContentStatus));
         }
 
         class ChangeSetHistoryResult
