@@ -3,6 +3,7 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.searchui;
+using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.service.rest;
@@ -64,7 +65,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                 // Only an explicit true result (OK) runs the search; false and null both mean the
                 // dialog was dismissed.
                 if (result == true && result.HasValue) {
-                    DisplayResults(searchDialog.SearchRepository, searchDialog.OwnedUser, searchDialog.OwnedUserType, searchDialog.PrefixToSearch, searchDialog.IgnoreCase);
+                    DisplayResults(searchDialog.SearchRepository, searchDialog.OwnedUser, (OwnerType)searchDialog.OwnedUserType, searchDialog.PrefixToSearch, searchDialog.IgnoreCase);
                 }
             }
         }

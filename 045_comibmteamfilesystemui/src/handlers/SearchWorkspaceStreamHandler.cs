@@ -3,6 +3,7 @@ using System.Windows.Automation;
 using System.Windows.Controls;
 using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.filesystem.ui.searchui;
+using com.ibm.team.foundation.ui.search;
 using com.ibm.team.foundation.ui.search.handlers;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.scm.service.rest;

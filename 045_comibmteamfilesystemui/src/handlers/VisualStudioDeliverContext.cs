@@ -92,7 +92,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                             Reason = String.Format("{0}. {1}", String.Format(FilesystemUIResources.FailedReadingProcessConfMsg, targetdata.ProjectAreaName, targetdata.RepositoryURL), FilesystemUIResources.IgnoringPreConditionsMessaage)
                         });
 
-                        CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(OpData);
+                        CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(new OperationData[] { OpData });
                         return true;
                     }
                 }
@@ -139,7 +139,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                                 opData.AddAdvise(advise);
                             }
 
-                            CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(opData);
+                            CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(new OperationData[] { opData });
                             return false;
                         }
                     }
@@ -204,7 +204,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                             opData.AddAdvise(advise);
                         }
 
-                        CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(opData);
+                        CoreEventsMediator.DefaultInstance.OnNewOperationAdvise(new OperationData[] { opData });
                         return false;
                     }
                 }

@@ -25,7 +25,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
 
         private void OnClick_OpenSolution(object sender, RoutedEventArgs e)
         {
-            ScmUtil.OpenSolutionAndProjectDialog();
+            ScmUtil.OpenSolutionAndProjectDialog(null);
         }
 
         private void OnClick_OpenSolutionExplorer(object sender, RoutedEventArgs e)

@@ -14,6 +14,7 @@ using com.ibm.team.vs.@internal.service.dto;
 using com.ibm.team.repository.client;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.scm.client;
