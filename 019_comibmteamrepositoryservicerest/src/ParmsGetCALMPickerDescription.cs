@@ -9,8 +9,10 @@ namespace com.ibm.team.repository.service.rest
     /// </summary>
     public class ParmsGetCALMPickerDescription : IParameterWrapper
     {
+        public String projectAreaItemId;
         public String serviceDocumentUrl;
         public String itemLinkType;
+        public String pickerType;
         public String oauth_token;
         public String request_token_secret;
         public String oauth_provider;

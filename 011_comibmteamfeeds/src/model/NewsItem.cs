@@ -8,7 +8,7 @@ namespace com.ibm.team.feeds.model
     /// </summary>
     public enum Level { REPOSITORY, PROJECT_AREA, TEAM_AREA, LOGIN, DEFAULT, GLOBAL, TEAM };
 
-    public enum NewsItemType { WORKITEM, BUILD, CHANGESET, NEWSITEM, FRAME, NONE };
+    public enum NewsItemType { WORKITEM, BUILD, CHANGESET, NEWSITEM, FRAME, NONE, COMPONENT_CHANGE, WORKITEM_ACTION_COMMENT };
     
     /// <summary>
     /// One entry in a feed; custom attributes are looked up by namespace URI and tag name.

@@ -857,6 +857,15 @@ namespace com.ibm.team.workitem.ui.resources {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Error fetching the work items.
+        /// </summary>
+        internal static string ErrorFetchingWorkItems {
+            get {
+                return ResourceManager.GetString("ErrorFetchingWorkItems", resourceCulture);
+            }
+        }
+        
         internal static string ErrorOpenWorkItem {
             get {
                 return ResourceManager.GetString("ErrorOpenWorkItem", resourceCulture);
@@ -1469,6 +1478,24 @@ namespace com.ibm.team.workitem.ui.resources {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Locate Change Sets.
+        /// </summary>
+        internal static string LocateChangeSet_ContextMenu {
+            get {
+                return ResourceManager.GetString("LocateChangeSet_ContextMenu", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Refresh.
+        /// </summary>
+        internal static string LocateChangesetEditorButtonRefresh {
+            get {
+                return ResourceManager.GetString("LocateChangesetEditorButtonRefresh", resourceCulture);
+            }
+        }
+        
         internal static string LongValidation_Tooltip {
             get {
                 return ResourceManager.GetString("LongValidation_Tooltip", resourceCulture);
@@ -1757,6 +1784,15 @@ namespace com.ibm.team.workitem.ui.resources {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Quick Edit Work Item.
+        /// </summary>
+        internal static string QuickEditWorkItem_Menu {
+            get {
+                return ResourceManager.GetString("QuickEditWorkItem_Menu", resourceCulture);
+            }
+        }
+        
         internal static string QuickInfo_NoInformation {
             get {
                 return ResourceManager.GetString("QuickInfo_NoInformation", resourceCulture);
@@ -1886,6 +1922,15 @@ namespace com.ibm.team.workitem.ui.resources {
         internal static string SelectProjectAreaToOwnWI {
             get {
                 return ResourceManager.GetString("SelectProjectAreaToOwnWI", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Select the work items:.
+        /// </summary>
+        internal static string SelectWorkItems {
+            get {
+                return ResourceManager.GetString("SelectWorkItems", resourceCulture);
             }
         }
         
@@ -2189,6 +2234,15 @@ namespace com.ibm.team.workitem.ui.resources {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to {0}: {1}.
+        /// </summary>
+        internal static string WorkItemDisplayFormat {
+            get {
+                return ResourceManager.GetString("WorkItemDisplayFormat", resourceCulture);
+            }
+        }
+        
         internal static string WorkitemEnableFilterTooltip {
             get {
                 return ResourceManager.GetString("WorkitemEnableFilterTooltip", resourceCulture);
@@ -2336,6 +2390,15 @@ namespace com.ibm.team.workitem.ui.resources {
         internal static string WorkItemFolder_REFRESH_CONTEXTMENU1 {
             get {
                 return ResourceManager.GetString("WorkItemFolder_REFRESH_CONTEXTMENU1", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Work Item History.
+        /// </summary>
+        internal static string WorkItemHistory {
+            get {
+                return ResourceManager.GetString("WorkItemHistory", resourceCulture);
             }
         }
         

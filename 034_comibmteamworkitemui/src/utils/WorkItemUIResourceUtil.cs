@@ -181,7 +181,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "Error fetching the work items";
+                return WorkItemUILibraryResources.ErrorFetchingWorkItems;
             }
         }
 
@@ -205,7 +205,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "Locate Change Sets";
+                return WorkItemUILibraryResources.LocateChangeSet_ContextMenu;
             }
         }
 
@@ -213,7 +213,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "Refresh";
+                return WorkItemUILibraryResources.LocateChangesetEditorButtonRefresh;
             }
         }
 
@@ -269,7 +269,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "Quick Edit Work Item";
+                return WorkItemUILibraryResources.QuickEditWorkItem_Menu;
             }
         }
 
@@ -277,7 +277,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "Select the work items:";
+                return WorkItemUILibraryResources.SelectWorkItems;
             }
         }
 
@@ -405,7 +405,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "{0}: {1}";
+                return WorkItemUILibraryResources.WorkItemDisplayFormat;
             }
         }
 
@@ -437,7 +437,7 @@ namespace com.ibm.team.workitem.ui.utils
         {
             get
             {
-                return "Work Item History";
+                return WorkItemUILibraryResources.WorkItemHistory;
             }
         }
 

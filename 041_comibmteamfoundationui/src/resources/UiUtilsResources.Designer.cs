@@ -1218,6 +1218,60 @@ namespace com.ibm.team.foundation.ui.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Errors.
+        /// </summary>
+        internal static string TestsTab_Errors {
+            get {
+                return ResourceManager.GetString("TestsTab_Errors", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Failures.
+        /// </summary>
+        internal static string TestsTab_Failures {
+            get {
+                return ResourceManager.GetString("TestsTab_Failures", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Show successful tests.
+        /// </summary>
+        internal static string TestsTab_ShowSuccessful {
+            get {
+                return ResourceManager.GetString("TestsTab_ShowSuccessful", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Run order.
+        /// </summary>
+        internal static string TestsTab_Stats_RunOrder {
+            get {
+                return ResourceManager.GetString("TestsTab_Stats_RunOrder", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Time taken.
+        /// </summary>
+        internal static string TestsTab_Stats_TimeTaken {
+            get {
+                return ResourceManager.GetString("TestsTab_Stats_TimeTaken", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Tests.
+        /// </summary>
+        internal static string TestsTab_TestCount {
+            get {
+                return ResourceManager.GetString("TestsTab_TestCount", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to
         ///This feature is to be implemented.
         ///

@@ -87,6 +87,15 @@ namespace com.ibm.team.build.resources {
             }
         }
         
+        /// <summary>
+        ///   Looks up a localized string similar to Work items reported against the build.
+        /// </summary>
+        internal static string AssociatedWorkItemsHeader {
+            get {
+                return ResourceManager.GetString("AssociatedWorkItemsHeader", resourceCulture);
+            }
+        }
+        
         internal static string AssociateWorkItem {
             get {
                 return ResourceManager.GetString("AssociateWorkItem", resourceCulture);
@@ -1422,6 +1431,15 @@ namespace com.ibm.team.build.resources {
         internal static string Unlabeled {
             get {
                 return ResourceManager.GetString("Unlabeled", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Work items included in the build.
+        /// </summary>
+        internal static string WorkItemHeader {
+            get {
+                return ResourceManager.GetString("WorkItemHeader", resourceCulture);
             }
         }
         

@@ -356,6 +356,15 @@ namespace com.ibm.team.process.ui.authentication.resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to New Repository Connection....
+        /// </summary>
+        internal static string NEW_REPOSITORY_CONNECTION {
+            get {
+                return ResourceManager.GetString("NEW_REPOSITORY_CONNECTION", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Auto configuration failed to detect Proxy authentication type..
         /// </summary>
         internal static string PROXY_AUTHENTICATION_FAILED {

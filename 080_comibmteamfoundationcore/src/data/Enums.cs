@@ -13,6 +13,7 @@ namespace com.ibm.team.foundation.core.data
     {
         ERROR,
         WARNING,
-        SUCCESS
+        SUCCESS,
+        INFO
     }
 }
