@@ -16,8 +16,9 @@ using com.ibm.team.repository.common.jazzhub;
 namespace com.ibm.team.process.ui.jazzhub.wizards.connecttoprojectarea
 {
     /// <summary>
-    /// Wizard that signs in to the hosted service (page 1), fetches the user's projects there and
-    /// connects the project areas the wizard data holds once the wizard finishes. It shares one
+    /// Wizard that signs in to the hosted service (page 1), fetches the user's projects there, lets
+    /// the user pick them (page 2) and connects and disconnects the project areas the wizard data
+    /// holds once the wizard finishes. It shares one
     /// ConnectToJazzHubProjectAreaWizardData with its pages.
     /// </summary>
     public class ConnectToJazzHubProjectAreaWizardController : WizardControllerWithOperationRunner
@@ -37,10 +38,15 @@ namespace com.ibm.team.process.ui.jazzhub.wizards.connecttoprojectarea
         }
 
         /// <summary>
-        /// Page 1 is the only page; there is no page after it.
+        /// Page 1 signs in and fetches the projects; page 2 picks the projects to connect and is
+        /// the last page.
         /// </summary>
         public override Page CreateNextPage(Page currentPage)
         {
+            if (currentPage is ConnectToJazzHubProjectAreaPage1)
+            {
+                return new ConnectToJazzHubProjectAreaPage2(this);
+            }
             return null;
         }
 
@@ -121,6 +127,10 @@ namespace com.ibm.team.process.ui.jazzhub.wizards.connecttoprojectarea
             {
                 monitor.Worked(50);
                 ProcessFactory.GetProcessClient().ConnectProjectAreas(data.ProjectAreasToConnect);
+                foreach (ProjectAreaRepositoryInfo project in data.ProjectAreasToDisconnect)
+                {
+                    ProcessFactory.GetProcessClient().DisconnectProjectArea(project.RepositoryUri, project.ItemId);
+                }
                 return null;
             }
             finally
