@@ -8,12 +8,13 @@ namespace com.ibm.team.foundation.ui.contributionloader {
     class ContributionsAssemblyLoader {
 
         /// <summary>
-        /// Loads every DLL under the component's contribution folder, including subfolders. The
-        /// list is empty when no folder is found.
+        /// The assembly the contributions are built into, then every DLL under the component's
+        /// contribution folder, including subfolders.
         /// </summary>
         public static List<Assembly> LoadContributions( string componentName ) {
 
             List<Assembly> assemblies = new List<Assembly>();
+            assemblies.Add(typeof(ContributionsAssemblyLoader).Assembly);
 
             string contributionLocation = ContributionsUtil.GetContributionsLocation(componentName);
 
