@@ -110,7 +110,7 @@ namespace com.ibm.team.explorer.notification.menucontributions
             // Assumes a current work item exists; the item is visible only in that case, and a
             // null here would throw.
             WorkItemHistoryWrapper currentWorkItem = CurrentWorkItemManager.DefaultInstance.CurrentWorkItem;
-            ITeamRepository teamRepository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, currentWorkItem.RepositoryURL);
+            ITeamRepository teamRepository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, currentWorkItem.RepositoryURL);
             ResourceLocation workItemUrl = WorkItemWebUrl.GetViewWorkItemWebUrl(currentWorkItem.Id.ToString(), teamRepository);
             WorkItemClientUIEnvironment.CurrentWorkItemWebUIProvider.OpenWebURL(workItemUrl.WebURL);
             // Raises the history event so the opened item is recorded as recently used.

@@ -8,7 +8,8 @@ namespace com.ibm.team.foundation.core.client
         Advanced,
         Basic,
 
-        // Other spellings the callers use for the same two modes.
+        // Other spellings the callers use for the same two modes (Connected and GUI are read only on
+        // the share and check-in deliver paths, which the advanced mode alone offers).
         EXPERIENCED = Advanced,
         BASIC = Basic,
         BasicMode = Basic,

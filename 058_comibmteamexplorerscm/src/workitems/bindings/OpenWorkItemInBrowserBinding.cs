@@ -88,7 +88,7 @@ namespace com.ibm.team.explorer.scm.workitems.bindings
                         com.ibm.team.workitem.ui.wrappers.WorkItemDisplayWrapper wiw = cp as com.ibm.team.workitem.ui.wrappers.WorkItemDisplayWrapper;
                         // No element is passed to the connection check here, unlike the tree
                         // branch.
-                        ITeamRepository teamRepo = RepositoryConnectionUtils.ValidateRepositoryConnection(null, wiw.RepositoryURL);
+                        ITeamRepository teamRepo = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, wiw.RepositoryURL);
                         if (teamRepo == null) return;
 
                         com.ibm.team.workitem.common.web.location.ResourceLocation resourceLoc = com.ibm.team.workitem.common.web.WorkItemWebUrl.GetViewWorkItemWebUrl(wiw.WorkItemID.ToString(), teamRepo);

@@ -8,9 +8,8 @@ namespace com.ibm.team.explorer.scm.workitems.util
         public static String RELATEDARTIFACTS_MENUICON = "related-artifact-menu.ico"; //$NON-NLS-1$
         public static String RELATEDWORKITEMS_MENUICON = "related-workitem-menu.ico"; //$NON-NLS-1$
         /// <summary>
-        /// Hides the inherited DELIVER_MENUICON with `new`, reusing the SCM UI collection's icon
-        /// name so both menus show the same icon.
+        /// The explorer's deliver menu icon, so both menus show the same icon.
         /// </summary>
-        public new static String DELIVER_MENUICON = com.ibm.team.explorer.scm.ui.util.ImageCollection.DELIVER_MENUICON;
+        public static String DELIVER_MENUICON = DeliverMenuicon;
     }
 }
