@@ -106,7 +106,8 @@ namespace com.ibm.team.workitem.ui.utils.flowdocumentutils
             }
             else if (name == HtmlTags.li)
             {
-                CloseTag(HtmlTags.li);
+                if (blockParents.Peek().LocalName == FlowDocumentUtil.FlowDocumentListItem)
+                    CloseTag(HtmlTags.li);
                 if (blockParents.Peek().LocalName == FlowDocumentUtil.FlowDocumentList)
                 {
                     XmlElement item = NewElement(FlowDocumentUtil.FlowDocumentListItem);
