@@ -7,7 +7,7 @@ using com.ibm.team.foundation.ui.search.data;
 using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.workitem.wizards;
 using com.ibm.team.workitem.ui.wrappers;
-using ChangeSetDisplayItem = com.ibm.team.scm.workitem.search.ChangeSetDisplayItem;
+using ChangeSetDisplayItem = com.ibm.team.scm.workitem.ChangeSetDisplayItem;
 using System.Windows.Media;
 using ColorTranslator = System.Drawing.ColorTranslator;
 using SystemColors = System.Drawing.SystemColors;

@@ -7,17 +7,44 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common.rest;
+using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.rich.rest.dto;
+using com.ibm.team.scm.workitem.operations;
+using com.ibm.team.workitem.ui.explorer.attributes;
 using Tests.core;
 using Xunit;
 
 namespace Tests.scm
 {
-    // The change request links of change sets (OSLC): removing one takes its back link off the
-    // change request, through the repository's proxy, and the link off the change set.
+    // The links of change sets: to work items of the repository, and to change requests (OSLC),
+    // where removing one takes its back link off the change request, through the repository's
+    // proxy, and the link off the change set.
     [Collection(RepositoryClientCollection.Name)]
-    public class ChangeRequestTests
+    public class ChangeSetLinkTests
     {
+        [Fact]
+        public void LinksWorkItemsToAChangeSetAndRemovesOneByItsLocation()
+        {
+            using (ScmStandIns standIns = new ScmStandIns())
+            {
+                string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+                string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
+                string defect = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "defect", "Fix the readme", "alice");
+                string task = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "task", "Review the readme", "alice");
+
+                List<WorkItemSummary> picked = new List<WorkItemSummary> { new WorkItemSummary { ItemId = defect }, new WorkItemSummary { ItemId = task } };
+                Assert.True(new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(url, standIns.Stream, changeSet, null) }, picked).Run(null));
+                Assert.Equal(new[] { defect, task }, standIns.Server.Scm.WorkItemsOf(changeSet));
+
+                // A work item known by its location is looked up by the number it ends in; only
+                // the one named is removed.
+                string location = url + "resource/itemName/com.ibm.team.workitem.WorkItem/" + standIns.Server.WorkItems.Get(task).Id;
+                List<WorkItemDataInChangeset> linked = new List<WorkItemDataInChangeset> { new WorkItemDataInChangeset { WorkItemItemId = defect }, new WorkItemDataInChangeset { Location = location } };
+                Assert.True(new RemoveWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(url, standIns.Stream, changeSet, linked) }, new List<string> { location }).Run(null));
+                Assert.Equal(new[] { defect }, standIns.Server.Scm.WorkItemsOf(changeSet));
+            }
+        }
+
         [Fact]
         public void RemovesAChangeRequestLinkAndItsBackLinkAfterAnOAuthSignIn()
         {
