@@ -153,7 +153,7 @@ namespace com.ibm.team.scm.workitem.handlers
                                 itemId = itemId ?? workItem.ItemId;
                                 string summary = null;
                                 int displayId = 0;
-                                WorkItemWebEditorUtil.GetIdAndSummary(workItem, ref summary, ref displayId);
+                                WorkItemWebEditorUtil.GetIdAndSummary(workItem, out summary, out displayId);
                                 workItemWrappers.Add(new WorkItemDisplayWrapper(args.RepoUrl, itemId, summary, displayId));
                             }
                         }

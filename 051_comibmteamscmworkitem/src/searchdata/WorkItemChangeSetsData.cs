@@ -174,11 +174,11 @@ namespace com.ibm.team.scm.workitem.searchdata
             {
                 if (dto.WorkItems.Length > 1)
                 {
-                    return ChangesetViewObject.IconType.MULTIPLE_WORKITEMS;
+                    return ChangesetViewObject.IconType.MANY;
                 }
                 else
                 {
-                    return ChangesetViewObject.IconType.SINGLE_WORKITEM;
+                    return ChangesetViewObject.IconType.ONE;
                 }
             }
             return ChangesetViewObject.IconType.NONE;

@@ -192,7 +192,7 @@ namespace com.ibm.team.scm.build.handlers {
                     BuildContributionViewObject viewObject = new BuildContributionViewObject(null, new ClickHandler(new WorkspaceClickHandlerProvider(wrapper.RepositoryURL,
                                                                                                                                                       buildResultContribution.ItemId).WorkspaceClickHandler),
                                                                                              BuildResultContributionType.BUILD_WORKSPACE,
-                                                                                             BuildContributionViewObjectStatus.OK);
+                                                                                             BuildContributionViewObjectStatus.Success);
                     viewObject.Name = ScmBuildResources.WorkspaceContribName;
                     viewObject.Value = buildResultContribution.Label;
 
@@ -230,7 +230,7 @@ namespace com.ibm.team.scm.build.handlers {
                                                                                                                                                      SnapshotWrapper.ItemId).
                                                                                                                                                      SnapshotClickHandler),
                                                                                              BuildResultContributionType.SNAPSHOT,
-                                                                                             BuildContributionViewObjectStatus.OK);
+                                                                                             BuildContributionViewObjectStatus.Success);
                     viewObject.Name = ScmBuildResources.SnapshotContribName;
                     viewObject.Value = SnapshotWrapper.Label;
 
@@ -276,7 +276,7 @@ namespace com.ibm.team.scm.build.handlers {
                                                                                              new ClickHandler(new WorkspaceClickHandlerProvider(wrapper.RepositoryURL,
                                                                                                                                                 deliverTargetWkspDTO.Workspace.ItemId).WorkspaceClickHandler),
                                                                                              BuildResultContributionType.POST_BUILD_DELIVER_TARGET,
-                                                                                             BuildContributionViewObjectStatus.OK);
+                                                                                             BuildContributionViewObjectStatus.Success);
                     viewObject.Name = ScmBuildResources.PostBuildDeliverTarget;
                     viewObject.Value = deliverTargetWkspDTO.Workspace.Name;
 
