@@ -45,7 +45,7 @@ namespace com.ibm.team.filesystem.ui.searchui
         private void OnClickOkButton(object sender, RoutedEventArgs e)
         {
             // Hands the wizard data back to the caller as an OK result.
-            data.OnReturn(this, new WizardReturnEventArgs(WizardResult.OK, data));
+            data.OnReturn(this, new WizardReturnEventArgs(WizardResult.Finished, data));
         }
     }
 }

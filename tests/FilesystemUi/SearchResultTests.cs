@@ -1,0 +1,43 @@
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.ui.searchdata;
+using com.ibm.team.scm.common.rest;
+using Xunit;
+
+namespace Tests.FilesystemUi
+{
+    // What the source-control searches send (the owner filter) and show (a change set's comment).
+    public class SearchResultTests
+    {
+        [Fact]
+        public void OwnerKindsGoOutUnderTheirWireNames()
+        {
+            var parms = new ParmsSearchWorkspaces();
+            parms.SetOwner("team-1", OwnerType.TEAM_AREA);
+            Assert.Equal(new[] { "team-1" }, parms.ownerItemId);
+            Assert.Equal(new[] { "teamarea" }, parms.ownerType);
+            parms.SetOwner("area-1", OwnerType.PROJECT_AREA);
+            Assert.Equal(new[] { "projectarea" }, parms.ownerType);
+            parms.SetOwner("alice", OwnerType.CONTRIBUTOR);
+            Assert.Equal(new[] { "contributor" }, parms.ownerType);
+        }
+
+        [Fact]
+        public void UnknownOwnerOrNoOwnerLeavesTheSearchUnfiltered()
+        {
+            var parms = new ParmsSearchWorkspaces();
+            parms.SetOwner("x", OwnerType.UNKNOWN);
+            parms.SetOwner(null, OwnerType.TEAM_AREA);
+            Assert.Null(parms.ownerItemId);
+            Assert.Null(parms.ownerType);
+        }
+
+        [Fact]
+        public void ChangeSetCommentLeadsWithItsWorkItem()
+        {
+            var workItem = new[] { new WorkItemSyncDTO { Label = "12: Fix" } };
+            Assert.Equal("12: Fix - tidy", ChangeSetSearchData.GetChangeSetComment(new ChangeSetSyncDTO { WorkItems = workItem, ChangeSetComment = "tidy" }));
+            Assert.Equal("12: Fix", ChangeSetSearchData.GetChangeSetComment(new ChangeSetSyncDTO { WorkItems = workItem, ChangeSetComment = null }));
+            Assert.Equal("tidy", ChangeSetSearchData.GetChangeSetComment(new ChangeSetSyncDTO { ChangeSetComment = "tidy" }));
+        }
+    }
+}
