@@ -239,7 +239,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                         // The remembered choice is passed as the default and replaced by the
                         // user's pick. It is saved only when it changed, so the options are not
                         // written on every run.
-                        var toBeReleased = AutoLockUtil.PromptForLocks(this.ParentControl, suspendResult.LocksToRelease, true, FilesystemUILibraryResources.Locks_Suspend, out selectedAction);
+                        var toBeReleased = AutoLockUtil.PromptForLocks(this.ParentControl, suspendResult.LocksToRelease, true, FilesystemUILibraryResources.Locks_Suspend, ref selectedAction);
                         if (lockOptions.SuspendLockedAction != selectedAction)
                         {
                             lockOptions.SuspendLockedAction = selectedAction;

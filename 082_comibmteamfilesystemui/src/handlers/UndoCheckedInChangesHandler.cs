@@ -190,7 +190,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                         IAutoLockOptions lockOptions = ScmClient.DefaultInstance.AutoLockOptions;
                         String selectedAction = lockOptions.UndoLockedAction;
 
-                        var toBeReleased = AutoLockUtil.PromptForLocks(this.ParentControl, undoCheckedInResult.LocksToRelease, true, FilesystemUILibraryResources.Locks_Undo, out selectedAction);
+                        var toBeReleased = AutoLockUtil.PromptForLocks(this.ParentControl, undoCheckedInResult.LocksToRelease, true, FilesystemUILibraryResources.Locks_Undo, ref selectedAction);
                         if (lockOptions.UndoLockedAction != selectedAction)
                         {
                             lockOptions.UndoLockedAction = selectedAction;
