@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Runtime.InteropServices;
 
 namespace com.ibm.team.filesystem.ui
@@ -30,6 +31,42 @@ namespace com.ibm.team.filesystem.ui
                                                   ref SHFILEINFO psfi,
                                                   uint cbSizeFileInfo,
                                                   uint uFlags);
+
+        private const string KERNEL32_DLL = "kernel32.dll";
+
+        /// <summary>
+        /// Win32 error codes, as Marshal.GetLastWin32Error returns them.
+        /// </summary>
+        public enum Error
+        {
+            SUCCESS = 0
+        }
+
+        /// <summary>
+        /// Opens a file or folder (CreateFileW); the FileAccess, FileShare and FileMode values are
+        /// passed as the Win32 access, share and creation flags of the same numbers.
+        /// </summary>
+        [DllImport(KERNEL32_DLL, CharSet = CharSet.Unicode, SetLastError = true)]
+        public static extern IntPtr CreateFile(string lpFileName,
+                                               [MarshalAs(UnmanagedType.U4)] FileAccess dwDesiredAccess,
+                                               [MarshalAs(UnmanagedType.U4)] FileShare dwShareMode,
+                                               int lpSecurityAttributes,
+                                               [MarshalAs(UnmanagedType.U4)] FileMode dwCreationDisposition,
+                                               uint dwFlagsAndAttributes,
+                                               IntPtr hTemplateFile);
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
+        public static extern bool DeviceIoControl(IntPtr hDevice,
+                                                  uint dwIoControlCode,
+                                                  IntPtr lpInBuffer,
+                                                  int nInBufferSize,
+                                                  out REPARSE_DATA_BUFFER lpOutBuffer,
+                                                  int nOutBufferSize,
+                                                  out uint lpBytesReturned,
+                                                  IntPtr lpOverlapped);
+
+        [DllImport(KERNEL32_DLL, SetLastError = true)]
+        public static extern bool CloseHandle(IntPtr hObject);
 
     }
 }

@@ -1,0 +1,41 @@
+using System.IO;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.scm.ui.operationparms;
+using com.ibm.team.scm.ui.util;
+using Tests.core;
+using Tests.scm;
+using Xunit;
+
+namespace Tests.ScmUi
+{
+    // Deliver of chosen files: before it asks anything, the deliver finds the outgoing change
+    // sets of the files and whether they carry other files along.
+    [Collection(RepositoryClientCollection.Name)]
+    public class DeliverFilesTests
+    {
+        [Fact]
+        public void DeliverOfOneFileOfAChangeSetFindsTheOtherFilesGoingAlong()
+        {
+            using (ScmStandIns standIns = new ScmStandIns())
+            {
+                string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+                string sandbox = standIns.NewSandbox("deliver");
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+                string readme = Path.Combine(sandbox, "App", "readme.txt");
+                string main = Path.Combine(sandbox, "App", "src", "main.c");
+                File.WriteAllText(readme, "Changed\n");
+                File.WriteAllText(main, "int main() { return 1; }\n");
+                FilesystemClient.DefaultInstance.CheckInChanges(sandbox, Path.Combine(sandbox, "App"), null);
+                SyncCache.Instance.SetCurrentCopyFileArea(sandbox, null);
+                DeliverScmPreferences options = new DeliverScmPreferences(true, DeliverScmPreferences.PendingChangesOption.UseDefault);
+
+                DeliverData one = DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme }, options, null);
+                Assert.Single(one.outgoingChangeSetInformation);
+                Assert.True(one.AffectsMoreThanInput);
+
+                DeliverData both = DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme, main }, options, null);
+                Assert.False(both.AffectsMoreThanInput);
+            }
+        }
+    }
+}
