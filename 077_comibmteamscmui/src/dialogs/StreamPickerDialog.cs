@@ -15,6 +15,14 @@ namespace com.ibm.team.scm.ui.dialogs
         {
         }
 
+        /// <summary>
+        /// The picker over the streams only.
+        /// </summary>
+        public StreamPickerDialog(string repositoryUrl)
+            : this(repositoryUrl, true)
+        {
+        }
+
         public BasicWorkspaceDetails Selection
         {
             get { return SelectedWorkspace; }
