@@ -26,15 +26,23 @@ namespace Tests.ScmUi
                 File.WriteAllText(readme, "Changed\n");
                 File.WriteAllText(main, "int main() { return 1; }\n");
                 FilesystemClient.DefaultInstance.CheckInChanges(sandbox, Path.Combine(sandbox, "App"), null);
+                // The host makes the sandbox the current one of the sync cache, and lets it go after.
                 SyncCache.Instance.SetCurrentCopyFileArea(sandbox, null);
-                DeliverScmPreferences options = new DeliverScmPreferences(true, DeliverScmPreferences.PendingChangesOption.UseDefault);
+                try
+                {
+                    DeliverScmPreferences options = new DeliverScmPreferences(true, DeliverScmPreferences.PendingChangesOption.UseDefault);
 
-                DeliverData one = DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme }, options, null);
-                Assert.Single(one.outgoingChangeSetInformation);
-                Assert.True(one.AffectsMoreThanInput);
+                    DeliverData one = DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme }, options, null);
+                    Assert.Single(one.outgoingChangeSetInformation);
+                    Assert.True(one.AffectsMoreThanInput);
 
-                DeliverData both = DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme, main }, options, null);
-                Assert.False(both.AffectsMoreThanInput);
+                    DeliverData both = DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme, main }, options, null);
+                    Assert.False(both.AffectsMoreThanInput);
+                }
+                finally
+                {
+                    SyncCache.Instance.UnsetCurrentCopyFileArea(null);
+                }
             }
         }
     }
