@@ -93,6 +93,19 @@ namespace com.ibm.team.scm.ui
             com.ibm.team.foundation.core.events.SolutionBuildEventMediator.DefaultInstance.OnBuildDone(SolutionBuildOutputUtil.GetErrorList());
         }
 
+        // Held so the COM event source stays alive while the handler is attached.
+        private EnvDTE.BuildEvents buildEvents;
+
+        private void SetupBuildHandlers()
+        {
+            EnvDTE80.DTE2 dte2 = GetDTE2();
+            if (dte2 != null)
+            {
+                buildEvents = dte2.Events.BuildEvents;
+                buildEvents.OnBuildDone += BuildEvents_OnBuildDone;
+            }
+        }
+
         private EnvDTE80.DTE2 GetDTE2()
         {
             EnvDTE.DTE dte = GetService(typeof(EnvDTE.DTE)) as EnvDTE.DTE;

@@ -2462,6 +2462,21 @@ namespace com.ibm.team.scm.ui {
             return unSharedRoots;
         }
 
+        /// <summary>
+        /// Hooks the project commands of the IDE: reloading a project sets the reload flag, and
+        /// adding a new or existing project clears it, so an added project is shared again.
+        /// </summary>
+        public void InterceptProjectEvents(EnvDTE80.DTE2 dte2) {
+            string guidStd97 = VSConstants.GUID_VSStandardCommandSet97.ToString("B");
+            // "Reload Project" of the Solution Explorer runs the command that loads an unloaded project.
+            reloadProjectEvent = dte2.Events.get_CommandEvents(guidStd97, (int)VSConstants.VSStd97CmdID.LoadUnloadedProject);
+            reloadProjectEvent.BeforeExecute += cmd_PreReloadProject;
+            addNewProjectEvent = dte2.Events.get_CommandEvents(guidStd97, (int)VSConstants.VSStd97CmdID.AddNewProject);
+            addNewProjectEvent.BeforeExecute += cmd_PostReloadProject;
+            addExistingProjectEvent = dte2.Events.get_CommandEvents(guidStd97, (int)VSConstants.VSStd97CmdID.AddExistingProject);
+            addExistingProjectEvent.BeforeExecute += cmd_CancelReloadProject;
+        }
+
         private void cmd_PreReloadProject(string guid, int id, object customIn, object customOut, ref bool cancelDefault) {
             // This flag stops OnAfterOpenProject from sharing a project that is only being
             // reloaded.

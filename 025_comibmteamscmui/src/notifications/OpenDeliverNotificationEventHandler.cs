@@ -99,11 +99,11 @@ namespace com.ibm.team.scm.ui.notifications
         /// </summary>
         public static OpenDeliverNotificationEventHandler.Context GetContext(NewsItem item)
         {
-            if (item.getCategory().Equals(FeedsConstants.DELIVERY_CATEGORY_ID))
+            if (item.getCategory().Equals(com.ibm.team.scm.common.events.ScmEventConstants.EVENT_CATEGORY_DELIVERY))
             {
                 return OpenDeliverNotificationEventHandler.Context.ChangeSet;
             }
-            else if (item.getCategory().Equals(FeedsConstants.BASELINE_DELIVERY_CATEGORY_ID))
+            else if (item.getCategory().Equals(com.ibm.team.scm.common.events.ScmEventConstants.EVENT_CATEGORY_BASELINEDELIVERY))
             {
                 return OpenDeliverNotificationEventHandler.Context.Baseline;
             }

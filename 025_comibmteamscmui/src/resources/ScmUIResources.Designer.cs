@@ -647,6 +647,30 @@ namespace com.ibm.team.scm.ui.resources {
             }
         }
         
+        internal static string LoadAs_Menu {
+            get {
+                return ResourceManager.GetString("LoadAs_Menu", resourceCulture);
+            }
+        }
+        
+        internal static string LoadAs_Error {
+            get {
+                return ResourceManager.GetString("LoadAs_Error", resourceCulture);
+            }
+        }
+        
+        internal static string ScmFilterName {
+            get {
+                return ResourceManager.GetString("ScmFilterName", resourceCulture);
+            }
+        }
+        
+        internal static string ShowFiles_Menu {
+            get {
+                return ResourceManager.GetString("ShowFiles_Menu", resourceCulture);
+            }
+        }
+        
         internal static string Status_Incoming {
             get {
                 return ResourceManager.GetString("Status_Incoming", resourceCulture);

@@ -88,7 +88,7 @@ namespace com.ibm.team.scm.ui.teamartifact
             {
                 // Only sandbox entries respond to a double-click; other node types leave the event
                 // unhandled so default tree behavior still applies.
-                if (ti is SandboxHistoryTreeItem && ((SandboxHistoryTreeItem)ti).Type == SandboxHistoryTreeItemType.SANDBOX_ITEM)
+                if (ti is SandboxHistoryTreeItem && ((SandboxHistoryTreeItem)ti).Type == SandboxHistoryTreeItemType.SANDBOX_HISTORY_ITEM)
                 {
                     SetSandboxCommandHandler h = new SetSandboxCommandHandler(tree, SandboxHistoryCommonCommands.SetCurrentSandbox);
                     h.ExecuteCommandExplicitly(this);
@@ -381,7 +381,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                 ScmTreeItem treeItem = (ScmTreeItem)item;
                 switch (treeItem.Type)
                 {
-                    case ScmTreeItemType.CUSTOM_COMPONENT_FOLDER:
+                    case ScmTreeItemType.WORKSPACE_GROUP:
                         {
                             Object Handle = treeItem.Handle;
                             if (Handle is ITeamRepository)
@@ -415,7 +415,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                             StreamsContextMenu.CreateStreamsContextMenu(e, tree);
                         }
                         break;
-                    case ScmTreeItemType.REPO_COMPONENT:
+                    case ScmTreeItemType.COMPONENT:
                         {
                             // Component menus are shown only when the component sits under a
                             // workspace, stream, component folder or another component.
@@ -439,7 +439,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                 SandboxHistoryTreeItem sItem = (SandboxHistoryTreeItem)item;
                 switch (sItem.Type)
                 {
-                    case SandboxHistoryTreeItemType.SANDBOX_ITEM:
+                    case SandboxHistoryTreeItemType.SANDBOX_HISTORY_ITEM:
 
                         Object Handle = sItem.Handle;
                         if (Handle is SandboxWorkingCopy)

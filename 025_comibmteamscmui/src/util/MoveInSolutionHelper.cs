@@ -54,7 +54,7 @@ namespace com.ibm.team.scm.ui.util {
         {
             // A null or empty destination means no target was chosen, and the whole move is
             // skipped without any warning.
-            String destinationFolder = MoveFilesUtility.GetDestinationFolder(sandbox);
+            String destinationFolder = MoveFilesUtility.GetDestinationFolder(sandbox, oldFileOrFolderFullNames);
 
             if (!String.IsNullOrEmpty(destinationFolder))
             {

@@ -28,6 +28,7 @@ using com.ibm.team.scm.common.wrappers;
 using com.ibm.team.scm.dto2;
 using com.ibm.team.scm.ui.resources;
 using com.ibm.team.RTC.NET.diagnostic;
+using Object = System.Object;
 
 namespace com.ibm.team.scm.ui.embeddedwebui
 {
@@ -479,7 +480,11 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                                             changeSet.ChangeSetItemId,
                                             changeSet.ChangeSetComment,
                                             changeSet.AuthorContributorItemId,
-                                            changeSet.AuthorContributorName );
+                                            changeSet.AuthorContributorName,
+                                            changeSet.LastChangeFormattedDate,
+                                            null,
+                                            com.ibm.team.foundation.core.wrappers.WrapperContext.UNDEFINED,
+                                            null );
         }
 
         /// <summary>

@@ -107,7 +107,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                             }
 
                             bool showIdOnTree = ScmClient.DefaultInstance.VersionIdentifierOptions.ShowVersionInRepositoryBrowser;
-                            ParmsRepositoryFileBrowser parms = new ParmsRepositoryFileBrowser( Input.Repository, versionableItemId, Input.ComponentId, RepositoryItemType.ALL_ITEM_TYPE, showIdOnTree, null, versionId ) {
+                            ParmsRepositoryFileBrowser parms = new ParmsRepositoryFileBrowser( Input.Repository, versionableItemId, Input.ComponentId, RepositoryItemType.COMPONENT, showIdOnTree, null, versionId ) {
                                 showLocks = false
                             };
 

@@ -528,8 +528,8 @@ namespace com.ibm.team.scm.ui.editors.workspace
                     // If owner change or the restriction of the visibility changed, must recalculate set of accessible process areas and such
                     // and those changes count as dirty changes in the workspace that need to be committed
 					editorData.AvailableProcessAreasForVisibility.Clear();
-					editorData.AvailableProcessAreasForVisibility.Add(new VisibilityProcessArea(teamWC.Parent));
-					editorData.AvailableProcessAreasForVisibility.Add(new VisibilityProcessArea(teamWC));
+					editorData.AvailableProcessAreasForVisibility.Add(new com.ibm.team.scm.common.VisibilityProcessArea(teamWC.Parent));
+					editorData.AvailableProcessAreasForVisibility.Add(new com.ibm.team.scm.common.VisibilityProcessArea(teamWC));
                     // Also update visibility options automatically
 					if (editorData.Visibility == null ) {
 						editorData.Visibility = VisibilityData.PROCESS_AREA_OWNED_PROJECT_SCOPE;
@@ -551,7 +551,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
                     // always cleared, including on the unchanged-owner path.
                     editorData.OwningTeamArea = null;
 					editorData.AvailableProcessAreasForVisibility.Clear();
-					editorData.AvailableProcessAreasForVisibility.Add(new VisibilityProcessArea(projWC));
+					editorData.AvailableProcessAreasForVisibility.Add(new com.ibm.team.scm.common.VisibilityProcessArea(projWC));
 					// Team-private visibility has no meaning for a project area owner, so it falls
 					// back to project scope just as an unset visibility does.
 					if (editorData.Visibility == null || editorData.Visibility.Equals(VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE)) {

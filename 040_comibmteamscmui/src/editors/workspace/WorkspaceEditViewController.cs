@@ -27,6 +27,7 @@ using com.ibm.team.process;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.vs.@internal.service.dto;
+using WorkspaceDTO = com.ibm.team.scm.rest.dto.WorkspaceDTO;
 
 namespace com.ibm.team.scm.ui.editors.workspace
 {
@@ -583,7 +584,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 						data.OwningProjectArea = projectArea;
 						data.OldOwner = projectArea;
 						// data.Owner is not set here because it disables the other combo options for OwnedBy
-						data.AvailableProcessAreasForVisibility.Add(new VisibilityProcessArea(projectArea));
+						data.AvailableProcessAreasForVisibility.Add(new com.ibm.team.scm.common.VisibilityProcessArea(projectArea));
 					}
 				}
 				else if (ownerHandle is TeamAreaHandle)
@@ -601,8 +602,8 @@ namespace com.ibm.team.scm.ui.editors.workspace
 							data.OwningTeamArea = new TeamAreaWorkingCopy(parentProjectArea, teamArea.ItemId, teamArea.Name, teamArea.Archived);
 							data.OldOwner = data.OwningTeamArea;
 							// data.Owner is not set here because it disables the other combo options for OwnedBy
-							data.AvailableProcessAreasForVisibility.Add(new VisibilityProcessArea(parentProjectArea));
-							data.AvailableProcessAreasForVisibility.Add(new VisibilityProcessArea(data.OwningTeamArea));
+							data.AvailableProcessAreasForVisibility.Add(new com.ibm.team.scm.common.VisibilityProcessArea(parentProjectArea));
+							data.AvailableProcessAreasForVisibility.Add(new com.ibm.team.scm.common.VisibilityProcessArea(data.OwningTeamArea));
 						}
 					}
 				}

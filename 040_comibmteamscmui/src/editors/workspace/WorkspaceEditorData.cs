@@ -59,7 +59,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
         public WorkerThreadObservableCollection<ComboBox_RepositorySourceItem> RepositoryListSource = new WorkerThreadObservableCollection<ComboBox_RepositorySourceItem>();
 
-        public List<VisibilityProcessArea> AvailableProcessAreasForVisibility = new List<VisibilityProcessArea>();
+        public List<com.ibm.team.scm.common.VisibilityProcessArea> AvailableProcessAreasForVisibility = new List<com.ibm.team.scm.common.VisibilityProcessArea>();
 
         private readonly List<IHierarchicalComponentWorkingCopy> hierarcalCompList = new List<IHierarchicalComponentWorkingCopy>();
 
