@@ -240,8 +240,8 @@ namespace com.ibm.team.scm.ui {
 
             foreach (string path in pathList)
             {
-                // Each extender is requested in COMPRESSED edit mode.
-                extenders.Add(resourceExtenderProvider.GetExtender(path, true, PROPERTIES_EDIT_MODE.COMPRESSED));
+                // Each extender is requested in in-place edit mode.
+                extenders.Add(resourceExtenderProvider.GetExtender(path, true, PROPERTIES_EDIT_MODE.IN_PLACE));
             }
 
             PropertyBrowserDialog propertyDialog = new PropertyBrowserDialog(null, null, extenders);

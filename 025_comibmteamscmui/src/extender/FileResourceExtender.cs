@@ -69,7 +69,7 @@ namespace com.ibm.team.scm.ui.extender
             if (cache == null)
             {
                 ResourcePropertyData data = PropertiesGetSetter.GetPropertiesWithProgress(strFullPath, false, out isException);
-                cache = PropertyDataCacheFactory.GetPropertyDataCache(strFullPath, data, false, PROPERTIES_EDIT_MODE.LOCATIONS);
+                cache = PropertyDataCacheFactory.GetPropertyDataCache(strFullPath, data, false, PROPERTIES_EDIT_MODE.IN_PLACE);
             }
         }
 
@@ -146,7 +146,7 @@ namespace com.ibm.team.scm.ui.extender
             {
                 throw new Exception(com.ibm.team.scm.ui.resources.ScmUIResources.VALUE_UNKNOWN);
             }
-            cache = PropertyDataCacheFactory.GetPropertyDataCache(fullPath, data, false, PROPERTIES_EDIT_MODE.LOCATIONS);
+            cache = PropertyDataCacheFactory.GetPropertyDataCache(fullPath, data, false, PROPERTIES_EDIT_MODE.IN_PLACE);
         }
 
         [Browsable(false)]

@@ -167,7 +167,7 @@ namespace com.ibm.team.scm.ui.extender
             if (CanExtend(ExtenderCATID, ExtenderName, ExtendeeObject))
             {
                 string fullPath = GetFullPath(ExtenderCATID, ExtendeeObject);
-                resourceExtender = CreateExtender(fullPath, false, PROPERTIES_EDIT_MODE.FILE_NOT_EXIST);
+                resourceExtender = CreateExtender(fullPath, false, PROPERTIES_EDIT_MODE.IN_PLACE);
                 resourceExtender.Init(ExtenderCATID, ExtendeeObject, ExtenderSite,
                     Cookie, this);
 

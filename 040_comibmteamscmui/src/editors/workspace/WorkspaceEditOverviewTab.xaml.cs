@@ -1292,7 +1292,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 			// user ticked "Load added components".
 			if (editorData.Workspace != null && e.workspace.ItemId.Equals(editorData.Workspace.ItemId)) {
 				if (_CheckBox_Load.IsChecked == true) {
-					(new LoadWizardData(this.Parent, editorData.Repository, editorData.Workspace.ItemId, e.componentIds.ToArray(), LoadWizardData.LoadRepoOption.OverrideDefaultConfigurationSelection)).Show();
+					(new LoadWizardData(this.Parent, editorData.Repository, editorData.Workspace.ItemId, e.componentIds.ToArray(), LoadWizardData.LoadRepoOption.COMPONENT_LOAD)).Show();
 				}
 			}
 		}

@@ -53,7 +53,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 
                 // A forced load skips workspace validation and is evaluated through the load rule
                 // alone.
-                if (data.LoadOperation == LoadWizardData.LoadRepoOption.FORCE_LOAD_REPO)
+                if (data.LoadOperation == LoadWizardData.LoadRepoOption.LOAD_USING_LOADRULE)
                 {
                     return HandleLoadRule(new SubProgressMonitor(monitor, 30));
                 }

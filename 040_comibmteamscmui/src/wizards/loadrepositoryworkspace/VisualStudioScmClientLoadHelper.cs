@@ -61,7 +61,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
         {
             // Offered only for options that actually load content; other load options finish
             // without a prompt.
-            if (option == LoadWizardData.LoadRepoOption.LOAD_REPO || option == LoadWizardData.LoadRepoOption.LOAD_RULE || option == LoadWizardData.LoadRepoOption.NO_LOAD_RULE)
+            if (option == LoadWizardData.LoadRepoOption.COMPONENT_LOAD || option == LoadWizardData.LoadRepoOption.LOAD_USING_LOADRULE || option == LoadWizardData.LoadRepoOption.COMPONENT_ROOTS)
             {
                 bool optionPromptUser = ScmPreferences.Instance.PromptUserForSolutionOpen;
                 if (optionPromptUser)
