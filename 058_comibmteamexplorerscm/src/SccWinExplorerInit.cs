@@ -1,5 +1,7 @@
 using com.ibm.team.explorer.initializer;
 using com.ibm.team.explorer.scm.workitem;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.ui.explorer.threading;
 
 namespace com.ibm.team.explorer.scm
@@ -38,6 +40,16 @@ namespace com.ibm.team.explorer.scm
 
             // Registers the team menu contributions for the selected files (once per process).
             var contributions = ScmWinExplorerWorkItemInitializer.DefaultInstance;
+        }
+
+        /// <summary>
+        /// Hands the compare tool and settings chosen in the console to the compare operation (the
+        /// desk band passes them on when the console stores them). Without a tool the compare
+        /// operation gets no options and opens its own compare view.
+        /// </summary>
+        public void SetCompareEditor(IExternalCompareTool tool, IExternalCompareConfiguration configuration)
+        {
+            OpenCompareEditor.Options = tool == null ? null : new WinExplorerCompareOptions(tool, configuration);
         }
     }
 }
