@@ -139,6 +139,24 @@ namespace com.ibm.team.foundation.ui
 			}
 		}
 
+		/// <summary>
+		/// Same as the other OkCancel overloads, with the caller's labels on the two buttons.
+		/// </summary>
+		public static MessageBoxResult OkCancel(DependencyObject parent, string title, string message, Icon icon, MessageBoxResult defaultResult, string[] buttonLabels)
+		{
+			try
+			{
+				BasicMessageDialog dialog = new BasicMessageDialog(parent, title, message, icon, BasicMessageDialog.OK_Cancel, defaultResult, buttonLabels);
+				WPFUtil.ShowModalDialog(dialog);
+				return dialog.Result;
+			}
+			catch (Exception e)
+			{
+				RTCTrace.Msg(TraceLevel.Warning, "Exception creating OkCancel dialog " + e);
+				return defaultResult;
+			}
+		}
+
 		public static MessageBoxResult YesNo(string title, string message, MessageBoxResult defaultResult)
 		{
 			try
@@ -192,6 +210,24 @@ namespace com.ibm.team.foundation.ui
 				// This outer catch also covers the overload's own catch, so only a failure within
 				// that catch or the call itself reaches it.
 				return YesNoCancel(null, title, message, defaultResult);
+			}
+			catch (Exception e)
+			{
+				RTCTrace.Msg(TraceLevel.Warning, "Exception creating YesNoCancel dialog " + e);
+				return defaultResult;
+			}
+		}
+
+		/// <summary>
+		/// Same as the other YesNoCancel overloads, with the caller's labels on the three buttons.
+		/// </summary>
+		public static MessageBoxResult YesNoCancel(DependencyObject parent, string title, string message, MessageBoxResult defaultResult, string[] buttonLabels)
+		{
+			try
+			{
+				BasicMessageDialog dialog = new BasicMessageDialog(parent, title, message, SystemIcons.Question, BasicMessageDialog.Yes_No_Cancel, defaultResult, buttonLabels);
+				WPFUtil.ShowModalDialog(dialog);
+				return dialog.Result;
 			}
 			catch (Exception e)
 			{

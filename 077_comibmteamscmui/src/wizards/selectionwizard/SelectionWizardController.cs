@@ -771,17 +771,12 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
         {
             if (buttonLabels.Length == 2)
             {
-                BasicMessageDialog dialog = new BasicMessageDialog(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message,
-                    SystemIcons.Question, BasicMessageDialog.OK_Cancel, MessageBoxResult.Cancel, buttonLabels);
-                WPFUtil.ShowModalDialog(dialog);
-                return dialog.Result;
+                return MessageDialog.OkCancel(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message,
+                    SystemIcons.Question, MessageBoxResult.Cancel, buttonLabels);
             }
             else if (buttonLabels.Length == 3)
             {
-                BasicMessageDialog dialog = new BasicMessageDialog(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message,
-                    SystemIcons.Question, BasicMessageDialog.Yes_No_Cancel, MessageBoxResult.Cancel, buttonLabels);
-                WPFUtil.ShowModalDialog(dialog);
-                return dialog.Result;
+                return MessageDialog.YesNoCancel(Parent, SCMUILibraryResources.CONFIRM_REPLACE_COMPONENT_TITLE, message, MessageBoxResult.Cancel, buttonLabels);
             }
             return MessageBoxResult.Cancel;
         }
