@@ -66,23 +66,10 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             if (!String.IsNullOrEmpty(rs.Response.Headers["X-jazz-web-oauth-url"]))
             {
                 TeamRepositoryException tre = new TeamRepositoryException(rs.Response.StatusDescription, rs.Response.ResponseUri.ToString(), (int)rs.Response.StatusCode, null, null, null);
-                rs.ThrownException = new OslcSignInRequiredException(tre, rs.Response);
+                rs.ThrownException = new OSLCTeamRepositoryException(tre, rs.Response);
                 return;
             }
             base.CheckResponseForAuthentication(rs);
-        }
-
-        /// <summary>
-        /// Mono copies an exception thrown through the transparent proxy, which only a class marked
-        /// serializable allows.
-        /// </summary>
-        [Serializable]
-        private class OslcSignInRequiredException : OSLCTeamRepositoryException
-        {
-            public OslcSignInRequiredException(TeamRepositoryException tre, System.Net.WebResponse response)
-                : base(tre, response)
-            {
-            }
         }
 
         protected override void EndCall(RequestState rs)

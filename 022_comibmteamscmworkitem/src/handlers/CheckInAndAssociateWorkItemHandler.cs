@@ -15,6 +15,7 @@ using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui.util;
 using com.ibm.team.scm.workitem.commands;

@@ -29,6 +29,8 @@ using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui;
 using com.ibm.team.workitem.ui.explorer.attributes;
 using com.ibm.team.workitem.ui.utils;
+using WizardResult = com.ibm.team.foundation.ui.wizards.WizardResult;
+using WizardReturnEventArgs = com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs;
 
 namespace com.ibm.team.scm.workitem.wizards
 {

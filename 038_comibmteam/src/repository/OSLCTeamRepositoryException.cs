@@ -4,6 +4,7 @@ namespace com.ibm.team.repository {
 	/// <summary>
 	/// Copies an existing exception and keeps the raw web response next to it.
 	/// </summary>
+	[System.Serializable]
 	public class OSLCTeamRepositoryException : TeamRepositoryException {
 		/// <summary>
 		/// Only the message, remote fields and inner exception are copied; the version mismatch

@@ -77,7 +77,7 @@ namespace com.ibm.team.scm.workitem.handlers
                     List<WorkItemWrapper> workItems = (args.Parameter as WorkItemWrapper[]).ToList();
                     // The URL comes from the constructor array, not from args.Parameter, so both
                     // must point to the same repository.
-                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, GetRepositoryURL());
+                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, GetRepositoryURL());
                     // The editor opens only for a connected repository; otherwise the command ends
                     // quietly.
                     if (repository != null && repository.State.Equals(TeamRepositoryState.CONNECTED))
@@ -89,7 +89,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 else if (args.Parameter is ChangeSetData[])
                 {
                     List<ChangeSetData> changesets = (args.Parameter as ChangeSetData[]).ToList();
-                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, GetRepositoryURL());
+                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, GetRepositoryURL());
                     if (repository != null && repository.State.Equals(TeamRepositoryState.CONNECTED))
                     {
                         LocateChangeSetViewUtil.ShowLocateChangeSetEditor(repository, null, changesets);
@@ -101,7 +101,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 else if (args.Parameter is BaselineWrapper[])
                 {
                     List<BaselineWrapper> baselineWrappers = (args.Parameter as BaselineWrapper[]).ToList();
-                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, GetRepositoryURL());
+                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, GetRepositoryURL());
                     if (repository != null && repository.State.Equals(TeamRepositoryState.CONNECTED))
                     {
                         LocateChangeSetViewUtil.ShowLocateChangeSetEditor(repository, null, baselineWrappers, null);
@@ -112,7 +112,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 else if (args.Parameter is WorkspaceWrapper[])
                 {
                     List<WorkspaceWrapper> wsWrappers = (args.Parameter as WorkspaceWrapper[]).ToList();
-                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, GetRepositoryURL());
+                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, GetRepositoryURL());
                     if (repository != null && repository.State.Equals(TeamRepositoryState.CONNECTED))
                     {
                         // Workspaces go in the second argument slot, where the work item branch
@@ -124,7 +124,7 @@ namespace com.ibm.team.scm.workitem.handlers
                 else if (args.Parameter is SnapshotWrapper[])
                 {
                     List<SnapshotWrapper> snapshotWrappers = (args.Parameter as SnapshotWrapper[]).ToList();
-                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, GetRepositoryURL());
+                    ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, GetRepositoryURL());
                     if (repository != null && repository.State.Equals(TeamRepositoryState.CONNECTED))
                     {
                         LocateChangeSetViewUtil.ShowLocateChangeSetEditor(repository, null, null, snapshotWrappers);

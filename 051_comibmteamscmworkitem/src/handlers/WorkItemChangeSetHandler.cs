@@ -62,7 +62,7 @@ namespace com.ibm.team.scm.workitem.handlers
 					return;
 				}
 
-				ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection(null, GetRepositoryURL());
+				ITeamRepository repository = RepositoryConnectionUtils.ValidateRepositoryConnection((System.Windows.DependencyObject)null, GetRepositoryURL());
 				// Results are shown only for a logged-in repository; otherwise nothing happens and
 				// nothing is reported.
 				if (repository != null && repository.State.Equals(TeamRepositoryState.STATE_LOGGED_IN))

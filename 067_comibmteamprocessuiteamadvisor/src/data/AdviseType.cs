@@ -28,6 +28,36 @@ namespace com.ibm.team.process.ui.teamadvisor.data
         /// <summary>
         /// Advise on a comments
         /// </summary>
-        COMMENT
+        COMMENT,
+
+        /// <summary>
+        /// Advise on a change set
+        /// </summary>
+        CHANGE,
+
+        /// <summary>
+        /// Advise on a deliver
+        /// </summary>
+        DELIVER,
+
+        /// <summary>
+        /// Advise on ending work
+        /// </summary>
+        ENDWORK,
+
+        /// <summary>
+        /// Advise on an incoming change
+        /// </summary>
+        INCOMING_CHANGE,
+
+        /// <summary>
+        /// Advise on an outgoing change
+        /// </summary>
+        OUTGOING_CHANGE,
+
+        /// <summary>
+        /// Advise on a conflicting change
+        /// </summary>
+        CONFLICTING_CHANGE
     }
 }

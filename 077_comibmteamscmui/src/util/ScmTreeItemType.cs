@@ -13,6 +13,10 @@ namespace com.ibm.team.scm.ui.util
         STREAM_NOT_CONNECTED,
         COMPONENT,
         WORKSPACE_GROUP,
-        COMPONENT_FOLDER
+        COMPONENT_FOLDER,
+        WORKSPACE_GROUP_FILE_AREA = WORKSPACE_GROUP,
+        WORKSPACE_DATA = WORKSPACE,
+        STREAMS_ROOT = STREAMS,
+        STREAM_DATA = STREAM
     }
 }
