@@ -81,21 +81,21 @@ namespace com.ibm.team.filesystem.ui
         /// <summary>
         /// Node kinds the Visual Studio pending changes menus and the Explorer desk band name.
         /// </summary>
-        BaseComponent, BaseContainer, BasePortedChangeSet, BaseProject, ChangeRequest, ChangeRequestOutgoing, ChangeSetItem,
-        CompletedChangeSet, CompletedChangeSetItem, Configurations, Conflicts, FileContent, IncomingChangeSet, IncomingComponent,
+        BaseComponent, BaseContainer, BasePortedChangeSet, BaseProject, ChangeRequestOutgoing, ChangeSetItem,
+        CompletedChangeSet, CompletedChangeSetItem, Configurations, Conflicts, FileContent, IncomingComponent,
         IncomingCompress, IncomingCompressContent, IncomingCompressContentFile, IncomingCompressContentFolder, IncomingPatch,
         IncomingPortedChangeSet, IncomingProject, IncomingRepositoryWorkitemContainer, LoadFailures, LoadRulesRoot, MergeConflict,
-        MergeConflictRoot, OutgoingChangeSet, OutgoingComponent, OutgoingCompress, OutgoingCompressContent, OutgoingCompressContentFile,
+        MergeConflictRoot, OutgoingComponent, OutgoingCompress, OutgoingCompressContent, OutgoingCompressContentFile,
         OutgoingCompressContentFolder, OutgoingPatch, OutgoingPortedChangeSet, OutgoingProject, OutgoingRepositoryWorkitemContainer,
         PortedChangeSetItem, PortedChangeSets, Ports, Projects, SharingComponent, SharingConfigation, SharingFileToChild,
         SharingFolderOrFileToComponentRoot, SharingFolderOrFileToParent, SharingOptions, SharingOptionsToComponentRoot, SharingProject,
-        SuspendedChangeSet, SuspendedChangeSets, Workitems, WorkspaceContainer, WorkspaceRoot, WorkspaceSharing,
+        SuspendedChangeSets, WorkspaceContainer, WorkspaceRoot, WorkspaceSharing,
         ANY_COMPONENT_PORT_PROXY, BASELINE, COMPONENT_CONTEXT, COMPONENT_CONTEXT_CONFIGURATIONS, COMPONENT_CONTEXT_PORT_PROXY,
         COMPONENT_CONTEXT_PROXY, COMPONENT_PORT_PROXY, CONFIGURATION, DEPENDENCY_PORT_PROXY, HIERARCHY_TYPE_PORT_PROXY,
-        INCOMING_BASELINE_SET, INCOMING_CHANGE_SET, INCOMING_COMPARE_RESULT, INCOMING_COMPONENT, INCOMING_COMPONENT_CHANGES,
-        INCOMING_PATCH, OUTGOING_BASELINE_SET, OUTGOING_CHANGE_SET, OUTGOING_COMPONENT, OUTGOING_COMPONENT_CHANGES, OUTGOING_PATCH,
+        INCOMING_BASELINE_SET, INCOMING_COMPARE_RESULT, INCOMING_COMPONENT, INCOMING_COMPONENT_CHANGES,
+        INCOMING_PATCH, OUTGOING_BASELINE_SET, OUTGOING_COMPONENT, OUTGOING_COMPONENT_CHANGES, OUTGOING_PATCH,
         PORTS, PORT_PROXY, REPOSITORY, SANDBOX_CHANGE_SET, SANDBOX_COMPARE_RESULT, SANDBOX_COMPONENT_CHANGES, SNAPSHOT, SNAPSHOTS,
-        SUSPENDED_CHANGE_SET, SUSPENDED_COMPONENT_CHANGES, TARGETED_COMPONENTS, UNRESOLVED_CHANGE_SET, UNRESOLVED_COMPARE_RESULT,
+        SUSPENDED_COMPONENT_CHANGES, TARGETED_COMPONENTS, UNRESOLVED_CHANGE_SET, UNRESOLVED_COMPARE_RESULT,
         UNRESOLVED_SYMBOLIC_LINK_RESULT, Message, Task, Changeset, Workspace,
 
         /// <summary>
@@ -113,6 +113,14 @@ namespace com.ibm.team.filesystem.ui
         IncomingNameConflictRenameUpdateFile = CONFLICT,
         IncomingNameConflictUpdateUpdateFile = CONFLICT,
         CHANGESET = OUTGOING_CHANGESET,
-        InWorkspaceChangeSet = OUTGOING_CHANGESET
+        InWorkspaceChangeSet = OUTGOING_CHANGESET,
+        SuspendedChangeSet = SUSPENDED_CHANGESET,
+        OutgoingChangeSet = OUTGOING_CHANGESET,
+        IncomingChangeSet = INCOMING_CHANGESET,
+        ChangeRequest = CHANGE_REQUEST,
+        Workitems = WORKITEM,
+        SUSPENDED_CHANGE_SET = SUSPENDED_CHANGESET,
+        INCOMING_CHANGE_SET = INCOMING_CHANGESET,
+        OUTGOING_CHANGE_SET = OUTGOING_CHANGESET
     }
 }

@@ -10,6 +10,10 @@ namespace com.ibm.team.scm.ui.searchdata
         UNKNOWN,
         CONTRIBUTOR,
         PROJECT_AREA,
-        TEAM_AREA
+        TEAM_AREA,
+        Unknown = UNKNOWN, Unassigned = UNKNOWN,
+        Contributor = CONTRIBUTOR, User = CONTRIBUTOR, USER = CONTRIBUTOR, Requested = CONTRIBUTOR,
+        ProjectArea = PROJECT_AREA, PROJECTAREA = PROJECT_AREA,
+        TeamArea = TEAM_AREA, TEAMAREA = TEAM_AREA
     }
 }
