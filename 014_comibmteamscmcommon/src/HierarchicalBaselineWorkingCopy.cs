@@ -3,7 +3,7 @@ namespace com.ibm.team.scm.common
     using System.Collections.Generic;
     using filesystem.rest.client.core;
 
-    public class HierarchicalBaselineWorkingCopy : BaselineWorkingCopy
+    public class HierarchicalBaselineWorkingCopy : BaselineWorkingCopy, IHierarchicalWorkingCopy
     {
         /// <summary>
         /// Accessible defaults to true until it is explicitly cleared.
@@ -42,6 +42,10 @@ namespace com.ibm.team.scm.common
         }
 
         public HierarchicalBaselineWorkingCopy ParentBaseline { get; set; }
+
+        public string Name { get { return this.BaselineName; } }
+
+        public IHierarchicalWorkingCopy ParentItem { get { return this.ParentBaseline; } }
 
         public override bool Equals(object obj)
         {

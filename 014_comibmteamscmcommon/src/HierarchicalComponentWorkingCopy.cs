@@ -17,6 +17,8 @@ namespace com.ibm.team.scm.common
 
         public IHierarchicalComponentWorkingCopy ParentComponent { get; set; }
 
+        public IHierarchicalWorkingCopy ParentItem { get { return this.ParentComponent; } }
+
         public bool BranchContainsCycles
         {
             get

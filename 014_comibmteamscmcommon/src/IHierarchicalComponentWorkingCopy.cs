@@ -11,7 +11,7 @@ using System.Collections.Generic;
 	/// order to method disruptions and circular references. Certain components include
 	/// additional information about their specific role in the workspace, such as whether
 	/// it is offline or whether it has been marked as reserved by a build script.</p>
-	public interface IHierarchicalComponentWorkingCopy {
+	public interface IHierarchicalComponentWorkingCopy : IHierarchicalWorkingCopy {
 
 		/// <p>Returns the name of the component within the context of the workspace.
 		/// If the component is not defined in the workspace, an empty stirng is returned.</p>

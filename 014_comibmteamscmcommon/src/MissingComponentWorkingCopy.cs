@@ -82,6 +82,8 @@ namespace com.ibm.team.scm.common
 
         public IHierarchicalComponentWorkingCopy ParentComponent { get; set; }
 
+        public IHierarchicalWorkingCopy ParentItem { get { return this.ParentComponent; } }
+
         /// <summary>
         /// Never has children; Subcomponents is always null, not an empty list.
         /// </summary>

@@ -1043,6 +1043,12 @@ namespace com.ibm.team.scm.client
         public ScmComponent2List GetComponentsByIds(ITeamRepository repository,
             String[] compItemIds, IProgressMonitor monitor)
         {
+            return GetComponentsByIds(repository, compItemIds, false, false, monitor);
+        }
+
+        public ScmComponent2List GetComponentsByIds(ITeamRepository repository,
+            String[] compItemIds, bool skipInaccessibleComponents, bool skipComponentsNotFound, IProgressMonitor monitor)
+        {
             monitor = ProgressMonitorUtil.BeginWork(monitor,
                 com.ibm.team.scm.client.resources.ScmClientResources.FETCHING_COMPONENTS,
                 MAX_THREADS_DEFAULT);
@@ -1052,7 +1058,9 @@ namespace com.ibm.team.scm.client
                 IScmRichClientRestService service = GetScmRichRestService(repository);
                 com.ibm.team.scm.common.rest.ParmsGetComponents parms = new com.ibm.team.scm.common.rest.ParmsGetComponents() 
                 { 
-                    componentItemIds = compItemIds 
+                    componentItemIds = compItemIds,
+                    skipInaccessibleComponents = skipInaccessibleComponents,
+                    skipComponentsNotFound = skipComponentsNotFound
                 };
 
                 return service.getComponents2(parms,

@@ -98,7 +98,10 @@ namespace com.ibm.team.foundation.ui
 			}
 		}
 
-		public void StartPendingChildrenComputation(TreeItem parent)
+		/// <summary>
+		/// childrenLoaded, when given, is called with the parent once its children are in.
+		/// </summary>
+		public void StartPendingChildrenComputation(TreeItem parent, Action<TreeItem> childrenLoaded = null)
 		{
 			// Only a node whose sole child is an unresolved placeholder starts a load, so
 			// expanding a pending, failed or loaded node does nothing.
@@ -114,7 +117,11 @@ namespace com.ibm.team.foundation.ui
 				IProgressViewer viewer = new TreeNodeProgressViewer(dispatcher, pendingChildrenTreeItem);
 
 				OperationRunner<TreeItem, List<TreeItem>> runner = new OperationRunner<TreeItem, List<TreeItem>>(viewer);
-				runner.Run(ComputeChildrenInBackground, parent, ComputationCompleted);
+				runner.Run(ComputeChildrenInBackground, parent, (item, result, isCanceled, exception) =>
+				{
+					ComputationCompleted(item, result, isCanceled, exception);
+					if (childrenLoaded != null && !isCanceled && exception == null) childrenLoaded(item);
+				});
 			}
 		}
 

@@ -213,6 +213,43 @@ namespace com.ibm.team.filesystem.client
 			}
 		}
 
+		/// <summary>
+		/// Returns the baselines of a snapshot (baseline set) with their hierarchies. A baseline
+		/// that is a direct sub-baseline of another baseline of the snapshot is not returned as a
+		/// root of its own.
+		/// </summary>
+		public com.ibm.team.filesystem.rest.client.core.BaselineDTO[] GetBaselineSetHierarchyResult(string repositoryUri, string baselineSetItemId, com.ibm.team.foundation.core.operationrunner.IProgressMonitor monitor)
+		{
+			monitor = com.ibm.team.foundation.core.operationrunner.ProgressMonitorUtil.BeginWork(monitor, com.ibm.team.filesystem.client.resources.FilesystemClientResources.FilesystemClient_operation_fetching_baselines, 100);
+			try
+			{
+				com.ibm.team.repository.common.ITeamRepository repository = com.ibm.team.repository.client.internalimpl.TeamRepositoryClient.DefaultInstance.GetTeamRepository(repositoryUri);
+				string[] baselineItemIds = com.ibm.team.scm.client.ScmClient.DefaultInstance.GetSnapshot(repository, baselineSetItemId, new com.ibm.team.foundation.core.operationrunner.SubProgressMonitor(monitor, 20)).BaselineItemIds ?? new string[0];
+				List<com.ibm.team.filesystem.rest.client.core.BaselineDTO> baselines = new List<com.ibm.team.filesystem.rest.client.core.BaselineDTO>();
+				HashSet<string> subBaselineIds = new HashSet<string>();
+				foreach (string baselineItemId in baselineItemIds)
+				{
+					com.ibm.team.filesystem.client.rest.parameters.ParmsBaseline parms = new com.ibm.team.filesystem.client.rest.parameters.ParmsBaseline();
+					parms.repositoryUrl = repositoryUri;
+					parms.baselineItemId = baselineItemId;
+					com.ibm.team.filesystem.rest.client.core.BaselineDTO baseline = this.GetBaselineHierarchy(parms, new com.ibm.team.foundation.core.operationrunner.SubProgressMonitor(monitor, 80 / Math.Max(1, baselineItemIds.Length)));
+					baselines.Add(baseline);
+					if (baseline.Hierarchy != null && baseline.Hierarchy.Subbaselines != null)
+					{
+						foreach (com.ibm.team.filesystem.rest.client.core.BaselineHierarchyDTO sub in baseline.Hierarchy.Subbaselines)
+						{
+							subBaselineIds.Add(sub.ItemId);
+						}
+					}
+				}
+				return baselines.FindAll(b => !subBaselineIds.Contains(b.ItemId)).ToArray();
+			}
+			finally
+			{
+				monitor.Done();
+			}
+		}
+
 		public System.Collections.Generic.List<com.ibm.team.filesystem.rest.client.core.WorkspaceComponentDTO> RefreshComponentsForWorkspace(com.ibm.team.repository.common.ITeamRepository repository, string workspaceID, com.ibm.team.foundation.core.operationrunner.IProgressMonitor monitor)
 		{
 			return GetComponentsForWorkspace(repository, workspaceID, true, monitor);

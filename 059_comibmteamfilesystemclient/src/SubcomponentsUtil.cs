@@ -239,6 +239,29 @@ namespace com.ibm.team.filesystem.client
       }
     }
 
+    /// <summary>
+    /// Finds every occurrence of a component in a tree of components (matched by ItemId) or of
+    /// baselines (matched by ComponentId), depth first. Below a component that matches and is not
+    /// in a cycle the search goes no deeper.
+    /// </summary>
+    public static IEnumerable<IHierarchicalWorkingCopy> RecursivelyFindAllOccurencesOfSubcomponent(IEnumerable<IHierarchicalWorkingCopy> tree, string componentItemId)
+    {
+      List<IHierarchicalWorkingCopy> matches = new List<IHierarchicalWorkingCopy>();
+      foreach (IHierarchicalWorkingCopy node in tree)
+      {
+        IHierarchicalComponentWorkingCopy component = node as IHierarchicalComponentWorkingCopy;
+        HierarchicalBaselineWorkingCopy baseline = node as HierarchicalBaselineWorkingCopy;
+        bool matched = component != null ? componentItemId.Equals(component.ItemId) : baseline != null && componentItemId.Equals(baseline.ComponentId);
+        if (matched)
+          matches.Add(node);
+        if (component != null && component.HasSubcomponents && !(matched && !component.InCycle))
+          matches.AddRange(SubcomponentsUtil.RecursivelyFindAllOccurencesOfSubcomponent(component.Subcomponents, componentItemId));
+        else if (baseline != null && baseline.HasChildBaselines)
+          matches.AddRange(SubcomponentsUtil.RecursivelyFindAllOccurencesOfSubcomponent(baseline.SubBaselines, componentItemId));
+      }
+      return matches;
+    }
+
     private static void RecursivelyFindAllOccurencesOfSubcomponent(List<IHierarchicalComponentWorkingCopy> componentTree, IHierarchicalComponentWorkingCopy componentToMatch, List<IHierarchicalComponentWorkingCopy> matches)
     {
       foreach (IHierarchicalComponentWorkingCopy component in componentTree)

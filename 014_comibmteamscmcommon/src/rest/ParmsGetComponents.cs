@@ -10,5 +10,7 @@ namespace com.ibm.team.scm.common.rest
     public class ParmsGetComponents : IParameterWrapper
     {
         public String[] componentItemIds;
+        public bool skipInaccessibleComponents;
+        public bool skipComponentsNotFound;
     }
 }

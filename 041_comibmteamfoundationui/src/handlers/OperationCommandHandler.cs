@@ -19,6 +19,11 @@ namespace com.ibm.team.foundation.ui.handlers
         protected OperationCommandHandler(DependencyObject parentControl, ICommand command) : base(parentControl, command) { }
 
         /// <summary>
+        /// Constructor for a handler run without a parent or command.
+        /// </summary>
+        protected OperationCommandHandler() : base(null, null) { }
+
+        /// <summary>
         /// The operation context. Please note that it might not always be set
         /// by a command.
         /// </summary>

@@ -38,6 +38,14 @@ namespace com.ibm.team.scm.ui.util
         }
 
         /// <summary>
+        /// Creates the working copy hierarchy of each baseline DTO, in the order of the DTOs.
+        /// </summary>
+        public static List<HierarchicalBaselineWorkingCopy> CreateBaselineHierarchy(ITeamRepository repository, BaselineDTO[] baselineDtos)
+        {
+            return baselineDtos.Select(baselineDto => CreateBaselineHierarchy(repository, baselineDto)).ToList();
+        }
+
+        /// <summary>
         /// Method to return a flat list of all of the child (less root) baselines in our hierarchy object.
         /// </summary>
         /// <param name="parent">parent baseline of the hierarchy</param>

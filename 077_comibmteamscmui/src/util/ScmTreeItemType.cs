@@ -14,6 +14,7 @@ namespace com.ibm.team.scm.ui.util
         COMPONENT,
         WORKSPACE_GROUP,
         COMPONENT_FOLDER,
+        ComponentChangesBucket,
         WORKSPACE_GROUP_FILE_AREA = WORKSPACE_GROUP,
         WORKSPACE_DATA = WORKSPACE,
         STREAMS_ROOT = STREAMS,

@@ -11,6 +11,7 @@ using com.ibm.team.filesystem.ui.resources;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.wpf;
 using com.ibm.team.filesystem.client.registry;
+using com.ibm.team.filesystem.client;
 
 namespace com.ibm.team.filesystem.ui.uiutil
 {

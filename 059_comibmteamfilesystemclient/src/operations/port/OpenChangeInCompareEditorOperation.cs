@@ -22,6 +22,11 @@ namespace com.ibm.team.filesystem.client.operations.port
         private readonly bool isPropertyChange;
 
         /// <summary>
+        /// Set when the external compare tool is not configured; Run then returns false.
+        /// </summary>
+        public OpenCompareEditor.ExternalCompareOptionsError compareResult;
+
+        /// <summary>
         /// The short form can only open a content compare, because it passes false for
         /// isPropertyChange and null for the detail id.
         /// </summary>
@@ -48,6 +53,8 @@ namespace com.ibm.team.filesystem.client.operations.port
         {
             // A property compare needs both the flag and a detail id. With the flag set but no id,
             // it falls back to a content compare when versionableId is present.
+            try
+            {
             if (isPropertyChange && changeDetailId != null)
             {
                 OpenCompareEditor.OpenChangeDetailCompare(cfa, repositoryUrl,
@@ -57,6 +64,12 @@ namespace com.ibm.team.filesystem.client.operations.port
             {
                 OpenCompareEditor.OpenOnContentChangeCompare(cfa, repositoryUrl,
                     workspaceId, componentId, versionableId, name, monitor);
+            }
+            }
+            catch (ExternalComparePreferencesException e)
+            {
+                compareResult = e.error;
+                return false;
             }
 
             // Returns true even when neither branch runs, so a missing versionableId opens nothing

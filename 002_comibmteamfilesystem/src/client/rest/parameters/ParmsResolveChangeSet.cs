@@ -13,5 +13,7 @@ namespace com.ibm.team.filesystem.client.rest.parameters
 		public bool? includeChanges = null;
 		public bool? includeOslcLinks = null;
 		public bool? includeUnchangedFiles = null;
+		public bool? includeSubComponentIds = null;
+		public bool? skipSubcomponentInfoFile = null;
     }
 }
