@@ -179,6 +179,35 @@ namespace com.ibm.team.filesystem.client
     }
 
 
+    /// <summary>
+    /// The workspaces of the sync view (every workspace the sandbox tracks, loaded or not) that hold
+    /// the component, by item id with their names.
+    /// </summary>
+    public Dictionary<string, string> GetTrackedWorkspacesForComponent(string repositoryUrl, string componentItemId)
+    {
+      Dictionary<string, string> workspaceItemIdToName = new Dictionary<string, string>();
+      SyncViewDTO syncView = GetSyncView();
+      if (syncView != null && syncView.Workspaces != null)
+      {
+        foreach (WorkspaceSyncDTO workspace in syncView.Workspaces)
+        {
+          if (workspace.Components == null || !string.Equals(workspace.RepositoryUrl, repositoryUrl))
+          {
+            continue;
+          }
+          foreach (ComponentSyncDTO component in workspace.Components)
+          {
+            if (component.ComponentItemId == componentItemId)
+            {
+              workspaceItemIdToName[workspace.WorkspaceItemId] = workspace.WorkspaceName;
+              break;
+            }
+          }
+        }
+      }
+      return workspaceItemIdToName;
+    }
+
     public WorkspaceSyncDTO GetLoadedWorkspaceForStream(string streamId, string componentId, bool matchIncoming, bool matchOutgoing)
     {
       return CurrentSyncCache.GetLoadedWorkspaceForStream(streamId, componentId, matchIncoming, matchOutgoing);

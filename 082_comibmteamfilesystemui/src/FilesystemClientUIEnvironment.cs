@@ -105,5 +105,16 @@ namespace com.ibm.team.filesystem.ui
             }
         }
         public static IPortEditorViewProvider PortEditorViewProvider { get; set; }
+
+        /// <summary>
+        /// The process-wide sync cache of the sandboxes.
+        /// </summary>
+        public static com.ibm.team.filesystem.client.SyncCache SyncCache
+        {
+            get
+            {
+                return com.ibm.team.filesystem.client.SyncCache.Instance;
+            }
+        }
     }
 }

@@ -203,6 +203,26 @@ namespace com.ibm.team.scm.common.events
         /// </summary>
         public event EventHandler<ResourceUnlockEventArgs> ResourceUnlocked;
 
+        /// <summary>
+        /// Called when the locks of resources have been transferred to another user
+        /// </summary>
+        public event EventHandler<ResourceTransferEventArgs> ResourceTransferred;
+
+        /// <summary>
+        /// A list of change sets have been suspended
+        /// </summary>
+        public event EventHandler<ChangeSetOperationEventArgs> ChangeSetsSuspended;
+
+        /// <summary>
+        /// A list of suspended change sets have been resumed
+        /// </summary>
+        public event EventHandler<ChangeSetOperationEventArgs> ChangeSetsResumed;
+
+        /// <summary>
+        /// A list of suspended change sets have been discarded
+        /// </summary>
+        public event EventHandler<ChangeSetOperationEventArgs> SuspendedChangeSetsDiscarded;
+
 		/// <summary>
 		/// Called when a any SCM preferences are updated
 		/// </summary>
@@ -556,6 +576,30 @@ namespace com.ibm.team.scm.common.events
                         RTCTrace.Msg(TraceLevel.Warning, "Error responding to changeset discard : " + dynamicInvokeEx.Message);
                     }
                 }
+            }
+        }
+
+        public void OnChangeSetsSuspended(object sender, string repositoryURL, List<string> changesetIdList) {
+            if (ChangeSetsSuspended != null) {
+                ChangeSetsSuspended(sender, new ChangeSetOperationEventArgs(repositoryURL, changesetIdList));
+            }
+        }
+
+        public void OnChangeSetsResumed(object sender, string repositoryURL, List<string> changesetIdList) {
+            if (ChangeSetsResumed != null) {
+                ChangeSetsResumed(sender, new ChangeSetOperationEventArgs(repositoryURL, changesetIdList));
+            }
+        }
+
+        public void OnSuspendedChangeSetsDiscarded(object sender, string repositoryURL, List<string> changesetIdList) {
+            if (SuspendedChangeSetsDiscarded != null) {
+                SuspendedChangeSetsDiscarded(sender, new ChangeSetOperationEventArgs(repositoryURL, changesetIdList));
+            }
+        }
+
+        public void OnResourcesTransferred(object sender, List<ResourceTransferEventArgs.ResourceData> resourcesList) {
+            if (ResourceTransferred != null) {
+                ResourceTransferred(sender, new ResourceTransferEventArgs(resourcesList));
             }
         }
 

@@ -140,6 +140,11 @@ public class ChangeSetWrapper : Wrapper {
 		}
 
 		/// <summary>
+		/// The sync data of the change set, when the wrapper was made from it; null otherwise.
+		/// </summary>
+		public com.ibm.team.filesystem.rest.client.sync.ChangeSetSyncDTO ChangeSetDTO { get; set; }
+
+		/// <summary>
 		/// The format adds a "/" only when the repository URL lacks one, so there is never a double
 		/// slash. For example, ".../ccm" and ".../ccm/" both give
 		/// ".../ccm/resource/itemOid/com.ibm.team.scm.ChangeSet/&lt;id&gt;".

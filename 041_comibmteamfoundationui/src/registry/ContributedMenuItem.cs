@@ -8,6 +8,11 @@ namespace com.ibm.team.foundation.ui.registry
   /// </summary>
   public class ContributedMenuItem : MenuItem
   {
+    /// <summary>
+    /// The group of the team's own source control commands.
+    /// </summary>
+    public const MenuGroup GROUP_JAZZ = MenuGroup.Scm;
+
     public ContributedMenuItem()
     {
       // Defaults put an item in the Other group with relevance 100 when a contributor sets

@@ -28,6 +28,8 @@ namespace com.ibm.team.filesystem.client.operations
         public bool flagConfigurationsWithUncheckedInChangesInSubcomponents;
         public bool flagActiveChangeSetsInConfigurations;
         public bool flagActiveChangeSetsInSubcomponents;
+        public bool flagNotFoundConfigurationsInSubcomponents;
+        public bool flagEntireHierarchyNotIncludedInSnapshot;
 
         public CreateBaselineSetResultDTO Result { get; private set; }
         public PendingChangesDilemma PendingChangesDilemma { get; private set; }

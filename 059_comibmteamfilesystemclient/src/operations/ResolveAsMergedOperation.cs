@@ -25,6 +25,11 @@ namespace com.ibm.team.filesystem.client.operations {
         /// the user is asked, so the server stops at the dilemma the first time.
         /// </summary>
         public string MissingRequiredChangesDilemmaHandler { get; set; }
+        /// <summary>
+        /// The answer to the unmerged-changes dilemma ("continue"); null until it is given.
+        /// </summary>
+        public string UnmergedChangesDilemmaHandler { get; set; }
+
         public ResolveAsMergedResultDTO Result { get; set; }
         public PendingChangesDilemma PendingChangesDilemma { get; set; }
         public OutOfSyncDilemma OutOfSyncDilemma { get; set; }
@@ -69,6 +74,7 @@ namespace com.ibm.team.filesystem.client.operations {
                 parms.pendingChangesDilemmaHandler = PendingChangesDilemma.Instruction;
                 parms.sandboxUpdateDilemmaHandler = UpdateSandboxDilemma.Instruction;
                 parms.missingRequiredChangesDilemmaHandler = MissingRequiredChangesDilemmaHandler;
+                parms.unmergedChangesDilemmaHandler = UnmergedChangesDilemmaHandler;
                 monitor.Worked(2);
                 ProgressMonitorUtil.CheckCancel(monitor);
                 Result = FilesystemClient.DefaultInstance.ResolveAsMerged(cfa, parms, new SubProgressMonitor(monitor, 8));

@@ -64,6 +64,21 @@ namespace com.ibm.team.filesystem.ui.handlers
         }
 
         /// <summary>
+        /// Asks with OK and Cancel whether the operation goes on although changes are not checked
+        /// in; Cancel is the default. Returns true when the user cancelled, false when the operation
+        /// is to be run again going on without the changes.
+        /// </summary>
+        public static bool HandleOkCancel(this PendingChangesDilemma dilemma, DependencyObject parent, String title, String message)
+        {
+            if (MessageDialog.OkCancel(parent, title, message, MessageBoxResult.Cancel) != MessageBoxResult.OK)
+            {
+                return true;
+            }
+            dilemma.Instruction.pendingChangesInstruction = DilemmaInstructions.CONTINUE;
+            return false;
+        }
+
+        /// <summary>
         /// Asks whether the check-in goes on with the files whose line delimiters are inconsistent,
         /// listed with their delimiter; No is the default. Returns true when the check-in stops,
         /// false when it is to be run again with the files checked in as they are.

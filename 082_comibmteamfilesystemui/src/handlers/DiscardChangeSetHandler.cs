@@ -110,7 +110,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 							string actionString = autoLockOptions.DiscardLockedAction;
 							List<com.ibm.team.filesystem.common.wrappers.LockWrapper> answer = com.ibm.team.scm.ui.util.AutoLockUtil.PromptForLocks(this.ParentControl,
 								result.LocksToRelease, true, 
-								true, com.ibm.team.filesystem.ui.resources.FilesystemUILibraryResources.Locks_Discard, ref actionString);
+								com.ibm.team.filesystem.ui.resources.FilesystemUILibraryResources.Locks_Discard, ref actionString);
 							// The lock prompt can change the remembered discard action through
 							// ref; it is saved only when it changed.
 							if (autoLockOptions.DiscardLockedAction != actionString)

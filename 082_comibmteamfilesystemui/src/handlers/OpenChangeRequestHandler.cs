@@ -155,7 +155,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         private static void OpenChangeRequests(IEnumerable<string> crUrl)
         {
             foreach (var url in crUrl)
-                web.WebUIEnvironment.CurrentWebClientUIProvider.OpenWebURL(url);
+                global::com.ibm.team.process.ui.WebUIEnvironment.CurrentWebClientUIProvider.OpenWebURL(url);
         }
 
         /// <summary>

@@ -10,6 +10,7 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.ui.resources;
+using com.ibm.team.filesystem.ui.searchui;
 using com.ibm.team.foundation.core.operations;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.handlers;
@@ -167,7 +168,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         var dialog = new BaselineListDialog(ParentControl, FilesystemUILibraryResources.SelectBaselineToReplace);
         var workspaceName = wrapper.WorkspaceWrapper == null ? null : wrapper.WorkspaceWrapper.Name;
         var isStream = wrapper.WorkspaceWrapper == null ? false : wrapper.WorkspaceWrapper.IsStream;
-        dialog.ShowBaselines(wrapper.RepositoryURL, wrapper.ComponentId, wrapper.WorkspaceId, workspaceName, isStream);
+        dialog.ShowBaselines(wrapper.RepositoryURL, wrapper.ComponentId, wrapper.WorkspaceId, workspaceName);
         if (dialog.DialogResult.Value == true && dialog.SelectedBaseline != null)
         {
           selectedLine = dialog.SelectedBaseline;

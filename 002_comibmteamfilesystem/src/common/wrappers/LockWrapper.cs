@@ -20,6 +20,7 @@ namespace com.ibm.team.filesystem.common.wrappers
 		private readonly String fileName;
 		private readonly String componentItemId;
 		private readonly String streamItemId;
+		private readonly String contributorItemId;
 
 		public LockWrapper(String repositoryUrl, String fileItemId, String fileName, String componentItemId, String streamItemId) : base()
 		{
@@ -33,6 +34,15 @@ namespace com.ibm.team.filesystem.common.wrappers
 			this.componentItemId = componentItemId;
 			this.streamItemId = streamItemId;
 		}
+		/// <summary>
+		/// A lock with the contributor who holds it.
+		/// </summary>
+		public LockWrapper(String repositoryUrl, String fileItemId, String fileName, String componentItemId, String streamItemId, String contributorItemId)
+			: this(repositoryUrl, fileItemId, fileName, componentItemId, streamItemId)
+		{
+			this.contributorItemId = contributorItemId;
+		}
+
 		public override string RepositoryURL
 		{
 			get
@@ -69,6 +79,17 @@ namespace com.ibm.team.filesystem.common.wrappers
 			get
 			{
 				return streamItemId;
+			}
+		}
+
+		/// <summary>
+		/// The item id of the contributor holding the lock; null when it was not given.
+		/// </summary>
+		public String ContributorItemId
+		{
+			get
+			{
+				return contributorItemId;
 			}
 		}
 

@@ -51,6 +51,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             BROWSE_FOLDERS_LOAD,
             Default = COMPONENT_LOAD,
             DetectChanges = RELOAD_OUT_OF_SYNC, OpenLocation = RELOAD_OUT_OF_SYNC,
+            ALL_COMPONENTS = RELOAD_OUT_OF_SYNC, USE_EXISTING = COMPONENT_LOAD,
         };
 
         //Class properties
