@@ -2633,6 +2633,15 @@ namespace com.ibm.team.scm.client
             }
         }
 
+        /// <summary>
+        /// Runs an item query: the items of the query's result type that meet its criteria.
+        /// </summary>
+        public ScmItemQueryResult RunQuery(ITeamRepository repository, ParmsRunQuery parms, IProgressMonitor monitor)
+        {
+            IScmRichClientRestService service = GetScmRichRestService(repository);
+            return service.postRunQuery(parms, monitor);
+        }
+
         public WorkspaceLocks[] FindLocksInComponent(ITeamRepository repository, string streamId,
             string componentId, IProgressMonitor monitor)
         {

@@ -27,6 +27,7 @@ namespace com.ibm.team.filesystem.client
         /// </summary>
         private const string OAUTH_URL_HEADER = "X-jazz-web-oauth-url";
         private const string RDF_NAMESPACE = "http://www.w3.org/1999/02/22-rdf-syntax-ns#";
+        private const string OSLC_CM_NAMESPACE = "http://open-services.net/ns/cm#";
         private const string CHANGE_SET_RESOURCE = "com.ibm.team.scm.ChangeSet/";
 
         /// <summary>
@@ -78,6 +79,64 @@ namespace com.ibm.team.filesystem.client
                 {
                     backLink.ParentNode.RemoveChild(backLink);
                 }
+                webService.putContent(proxyUri, doc.OuterXml);
+                return true;
+            }
+            catch (OSLCTeamRepositoryException e)
+            {
+                throw new OslcLoginFailedException(e.httpResponse.Headers[OAUTH_URL_HEADER], repoURL, targetUri);
+            }
+            finally
+            {
+                webService.setOslcVersion("1.0");
+            }
+        }
+
+        /// <summary>
+        /// Adds a back link to the change set at changeSetUri to the change request at targetUri:
+        /// reads the change request through the repository's proxy, adds an
+        /// oslc_cm:tracksChangeSet property pointing at the change set and writes the change request
+        /// back. Returns false when it held such a link already, or when there was no change
+        /// request to read.
+        /// </summary>
+        /// <param name="repoURL">the repository of the change set</param>
+        /// <param name="targetUri">the change request</param>
+        /// <param name="changeSetUri">the web address of the change set</param>
+        /// <exception cref="OslcLoginFailedException">the change request server wants a sign-in;
+        /// its URL is the sign-in page</exception>
+        public static bool TryAddBackLink(string repoURL, string targetUri, string changeSetUri)
+        {
+            ITeamRepository repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(repoURL);
+            IGenericWebService webService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository).GetGenericContentInterface();
+            string proxyUri = "proxy?uri=" + Uri.EscapeDataString(targetUri);
+            try
+            {
+                webService.setOslcVersion("2.0");
+                byte[] content = webService.getContent(proxyUri);
+                if (content == null)
+                {
+                    return false;
+                }
+
+                XmlDocument doc = new XmlDocument();
+                doc.XmlResolver = null;
+                doc.Load(new MemoryStream(content));
+
+                XmlElement changeRequest = doc.GetElementsByTagName("ChangeRequest", OSLC_CM_NAMESPACE)[0] as XmlElement;
+                if (changeRequest == null)
+                {
+                    return false;
+                }
+                foreach (XmlElement link in doc.GetElementsByTagName("tracksChangeSet", OSLC_CM_NAMESPACE))
+                {
+                    if (link.GetAttribute("resource", RDF_NAMESPACE) == changeSetUri)
+                    {
+                        return false;
+                    }
+                }
+                XmlElement backLink = doc.CreateElement("oslc_cm", "tracksChangeSet", OSLC_CM_NAMESPACE);
+                backLink.SetAttribute("resource", RDF_NAMESPACE, changeSetUri);
+                changeRequest.AppendChild(backLink);
                 webService.putContent(proxyUri, doc.OuterXml);
                 return true;
             }

@@ -136,6 +136,25 @@ namespace com.ibm.team.filesystem.client
         }
 
         /// <summary>
+        /// Hands locks the current user holds over to another contributor.
+        /// </summary>
+        /// <param name="parms">the locks and the contributor who takes them</param>
+        /// <param name="monitor">the monitor used to indicate progress during the operation</param>
+        public void TransferLocks(ParmsTransferLocks parms, IProgressMonitor monitor)
+        {
+            monitor = ProgressMonitorUtil.BeginWork(monitor, FilesystemClientResources.FilesystemClient_Operation_LockingResources, 10);
+            try
+            {
+                var filesystemRestClient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 2));
+                filesystemRestClient.postTransferLocks(parms, new SubProgressMonitor(monitor, 8));
+            }
+            finally
+            {
+                monitor.Done();
+            }
+        }
+
+        /// <summary>
         /// This method provides a mechanism to unlock a series of resources.
         /// The resource unlocked event is raised for every resource that was actually unlocked.
         /// </summary>
@@ -500,6 +519,25 @@ namespace com.ibm.team.filesystem.client
         #endregion
 
         #region ChangeRequests
+
+        /// <summary>
+        /// Links a change set to a change request (the change set's side of the link).
+        /// </summary>
+        /// <param name="parms">the change set and the change request</param>
+        /// <param name="monitor">the monitor used to indicate progress during the operation</param>
+        public AddChangeRequestDTO AddChangeRequest(ParmsPostAddChangeRequest parms, IProgressMonitor monitor)
+        {
+            monitor = ProgressMonitorUtil.BeginWork(monitor, FilesystemClientResources.AssociateChangeRequestProgress, 10);
+            try
+            {
+                var filesystemRestClient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 2));
+                return filesystemRestClient.postAddChangeRequest(parms, new SubProgressMonitor(monitor, 8));
+            }
+            finally
+            {
+                monitor.Done();
+            }
+        }
 
         /// <summary>
         /// The RemoveChangeRequest command allows a RTC client to remove a change set

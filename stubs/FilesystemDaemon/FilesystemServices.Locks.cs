@@ -32,6 +32,27 @@ namespace FilesystemDaemonStub
                     new JProperty("currentUserDoesntOwnLocks", refused)));
             }));
 
+            // void postTransferLocks(ParmsTransferLocks { locks[] { workspace (the stream),
+            // componentItemId, versionable { itemId } }, contributorItemId }): hands the user's
+            // locks to the contributor; a lock someone else holds is a fault.
+            host.Post(Service, "transferLocks", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("locks");
+                string contributor = (string)parms["contributorItemId"];
+                if (string.IsNullOrEmpty(contributor))
+                    throw DaemonFault.BadParameter("A contributor to take the locks is needed.");
+                foreach (JObject request in FormTree.Objects(parms["locks"]))
+                {
+                    RepositoryConnection repository = state.Repository((string)request.SelectToken("workspace.repositoryUrl"));
+                    repository.Operation("transferLocks", new JObject(
+                        new JProperty("streamId", RequireToken(request, "workspace.workspaceItemId")),
+                        new JProperty("itemIds", new JArray(RequireToken(request, "versionable.itemId"))),
+                        new JProperty("ownerItemId", contributor)));
+                }
+                state.Channel.Refresh();
+                return Reply.Void();
+            }));
+
             // UnlockResourcesResultDTO postUnlockResources(ParmsUnlockResources { locks[] { workspace,
             // componentItemId, versionable }, lockDilemmaHandler { currentUserDoesntOwnLock } }):
             // releases the locks; someone else's only when the instructions say to go on.

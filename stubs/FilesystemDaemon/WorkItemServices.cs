@@ -18,6 +18,23 @@ namespace FilesystemDaemonStub
             host.Post(Service, "addWorkItem", call => Link(state, call, false));
             host.Post(Service, "removeWorkItem", call => Link(state, call, true));
 
+            // AddChangeRequestDTO IFilesystemRestClient.postAddChangeRequest(ParmsPostAddChangeRequest
+            // { repositoryUrl, changeSetId, targetOslcResourceUri, targetLabel, ... }): the change set
+            // gets its link to the change request; the back link is the client's part.
+            host.Post(FilesystemServices.Service, "addChangeRequest", call =>
+            {
+                lock (state.Sync)
+                {
+                    state.Repository(call.Get("repositoryUrl")).Operation("addChangeRequest", new JObject(
+                        new JProperty("changeSetId", call.Get("changeSetId")),
+                        new JProperty("targetUri", call.Get("targetOslcResourceUri")),
+                        new JProperty("targetComment", call.Get("targetLabel"))));
+                    state.Channel.Refresh();
+                    return Reply.Object(Dtos.ChangeSetNamespace + ".AddChangeRequestDTO", new JObject(
+                        new JProperty("linkAdded", true), new JProperty("backLinkAdded", false)));
+                }
+            });
+
             // RemoveChangeRequestDTO IFilesystemRestClient.postRemoveChangeRequest(
             // ParmsPostRemoveChangeRequest { repositoryUrl, changeSetId, targetRepositoryUrl,
             // targetOslcResourceUri, force }): the change set's link to the change request goes;

@@ -80,6 +80,17 @@ namespace RepositoryServerStub
                 s.Link(changeSet, Require(r, "workItemItemId"), !((bool?)r["remove"] ?? false));
                 return ScmJson.ChangeSet(s, changeSet, null);
             });
+            Add(registry, scm, "addChangeRequest", (s, r, u) =>
+            {
+                ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
+                string target = Require(r, "targetUri");
+                if (!changeSet.ChangeRequests.Any(link => link.Key == target))
+                {
+                    changeSet.ChangeRequests.Add(new KeyValuePair<string, string>(target, (string)r["targetComment"]));
+                    changeSet.Modified = DateTime.UtcNow;
+                }
+                return ScmJson.ChangeSet(s, changeSet, null);
+            });
             Add(registry, scm, "removeChangeRequest", (s, r, u) =>
             {
                 ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
@@ -121,6 +132,7 @@ namespace RepositoryServerStub
             Add(registry, scm, "lock", Lock);
             Add(registry, scm, "unlock", Unlock);
             Add(registry, scm, "locks", Locks);
+            Add(registry, scm, "transferLocks", TransferLocks);
             RegisterChangeSets(registry, scm);
             RegisterPorts(registry, scm);
         }
@@ -779,6 +791,31 @@ namespace RepositoryServerStub
                 unlocked.Add(itemId);
             }
             return new JObject(new JProperty("unlocked", unlocked), new JProperty("refused", refused));
+        }
+
+        /// <summary>
+        /// {streamId, itemIds[], ownerItemId}: hands the user's locks to the contributor. A lock
+        /// someone else holds is a fault; an item without a lock is skipped.
+        /// </summary>
+        private static JObject TransferLocks(ScmData scm, JObject request, UserRecord user)
+        {
+            ScmWorkspaceRecord stream = scm.RequireWorkspace(Require(request, "streamId"));
+            string owner = Require(request, "ownerItemId");
+            if (scm.Data.FindUserByItemId(owner) == null)
+                throw ServiceFault.ItemNotFound("Contributor", owner);
+            JArray transferred = new JArray();
+            foreach (string itemId in Strings(request["itemIds"]))
+            {
+                ScmLockRecord existing = scm.Locks.FirstOrDefault(l => l.StreamId == stream.ItemId && l.VersionableId == itemId);
+                if (existing == null)
+                    continue;
+                if (existing.OwnerItemId != user.ItemId)
+                    throw new ServiceFault(409, ServiceFault.TeamRepositoryClass, "The lock on " + itemId + " is held by someone else.");
+                existing.OwnerItemId = owner;
+                existing.Date = DateTime.UtcNow;
+                transferred.Add(itemId);
+            }
+            return new JObject(new JProperty("transferred", transferred));
         }
 
         /// <summary>{streamId}: the locks of the stream, with who holds them.</summary>

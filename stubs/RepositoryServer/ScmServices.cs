@@ -25,6 +25,7 @@ namespace RepositoryServerStub
         {
             ScmOperations.Register(registry, scm);
             ScmFileServices.Register(registry, scm);
+            ScmQueryServices.Register(registry, scm);
 
             // WorkspaceListDTO getWorkspaces(ParmsGetWorkspaces { ownerItemId, projectAreaItemId }):
             // the owner's workspaces; the streams of a project area (and its team areas); else every

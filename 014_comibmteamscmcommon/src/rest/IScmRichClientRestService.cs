@@ -74,5 +74,9 @@ namespace com.ibm.team.scm.common.rest
         ScmConsolidatedChangesReport postGetConsolidatedChanges(ParmsGetConsolidatedChanges parms, IProgressMonitor monitor);
 
         ScmConsolidatedChangeSetsPathReport postGetConsolidatedParentPaths(ParmsConsolidatedParentPaths parms, IProgressMonitor monitor);
+
+        ScmItemQueryResult postRunQuery(ParmsRunQuery parms, IProgressMonitor monitor);
+
+        ScmWorkspaceLocksResult postFindLocks(ParmsLockSearchCriteria parms, IProgressMonitor monitor);
     }
 }

@@ -7,7 +7,7 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
 using com.ibm.team.foundation.ui.registry;
-using FilesystemClientUIEnvironment = com.ibm.team.filesystem.client.FilesystemClientUIEnvironment;
+using FilesystemClientUIEnvironment = com.ibm.team.filesystem.ui.FilesystemClientUIEnvironment;
 
 namespace com.ibm.team.filesystem.ui.handlers
 {

@@ -48,6 +48,7 @@ namespace com.ibm.team.filesystem.service.rest {
         com.ibm.team.filesystem.rest.client.sync.SyncViewDTO getSyncView(IProgressMonitor progress);
         com.ibm.team.filesystem.rest.client.locks.LockedResourcesDTO getLockedResources(IProgressMonitor progress);
         com.ibm.team.filesystem.rest.client.locks.LockResourcesResultDTO postLockResources(ParmsLockResources parms, IProgressMonitor monitor);
+        void postTransferLocks(ParmsTransferLocks parms, IProgressMonitor monitor);
         com.ibm.team.filesystem.rest.client.locks.UnlockResourcesResultDTO postUnlockResources(ParmsUnlockResources parms, IProgressMonitor monitor);
         com.ibm.team.filesystem.rest.client.sync.OutOfSyncWorkspacesDTO getOutOfSyncWorkspaces(IProgressMonitor progress);
         com.ibm.team.filesystem.rest.client.sync.VerifyInSyncResultDTO getVerifyInSync(ParmsVerifyInSync parms, IProgressMonitor progress);
