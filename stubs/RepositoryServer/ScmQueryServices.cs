@@ -9,8 +9,8 @@ using Newtonsoft.Json.Linq;
 namespace RepositoryServerStub
 {
     /// <summary>
-    /// <c>IScmRichClientRestService.postRunQuery</c> and <c>postFindLocks</c>, answered from
-    /// <see cref="ScmData"/>.
+    /// <c>IScmRichClientRestService.postRunQuery</c>, <c>postFindLocks</c> and
+    /// <c>get/postGetVersionablePaths</c>, answered from <see cref="ScmData"/>.
     /// </summary>
     internal static class ScmQueryServices
     {
@@ -69,6 +69,9 @@ namespace RepositoryServerStub
                 }
             });
 
+            registry.Get(ScmServices.ScmRichService, "versionablePaths", call => VersionablePaths(scm, call));
+            registry.Post(ScmServices.ScmRichService, "getVersionablePaths", call => VersionablePaths(scm, call));
+
             // ScmWorkspaceLocksResult postFindLocks(ParmsLockSearchCriteria { streamItemIds,
             // componentItemIds, versionableItemId, lockedByContributorId, length }): per stream,
             // per component, per contributor the locked versionables.
@@ -100,6 +103,28 @@ namespace RepositoryServerStub
                             .Cast<object>().ToArray()))));
                 }
             });
+        }
+
+        /// <summary>
+        /// ScmVersionablePathList getVersionablePaths / postGetVersionablePaths(ParmsGetPaths {
+        /// contextItemId, componentItemId, versionableItemIds[] }): the path segments of each
+        /// versionable in the workspace or stream; one it doesn't hold has no segments.
+        /// </summary>
+        private static ReturnValue VersionablePaths(ScmData scm, ServiceCall call)
+        {
+            lock (scm.Sync)
+            {
+                ScmWorkspaceRecord workspace = ScmServices.RequireVisible(scm, call.User, call.Require("contextItemId"));
+                ScmConfiguration configuration = scm.RequireConfiguration(workspace, call.Require("componentItemId"));
+                return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmVersionablePathList", new JObject(
+                    new JProperty("paths", new JArray(call.GetAll("versionableItemIds").Select(itemId =>
+                    {
+                        string path = scm.PathOf(configuration, itemId);
+                        return new JObject(
+                            new JProperty("segments", path != null ? new JArray(path.Split('/').Cast<object>().ToArray()) : null),
+                            new JProperty("versionable", ScmServices.VersionableHandle(scm, itemId)));
+                    }).Cast<object>().ToArray()))));
+            }
         }
 
         private static JObject Typed(JObject json, string richType)

@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.client.rest.parameters;
+using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.filesystem.ui.searchdata;
+using com.ibm.team.process.common;
+using com.ibm.team.scm.client;
+using com.ibm.team.scm.common.rest;
+using com.ibm.team.scm.dto;
+using Tests.core;
+using Tests.scm;
+using Xunit;
+
+namespace Tests.FilesystemUi
+{
+    // The operations the Pending Changes and Locks views hand to the daemon (hand locks over,
+    // merge a pending patch, accept chosen change sets, link change requests) and the locks
+    // search of the Locks view, against the two stand-ins.
+    [Collection(RepositoryClientCollection.Name)]
+    public class PendingChangesOperationTests : IDisposable
+    {
+        private readonly ScmStandIns standIns = new ScmStandIns();
+        private readonly FilesystemClient filesystemClient = FilesystemClient.DefaultInstance;
+        private readonly string url;
+        private readonly string workspace;
+        private readonly string sandbox;
+        private readonly string readme;
+
+        public PendingChangesOperationTests()
+        {
+            url = standIns.Repository.ConnectionInfo.RepositoryURI;
+            workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Work", standIns.Stream);
+            sandbox = standIns.NewSandbox("operations");
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            readme = Path.Combine(sandbox, "App", "readme.txt");
+        }
+
+        public void Dispose()
+        {
+            standIns.Dispose();
+        }
+
+        [Fact]
+        public void FindsLocksWithTheirNamesAndHandsTheUsersOwnOver()
+        {
+            standIns.Server.Scm.LockFile(standIns.Stream, standIns.Component, "App/readme.txt", "alice");
+            standIns.Server.Scm.LockFile(standIns.Stream, standIns.Component, "App/src/main.c", "bob");
+            string alice = standIns.Server.GetUserItemId("alice");
+            string bob = standIns.Server.GetUserItemId("bob");
+            string readmeId = ItemId(readme);
+            string mainId = ItemId(Path.Combine(sandbox, "App", "src", "main.c"));
+
+            // The Locks view's search: alice's locks, named for display.
+            LocksSearchData.LocksInfo found = LocksSearchData.GetLocks(standIns.Repository,
+                new ParmsLockSearchCriteria { streamItemIds = new[] { standIns.Stream }, lockedByContributorId = alice }, null);
+            Assert.Equal(new[] { readmeId }, found.Locks.SelectMany(w => w.ComponentLocks).SelectMany(c => c.ContributorLocks).SelectMany(l => l.Versionables).Select(v => v.ItemId).ToArray());
+            Assert.Equal("readme.txt", found.Keys[readmeId]);
+            Assert.Equal("Main", found.Keys[standIns.Stream]);
+            Assert.Equal("Core", found.Keys[standIns.Component]);
+            Assert.Equal("Alice Arden", found.Keys[alice]);
+
+            Assert.True(new TransferLocksOperation(null, new List<LockWrapper> { LockOf(readmeId, alice) }, new ContributorWorkingCopy(bob, standIns.Repository)).Run(null));
+            Assert.Equal(new[] { bob }, Owners(readmeId));
+
+            // Someone else's lock can't be handed over; it stays theirs.
+            Assert.ThrowsAny<Exception>(() => new TransferLocksOperation(null, new List<LockWrapper> { LockOf(mainId, bob) }, new ContributorWorkingCopy(alice, standIns.Repository)).Run(null));
+            Assert.Equal(new[] { bob }, Owners(mainId));
+        }
+
+        [Fact]
+        public void MergesTheSelectedPatchesIntoTheSandbox()
+        {
+            File.WriteAllText(readme, "Changed\n");
+            string changeSet = Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted);
+            filesystemClient.ReverseChangeSets(new ParmsAcceptAsPatch { repositoryUrl = url, changeSetItemIds = new[] { changeSet }, reverse = true }, null);
+            ChangeSetSyncDTO patch = Assert.Single(PendingPatches());
+
+            MergePatchOperation merge = new MergePatchOperation(new List<PatchArtifact> { new PatchArtifact(sandbox, patch) });
+            Assert.True(merge.Run(null));
+            Assert.True(merge.Result.SomeHunksMatched);
+            Assert.False(merge.Result.SomeHunksFailed);
+            Assert.Equal("Hello\n", File.ReadAllText(readme));
+            Assert.Empty(PendingPatches());
+
+            // No patch among the selected nodes: nothing is merged.
+            MergePatchOperation none = new MergePatchOperation(new List<PatchArtifact>());
+            Assert.True(none.Run(null));
+            Assert.Null(none.Result);
+        }
+
+        [Fact]
+        public void AcceptsChosenChangeSetsFromTheirWorkspaceOrByIdAlone()
+        {
+            string first = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "bob", "Readme", new Dictionary<string, string> { { "App/readme.txt", "Hello again\n" } });
+            string second = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "bob", "Main", new Dictionary<string, string> { { "App/src/main.c", "int main() { return 1; }\n" } });
+            ParmsWorkspace target = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace };
+
+            WorkspaceUpdateByContentAcceptOperation accept = new WorkspaceUpdateByContentAcceptOperation(
+                new List<ParmsWorkspaceAcceptDetailed> { new ParmsWorkspaceAcceptDetailed { workspace = target, changeSetItemIds = new[] { first },
+                    sourceWorkspace = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = standIns.Stream } } },
+                new List<ParmsAcceptChangeSets> { new ParmsAcceptChangeSets { workspace = target,
+                    changeSets = new[] { new ParmsChangeSet { repositoryUrl = url, changeSetItemId = second } } } });
+            Assert.True(accept.Run(null));
+            Assert.False(accept.Result.Cancelled);
+            Assert.Equal("Hello again\n", File.ReadAllText(readme));
+            Assert.Equal("int main() { return 1; }\n", File.ReadAllText(Path.Combine(sandbox, "App", "src", "main.c")));
+        }
+
+        [Fact]
+        public void LinksChangeSetsToTheChangeRequestsPickedBothWays()
+        {
+            string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
+            string changeSetUri = url + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet;
+            string changeRequest = standIns.Server.ChangeRequests.Add("Defect 7");
+
+            AssociateChangeRequestOperation.Arguments arguments = new AssociateChangeRequestOperation.Arguments
+            {
+                SourceRepo = url,
+                ChangesetIDs = new[] { changeSet },
+                changesetUri = new[] { changeSetUri },
+                changesetComment = new[] { "Fix" },
+                OslcLinks = new[] { new AssociateChangeRequestOperation.Arguments.OslcData { Label = "Defect 7", OslcLink = changeRequest } },
+            };
+            Assert.True(new AssociateChangeRequestOperation(arguments).Run(null));
+            Assert.Equal(new[] { changeRequest }, standIns.Server.Scm.ChangeRequestsOf(changeSet));
+            Assert.Equal(new[] { changeSetUri }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
+
+            // Linking again adds neither link twice.
+            Assert.True(new AssociateChangeRequestOperation(arguments).Run(null));
+            Assert.Single(standIns.Server.Scm.ChangeRequestsOf(changeSet));
+            Assert.Single(standIns.Server.ChangeRequests.BackLinks(changeRequest));
+        }
+
+        private string ItemId(string path)
+        {
+            return filesystemClient.GetResourceProperties(sandbox, path, null).ItemId;
+        }
+
+        private LockWrapper LockOf(string itemId, string owner)
+        {
+            return new LockWrapper(url, itemId, null, standIns.Component, standIns.Stream, owner);
+        }
+
+        private string[] Owners(string itemId)
+        {
+            WorkspaceLocks[] locks = ScmClient.DefaultInstance.FindLocksInComponent(standIns.Repository, standIns.Stream, standIns.Component, null);
+            return locks.SelectMany(w => w.ComponentLocks).SelectMany(c => c.ContributorLocks)
+                .Where(l => l.Versionables.Any(v => v.ItemId == itemId)).Select(l => l.Contributor.ItemId).ToArray();
+        }
+
+        private ChangeSetSyncDTO[] PendingPatches()
+        {
+            return filesystemClient.GetPendingPatches(sandbox, new ParmsPendingPatches { repositoryUrl = url }, null).Patches;
+        }
+    }
+}
