@@ -48,6 +48,11 @@ namespace com.ibm.team.foundation.ui
         /// </summary>
         public bool IsMultiselectProgramatically { get; set; }
 
+        /// <summary>
+        /// While true, Shift and Ctrl clicks select one item like a plain click.
+        /// </summary>
+        public bool IsSingleSelectMode { get; set; }
+
         #region public methods
         public List<object> GetSelectedItems()
         {
@@ -85,7 +90,7 @@ namespace com.ibm.team.foundation.ui
             }
             IsSelectionChangeActive.SetValue(this, true, null);
             // Shift is checked first, so Shift+Ctrl acts as a range select.
-            if (((Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift))
+            if (!IsSingleSelectMode && ((Keyboard.Modifiers & ModifierKeys.Shift) == ModifierKeys.Shift))
             {
                 //Range select
                 if (anchor != null)
@@ -101,7 +106,7 @@ namespace com.ibm.team.foundation.ui
                     selected.AddRange(list);
                 }
             }
-            else if ((((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)) || IsMultiselectProgramatically)
+            else if (!IsSingleSelectMode && ((((Keyboard.Modifiers & ModifierKeys.Control) == ModifierKeys.Control)) || IsMultiselectProgramatically))
             {
                 //Item selection toggling
                 if (selected.Contains(item))

@@ -2973,7 +2973,7 @@ namespace com.ibm.team.filesystem.client
             return outgoingFileSyncInfo;
         }
 
-        private IncomingFileSyncInformation CreateIncomingFileSyncInformation(WorkspaceSyncDTO wkspSyncDTO, ComponentSyncDTO compSyncDTO, ChangeSetSyncDTO changeSetSyncDTO)
+        public static IncomingFileSyncInformation CreateIncomingFileSyncInformation(WorkspaceSyncDTO wkspSyncDTO, ComponentSyncDTO compSyncDTO, ChangeSetSyncDTO changeSetSyncDTO)
         {
             String incomingTargetWorkspaceId = wkspSyncDTO.TargetIncomingWorkspaceItemId;
             String incomingTargetRepositoryURI = wkspSyncDTO.TargetIncomingRepositoryUrl;
@@ -2988,7 +2988,7 @@ namespace com.ibm.team.filesystem.client
             return CreateIncomingFileSyncInformation(changeSetSyncDTO.ChangeSetItemId, wkspSyncDTO.RepositoryUrl, wkspSyncDTO.WorkspaceItemId, incomingTargetRepositoryURI, incomingTargetWorkspaceId, wkspSyncDTO, compSyncDTO, changeSetSyncDTO);
         }
 
-        private IncomingFileSyncInformation CreateIncomingFileSyncInformation(String changeSetItemId, String sourceRepositoryURI, String sourceWorkspaceId, String targetRepositoryURI, String targetWorkspaceId, WorkspaceSyncDTO wkspSyncDTO, ComponentSyncDTO compSyncDTO, ChangeSetSyncDTO changeSetSyncDTO)
+        private static IncomingFileSyncInformation CreateIncomingFileSyncInformation(String changeSetItemId, String sourceRepositoryURI, String sourceWorkspaceId, String targetRepositoryURI, String targetWorkspaceId, WorkspaceSyncDTO wkspSyncDTO, ComponentSyncDTO compSyncDTO, ChangeSetSyncDTO changeSetSyncDTO)
         {
             IncomingFileSyncInformation incomingFileSyncInfo = new IncomingFileSyncInformation();
             incomingFileSyncInfo.versionableIds = new List<String>();

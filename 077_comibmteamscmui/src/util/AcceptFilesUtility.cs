@@ -18,6 +18,8 @@ namespace com.ibm.team.scm.ui.util {
     internal class AcceptData {
         public IncomingFileSyncInformation[] fileSyncData;
         public bool AffectsMoreThanInput;
+        public ResourcePropertiesDTO[] resourceProperties;
+        public List<com.ibm.team.filesystem.client.operations.ChangeSetArtifact> ChangesetArtifacts;
     }
 
     public class AcceptParameters {
@@ -89,12 +91,12 @@ namespace com.ibm.team.scm.ui.util {
         /// Returns null when no versionables are given; the completion handlers then dereference
         /// data only when there is no error.
         /// </summary>
-        private static AcceptData PreAcceptChanges(AcceptParameters parms, IProgressMonitor monitor) {
+        internal static AcceptData PreAcceptChanges(AcceptParameters parms, IProgressMonitor monitor) {
             if (parms.versionables != null && parms.versionables.Count > 0) {
                 
                 try {
-                    // Progress is split 30 for resolving ids, 30 for incoming change set data, 30
-                    // for the comparison and 5 at the end, out of 100.
+                    // Progress is split 30 for resolving ids, 30 for incoming change set data, 5 for
+                    // the files' properties, 30 for the comparison and 5 at the end, out of 100.
                     monitor = ProgressMonitorUtil.BeginWork(monitor, SCMUILibraryResources.ACCEPT_FILES, 100);
 
                     String[] versionableIds = FilesystemUtil.GetVersionableIds(parms.sandbox, parms.versionables, new SubProgressMonitor(monitor, 30));
@@ -107,6 +109,7 @@ namespace com.ibm.team.scm.ui.util {
                         fileSyncData = fileSyncData,
                         AffectsMoreThanInput = false
                      };
+                    acceptdata.resourceProperties = FilesystemClient.DefaultInstance.GetResourceProperties(parms.sandbox, new List<String>(parms.versionables).ToArray(), new SubProgressMonitor(monitor, 5));
                     
                     // True when the incoming change sets touch versionables beyond those selected,
                     // which drives the extra-files warning.

@@ -56,7 +56,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
 
             // The gathering step runs in a blocking, cancellable progress dialog; its result is
             // handled by the completion callback below, which runs only after the gathering ends.
-            new OperationRunner<object, AcceptData>(new ProgressMonitorDialog(null, ScmUILibraryCommonMessages.ACCEPT_TITLE) { IsBlocking = true, CanCancel = true }).
+            new OperationRunner<object, AcceptData>(new ProgressMonitorDialog(null, ScmUILibraryCommonMessages.ACCEPT_TITLE)) { IsBlocking = true, CanCancel = true }.
                 Run((object nullObj, IProgressMonitor monitor) => {
                     try {
                     // With no selected files nothing is gathered and null is returned, which the
@@ -106,8 +106,8 @@ namespace com.ibm.team.filesystem.ui.handlers {
 
                         // show a dialog that informs that the submit of one or more incoming multi-part changesets will result
                         // in the submit of more files than there are selected versionables for accept.
-                        if (ClientEnvironment.ClientContext == ClientContext.PROCESS_CLIENT &&
-                            ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.COMMAND_LINE)) {
+                        if (ClientEnvironment.ClientContext == ClientContext.MINGLE_PLUGIN &&
+                            ClientEnvironment.ModeOfOperation.Equals(ModeOfOperation.BASIC)) {
                             if (data.AffectsMoreThanInput) {
                                 // On the command-line process client there is no change-set
                                 // picker; the only prompt is a warning when multi-part change sets
@@ -247,11 +247,11 @@ namespace com.ibm.team.filesystem.ui.handlers {
                 string[] versionablePaths = _versionables.ToArray();
 
                 string[] versionableItemIds = null;
-                // Starts empty so the ref argument is never null even if the cache adds nothing.
+                // Starts empty; the cache sets it through the out argument.
                 incomingFileSyncInfos = new IncomingFileSyncInformation[0];
                 versionableItemIds = FilesystemUtil.GetVersionableIds(_sandbox, versionablePaths, new SubProgressMonitor(monitor, 30));
                 SyncCache.Instance.GetChangesetDataForIncomingFiles(versionablePaths, versionableItemIds,
-                                                                    ref incomingFileSyncInfos, new SubProgressMonitor(monitor, 30));
+                                                                    out incomingFileSyncInfos, new SubProgressMonitor(monitor, 30));
 
                 changeSetArtifacts = FileSyncInfoUtil.CreateChangeSetArtifacts(_sandbox, incomingFileSyncInfos);
 
