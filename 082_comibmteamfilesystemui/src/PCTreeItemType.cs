@@ -96,7 +96,7 @@ namespace com.ibm.team.filesystem.ui
         INCOMING_PATCH, OUTGOING_BASELINE_SET, OUTGOING_COMPONENT, OUTGOING_COMPONENT_CHANGES, OUTGOING_PATCH,
         PORTS, PORT_PROXY, REPOSITORY, SANDBOX_CHANGE_SET, SANDBOX_COMPARE_RESULT, SANDBOX_COMPONENT_CHANGES, SNAPSHOT, SNAPSHOTS,
         SUSPENDED_COMPONENT_CHANGES, TARGETED_COMPONENTS, UNRESOLVED_CHANGE_SET, UNRESOLVED_COMPARE_RESULT,
-        UNRESOLVED_SYMBOLIC_LINK_RESULT, Message, Task, Changeset, Workspace,
+        UNRESOLVED_SYMBOLIC_LINK_RESULT,
 
         /// <summary>
         /// Names the Visual Studio pending changes view uses for the node kinds above.
@@ -121,6 +121,14 @@ namespace com.ibm.team.filesystem.ui
         Workitems = WORKITEM,
         SUSPENDED_CHANGE_SET = SUSPENDED_CHANGESET,
         INCOMING_CHANGE_SET = INCOMING_CHANGESET,
-        OUTGOING_CHANGE_SET = OUTGOING_CHANGESET
+        OUTGOING_CHANGE_SET = OUTGOING_CHANGESET,
+
+        /// <summary>
+        /// Names the Explorer desk band uses: its message rows are the tree's placeholder rows.
+        /// </summary>
+        Message = UNKNOWN,
+        Task = WORKITEM,
+        Changeset = OUTGOING_CHANGESET,
+        Workspace = WORKSPACE
     }
 }
