@@ -466,11 +466,11 @@ namespace com.ibm.team.filesystem.ui.searchui
                 ownedUserData.Clear();
                 if (processDialog.SelectedProjectArea != null)
                 {
-                    ownedUserData.Add(new UserData(processDialog.SelectedProjectArea.DTO.ItemId, processDialog.SelectedProjectArea.DTO.Name, processDialog.SelectedProjectArea.DTO.ItemId, OwnerType.PROJECTAREA));
+                    ownedUserData.Add(new UserData(processDialog.SelectedProjectArea.DTO.ItemId, processDialog.SelectedProjectArea.DTO.Name, processDialog.SelectedProjectArea.DTO.ItemId, OwnerType.PROJECT_AREA));
                 }
                 if (processDialog.SelectedTeamArea != null)
                 {
-                    ownedUserData.Add(new UserData(processDialog.SelectedTeamArea.ItemId, processDialog.SelectedTeamArea.Name, processDialog.SelectedTeamArea.ItemId, OwnerType.TEAMAREA));
+                    ownedUserData.Add(new UserData(processDialog.SelectedTeamArea.ItemId, processDialog.SelectedTeamArea.Name, processDialog.SelectedTeamArea.ItemId, OwnerType.TEAM_AREA));
                 }
                 AddUserSelections();
             }

@@ -22,6 +22,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
 	public class RepositoryInfo : ComboData
 	{
 		private static readonly string NEW_REPOSITORY = FilesystemUILibraryResources.NewRepository;
+		private static readonly string BLANK_REPOSITORY = "";
 
 		private ITeamRepository repository;
 		private string displayString;
@@ -47,6 +48,27 @@ namespace com.ibm.team.filesystem.ui.searchdata
 			userMap = new Hashtable();
 			SetDisplayString();
             Icon = SetIcon();
+		}
+
+		/// <summary>
+		/// The blank placeholder entry: no repository and an empty display string.
+		/// </summary>
+		private RepositoryInfo()
+		{
+			displayString = BLANK_REPOSITORY;
+			Icon = SetIcon();
+		}
+
+		public static RepositoryInfo BlankRepo
+		{
+			get
+			{
+				return new RepositoryInfo();
+			}
+		}
+
+		public bool IsBlankRepository() {
+			return this.repository == null && displayString.Equals(BLANK_REPOSITORY);
 		}
 
 		private string SetIcon()
@@ -80,7 +102,7 @@ namespace com.ibm.team.filesystem.ui.searchdata
 		/// </summary>
 		public bool IsLoggedIn()
 		{
-			return !IsNewRepository() &&
+			return !IsNewRepository() && !IsBlankRepository() &&
 				(this.repository.State == TeamRepositoryState.LOGGED_IN ||
 				this.repository.State == TeamRepositoryState.LOGGED_IN_USING_RICH_CLIENT_CACHED_CREDENTIALS);
 		}

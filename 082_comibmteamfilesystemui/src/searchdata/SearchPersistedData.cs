@@ -11,6 +11,8 @@ namespace com.ibm.team.filesystem.ui.searchdata
         private int changeSetSearchMaxResults;
         private int locksSearchMaxResults;
         private int workspaceStreamSearchMaxResults;
+        private int maxResults;
+        private string patternMatches;
 
         /// <summary>
         /// Constructor
@@ -24,6 +26,8 @@ namespace com.ibm.team.filesystem.ui.searchdata
             ChangeSetSearchMaxResults = 10;
             LocksSearchMaxResults = 10;
             workspaceStreamSearchMaxResults = 10;
+            maxResults = 10;
+            patternMatches = string.Empty;
         }
 
         /// <summary>
@@ -88,6 +92,31 @@ namespace com.ibm.team.filesystem.ui.searchdata
             }
             set {
                 workspaceStreamSearchMaxResults = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets and sets the Max number of results the search dialogs ask for; their result limit
+        /// boxes are bound to it.
+        /// </summary>
+        public int MaxResults {
+            get {
+                return maxResults;
+            }
+            set {
+                maxResults = value;
+            }
+        }
+
+        /// <summary>
+        /// Gets and sets the file name pattern last entered in the file search.
+        /// </summary>
+        public string PatternMatches {
+            get {
+                return patternMatches;
+            }
+            set {
+                patternMatches = value;
             }
         }
 
