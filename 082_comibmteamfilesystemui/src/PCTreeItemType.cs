@@ -78,6 +78,8 @@ namespace com.ibm.team.filesystem.ui
 
         UNEXPANDED_BASELINES_BUCKET,
 
+        CURRENTBASELINES, FLOWTARGETBASELINES,
+
         /// <summary>
         /// Node kinds the Visual Studio pending changes menus and the Explorer desk band name.
         /// </summary>
@@ -97,7 +99,6 @@ namespace com.ibm.team.filesystem.ui
         PORTS, PORT_PROXY, REPOSITORY, SANDBOX_CHANGE_SET, SANDBOX_COMPARE_RESULT, SANDBOX_COMPONENT_CHANGES, SNAPSHOT, SNAPSHOTS,
         SUSPENDED_COMPONENT_CHANGES, TARGETED_COMPONENTS, UNRESOLVED_CHANGE_SET, UNRESOLVED_COMPARE_RESULT,
         UNRESOLVED_SYMBOLIC_LINK_RESULT, Message, Task, Changeset, Workspace,
-        CURRENTBASELINES, FLOWTARGETBASELINES,
 
         /// <summary>
         /// Names the Visual Studio pending changes view uses for the node kinds above.
