@@ -78,6 +78,8 @@ namespace com.ibm.team.filesystem.ui
 
         UNEXPANDED_BASELINES_BUCKET,
 
+        CURRENTBASELINES, FLOWTARGETBASELINES,
+
         /// <summary>
         /// Node kinds the Visual Studio pending changes menus and the Explorer desk band name.
         /// </summary>
@@ -102,6 +104,7 @@ namespace com.ibm.team.filesystem.ui
         /// Names the Visual Studio pending changes view uses for the node kinds above.
         /// </summary>
         Component = COMPONENT,
+        CHANGE = CHANGE_OUTGOING,
         Folder = UNRESOLVED_FOLDER,
         File = LOCALCHANGE,
         FileChange = CHANGE_OUTGOING,
