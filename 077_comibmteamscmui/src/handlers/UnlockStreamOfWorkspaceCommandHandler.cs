@@ -130,7 +130,7 @@ namespace com.ibm.team.scm.ui.handlers
         {
             // Total work is unknown, so the 10 units given to the sub-monitor only drive its own
             // progress display.
-            monitor = ProgressMonitorUtil.BeginWork(monitor, SCMUILibraryResources.UNLOCK_STREAM_TITLE, IProgressMonitor.UNKNOWN);
+            monitor = ProgressMonitorUtil.BeginWork(monitor, SCMUILibraryResources.UNLOCK_STREAM_TITLE, -1);
             try
             {
                 // unlockLockOfOther is read here, so a retry after setting it to true also
