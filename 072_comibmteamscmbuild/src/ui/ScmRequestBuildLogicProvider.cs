@@ -211,7 +211,7 @@ namespace com.ibm.team.scm.build.ui
         {
             // Opens workspace/stream picker dialog. After user makes selection, sets the selected workspace/stream name in textbox and sets
             // its details in member vairiable
-            var workspace = Util.GetSelectedWorkspaceOrStream(this.RequestBuildDlg, defWrapper, false, SelectionType.SELECT_WORKSPACECONNECTION);
+            var workspace = Util.GetSelectedWorkspaceOrStream(this.RequestBuildDlg, defWrapper, false, SelectionType.WORKSPACE);
             // Cancelling the picker keeps the previous selection and text.
             if (workspace != null)
             {
