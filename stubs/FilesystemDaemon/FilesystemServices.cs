@@ -68,6 +68,7 @@ namespace FilesystemDaemonStub
             RegisterChangeSets(host, state);
             RegisterPatches(host, state);
             RegisterPorts(host, state);
+            RegisterWorkItemFlow(host, state);
             RegisterChangeExplorer(host, state);
         }
 

@@ -17,6 +17,7 @@ namespace RepositoryServerStub
     /// <item><c>createWorkspace</c>, <c>putWorkspace</c>, <c>deleteWorkspace</c>, <c>createComponent</c>: workspaces and streams;</item>
     /// <item><c>commit</c>, <c>createChangeSet</c>, <c>setCurrent</c>, <c>setComment</c>, <c>complete</c>,
     /// <c>linkWorkItem</c>, <c>removeChangeRequest</c>: check in, and the change sets' work items and change requests;</item>
+    /// <item><c>knownWorkItems</c>, <c>resolveWorkItems</c>: the work items a deliver resolves;</item>
     /// <item><c>deliver</c>, <c>accept</c>, <c>replace</c>, <c>resolve</c>: flow;</item>
     /// <item><c>createBaseline</c>, <c>createSnapshot</c>, <c>snapshots</c>, <c>baselines</c>, <c>lock</c>,
     /// <c>unlock</c>, <c>locks</c>: baselines, snapshots, locks;</item>
@@ -80,6 +81,10 @@ namespace RepositoryServerStub
                 s.Link(changeSet, Require(r, "workItemItemId"), !((bool?)r["remove"] ?? false));
                 return ScmJson.ChangeSet(s, changeSet, null);
             });
+            Add(registry, scm, "knownWorkItems", (s, r, u) => new JObject(new JProperty("known",
+                new JArray(Strings(r["workItemIds"]).Where(id => s.WorkItems.FindWorkItem(id) != null).Cast<object>().ToArray()))));
+            Add(registry, scm, "resolveWorkItems", (s, r, u) => new JObject(new JProperty("resolved",
+                new JArray(Strings(r["workItemIds"]).Where(id => s.WorkItems.CommentAndResolve(id, u, (string)r["comment"], (bool?)r["resolve"] ?? false)).Cast<object>().ToArray()))));
             Add(registry, scm, "removeChangeRequest", (s, r, u) =>
             {
                 ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));

@@ -206,6 +206,35 @@ namespace RepositoryServerStub
             return workItems.FirstOrDefault(w => w.ItemId == itemId);
         }
 
+        /// <summary>
+        /// What a deliver does to a work item it resolves (callers hold the lock): adds the comment,
+        /// when there is one, and takes the resolve action when asked and the state offers it.
+        /// Returns whether the work item was resolved.
+        /// </summary>
+        internal bool CommentAndResolve(string itemId, UserRecord user, string comment, bool resolve)
+        {
+            WorkItemRecord item = RequireWorkItem(itemId);
+            ChangeRecord change = new ChangeRecord { ModifiedByItemId = user.ItemId, Modified = DateTime.UtcNow };
+            if (!string.IsNullOrEmpty(comment))
+            {
+                item.Comments.Add(new CommentRecord { CreatorItemId = user.ItemId, Created = change.Modified, Text = comment });
+                change.Lines.Add("Comment added");
+            }
+            Tuple<string, string, string[], string> step = Actions.First(a => a.Item1 == ActionResolve);
+            bool resolved = resolve && step.Item3.Contains(item.State);
+            if (resolved)
+            {
+                change.Lines.Add("Status: " + StateOf(item.State).Item2 + " → " + StateOf(step.Item4).Item2);
+                item.State = step.Item4;
+            }
+            if (change.Lines.Count > 0)
+            {
+                Touch(item);
+                item.History.Add(change);
+            }
+            return resolved;
+        }
+
         private WorkItemRecord RequireWorkItem(string itemId)
         {
             WorkItemRecord item = FindWorkItem(itemId);

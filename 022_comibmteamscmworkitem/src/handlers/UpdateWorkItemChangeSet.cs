@@ -29,7 +29,7 @@ namespace com.ibm.team.scm.workitem.handlers {
             List<string> workItemItemIds = new List<string>();
             foreach (WorkItemHistoryWrapper wiw in workItemsResults) {
                 workItemItemIds.Add(wiw.WorkItemItemID);
-                List<PCTreeItem> treeItems = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wiw.WorkItemItemID, PCTreeItemType.WorkitemWithChangeSetsOfComponentOfDefaultFlowTarget);
+                List<PCTreeItem> treeItems = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wiw.WorkItemItemID, PCTreeItemType.OUTGOING_CHANGESET);
                 if (treeItems != null && treeItems.Count > 0) {
                     PendingChangesSynchronizer.RaiseSyncCacheEvent();
                     // One sync-cache event is enough for every item, so the loop stops at the
@@ -37,7 +37,7 @@ namespace com.ibm.team.scm.workitem.handlers {
                     // workItemItemIds.
                     break;
                 }
-                treeItems = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wiw.WorkItemItemID, PCTreeItemType.WorkitemGroupWithComponentGroup);
+                treeItems = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wiw.WorkItemItemID, PCTreeItemType.INCOMING_CHANGESET);
                 if (treeItems != null && treeItems.Count > 0) {
                     PendingChangesSynchronizer.RaiseSyncCacheEvent();
                     break;

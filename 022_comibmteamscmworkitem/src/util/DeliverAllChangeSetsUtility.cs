@@ -119,7 +119,7 @@ namespace com.ibm.team.scm.workitem.util
                     bool close;
                     // The run continues when the user confirms or closes the prompt. It stops only
                     // when neither is true.
-                    bool bContinue = ScmWorkItemUtil.GetChangeSetComment(string.Empty, out changeSetComment, out close);
+                    bool bContinue = FilesystemUtil.GetChangeSetComment(null, string.Empty, out changeSetComment, out close);
 
                     if (!bContinue && !close)
                     {
@@ -132,7 +132,7 @@ namespace com.ibm.team.scm.workitem.util
                     if (ScmWorkItemUtil.ShouldAskForNewWorkItems(outgoingFileSyncInfos))
                     {
                         bool cancelled;
-                        workItemSummaries = ScmWorkItemUtil.GetNewWorkItemsForAssociation(outgoingFileSyncInfos, deliverWorkItemOptions, out cancelled);
+                        workItemSummaries = ScmWorkItemUtil.GetNewWorkItemsForAssociation(null, outgoingFileSyncInfos, deliverWorkItemOptions, out cancelled);
 
                         // Cancelling work item selection ends the delivery, so the comment is
                         // never written.

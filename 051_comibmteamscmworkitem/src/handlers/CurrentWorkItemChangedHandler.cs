@@ -86,7 +86,7 @@ namespace com.ibm.team.scm.workitem.handlers
 
             // Resolution state offers suspend; a Yes ends the handler so the deliver check below
             // is skipped.
-            if (cWorkItemStatusChangedEventArgs.CurrentWorkItemState == CurrentWorkItemState.Resolution)
+            if (cWorkItemStatusChangedEventArgs.CurrentWorkItemState == CurrentWorkItemState.Resolved)
             {
                 List<PCTreeItem> associatedCSs = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(cWorkItemStatusChangedEventArgs.CurrentWorkItem.WorkItemItemID, PCTreeItemType.InWorkspaceChangeSet);
                 if (associatedCSs != null && associatedCSs.Count > 0)

@@ -716,7 +716,7 @@ namespace com.ibm.team.scm.workitem.wizards
                 }
                 monitor.Worked(10);
 
-                ResultSetDTO queryresult = QueryClient.DefaultInstance.PostGetResultSetByQueryItemId(0, 100, argument.ItemId, repo, new SubProgressMonitor(monitor, 50));
+                com.ibm.team.workitem.query.rest.dto.ResultSetDTO queryresult = QueryClient.DefaultInstance.PostGetResultSetByQueryItemId(0, 100, argument.ItemId, repo, new SubProgressMonitor(monitor, 50));
                 monitor.Worked(50);
                 if (queryresult == null || queryresult.Rows == null)
                 {
@@ -2329,7 +2329,7 @@ namespace com.ibm.team.scm.workitem.wizards
         {
             try
             {
-                var parms = new ParmsGetChangeSets();
+                var parms = new com.ibm.team.filesystem.client.rest.parameters.ParmsGetChangeSets();
 
                 parms.changeSetItemIds = changeSetIds;
                 parms.repositoryUrl = repositoryUrl;

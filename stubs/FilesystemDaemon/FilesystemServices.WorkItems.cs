@@ -1,0 +1,66 @@
+// Stand-in for the local source-control daemon: deliver and resolve the work items of the change sets.
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace FilesystemDaemonStub
+{
+    internal static partial class FilesystemServices
+    {
+        private const string WorkItemsNamespace = "com.ibm.team.filesystem.workitems.rest";
+
+        private static void RegisterWorkItemFlow(DaemonHost host, DaemonState state)
+        {
+            // DeliverAndResolveResultDTO IFileSystemWorkItemRestClient.postDeliverAndResolve(
+            // ParmsPostDeliverAndResolve { source, target, changeSets[], workItemIds[] {repositoryUri,
+            // workItemId}, workItemComment, shouldResolve, workItemHandler, pendingChangesHandler }):
+            // delivers the change sets, links each to the work items, and comments on them and
+            // resolves them. Work items the repository doesn't know are unreachable: the reply is
+            // cancelled with their count, unless the instruction is to continue without them.
+            host.Post(WorkItemServices.Service, "deliverAndResolve", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("changeSets", "workItemIds");
+                JObject request = new JObject(new JProperty("sourceWorkspace", parms["source"]), new JProperty("targetWorkspace", parms["target"]));
+                Delivery delivery = new Delivery(state, request, null, FormTree.Strings(parms["changeSets"]));
+                List<string> workItems = FormTree.Objects(parms["workItemIds"]).Select(w => (string)w["workItemId"]).Distinct().ToList();
+                List<string> known = delivery.Repository.Operation("knownWorkItems", new JObject(
+                    new JProperty("workItemIds", new JArray(workItems.Cast<object>().ToArray()))))["known"].Select(t => (string)t).ToList();
+                JObject workItemResult = new JObject(
+                    new JProperty("numberOfUnreachableWorkItems", workItems.Count - known.Count),
+                    new JProperty("totalWorkItems", workItems.Count));
+
+                bool cancel = known.Count < workItems.Count && (string)parms.SelectToken("workItemHandler.unreachableWorkItemInstruction") != "continue";
+                if (!cancel && (string)parms.SelectToken("pendingChangesHandler.pendingChangesInstruction") != "continue")
+                    cancel = HasUncheckedInChanges(state, delivery.SourceId, delivery.ComponentIds).Count > 0;
+                if (cancel)
+                {
+                    return Reply.Object(WorkItemsNamespace + ".DeliverAndResolveResultDTO", new JObject(
+                        new JProperty("cancelled", true), new JProperty("workItemResult", workItemResult)));
+                }
+
+                foreach (string changeSet in delivery.ChangeSets)
+                {
+                    foreach (string workItem in known)
+                        delivery.Repository.Operation("linkWorkItem", new JObject(new JProperty("changeSetId", changeSet), new JProperty("workItemItemId", workItem)));
+                }
+                if (delivery.ChangeSets.Count > 0)
+                {
+                    delivery.Repository.Operation("deliver", new JObject(
+                        new JProperty("sourceId", delivery.SourceId),
+                        new JProperty("targetId", delivery.TargetId),
+                        new JProperty("changeSetIds", new JArray(delivery.ChangeSets.Cast<object>().ToArray()))));
+                }
+                delivery.Repository.Operation("resolveWorkItems", new JObject(
+                    new JProperty("workItemIds", new JArray(known.Cast<object>().ToArray())),
+                    new JProperty("comment", (string)parms["workItemComment"]),
+                    new JProperty("resolve", (string)parms["shouldResolve"] == "true")));
+                state.Channel.Refresh();
+                return Reply.Object(WorkItemsNamespace + ".DeliverAndResolveResultDTO", new JObject(
+                    new JProperty("cancelled", false),
+                    new JProperty("componentsToFlow", false),
+                    new JProperty("flowToNonDefaultTarget", false),
+                    new JProperty("workItemResult", workItemResult)));
+            }));
+        }
+    }
+}
