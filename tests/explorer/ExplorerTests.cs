@@ -2,10 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using com.ibm.team.explorer.extensions.iconoverlay;
 using com.ibm.team.explorer.initializer;
 using com.ibm.team.explorer.scm;
 using com.ibm.team.explorer.scm.data;
+using com.ibm.team.explorer.scm.workitems.menucontributions;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.foundation.core.explorer.registry;
 using com.ibm.team.foundation.core.operationrunner;
@@ -36,16 +38,47 @@ namespace Tests.explorer
             FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
             app = Path.Combine(sandbox, "App");
             readme = Path.Combine(app, "readme.txt");
+            // The sandbox the explorer works in is the current one of the sync cache.
+            SyncCache.Instance.SetCurrentCopyFileArea(sandbox, null);
         }
 
         public void Dispose()
         {
+            SyncCache.Instance.UnsetCurrentCopyFileArea(null);
             standIns.Dispose();
         }
 
         private static Memoizer Select(params string[] paths)
         {
             return new Memoizer(paths.Select(p => new FileItem(p)).ToList());
+        }
+
+        /// <summary>
+        /// Whether the "Team" menu shows a provider's entry for the selection: the menu bridge asks
+        /// the entry's ShouldEnable handler, which is the provider's CanShow method reading the
+        /// memoizer the provider got with the selection (GetContributions makes the WPF entries,
+        /// which Mono can't, so the memoizer is handed over the way it stores it).
+        /// </summary>
+        private static bool Offers(object provider, string canShow, params string[] paths)
+        {
+            Memoizer m = Select(paths);
+            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
+            provider.GetType().GetField("_m", flags).SetValue(provider, m);
+            IList<FileItem> items = paths.Select(p => new FileItem(p)).ToList();
+            return (bool)provider.GetType().GetMethod(canShow, flags).Invoke(provider, new object[] { items });
+        }
+
+        [Fact]
+        public void TheTeamMenuOffersAShareRootItsFolderEntriesAndAnUnsharedFolderOnlyShare()
+        {
+            Assert.True(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", app));
+            Assert.True(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", app));
+            Assert.False(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", Path.Combine(app, "src")));
+
+            string fresh = Path.Combine(sandbox, "Fresh");
+            Directory.CreateDirectory(fresh);
+            Assert.False(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", fresh));
+            Assert.False(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", fresh));
         }
 
         [Fact]

@@ -26,11 +26,11 @@ namespace com.ibm.team.explorer.scm
 		public SourceControlPage()
 		{
 			StackPanel page = new StackPanel { Margin = new Thickness(8) };
-			AddLink(page, "Share a Folder", WinExplorerConsoleResources.ShareFolder_Link_Tooltip,
+			AddLink(page, WinExplorerConsoleResources.Help_Share_Title, WinExplorerConsoleResources.ShareFolder_Link_Tooltip,
 				delegate { ScmUILibraryEventsMediator.DefaultInstance.OnShareAFolderToJazzEvent(this); });
-			AddLink(page, "Load a Repository Workspace", WinExplorerConsoleResources.LoadRepoWorkspace_Link_Tooltip,
+			AddLink(page, WinExplorerConsoleResources.Help_Load_Repository_Workspace_Title, WinExplorerConsoleResources.LoadRepoWorkspace_Link_Tooltip,
 				delegate { LoadRepositoryWorkspaceHelper.DefaultInstance.LoadRepositoryWorkspace(this); });
-			AddLink(page, "Create a Repository Workspace", null,
+			AddLink(page, WinExplorerConsoleResources.Help_Create_Workspace_Title, WinExplorerConsoleResources.Help_Create_Workspace,
 				delegate { new NewRepositoryWorkspaceWizardController(this).Show(); });
 			Content = page;
 			Visibility = Visibility.Hidden;
