@@ -131,7 +131,7 @@ namespace FilesystemDaemonStub
                 new JProperty("name", baseline["name"]),
                 new JProperty("repositoryId", repository.RepositoryId),
                 new JProperty("repositoryURL", repositoryUrl),
-                new JProperty("componentName", componentName));
+                new JProperty("componentName", componentName ?? (string)baseline["componentName"]));
         }
 
         public static long Millis(string isoDate)

@@ -93,6 +93,10 @@ namespace FilesystemDaemonStub
                     new JProperty("ids", new JArray(FormTree.Strings(parms["baselineItemIds"]).Cast<object>().ToArray())),
                     new JProperty("componentId", componentId)));
                 List<JObject> baselines = Dtos.Objects(answer["baselines"]).ToList();
+                // Baselines asked for by id come in the order asked.
+                List<string> requested = FormTree.Strings(parms["baselineItemIds"]);
+                if (requested.Count > 0)
+                    baselines = baselines.OrderBy(b => requested.IndexOf((string)b["itemId"])).ToList();
                 int max;
                 if (int.TryParse((string)parms["max"], out max) && max > 0)
                     baselines = baselines.Take(max).ToList();

@@ -176,6 +176,7 @@ namespace RepositoryServerStub
                 new JProperty("name", baseline.Name),
                 new JProperty("comment", baseline.Comment),
                 new JProperty("componentId", baseline.ComponentId),
+                new JProperty("componentName", scm.RequireComponent(baseline.ComponentId).Name),
                 new JProperty("creatorName", creator != null ? creator.Name : null),
                 new JProperty("created", Wire.Date(baseline.Created)),
                 new JProperty("history", new JArray(baseline.Configuration.History.Cast<object>().ToArray())));

@@ -21,8 +21,8 @@ namespace RepositoryServerStub
         {
             // ScmItemQueryResult postRunQuery(ParmsRunQuery { criteria[], resultType,
             // maxResultSize }): the baselines (ScmBaseline) or workspaces and streams the user may
-            // read (ScmWorkspace2) that meet every criterion, newest first, at most maxResultSize
-            // (0: all). Criteria: "Name:partial[ ignorecase]\n<text>", "Component:<id>",
+            // read (ScmWorkspace2) that meet every criterion, oldest first; with maxResultSize (0:
+            // all) the newest that many. Criteria: "Name:partial[ ignorecase]\n<text>", "Component:<id>",
             // "Creator:<id>" (a workspace's owner), "DateRange:<after>\n<before>" (milliseconds,
             // either may be empty).
             registry.Post(ScmServices.ScmRichService, "runQuery", call =>
@@ -37,7 +37,6 @@ namespace RepositoryServerStub
                     {
                         items = scm.Baselines
                             .Where(b => tests.All(t => t(b.Name, b.ComponentId, b.CreatorItemId, b.Created)))
-                            .OrderByDescending(b => b.Created)
                             .Select(b => Typed(new JObject(
                                 new JProperty("itemId", b.ItemId),
                                 new JProperty("id", b.Number),
@@ -50,7 +49,6 @@ namespace RepositoryServerStub
                         items = scm.Workspaces
                             .Where(w => ScmServices.CanRead(w, call.User))
                             .Where(w => tests.All(t => t(w.Name, null, w.OwnerItemId, w.Modified)))
-                            .OrderByDescending(w => w.Modified)
                             .Select(w =>
                             {
                                 JObject json = ScmDtoJson.ScmWorkspace(w);
@@ -62,10 +60,14 @@ namespace RepositoryServerStub
                     {
                         throw ServiceFault.BadParameter("No query of " + resultType + ".");
                     }
-                    if (max > 0)
-                        items = items.Take(max);
-                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmItemQueryResult", new JObject(
-                        new JProperty("items", new JArray(items.Cast<object>().ToArray()))));
+                    List<JObject> found = items.ToList();
+                    if (max > 0 && found.Count > max)
+                        found = found.Skip(found.Count - max).ToList();
+                    // A query that found nothing has no items.
+                    JObject result = new JObject();
+                    if (found.Count > 0)
+                        result.Add("items", new JArray(found.Cast<object>().ToArray()));
+                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmItemQueryResult", result);
                 }
             });
 

@@ -12,6 +12,7 @@ using com.ibm.team.process.common;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.dto;
+using com.ibm.team.scm.service.rest;
 using Tests.core;
 using Tests.scm;
 using Xunit;
@@ -134,6 +135,25 @@ namespace Tests.FilesystemUi
             Assert.True(new AssociateChangeRequestOperation(arguments).Run(null));
             Assert.Single(standIns.Server.Scm.ChangeRequestsOf(changeSet));
             Assert.Single(standIns.Server.ChangeRequests.BackLinks(changeRequest));
+        }
+
+        [Fact]
+        public void SearchesBaselinesByNameAndCreatorNewestFirst()
+        {
+            standIns.Server.Scm.CreateBaseline(standIns.Stream, standIns.Component, "rel-1", "alice");
+            standIns.Server.Scm.CreateBaseline(standIns.Stream, standIns.Component, "Release 2", "bob");
+            standIns.Server.Scm.CreateBaseline(standIns.Stream, standIns.Component, "Beta", "bob");
+
+            Assert.Equal(new[] { "Release 2", "rel-1" }, Baselines(new ParmsBaselineSearchCriteria { name = "REL", nameIgnoreCase = true, componentItemId = standIns.Component }));
+            Assert.Empty(Baselines(new ParmsBaselineSearchCriteria { name = "REL" }));
+            Assert.Equal(new[] { "rel-1" }, Baselines(new ParmsBaselineSearchCriteria { name = "rel", authorContributorItemId = standIns.Server.GetUserItemId("alice") }));
+        }
+
+        private string[] Baselines(ParmsBaselineSearchCriteria criteria)
+        {
+            BaselineSearchData search = new BaselineSearchData("baselines", criteria, standIns.Repository);
+            search.Compute(null);
+            return search.SearchEntries.Cast<BaselineViewObject>().Select(b => b.BaselineName).ToArray();
         }
 
         private string ItemId(string path)

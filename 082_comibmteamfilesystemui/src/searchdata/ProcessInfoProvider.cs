@@ -11,6 +11,7 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.rich.rest.dto;
 using com.ibm.team.scm.ui.searchdata;
 using com.ibm.team.vs.@internal.service.dto;
+using TeamAreaDTO2 = com.ibm.team.vs.@internal.service.dto.TeamAreaDTO;
 
 namespace com.ibm.team.filesystem.ui.searchdata {
     /// <summary>
