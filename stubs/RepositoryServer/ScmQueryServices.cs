@@ -15,16 +15,14 @@ namespace RepositoryServerStub
     internal static class ScmQueryServices
     {
         public const string BaselineType = "com.ibm.team.scm.Baseline";
-        public const string WorkspaceType = "com.ibm.team.scm.Workspace";
 
         public static void Register(ServiceRegistry registry, ScmData scm)
         {
             // ScmItemQueryResult postRunQuery(ParmsRunQuery { criteria[], resultType,
-            // maxResultSize }): the baselines (ScmBaseline) or workspaces and streams the user may
-            // read (ScmWorkspace2) that meet every criterion, oldest first; with maxResultSize (0:
-            // all) the newest that many. Criteria: "Name:partial[ ignorecase]\n<text>", "Component:<id>",
-            // "Creator:<id>" (a workspace's owner), "DateRange:<after>\n<before>" (milliseconds,
-            // either may be empty).
+            // maxResultSize }): the baselines (ScmBaseline) that meet every criterion, oldest
+            // first; with maxResultSize (0: all) the newest that many. Criteria:
+            // "Name:partial[ ignorecase]\n<text>", "Component:<id>", "Creator:<id>",
+            // "DateRange:<after>\n<before>" (milliseconds, either may be empty).
             registry.Post(ScmServices.ScmRichService, "runQuery", call =>
             {
                 string resultType = call.Require("resultType");
@@ -43,18 +41,6 @@ namespace RepositoryServerStub
                                 new JProperty("name", b.Name),
                                 new JProperty("comment", b.Comment),
                                 new JProperty("creationDate", ScmDtoJson.Millis(b.Created))), "ScmBaseline"));
-                    }
-                    else if (resultType == WorkspaceType)
-                    {
-                        items = scm.Workspaces
-                            .Where(w => ScmServices.CanRead(w, call.User))
-                            .Where(w => tests.All(t => t(w.Name, null, w.OwnerItemId, w.Modified)))
-                            .Select(w =>
-                            {
-                                JObject json = ScmDtoJson.ScmWorkspace(w);
-                                json.Add("readScope", "public_scope");
-                                return Typed(json, "ScmWorkspace2");
-                            });
                     }
                     else
                     {
@@ -135,7 +121,7 @@ namespace RepositoryServerStub
             return json;
         }
 
-        /// <summary>A criterion as a test of an item's name, component, creator (owner) and date.</summary>
+        /// <summary>A criterion as a test of an item's name, component, creator and date.</summary>
         private static Func<string, string, string, DateTime, bool> Criterion(string criterion)
         {
             int colon = criterion.IndexOf(':');
