@@ -19,6 +19,11 @@ namespace FilesystemDaemonStub
             host.Get(Service, "joinSyncView", syncView);
             host.Get(Service, "refreshSyncView", syncView);
 
+            // DescriptionSyncDTO getSyncDescription(ParmsSyncDescription { id }): the stand-in keeps
+            // no description of its sync views, so the list of sections is empty.
+            host.Get(Service, "syncDescription", call =>
+                Reply.Object(Dtos.SyncNamespace + ".DescriptionSyncDTO", new JObject(new JProperty("items", new JArray()))));
+
             // CheckInResultDTO postCheckInChanges(ParmsCheckInChanges { paths[] { sandboxPath,
             // resourcesToCheckIn[], changeSet, newChangeSetComment }, components[] { workspace,
             // componentItemId, changeSetItemId, newChangeSetComment }, outOfSyncInstructions }):
