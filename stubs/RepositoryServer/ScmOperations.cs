@@ -81,10 +81,6 @@ namespace RepositoryServerStub
                 s.Link(changeSet, Require(r, "workItemItemId"), !((bool?)r["remove"] ?? false));
                 return ScmJson.ChangeSet(s, changeSet, null);
             });
-            Add(registry, scm, "knownWorkItems", (s, r, u) => new JObject(new JProperty("known",
-                new JArray(Strings(r["workItemIds"]).Where(id => s.WorkItems.FindWorkItem(id) != null).Cast<object>().ToArray()))));
-            Add(registry, scm, "resolveWorkItems", (s, r, u) => new JObject(new JProperty("resolved",
-                new JArray(Strings(r["workItemIds"]).Where(id => s.WorkItems.CommentAndResolve(id, u, (string)r["comment"], (bool?)r["resolve"] ?? false)).Cast<object>().ToArray()))));
             Add(registry, scm, "removeChangeRequest", (s, r, u) =>
             {
                 ScmChangeSetRecord changeSet = s.RequireChangeSet(Require(r, "changeSetId"));
@@ -99,6 +95,10 @@ namespace RepositoryServerStub
                     s.RequireChangeSet(id).Active = false;
                 return new JObject();
             });
+            Add(registry, scm, "knownWorkItems", (s, r, u) => new JObject(new JProperty("known",
+                new JArray(Strings(r["workItemIds"]).Where(id => s.WorkItems.FindWorkItem(id) != null).Cast<object>().ToArray()))));
+            Add(registry, scm, "resolveWorkItems", (s, r, u) => new JObject(new JProperty("resolved",
+                new JArray(Strings(r["workItemIds"]).Where(id => s.WorkItems.CommentAndResolve(id, u, (string)r["comment"], (bool?)r["resolve"] ?? false)).Cast<object>().ToArray()))));
             Add(registry, scm, "deliver", Deliver);
             Add(registry, scm, "accept", Accept);
             Add(registry, scm, "replace", Replace);

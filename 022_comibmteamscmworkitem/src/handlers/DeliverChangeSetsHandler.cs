@@ -59,7 +59,7 @@ namespace com.ibm.team.scm.workitem.handlers {
                                     
                                     // Works on a snapshot array, so later changes to the list do
                                     // not affect this run.
-                                    changeSetArtifactList = CreateChangeSetArtifacts(this._outgoingFileSyncInformation.ToArray());
+                                    changeSetArtifactList = com.ibm.team.filesystem.ui.util.FileSyncInfoUtil.CreateChangeSetArtifacts(Sandbox, this._outgoingFileSyncInformation.ToArray());
                                       
                                       return null;
                                   } finally {

@@ -187,7 +187,7 @@ namespace com.ibm.team.filesystem.ui.usercontrols
         {
             this.Block_Progress.Text = FilesystemUILibraryResources.PendingChangesUpdate;
             // The progress text is cleared again in RunCompleted, whatever the outcome.
-            OperationRunner<Object, Object> populateRunner = new OperationRunner<Object, Object>(new EmbeddedProgressViewer(this.Block_Progress, true));
+            OperationRunner<Object, Object> populateRunner = new OperationRunner<Object, Object>(new EmbeddedProgressViewer(this.Block_Progress, true, null));
             populateRunner.Run(null, null, new OperationRunner<object, object>.RunCompleted(this.RunCompleted));
         }
 
