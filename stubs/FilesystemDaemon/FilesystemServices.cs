@@ -70,6 +70,7 @@ namespace FilesystemDaemonStub
             RegisterPorts(host, state);
             RegisterWorkItemFlow(host, state);
             RegisterChangeExplorer(host, state);
+            RegisterShare(host, state);
         }
 
         /// <summary>Runs a call under the daemon's lock: calls are served one at a time.</summary>
