@@ -19,6 +19,17 @@ namespace Tests.msscci
             Assert.False(Send("Command=ping").ContainsKey("Result"));
         }
 
+        // The SCCI commands go to the provider the native shim opened for their context: the
+        // version request needs none, any other command without an open provider fails.
+        [Fact]
+        public void ScciCommandsNeedTheProviderOfTheirContext()
+        {
+            JazzScciCommandHandler.Initialize();
+            Assert.False(Send("Command=SccGetVersion").ContainsKey("Result"));
+            Assert.Equal("-15", Send("Command=SccCheckout", "ContextId=4711")["Result"]);
+            Assert.Equal("-15", Send("Command=SccCloseProject")["Result"]);
+        }
+
         internal static IDictionary<string, string> Send(params string[] lines)
         {
             Dictionary<string, string> properties = new Dictionary<string, string>();
