@@ -341,6 +341,15 @@ namespace com.ibm.team.scm.ui
                 registry.AddContextMenuContribution(typeof(LockWrapper),
                     new UnlockLocksMenuContribution());
 
+                registry.AddContextMenuContribution(typeof(LockWrapper),
+                    new TransferLocksMenuContribution());
+
+                registry.AddContextMenuContribution(typeof(ChangeSetWrapper),
+                    new ResumeChangeSetMenuContribution());
+
+                registry.AddContextMenuContribution(typeof(ChangeSetWrapper),
+                    new DiscardSuspendedChangeSetMenuContribution());
+
                 registry.AddContextMenuContribution(typeof(WorkspaceWrapper),
                     new com.ibm.team.scm.ui.menucontributions.ShowMenuContribution(this));
 
