@@ -1,4 +1,5 @@
-// Stand-in for the local source-control daemon: deliver and resolve the work items of the change sets.
+// Stand-in for the local source-control daemon: deliver and resolve, or submit for review, the work
+// items of change sets.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json.Linq;
@@ -60,6 +61,58 @@ namespace FilesystemDaemonStub
                     new JProperty("componentsToFlow", false),
                     new JProperty("flowToNonDefaultTarget", false),
                     new JProperty("workItemResult", workItemResult)));
+            }));
+
+            // SubmitForReviewResultDTO IFileSystemWorkItemRestClient.postSubmitForReview(
+            // ParmsPostSubmitForReview { changeSetsToReview[] { source, changeSetIds[] }, workItemIds[],
+            // workItemComment, suspendChangeSets, pendingChangesHandler, workItemHandler }): suspends
+            // the change sets when asked (unchecked-in changes cancel, as for a suspend), links them to
+            // the work items and comments on those; unreachable work items cancel as for deliver and
+            // resolve. The stand-in keeps no approvals, so reviewers are not recorded.
+            host.Post(WorkItemServices.Service, "submitForReview", call => Locked(state, () =>
+            {
+                JObject parms = call.Parameters("changeSetsToReview", "changeSetsToReview.changeSetIds", "workItemIds");
+                List<JObject> reviews = FormTree.Objects(parms["changeSetsToReview"]);
+                RepositoryConnection repository = state.Repository((string)reviews[0].SelectToken("source.repositoryUrl"));
+                List<string> workItems = FormTree.Objects(parms["workItemIds"]).Select(w => (string)w["workItemId"]).Distinct().ToList();
+                List<string> known = repository.Operation("knownWorkItems", new JObject(
+                    new JProperty("workItemIds", new JArray(workItems.Cast<object>().ToArray()))))["known"].Select(t => (string)t).ToList();
+                JObject workItemResult = new JObject(
+                    new JProperty("numberOfUnreachableWorkItems", workItems.Count - known.Count),
+                    new JProperty("totalWorkItems", workItems.Count));
+                if (known.Count < workItems.Count && (string)parms.SelectToken("workItemHandler.unreachableWorkItemInstruction") != "continue")
+                {
+                    return Reply.Object(WorkItemsNamespace + ".SubmitForReviewResultDTO", new JObject(
+                        new JProperty("cancelled", true), new JProperty("workItemResult", workItemResult)));
+                }
+
+                if ((string)parms["suspendChangeSets"] == "true")
+                {
+                    foreach (JObject review in reviews)
+                    {
+                        JObject suspended = ChangeSetOperation(state, new JObject(
+                            new JProperty("workspace", review["source"]),
+                            new JProperty("changeSetItemIds", review["changeSetIds"]),
+                            new JProperty("pendingChangesDilemmaHandler", parms["pendingChangesHandler"])), "suspend");
+                        if ((bool)suspended["cancelled"])
+                        {
+                            suspended.Add("workItemResult", workItemResult);
+                            return Reply.Object(WorkItemsNamespace + ".SubmitForReviewResultDTO", suspended);
+                        }
+                    }
+                }
+                foreach (string changeSet in reviews.SelectMany(r => FormTree.Strings(r["changeSetIds"])))
+                {
+                    foreach (string workItem in known)
+                        repository.Operation("linkWorkItem", new JObject(new JProperty("changeSetId", changeSet), new JProperty("workItemItemId", workItem)));
+                }
+                repository.Operation("resolveWorkItems", new JObject(
+                    new JProperty("workItemIds", new JArray(known.Cast<object>().ToArray())),
+                    new JProperty("comment", (string)parms["workItemComment"]),
+                    new JProperty("resolve", false)));
+                state.Channel.Refresh();
+                return Reply.Object(WorkItemsNamespace + ".SubmitForReviewResultDTO", new JObject(
+                    new JProperty("cancelled", false), new JProperty("workItemResult", workItemResult)));
             }));
         }
     }

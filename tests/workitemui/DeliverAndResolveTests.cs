@@ -11,7 +11,9 @@ namespace Tests.workitemui
 {
     // Deliver and resolve (the change set menu's job): the change sets go to the flow target,
     // are linked to the work items, and those get the comment and are resolved. A work item the
-    // repository doesn't know stops it until the user says to go on without it. Delivering all
+    // repository doesn't know stops it until the user says to go on without it. Submitting for
+    // review links and comments without resolving, and can take the change sets out of the
+    // workspace (suspend) while they are reviewed. Delivering all
     // outgoing change sets asks for work items to link when any of them has none.
     [Collection(RepositoryClientCollection.Name)]
     public class DeliverAndResolveTests
@@ -42,6 +44,27 @@ namespace Tests.workitemui
                 Assert.Equal(new[] { defect }, standIns.Server.Scm.WorkItemsOf(changeSet));
                 Assert.Equal("resolved", standIns.Server.WorkItems.Get(defect).State);
                 Assert.Contains("Fixed in Main", standIns.Server.WorkItems.Get(defect).Comments);
+            }
+        }
+
+        [Fact]
+        public void SubmitsForReviewLinkingCommentingAndSuspendingTheChangeSets()
+        {
+            using (ScmStandIns standIns = new ScmStandIns())
+            {
+                string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+                string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Work", standIns.Stream);
+                string changeSet = standIns.Server.Scm.CommitFiles(workspace, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
+                string task = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "task", "Review the fix", "alice");
+
+                SubmitChangeSetForReviewOperation operation = new SubmitChangeSetForReviewOperation(url, workspace, new[] { changeSet },
+                    new HashSet<string> { task }, "Please review", true, null, null, false, 0, null);
+                Assert.True(operation.Run(null));
+                Assert.Equal(0, operation.Result.WorkItemResult.NumberOfUnreachableWorkItems);
+                Assert.Equal(new[] { task }, standIns.Server.Scm.WorkItemsOf(changeSet));
+                Assert.DoesNotContain(changeSet, standIns.Server.Scm.ChangeSetHistory(workspace, standIns.Component));
+                Assert.Equal("new", standIns.Server.WorkItems.Get(task).State);
+                Assert.Contains("Please review", standIns.Server.WorkItems.Get(task).Comments);
             }
         }
 

@@ -430,7 +430,7 @@ namespace com.ibm.team.filesystem.ui.searchui
                 List<LockWrapper> selWrap = new List<LockWrapper>(locksListView.SelectedItems.Count);
                 List<LocksViewObject> selectedList = new List<LocksViewObject>(locksListView.SelectedItems.Count);
 
-                foreach (Object o in locksListView.SelectedItems)
+                foreach (object o in locksListView.SelectedItems)
                 {
                     LocksViewObject vO = o as LocksViewObject;
 
