@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using com.ibm.team.explorer.extensions.iconoverlay;
 using com.ibm.team.explorer.initializer;
 using com.ibm.team.explorer.scm;
@@ -68,15 +69,58 @@ namespace Tests.explorer
             return (bool)provider.GetType().GetMethod(canShow, flags).Invoke(provider, new object[] { items });
         }
 
-        [Fact]
-        public void TheTeamMenuOffersAShareRootItsFolderEntriesAndAnUnsharedFolderOnlyShare()
+        /// <summary>
+        /// The deliver entries ask whether the sandbox's workspace flows to a target, which the
+        /// sync cache reads from the sandbox's sync view; this waits until it has loaded it.
+        /// </summary>
+        private void LoadSyncView()
         {
+            SyncCache.Instance.ScheduleUpdate(new[] { JobKind.SyncViewDTO });
+            Assert.True(SpinWait.SpinUntil(() => SyncCache.Instance.AnyWorkspaceHasCurrentFlowTarget(sandbox), 30000));
+        }
+
+        [Fact]
+        public void TheTeamMenuOffersASharedFileCheckInAndDeliverOnceItIsChanged()
+        {
+            LoadSyncView();
+            var checkIn = new CheckInDeliverMenuProvider();
+            var share = new ShareDisconnectMenuProvider();
+            Assert.False(Offers(checkIn, "CanShowCheckInDeliver", readme));
+            Assert.False(Offers(share, "CanShowShareFiles", readme));
+            Assert.False(Offers(share, "CanShowDisconnect", readme));
+            Assert.False(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", readme));
+
+            File.WriteAllText(readme, "Hello, world\n");
+            Assert.True(Offers(checkIn, "CanShowCheckInDeliver", readme));
+        }
+
+        [Fact]
+        public void TheTeamMenuOffersAnUnsharedFileOnlyShare()
+        {
+            string notes = Path.Combine(sandbox, "notes.txt");
+            File.WriteAllText(notes, "Some notes\n");
+            var share = new ShareDisconnectMenuProvider();
+            Assert.True(Offers(share, "CanShowShareFiles", notes));
+            Assert.False(Offers(share, "CanShowShare", notes));
+            Assert.False(Offers(new CheckInDeliverMenuProvider(), "CanShowCheckInDeliver", notes));
+        }
+
+        [Fact]
+        public void TheTeamMenuOffersAShareRootItsFolderEntriesAndAnUnsharedFolderShare()
+        {
+            LoadSyncView();
+            var share = new ShareDisconnectMenuProvider();
+            Assert.True(Offers(share, "CanShowDisconnect", app));
+            Assert.False(Offers(share, "CanShowShare", app));
+            Assert.True(Offers(new DeliverMenuProvider(), "CanShowDeliver", app));
             Assert.True(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", app));
             Assert.True(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", app));
             Assert.False(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", Path.Combine(app, "src")));
 
             string fresh = Path.Combine(sandbox, "Fresh");
             Directory.CreateDirectory(fresh);
+            Assert.True(Offers(share, "CanShowShare", fresh));
+            Assert.False(Offers(share, "CanShowDisconnect", fresh));
             Assert.False(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", fresh));
             Assert.False(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", fresh));
         }

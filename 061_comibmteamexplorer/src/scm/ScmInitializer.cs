@@ -12,7 +12,8 @@ namespace com.ibm.team.explorer.scm
     /// <summary>
     /// Starts the source-control side of the explorer integration, once per process: the
     /// explorer's client environment, the trackers and caches that follow the sandboxes and their
-    /// sync state, and, in the background, the local source-control daemon.
+    /// sync state, the console tree's source-control nodes, and, in the background, the local
+    /// source-control daemon.
     /// </summary>
     public sealed class ScmInitializer
     {
@@ -46,6 +47,10 @@ namespace com.ibm.team.explorer.scm
             // workspaces to track, the cache the sync state of the sandbox items.
             WorkspaceTracker tracker = WorkspaceTracker.DefaultInstance;
             SandboxInformatonCache sandboxCache = SandboxInformatonCache.DefaultInstance;
+
+            // The source-control nodes of the console's team artifacts tree and the auto-lock of
+            // the connected sandbox follow the tree's and the sandboxes' events from now on.
+            ScmWinExplorerContributions contributions = ScmWinExplorerContributions.DefaultInstance;
 
             // A failure here is logged; the log paths are then not contributed.
             try
