@@ -9,22 +9,20 @@ using Newtonsoft.Json.Linq;
 namespace RepositoryServerStub
 {
     /// <summary>
-    /// <c>IScmRichClientRestService.postRunQuery</c> and <c>postFindLocks</c>, answered from
-    /// <see cref="ScmData"/>.
+    /// <c>IScmRichClientRestService.postRunQuery</c>, <c>postFindLocks</c> and
+    /// <c>get/postGetVersionablePaths</c>, answered from <see cref="ScmData"/>.
     /// </summary>
     internal static class ScmQueryServices
     {
         public const string BaselineType = "com.ibm.team.scm.Baseline";
-        public const string WorkspaceType = "com.ibm.team.scm.Workspace";
 
         public static void Register(ServiceRegistry registry, ScmData scm)
         {
             // ScmItemQueryResult postRunQuery(ParmsRunQuery { criteria[], resultType,
-            // maxResultSize }): the baselines (ScmBaseline) or workspaces and streams the user may
-            // read (ScmWorkspace2) that meet every criterion, newest first, at most maxResultSize
-            // (0: all). Criteria: "Name:partial[ ignorecase]\n<text>", "Component:<id>",
-            // "Creator:<id>" (a workspace's owner), "DateRange:<after>\n<before>" (milliseconds,
-            // either may be empty).
+            // maxResultSize }): the baselines (ScmBaseline) that meet every criterion, oldest
+            // first; with maxResultSize (0: all) the newest that many. Criteria:
+            // "Name:partial[ ignorecase]\n<text>", "Component:<id>", "Creator:<id>",
+            // "DateRange:<after>\n<before>" (milliseconds, either may be empty).
             registry.Post(ScmServices.ScmRichService, "runQuery", call =>
             {
                 string resultType = call.Require("resultType");
@@ -37,7 +35,6 @@ namespace RepositoryServerStub
                     {
                         items = scm.Baselines
                             .Where(b => tests.All(t => t(b.Name, b.ComponentId, b.CreatorItemId, b.Created)))
-                            .OrderByDescending(b => b.Created)
                             .Select(b => Typed(new JObject(
                                 new JProperty("itemId", b.ItemId),
                                 new JProperty("id", b.Number),
@@ -45,29 +42,23 @@ namespace RepositoryServerStub
                                 new JProperty("comment", b.Comment),
                                 new JProperty("creationDate", ScmDtoJson.Millis(b.Created))), "ScmBaseline"));
                     }
-                    else if (resultType == WorkspaceType)
-                    {
-                        items = scm.Workspaces
-                            .Where(w => ScmServices.CanRead(w, call.User))
-                            .Where(w => tests.All(t => t(w.Name, null, w.OwnerItemId, w.Modified)))
-                            .OrderByDescending(w => w.Modified)
-                            .Select(w =>
-                            {
-                                JObject json = ScmDtoJson.ScmWorkspace(w);
-                                json.Add("readScope", "public_scope");
-                                return Typed(json, "ScmWorkspace2");
-                            });
-                    }
                     else
                     {
                         throw ServiceFault.BadParameter("No query of " + resultType + ".");
                     }
-                    if (max > 0)
-                        items = items.Take(max);
-                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmItemQueryResult", new JObject(
-                        new JProperty("items", new JArray(items.Cast<object>().ToArray()))));
+                    List<JObject> found = items.ToList();
+                    if (max > 0 && found.Count > max)
+                        found = found.Skip(found.Count - max).ToList();
+                    // A query that found nothing has no items.
+                    JObject result = new JObject();
+                    if (found.Count > 0)
+                        result.Add("items", new JArray(found.Cast<object>().ToArray()));
+                    return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmItemQueryResult", result);
                 }
             });
+
+            registry.Get(ScmServices.ScmRichService, "versionablePaths", call => VersionablePaths(scm, call));
+            registry.Post(ScmServices.ScmRichService, "getVersionablePaths", call => VersionablePaths(scm, call));
 
             // ScmWorkspaceLocksResult postFindLocks(ParmsLockSearchCriteria { streamItemIds,
             // componentItemIds, versionableItemId, lockedByContributorId, length }): per stream,
@@ -102,13 +93,35 @@ namespace RepositoryServerStub
             });
         }
 
+        /// <summary>
+        /// ScmVersionablePathList getVersionablePaths / postGetVersionablePaths(ParmsGetPaths {
+        /// contextItemId, componentItemId, versionableItemIds[] }): the path segments of each
+        /// versionable in the workspace or stream; one it doesn't hold has no segments.
+        /// </summary>
+        private static ReturnValue VersionablePaths(ScmData scm, ServiceCall call)
+        {
+            lock (scm.Sync)
+            {
+                ScmWorkspaceRecord workspace = ScmServices.RequireVisible(scm, call.User, call.Require("contextItemId"));
+                ScmConfiguration configuration = scm.RequireConfiguration(workspace, call.Require("componentItemId"));
+                return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmVersionablePathList", new JObject(
+                    new JProperty("paths", new JArray(call.GetAll("versionableItemIds").Select(itemId =>
+                    {
+                        string path = scm.PathOf(configuration, itemId);
+                        return new JObject(
+                            new JProperty("segments", path != null ? new JArray(path.Split('/').Cast<object>().ToArray()) : null),
+                            new JProperty("versionable", ScmServices.VersionableHandle(scm, itemId)));
+                    }).Cast<object>().ToArray()))));
+            }
+        }
+
         private static JObject Typed(JObject json, string richType)
         {
             json.Add(Wire.TypeNameKey, ScmDtoJson.RichDtoNamespace + "." + richType);
             return json;
         }
 
-        /// <summary>A criterion as a test of an item's name, component, creator (owner) and date.</summary>
+        /// <summary>A criterion as a test of an item's name, component, creator and date.</summary>
         private static Func<string, string, string, DateTime, bool> Criterion(string criterion)
         {
             int colon = criterion.IndexOf(':');
