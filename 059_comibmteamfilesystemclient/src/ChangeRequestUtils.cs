@@ -45,6 +45,70 @@ namespace com.ibm.team.filesystem.client
         /// its URL is the sign-in page</exception>
         public static bool TryRemoveBackLink(DependencyObject parent, string repoURL, string targetUri, string changeSetItemId, string suffix = "")
         {
+            return EditChangeRequest(repoURL, targetUri, suffix, doc =>
+            {
+                List<XmlElement> backLinks = new List<XmlElement>();
+                foreach (XmlElement element in doc.GetElementsByTagName("*"))
+                {
+                    if (IsChangeSetUri(element.GetAttribute("resource", RDF_NAMESPACE), changeSetItemId))
+                    {
+                        backLinks.Add(element);
+                    }
+                }
+                if (backLinks.Count == 0)
+                {
+                    return false;
+                }
+                foreach (XmlElement backLink in backLinks)
+                {
+                    backLink.ParentNode.RemoveChild(backLink);
+                }
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// Adds a back link to the change set at changeSetUri to the change request at targetUri:
+        /// reads the change request through the repository's proxy, adds an
+        /// oslc_cm:tracksChangeSet property pointing at the change set and writes the change request
+        /// back. Returns false when it held such a link already, or when there was no change
+        /// request to read.
+        /// </summary>
+        /// <param name="repoURL">the repository of the change set</param>
+        /// <param name="targetUri">the change request</param>
+        /// <param name="changeSetUri">the web address of the change set</param>
+        /// <exception cref="OslcLoginFailedException">the change request server wants a sign-in;
+        /// its URL is the sign-in page</exception>
+        public static bool TryAddBackLink(string repoURL, string targetUri, string changeSetUri)
+        {
+            return EditChangeRequest(repoURL, targetUri, string.Empty, doc =>
+            {
+                XmlElement changeRequest = doc.GetElementsByTagName("ChangeRequest", OSLC_CM_NAMESPACE)[0] as XmlElement;
+                if (changeRequest == null)
+                {
+                    return false;
+                }
+                foreach (XmlElement link in doc.GetElementsByTagName("tracksChangeSet", OSLC_CM_NAMESPACE))
+                {
+                    if (link.GetAttribute("resource", RDF_NAMESPACE) == changeSetUri)
+                    {
+                        return false;
+                    }
+                }
+                XmlElement backLink = doc.CreateElement("oslc_cm", "tracksChangeSet", OSLC_CM_NAMESPACE);
+                backLink.SetAttribute("resource", RDF_NAMESPACE, changeSetUri);
+                changeRequest.AppendChild(backLink);
+                return true;
+            });
+        }
+
+        /// <summary>
+        /// Reads the change request at targetUri through the repository's proxy, lets edit change
+        /// it and writes it back when edit returns true. Returns false when there was no change
+        /// request to read or edit left it as it was.
+        /// </summary>
+        private static bool EditChangeRequest(string repoURL, string targetUri, string suffix, Func<XmlDocument, bool> edit)
+        {
             ITeamRepository repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(repoURL);
             IGenericWebService webService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository).GetGenericContentInterface();
             string proxyUri = "proxy?uri=" + Uri.EscapeDataString(targetUri) + (suffix ?? string.Empty);
@@ -62,81 +126,10 @@ namespace com.ibm.team.filesystem.client
                 // A null resolver keeps the loader from fetching external DTDs or entities.
                 doc.XmlResolver = null;
                 doc.Load(new MemoryStream(content));
-
-                List<XmlElement> backLinks = new List<XmlElement>();
-                foreach (XmlElement element in doc.GetElementsByTagName("*"))
-                {
-                    if (IsChangeSetUri(element.GetAttribute("resource", RDF_NAMESPACE), changeSetItemId))
-                    {
-                        backLinks.Add(element);
-                    }
-                }
-                if (backLinks.Count == 0)
+                if (!edit(doc))
                 {
                     return false;
                 }
-                foreach (XmlElement backLink in backLinks)
-                {
-                    backLink.ParentNode.RemoveChild(backLink);
-                }
-                webService.putContent(proxyUri, doc.OuterXml);
-                return true;
-            }
-            catch (OSLCTeamRepositoryException e)
-            {
-                throw new OslcLoginFailedException(e.httpResponse.Headers[OAUTH_URL_HEADER], repoURL, targetUri);
-            }
-            finally
-            {
-                webService.setOslcVersion("1.0");
-            }
-        }
-
-        /// <summary>
-        /// Adds a back link to the change set at changeSetUri to the change request at targetUri:
-        /// reads the change request through the repository's proxy, adds an
-        /// oslc_cm:tracksChangeSet property pointing at the change set and writes the change request
-        /// back. Returns false when it held such a link already, or when there was no change
-        /// request to read.
-        /// </summary>
-        /// <param name="repoURL">the repository of the change set</param>
-        /// <param name="targetUri">the change request</param>
-        /// <param name="changeSetUri">the web address of the change set</param>
-        /// <exception cref="OslcLoginFailedException">the change request server wants a sign-in;
-        /// its URL is the sign-in page</exception>
-        public static bool TryAddBackLink(string repoURL, string targetUri, string changeSetUri)
-        {
-            ITeamRepository repository = TeamRepositoryClient.DefaultInstance.GetTeamRepository(repoURL);
-            IGenericWebService webService = RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repository).GetGenericContentInterface();
-            string proxyUri = "proxy?uri=" + Uri.EscapeDataString(targetUri);
-            try
-            {
-                webService.setOslcVersion("2.0");
-                byte[] content = webService.getContent(proxyUri);
-                if (content == null)
-                {
-                    return false;
-                }
-
-                XmlDocument doc = new XmlDocument();
-                doc.XmlResolver = null;
-                doc.Load(new MemoryStream(content));
-
-                XmlElement changeRequest = doc.GetElementsByTagName("ChangeRequest", OSLC_CM_NAMESPACE)[0] as XmlElement;
-                if (changeRequest == null)
-                {
-                    return false;
-                }
-                foreach (XmlElement link in doc.GetElementsByTagName("tracksChangeSet", OSLC_CM_NAMESPACE))
-                {
-                    if (link.GetAttribute("resource", RDF_NAMESPACE) == changeSetUri)
-                    {
-                        return false;
-                    }
-                }
-                XmlElement backLink = doc.CreateElement("oslc_cm", "tracksChangeSet", OSLC_CM_NAMESPACE);
-                backLink.SetAttribute("resource", RDF_NAMESPACE, changeSetUri);
-                changeRequest.AppendChild(backLink);
                 webService.putContent(proxyUri, doc.OuterXml);
                 return true;
             }
