@@ -23,14 +23,10 @@ namespace FilesystemDaemonStub
                 JObject parms = call.Parameters("changeSets", "workItemIds");
                 JObject request = new JObject(new JProperty("sourceWorkspace", parms["source"]), new JProperty("targetWorkspace", parms["target"]));
                 Delivery delivery = new Delivery(state, request, null, FormTree.Strings(parms["changeSets"]));
-                List<string> workItems = FormTree.Objects(parms["workItemIds"]).Select(w => (string)w["workItemId"]).Distinct().ToList();
-                List<string> known = delivery.Repository.Operation("knownWorkItems", new JObject(
-                    new JProperty("workItemIds", new JArray(workItems.Cast<object>().ToArray()))))["known"].Select(t => (string)t).ToList();
-                JObject workItemResult = new JObject(
-                    new JProperty("numberOfUnreachableWorkItems", workItems.Count - known.Count),
-                    new JProperty("totalWorkItems", workItems.Count));
+                JObject workItemResult;
+                List<string> known = KnownWorkItems(delivery.Repository, parms, out workItemResult);
 
-                bool cancel = known.Count < workItems.Count && (string)parms.SelectToken("workItemHandler.unreachableWorkItemInstruction") != "continue";
+                bool cancel = UnreachableCancel(parms, workItemResult);
                 if (!cancel && (string)parms.SelectToken("pendingChangesHandler.pendingChangesInstruction") != "continue")
                     cancel = HasUncheckedInChanges(state, delivery.SourceId, delivery.ComponentIds).Count > 0;
                 if (cancel)
@@ -39,11 +35,7 @@ namespace FilesystemDaemonStub
                         new JProperty("cancelled", true), new JProperty("workItemResult", workItemResult)));
                 }
 
-                foreach (string changeSet in delivery.ChangeSets)
-                {
-                    foreach (string workItem in known)
-                        delivery.Repository.Operation("linkWorkItem", new JObject(new JProperty("changeSetId", changeSet), new JProperty("workItemItemId", workItem)));
-                }
+                LinkWorkItems(delivery.Repository, delivery.ChangeSets, known);
                 if (delivery.ChangeSets.Count > 0)
                 {
                     delivery.Repository.Operation("deliver", new JObject(
@@ -74,13 +66,9 @@ namespace FilesystemDaemonStub
                 JObject parms = call.Parameters("changeSetsToReview", "changeSetsToReview.changeSetIds", "workItemIds");
                 List<JObject> reviews = FormTree.Objects(parms["changeSetsToReview"]);
                 RepositoryConnection repository = state.Repository((string)reviews[0].SelectToken("source.repositoryUrl"));
-                List<string> workItems = FormTree.Objects(parms["workItemIds"]).Select(w => (string)w["workItemId"]).Distinct().ToList();
-                List<string> known = repository.Operation("knownWorkItems", new JObject(
-                    new JProperty("workItemIds", new JArray(workItems.Cast<object>().ToArray()))))["known"].Select(t => (string)t).ToList();
-                JObject workItemResult = new JObject(
-                    new JProperty("numberOfUnreachableWorkItems", workItems.Count - known.Count),
-                    new JProperty("totalWorkItems", workItems.Count));
-                if (known.Count < workItems.Count && (string)parms.SelectToken("workItemHandler.unreachableWorkItemInstruction") != "continue")
+                JObject workItemResult;
+                List<string> known = KnownWorkItems(repository, parms, out workItemResult);
+                if (UnreachableCancel(parms, workItemResult))
                 {
                     return Reply.Object(WorkItemsNamespace + ".SubmitForReviewResultDTO", new JObject(
                         new JProperty("cancelled", true), new JProperty("workItemResult", workItemResult)));
@@ -101,11 +89,7 @@ namespace FilesystemDaemonStub
                         }
                     }
                 }
-                foreach (string changeSet in reviews.SelectMany(r => FormTree.Strings(r["changeSetIds"])))
-                {
-                    foreach (string workItem in known)
-                        repository.Operation("linkWorkItem", new JObject(new JProperty("changeSetId", changeSet), new JProperty("workItemItemId", workItem)));
-                }
+                LinkWorkItems(repository, reviews.SelectMany(r => FormTree.Strings(r["changeSetIds"])), known);
                 repository.Operation("resolveWorkItems", new JObject(
                     new JProperty("workItemIds", new JArray(known.Cast<object>().ToArray())),
                     new JProperty("comment", (string)parms["workItemComment"]),
@@ -114,6 +98,34 @@ namespace FilesystemDaemonStub
                 return Reply.Object(WorkItemsNamespace + ".SubmitForReviewResultDTO", new JObject(
                     new JProperty("cancelled", false), new JProperty("workItemResult", workItemResult)));
             }));
+        }
+
+        // The request's work items the repository knows; workItemResult counts the unreachable ones.
+        private static List<string> KnownWorkItems(RepositoryConnection repository, JObject parms, out JObject workItemResult)
+        {
+            List<string> workItems = FormTree.Objects(parms["workItemIds"]).Select(w => (string)w["workItemId"]).Distinct().ToList();
+            List<string> known = repository.Operation("knownWorkItems", new JObject(
+                new JProperty("workItemIds", new JArray(workItems.Cast<object>().ToArray()))))["known"].Select(t => (string)t).ToList();
+            workItemResult = new JObject(
+                new JProperty("numberOfUnreachableWorkItems", workItems.Count - known.Count),
+                new JProperty("totalWorkItems", workItems.Count));
+            return known;
+        }
+
+        // Unreachable work items cancel unless the instruction is to continue without them.
+        private static bool UnreachableCancel(JObject parms, JObject workItemResult)
+        {
+            return (int)workItemResult["numberOfUnreachableWorkItems"] > 0
+                && (string)parms.SelectToken("workItemHandler.unreachableWorkItemInstruction") != "continue";
+        }
+
+        private static void LinkWorkItems(RepositoryConnection repository, IEnumerable<string> changeSets, List<string> workItems)
+        {
+            foreach (string changeSet in changeSets)
+            {
+                foreach (string workItem in workItems)
+                    repository.Operation("linkWorkItem", new JObject(new JProperty("changeSetId", changeSet), new JProperty("workItemItemId", workItem)));
+            }
         }
     }
 }
