@@ -191,14 +191,16 @@ namespace com.ibm.team.scm.ui.historyview.view {
 
         public void SetLabelContent(String message) {
             // An empty message shows the simple title; anything else is placed into the composed
-            // title format. A null message throws here.
+            // title format with the count of the current input's entries (0 when it has none). A
+            // null message throws here.
             if (message.Length == 0) {
                 if (LabelContentSet != null) {
                     LabelContentSet(this, new LabelContentArgs(ScmUIHistoryViewResources.HistoryView_viewtitle_simple));
                 }
             } else {
                 if (LabelContentSet != null) {
-                    LabelContentSet(this, new LabelContentArgs(String.Format(ScmUIHistoryViewResources.HistoryView_viewtitle_composed, message)));
+                    LabelContentSet(this, new LabelContentArgs(String.Format(ScmUIHistoryViewResources.HistoryView_viewtitle_composed, message,
+                        GetEntriesDescription(currentInput != null && currentInput.HistoryEntries != null ? currentInput.HistoryEntries.Count : 0))));
                 }
             }
 
@@ -216,6 +218,10 @@ namespace com.ibm.team.scm.ui.historyview.view {
         /// the query name and the five-entry text.
         /// </summary>
         private static String GetFoundDescription(int count, String queryName) {
+            return String.Format(ScmUIHistoryViewResources.HistoryView_description, queryName, GetEntriesDescription(count));
+        }
+
+        private static String GetEntriesDescription(int count) {
             String n;
             switch (count) {
                 case 1: n = ScmUIHistoryViewResources.HistoryView_description_one_entry;
@@ -223,7 +229,7 @@ namespace com.ibm.team.scm.ui.historyview.view {
                 default: n = String.Format(ScmUIHistoryViewResources.HistoryView_description_n_entries, count);
                     break;
             }
-            return String.Format(ScmUIHistoryViewResources.HistoryView_description, queryName, n);
+            return n;
         }
 
 		/// <summary>
