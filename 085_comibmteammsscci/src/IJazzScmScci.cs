@@ -74,10 +74,13 @@ namespace com.ibm.team.msscci
         /// *pCheckoutCommentLen. The value returned depends on whether or 
         /// not the SCC_CAP_SHORTCHECKOUTCOMMENT flag is set in the 
         /// SccInitialize call. 
+        ///
+        /// processId is the IDE's process, under which the provider registers with the tray
+        /// application; 0 stands for the current process.
         /// </summary>
         int SccInitialize(IntPtr hWnd, String callerName, ref String sccName,
             ref uint sccCaps, ref String auxPathLabel,
-            ref int pCheckoutCommentLen, ref int pCommentLen);
+            ref int pCheckoutCommentLen, ref int pCommentLen, int processId = 0);
 
         /// <summary>
         /// Closes the current session between a SSMServer and a client. 

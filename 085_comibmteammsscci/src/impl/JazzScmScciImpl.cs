@@ -117,6 +117,9 @@ namespace com.ibm.team.msscci.impl
 
         protected EJazzScmScciState m_state;
 
+        // The IDE's process id that SccInitialize was given, registered with the tray application.
+        protected int m_processId;
+
         static JazzScmScciImpl()
         {
             com.ibm.team.foundation.core.tracing.Logger.FileNamePrefix = "msscci";
@@ -284,7 +287,8 @@ namespace com.ibm.team.msscci.impl
                                 ref string sccName, ref uint sccCaps,
                                 ref string auxPathLabel,
                                 ref int pCheckoutCommentLen,
-                                ref int pCommentLen)
+                                ref int pCommentLen,
+                                int processId = 0)
         {
             int resultCode = SCC_OK;
             try
@@ -304,6 +308,7 @@ namespace com.ibm.team.msscci.impl
                 {
                     HostToolInfo.DefaultInstance.ToolName = callerName;
                     HostToolInfo.DefaultInstance.ClientHWnd = hWnd;
+                    m_processId = processId != 0 ? processId : System.Diagnostics.Process.GetCurrentProcess().Id;
 
                     sccName = JazzScmScciImpl.JAZZ_SCM_SCCI_PROVIDER_NAME;
                     auxPathLabel = String.Empty;
@@ -831,7 +836,7 @@ namespace com.ibm.team.msscci.impl
                 if (resultCode == SCC_OK)
                 {
                     // Register with trayapp
-                    int retCode = TrayApplicationHelper.RegisterWithTrayApplication(HostToolInfo.DefaultInstance.ToolName, projectName, userSandboxPath, UniqueKey, System.Diagnostics.Process.GetCurrentProcess().Id);
+                    int retCode = TrayApplicationHelper.RegisterWithTrayApplication(HostToolInfo.DefaultInstance.ToolName, projectName, userSandboxPath, UniqueKey, m_processId);
                     // A negative return from the tray helper means the registration failed.
                     if (retCode < 0)
                     {

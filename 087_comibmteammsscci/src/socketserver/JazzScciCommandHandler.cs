@@ -430,7 +430,7 @@ namespace com.ibm.team.msscci.socketserver
 
             // The provider is given no window handle, so it runs without an owner window. The five
             // ref values start as empty or zero and are returned only on SCC_OK.
-            result = jazzScmScci.SccInitialize(IntPtr.Zero, callerName, ref tempSccName, ref tempSccCaps, ref tempAuxPathLabel, ref tempCheckoutCommentLen, ref tempCommentLen);
+            result = jazzScmScci.SccInitialize(IntPtr.Zero, callerName, ref tempSccName, ref tempSccCaps, ref tempAuxPathLabel, ref tempCheckoutCommentLen, ref tempCommentLen, processId);
 
             properties[CommandHandlerRegistry.KEY_RESULT] = result.ToString();
             if (result == SCC_OK)
