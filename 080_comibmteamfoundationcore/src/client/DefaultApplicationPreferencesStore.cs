@@ -1,6 +1,6 @@
 namespace com.ibm.team.foundation.core.client
 {
-    class DefaultApplicationPreferencesStore : IApplicationPreferencesStore
+    public class DefaultApplicationPreferencesStore : IApplicationPreferencesStore
     {
 
         /// <summary>

@@ -9,7 +9,7 @@ using com.ibm.team.RTC.NET.diagnostic;
 
 namespace com.ibm.team.foundation.core.client
 {    
-    class DefaultInstallRegistryProvider : IInstallRegistryProvider
+    public class DefaultInstallRegistryProvider : IInstallRegistryProvider
     {
         /// <summary>
         /// Folder name searched for in the parent chain and under the registry install location.

@@ -1,22 +1,10 @@
 namespace com.ibm.team.foundation.core.client
 {
     /// <summary>
-    /// Application data folder used by the Visual Studio client to store its preferences
+    /// Application data folder used by the Visual Studio client to store its preferences: the
+    /// default store's.
     /// </summary>
-    public class VisualStudioApplicationPreferencesStore : IApplicationPreferencesStore
+    public class VisualStudioApplicationPreferencesStore : DefaultApplicationPreferencesStore
     {
-        public string ApplicationDataFolder
-        {
-            get
-            {
-                return @"IBM\Rational\Team Concert Client\";
-            }
-        }
-
-        public string PreferencesSubFolder
-        {
-            // Null means no subfolder: preferences sit in the folder's "preferences" directory.
-            get { return null; }
-        }
     }
 }

@@ -9,7 +9,7 @@ namespace com.ibm.team.msscci.common.clientenv
     {
         public string ApplicationDataFolder
         {
-            get { return @"IBM\Rational\Team Concert MSSCCI\"; }
+            get { return @"MSSCCI Provider\"; }
         }
 
         public string PreferencesSubFolder

@@ -17,7 +17,7 @@ namespace com.ibm.team.msscci.common.clientenv
 
         public string InstallRegKey
         {
-            get { return @"SOFTWARE\IBM\RTC MSSCCI Client\"; }
+            get { return @"SOFTWARE\MSSCCI Provider\"; }
         }
 
         public string InstallPath
