@@ -69,7 +69,6 @@ namespace ConnectExample
                 "alice", projectArea, teamArea, teamArea, now.AddHours(-2));
             server.Feeds.AddEvent("team", "com.ibm.team.workitem.workItemChange", "Defect 1 was changed", "Bob commented",
                 "bob", projectArea, null, crash, now.AddHours(-1));
-            Console.WriteLine("Stand-in seeded: 3 work items and a query, 2 build definitions and a build, 2 iterations and 2 plans, 2 reports, 2 events");
         }
 
         /// <summary>
