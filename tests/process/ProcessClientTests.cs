@@ -46,8 +46,9 @@ namespace Tests.process
 
             TeamRepositoryConnectionInfo connectionInfo = new TeamRepositoryConnectionInfo();
             connectionInfo.RepositoryURI = server.RootUri + "/";
+            connectionInfo.UserName = "alice";
             repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(connectionInfo);
-            repository.Login(new Alice());
+            repository.Login(new ScriptedUser { Password = "secret" });
             Assert.Equal(TeamRepositoryState.LOGGED_IN, repository.State);
         }
 
@@ -168,7 +169,7 @@ namespace Tests.process
             Assert.Empty(projectArea.teamAreas);
             Assert.Empty(processClient.GetLoggedInProjectAreas());
 
-            repository.Login(new Alice());
+            repository.Login(new ScriptedUser { Password = "secret" });
             Assert.Equal(ProjectAreaState.CONNECTED, projectArea.State);
             Assert.Contains(projectArea, processClient.GetLoggedInProjectAreas());
         }
@@ -209,32 +210,6 @@ namespace Tests.process
             Assert.Equal(404, teamError.StatusCode);
 
             Assert.Null(processClient.GetConnectedProjectArea(repository, "_noSuchProjectArea0000"));
-        }
-
-        // Answers the login challenge as alice would, without asking anyone.
-        private sealed class Alice : ILoginHandler
-        {
-            public bool ChallengeUser(ITeamRepository repository)
-            {
-                repository.ConnectionInfo.UserName = "alice";
-                repository.ConnectionInfo.Password = "secret";
-                return true;
-            }
-
-            public bool CheckForLoginRetries(ITeamRepository repository)
-            {
-                return false;
-            }
-
-            public void OnLoginError(ITeamRepository repository)
-            {
-            }
-
-            public bool ValidateUserAuthenticationInfo(ITeamRepository repository, out Exception exp)
-            {
-                exp = null;
-                return true;
-            }
         }
     }
 }
