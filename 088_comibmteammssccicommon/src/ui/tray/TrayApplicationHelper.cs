@@ -111,9 +111,9 @@ namespace com.ibm.team.msscci.common.ui.tray
             properties[KEY_PROJECT_NAME] = projectName;
             properties[KEY_SANDBOX_PATH] = sandboxPath;
             // String concatenation, not addition: process id 1234 with unique id 5 gives "12345".
-            // Unregistering builds the same key from the current process id, so both must use the
-            // same process id.
-            properties[KEY_UNIQUE_ID] = processId + uniqueId.ToString();
+            // Unregistering builds the same key from the current process id, so the key takes it
+            // here too; processId (the IDE's) goes as KEY_PROCESS_ID.
+            properties[KEY_UNIQUE_ID] = Process.GetCurrentProcess().Id + uniqueId.ToString();
             properties[KEY_PROCESS_ID] = processId.ToString();
             properties[KEY_PROVIDER_NAMEDPIPE_SERVER_NAME] = PROVIDER_NAMEDPIPE_SERVER_NAME;
 

@@ -6,14 +6,6 @@ namespace com.ibm.team.process.ui.web {
     /// Application data folder of the browser processes: the one of the client that starts them,
     /// so their logs sit beside the client's.
     /// </summary>
-    public class WinFormsApplicationPreferencesStore : IApplicationPreferencesStore {
-
-        public string ApplicationDataFolder {
-            get { return "IBM\\Rational\\Team Concert Client\\"; }
-        }
-
-        public string PreferencesSubFolder {
-            get { return null; }
-        }
+    public class WinFormsApplicationPreferencesStore : DefaultApplicationPreferencesStore {
     }
 }
