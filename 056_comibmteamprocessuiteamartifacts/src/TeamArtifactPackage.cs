@@ -586,6 +586,7 @@ namespace com.ibm.team.process.ui.teamartifacts
             // instances are not kept.
             new PlansTeamArtifactsContributions();
             new ReportsTeamArtifactsContributions();
+            new com.ibm.team.workitem.ui.navigator.WorkItemTeamArtifactsContributions();
             new com.ibm.team.feeds.teamartifact.FeedTeamArtifactMenuContributions();
             new com.ibm.team.feeds.teamdashboard.EventsTeamDashboardContribution();
             // Registers this package so feed items reach CanHandle and Handle.
