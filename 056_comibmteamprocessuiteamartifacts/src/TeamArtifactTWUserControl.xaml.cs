@@ -11,6 +11,7 @@ using com.ibm.team.feeds;
 using com.ibm.team.foundation.core.events;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
+using com.ibm.team.foundation.ui.events;
 using com.ibm.team.foundation.ui.dialogs;
 using com.ibm.team.foundation.ui.dragdrop;
 using com.ibm.team.foundation.ui.operationrunner;
@@ -34,6 +35,7 @@ using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.events;
+using com.ibm.team.repository.explorer.repositoryconnections;
 using com.ibm.team.RTC.NET.diagnostic;
 namespace com.ibm.team.process.ui.teamartifacts
 {
@@ -50,12 +52,19 @@ namespace com.ibm.team.process.ui.teamartifacts
 		private ITeamRepositoryEventMediator mediator = TeamPlatform.GetTeamRepositoryEventMediator();
 		private System.Windows.Point mouse_LeftBT_Position;
 		private TANFilterManager filterManager;
+		private ConnectionsDataProvider connectionsDataProvider;
 
 		public delegate void ProjectAreaLoginOnExpand();
 
 		public TeamArtifactTWUserControl()
 		{
 			InitializeComponent();
+			// The tree shows the repository connections and project areas roots of the data provider,
+			// which follows the repository and project area events. The loaded event lets the other
+			// parts add their own roots to the same items.
+			connectionsDataProvider = new ConnectionsDataProvider();
+			this.TreeView_TeamArtifactsTW.ItemsSource = connectionsDataProvider.GetItems();
+			ProcessUIEventMediator.DefaultInstance.RaiseTeamArtifactsLoaded(new TreeLoadedEventArgs(connectionsDataProvider.GetItems()));
 			// Restore filter states from persisted preferences
 			filterManager = TANFilterManager.GetInstance();
 			UpdateFilterMenuItems();
