@@ -4,16 +4,15 @@ using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.scm.common.wrappers;
 using Tests.core;
 using Tests.scm;
 using Xunit;
 
 namespace Tests.sccui
 {
-    // The operations that the Pending Changes handlers (new change set, set current, new
-    // baseline, new snapshot) hand to the daemon, built from the sync view as the tree items build
-    // their artifacts.
+    // The operations that the Pending Changes handlers (new change set, set current, discard, new
+    // baseline) hand to the daemon, built from the sync view as the tree items build their
+    // artifacts.
     [Collection(RepositoryClientCollection.Name)]
     public class ChangeSetOperationTests : System.IDisposable
     {
@@ -35,7 +34,7 @@ namespace Tests.sccui
         }
 
         [Fact]
-        public void NewChangeSetBecomesCurrentAndAnOlderOneCanBeMadeCurrentAgain()
+        public void NewChangeSetBecomesCurrentAnOlderOneCanBeMadeCurrentAgainAndTheOtherDiscarded()
         {
             Assert.True(new CreateChangeSetOperation(new List<ComponentArtifact> { ComponentArtifact() }).Run(null));
             string first = Assert.Single(ComponentArtifact().component.OutgoingChangeSetsAfterBasis).ChangeSetItemId;
@@ -49,17 +48,11 @@ namespace Tests.sccui
             ChangeSetSyncDTO firstDto = component.component.OutgoingChangeSetsAfterBasis.Single(c => c.ChangeSetItemId == first);
             Assert.True(new SetCurrentChangeSetOperation(new ChangeSetArtifact(component, firstDto, ArtifactStatus.OUTGOING)).Run(null));
             Assert.Equal(first, ComponentArtifact().component.CurrentOutgoingChangeSetItemId);
-        }
 
-        [Fact]
-        public void DiscardedChangeSetLeavesTheWorkspace()
-        {
-            Assert.True(new CreateChangeSetOperation(new List<ComponentArtifact> { ComponentArtifact() }).Run(null));
-            string changeSet = Assert.Single(ComponentArtifact().component.OutgoingChangeSetsAfterBasis).ChangeSetItemId;
-
-            DiscardOperation discard = new DiscardOperation(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, new[] { changeSet });
+            string second = component.component.OutgoingChangeSetsAfterBasis.Single(c => c.ChangeSetItemId != first).ChangeSetItemId;
+            DiscardOperation discard = new DiscardOperation(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, new[] { second });
             Assert.True(discard.Run(null));
-            Assert.Empty(ComponentArtifact().component.OutgoingChangeSetsAfterBasis ?? new ChangeSetSyncDTO[0]);
+            Assert.Equal(first, Assert.Single(ComponentArtifact().component.OutgoingChangeSetsAfterBasis).ChangeSetItemId);
         }
 
         [Fact]
@@ -69,21 +62,12 @@ namespace Tests.sccui
             CreateBaselineOperation baseline = new CreateBaselineOperation(new List<ComponentArtifact> { ComponentArtifact() }, "Early", "A baseline");
 
             Assert.False(baseline.Run(null));
-            Assert.Single(baseline.Result.ConfigurationsWithUncheckedInChanges);
+            Assert.Equal(1, Assert.Single(baseline.Result.ConfigurationsWithUncheckedInChanges).ChangeCount);
+            Assert.Equal(new[] { "Initial Baseline" }, filesystemClient.GetBaselines(standIns.Repository, null, standIns.Component, null).BaselinesInRepository.Select(b => b.Name).ToArray());
 
             baseline.PendingChangesDilemma.Instruction.pendingChangesInstruction = "continue";
             Assert.True(baseline.Run(null));
             Assert.Equal("Early", Assert.Single(baseline.Result.Baselines).Name);
-        }
-
-        [Fact]
-        public void SnapshotOfTheWorkspaceIsCreated()
-        {
-            WorkspaceWrapper wrapper = new WorkspaceWrapper(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, "Alice Dev", null, null, false);
-            CreateSnapshotOperation snapshot = new CreateSnapshotOperation(wrapper, null, "Snap", "A snapshot", false);
-
-            Assert.True(snapshot.Run(null));
-            Assert.Equal("Snap", snapshot.Result.BaselineSet.Name);
         }
 
         private ComponentArtifact ComponentArtifact()

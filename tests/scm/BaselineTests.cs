@@ -9,6 +9,7 @@ using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.workspace;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common;
+using com.ibm.team.scm.common.wrappers;
 using Tests.core;
 using Xunit;
 
@@ -51,15 +52,10 @@ namespace Tests.scm
             string readme = Path.Combine(sandbox, "App", "readme.txt");
             File.WriteAllText(readme, "After the baseline\n");
             filesystemClient.CheckInChanges(sandbox, readme, null);
-            CreateBaselineSetResultDTO snapshot = filesystemClient.CreateSnapshot(new ParmsCreateBaselineSet
-            {
-                workspace = parmsWorkspace,
-                name = "Snap",
-                comment = "A snapshot",
-                pendingChangesDilemmaHandler = new PendingChangesDilemma().Instruction,
-            }, null);
-            Assert.Equal("Snap", snapshot.BaselineSet.Name);
-            Assert.Single(snapshot.BaselineSet.BaselineItemIds);
+            CreateSnapshotOperation snapshot = new CreateSnapshotOperation(new WorkspaceWrapper(parmsWorkspace.repositoryUrl, workspace, "Alice Dev", null, null, false), null, "Snap", "A snapshot", false);
+            Assert.True(snapshot.Run(null));
+            Assert.Equal("Snap", snapshot.Result.BaselineSet.Name);
+            Assert.Single(snapshot.Result.BaselineSet.BaselineItemIds);
 
             List<BaselineSetWorkingCopy> snapshots = filesystemClient.GetSnapshots(standIns.Repository,
                 ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, workspace, null).Workspace, null);
@@ -74,18 +70,6 @@ namespace Tests.scm
             Assert.True(new WorkspaceUpdateByReplaceComponentOperation(new List<ParmsWorkspaceComponentReplaceWithBaseline> { replace }, false).Run(null));
             Assert.Equal("Hello\n", File.ReadAllText(readme));
             Assert.Equal("Hello\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/readme.txt"));
-        }
-
-        [Fact]
-        public void UncheckedInChangesStopABaseline()
-        {
-            File.WriteAllText(Path.Combine(sandbox, "App", "readme.txt"), "Not checked in\n");
-
-            CreateBaselineResultDTO result = filesystemClient.CreateBaselines(BaselineRequest("Early"), null);
-
-            Assert.True(result.Cancelled);
-            Assert.Equal(1, Assert.Single(result.ConfigurationsWithUncheckedInChanges).ChangeCount);
-            Assert.Equal(new[] { "Initial Baseline" }, filesystemClient.GetBaselines(standIns.Repository, null, standIns.Component, null).BaselinesInRepository.Select(b => b.Name).ToArray());
         }
 
         private ParmsCreateBaselines BaselineRequest(string name)
