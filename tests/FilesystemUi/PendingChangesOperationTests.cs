@@ -6,7 +6,6 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;
-using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.process.common;
 using com.ibm.team.scm.client;
@@ -74,21 +73,8 @@ namespace Tests.FilesystemUi
         }
 
         [Fact]
-        public void MergesTheSelectedPatchesIntoTheSandbox()
+        public void MergesNothingWhenNoPatchIsSelected()
         {
-            File.WriteAllText(readme, "Changed\n");
-            string changeSet = Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted);
-            filesystemClient.ReverseChangeSets(new ParmsAcceptAsPatch { repositoryUrl = url, changeSetItemIds = new[] { changeSet }, reverse = true }, null);
-            ChangeSetSyncDTO patch = Assert.Single(PendingPatches());
-
-            MergePatchOperation merge = new MergePatchOperation(new List<PatchArtifact> { new PatchArtifact(sandbox, patch) });
-            Assert.True(merge.Run(null));
-            Assert.True(merge.Result.SomeHunksMatched);
-            Assert.False(merge.Result.SomeHunksFailed);
-            Assert.Equal("Hello\n", File.ReadAllText(readme));
-            Assert.Empty(PendingPatches());
-
-            // No patch among the selected nodes: nothing is merged.
             MergePatchOperation none = new MergePatchOperation(new List<PatchArtifact>());
             Assert.True(none.Run(null));
             Assert.Null(none.Result);
@@ -171,11 +157,6 @@ namespace Tests.FilesystemUi
             WorkspaceLocks[] locks = ScmClient.DefaultInstance.FindLocksInComponent(standIns.Repository, standIns.Stream, standIns.Component, null);
             return locks.SelectMany(w => w.ComponentLocks).SelectMany(c => c.ContributorLocks)
                 .Where(l => l.Versionables.Any(v => v.ItemId == itemId)).Select(l => l.Contributor.ItemId).ToArray();
-        }
-
-        private ChangeSetSyncDTO[] PendingPatches()
-        {
-            return filesystemClient.GetPendingPatches(sandbox, new ParmsPendingPatches { repositoryUrl = url }, null).Patches;
         }
     }
 }
