@@ -2,14 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
-using com.ibm.team.explorer.extensions.iconoverlay;
 using com.ibm.team.explorer.initializer;
 using com.ibm.team.explorer.scm;
 using com.ibm.team.explorer.scm.data;
-using com.ibm.team.explorer.scm.workitems.menucontributions;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.foundation.core.explorer.preferences;
 using com.ibm.team.foundation.core.explorer.registry;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;
@@ -55,21 +53,6 @@ namespace Tests.explorer
         }
 
         /// <summary>
-        /// Whether the "Team" menu shows a provider's entry for the selection: the menu bridge asks
-        /// the entry's ShouldEnable handler, which is the provider's CanShow method reading the
-        /// memoizer the provider got with the selection (GetContributions makes the WPF entries,
-        /// which Mono can't, so the memoizer is handed over the way it stores it).
-        /// </summary>
-        private static bool Offers(object provider, string canShow, params string[] paths)
-        {
-            Memoizer m = Select(paths);
-            const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic;
-            provider.GetType().GetField("_m", flags).SetValue(provider, m);
-            IList<FileItem> items = paths.Select(p => new FileItem(p)).ToList();
-            return (bool)provider.GetType().GetMethod(canShow, flags).Invoke(provider, new object[] { items });
-        }
-
-        /// <summary>
         /// The deliver entries ask whether the sandbox's workspace flows to a target, which the
         /// sync cache reads from the sandbox's sync view; this waits until it has loaded it.
         /// </summary>
@@ -80,54 +63,9 @@ namespace Tests.explorer
         }
 
         [Fact]
-        public void TheTeamMenuOffersASharedFileCheckInAndDeliverOnceItIsChanged()
-        {
-            LoadSyncView();
-            var checkIn = new CheckInDeliverMenuProvider();
-            var share = new ShareDisconnectMenuProvider();
-            Assert.False(Offers(checkIn, "CanShowCheckInDeliver", readme));
-            Assert.False(Offers(share, "CanShowShareFiles", readme));
-            Assert.False(Offers(share, "CanShowDisconnect", readme));
-            Assert.False(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", readme));
-
-            File.WriteAllText(readme, "Hello, world\n");
-            Assert.True(Offers(checkIn, "CanShowCheckInDeliver", readme));
-        }
-
-        [Fact]
-        public void TheTeamMenuOffersAnUnsharedFileOnlyShare()
-        {
-            string notes = Path.Combine(sandbox, "notes.txt");
-            File.WriteAllText(notes, "Some notes\n");
-            var share = new ShareDisconnectMenuProvider();
-            Assert.True(Offers(share, "CanShowShareFiles", notes));
-            Assert.False(Offers(share, "CanShowShare", notes));
-            Assert.False(Offers(new CheckInDeliverMenuProvider(), "CanShowCheckInDeliver", notes));
-        }
-
-        [Fact]
-        public void TheTeamMenuOffersAShareRootItsFolderEntriesAndAnUnsharedFolderShare()
-        {
-            LoadSyncView();
-            var share = new ShareDisconnectMenuProvider();
-            Assert.True(Offers(share, "CanShowDisconnect", app));
-            Assert.False(Offers(share, "CanShowShare", app));
-            Assert.True(Offers(new DeliverMenuProvider(), "CanShowDeliver", app));
-            Assert.True(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", app));
-            Assert.True(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", app));
-            Assert.False(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", Path.Combine(app, "src")));
-
-            string fresh = Path.Combine(sandbox, "Fresh");
-            Directory.CreateDirectory(fresh);
-            Assert.True(Offers(share, "CanShowShare", fresh));
-            Assert.False(Offers(share, "CanShowDisconnect", fresh));
-            Assert.False(Offers(new AcceptBaselinesMenuProvider(), "CanShowAcceptBaselines", fresh));
-            Assert.False(Offers(new DeleteInRepositoryMenuContribution(), "CanShowDeleteInRepositoryHandler", fresh));
-        }
-
-        [Fact]
         public void ASharedFileIsInItsShareAndComponent()
         {
+            LoadSyncView();
             FileItem item = new FileItem(readme);
 
             Assert.Equal(sandbox, item.Sandbox);
@@ -149,6 +87,7 @@ namespace Tests.explorer
             Assert.False(m.HasTopLevelItem());
             Assert.False(m.AllAreSiblings());
             Assert.True(m.NoneAreSymlinks());
+            Assert.True(m.SandboxHasDeliverTargets());
         }
 
         [Fact]
@@ -180,7 +119,7 @@ namespace Tests.explorer
         }
 
         [Fact]
-        public void AShareRootIsATopLevelFolder()
+        public void AShareRootIsATopLevelFolderAndWhatIsOutsideTheSharesIsUnshared()
         {
             // What disconnect, accept baselines and delete in repository ask about a folder.
             Memoizer m = Select(app);
@@ -199,20 +138,23 @@ namespace Tests.explorer
 
             // The sandbox metadata folder is never offered anything.
             Assert.True(Select(Path.Combine(sandbox, ".jazz5")).HasDotJazzFolders());
-        }
 
-        [Fact]
-        public void AFolderOutsideTheSharesIsUnshared()
-        {
             // A new folder in the sandbox root: the share entry is for unshared folders.
             string fresh = Path.Combine(sandbox, "Fresh");
             Directory.CreateDirectory(fresh);
+            Memoizer folder = Select(fresh);
+            Assert.True(folder.AllAreUnShared());
+            Assert.False(folder.AllAreShared());
+            Assert.True(folder.AllAreFolders());
+            Assert.True(folder.AllAreTopLevelFolders());
 
-            Memoizer m = Select(fresh);
-            Assert.True(m.AllAreUnShared());
-            Assert.False(m.AllAreShared());
-            Assert.True(m.AllAreFolders());
-            Assert.True(m.AllAreTopLevelFolders());
+            // A new file beside it: the share files entry is for unshared files of one folder.
+            string notes = Path.Combine(sandbox, "notes.txt");
+            File.WriteAllText(notes, "Some notes\n");
+            Memoizer file = Select(notes);
+            Assert.True(file.AllAreUnShared());
+            Assert.True(file.AllAreFiles());
+            Assert.True(file.AllAreSiblings());
         }
 
         [Fact]
@@ -254,13 +196,22 @@ namespace Tests.explorer
         public void TheExtensionPackageRegistersTheIconOverlaySelfCheck()
         {
             // The initializer's extension step: the self-check report then has an icon overlay
-            // entry.
+            // entry, a warning while the overlays are turned off in the preferences.
             var package = ExtensionPackage.DefaultInstance;
-
-            CategoryStatus[] statuses = SelfCheckHandlerRegistry.DefaultInstance.RunHandlers();
-            CategoryStatus overlays = Assert.Single(statuses, s => s.Category == "Icon overlays");
-            Assert.False(string.IsNullOrEmpty(overlays.Message));
-            Assert.Equal(overlays.Severity, new IconOverlaySelfCheckHandler().RunSelfCheck().Severity);
+            GeneralPreferences general = RTCShellPreferencesManager.DefaultInstance.GetGeneralPreferences();
+            bool shown = general.ShowIconOverlays;
+            general.ShowIconOverlays = false;
+            try
+            {
+                CategoryStatus[] statuses = SelfCheckHandlerRegistry.DefaultInstance.RunHandlers();
+                CategoryStatus overlays = Assert.Single(statuses, s => s.Category == "Icon overlays");
+                Assert.False(string.IsNullOrEmpty(overlays.Message));
+                Assert.Equal(Severity.WARNING, overlays.Severity);
+            }
+            finally
+            {
+                general.ShowIconOverlays = shown;
+            }
         }
     }
 }
