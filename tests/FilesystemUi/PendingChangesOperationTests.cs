@@ -8,6 +8,7 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.process.common;
+using com.ibm.team.repository;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.dto;
@@ -68,7 +69,7 @@ namespace Tests.FilesystemUi
             Assert.Equal(new[] { bob }, Owners(readmeId));
 
             // Someone else's lock can't be handed over; it stays theirs.
-            Assert.ThrowsAny<Exception>(() => new TransferLocksOperation(null, new List<LockWrapper> { LockOf(mainId, bob) }, new ContributorWorkingCopy(alice, standIns.Repository)).Run(null));
+            Assert.Equal(409, Assert.Throws<TeamRepositoryException>(() => new TransferLocksOperation(null, new List<LockWrapper> { LockOf(mainId, bob) }, new ContributorWorkingCopy(alice, standIns.Repository)).Run(null)).StatusCode);
             Assert.Equal(new[] { bob }, Owners(mainId));
         }
 

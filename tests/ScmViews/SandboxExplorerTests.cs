@@ -22,8 +22,9 @@ namespace Tests.ScmViews
 
         static SandboxExplorerTests()
         {
-            // What WPF does in the host: the icons of the tree items are pack:// addresses.
-            Assert.Equal("pack", System.IO.Packaging.PackUriHelper.UriSchemePack);
+            // What WPF does in the host: the icons of the tree items are pack:// addresses, a
+            // scheme the packaging classes register when they are first used.
+            System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(System.IO.Packaging.PackUriHelper).TypeHandle);
         }
 
         public SandboxExplorerTests()

@@ -5,9 +5,12 @@ using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.locks;
+using com.ibm.team.repository.client;
+using com.ibm.team.repository.common;
 using com.ibm.team.scm.ui;
 using com.ibm.team.scm.ui.editors.graphicalbaseline;
 using com.ibm.team.scm.ui.graphicalbaseline;
+using RepositoryServerStub;
 using Tests.core;
 using Xunit;
 
@@ -16,6 +19,7 @@ namespace Tests.scc
     // Logic under the source control windows that runs without WPF: the locks the views decorate
     // files with, the addresses of history graphs and the settings kept for them, the sandbox
     // history by day, and the server versions that have component hierarchies.
+    [Collection(RepositoryClientCollection.Name)]
     public class SourceControlUiTests : IDisposable
     {
         private readonly string root = Path.Combine(ClientTestEnvironment.DataFolder, "scc-" + Guid.NewGuid().ToString("N"));
@@ -171,13 +175,35 @@ namespace Tests.scc
         }
 
         [Fact]
-        public void ServerVersionsAreReadByMajorAndMinorNumber()
+        public void ComponentHierarchiesAreOfferedForServersFromVersionSixOn()
         {
-            Assert.Equal(new Version(6, 0), ComponentHierarchyManager.ParseVersion("6.0.4"));
-            Assert.Equal(new Version(7, 1), ComponentHierarchyManager.ParseVersion("7.1"));
-            Assert.Equal(new Version(5, 0), ComponentHierarchyManager.ParseVersion("5"));
-            Assert.Null(ComponentHierarchyManager.ParseVersion("unknown"));
-            Assert.Null(ComponentHierarchyManager.ParseVersion(null));
+            RepositoryServer server = new RepositoryServer();
+            server.AddUser("alice", "secret", "Alice Arden", "alice@example.org");
+            server.Version = "5.0.2";
+            server.Start();
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(
+                new TeamRepositoryConnectionInfo { RepositoryURI = server.RootUri + "/", UserName = "alice" });
+            try
+            {
+                string url = repository.ConnectionInfo.RepositoryURI;
+                // Until the login the server has reported no version.
+                Assert.False(ComponentHierarchyManager.Instance.IsComponentHierarchyEnabled(url));
+                repository.Login(new ScriptedUser { Password = "secret" });
+                Assert.False(ComponentHierarchyManager.Instance.IsComponentHierarchyEnabled(url));
+
+                repository.Logout();
+                server.Version = "6.0.4";
+                repository.Login(new ScriptedUser { Password = "secret" });
+                Assert.True(ComponentHierarchyManager.Instance.IsComponentHierarchyEnabled(url));
+                Assert.False(ComponentHierarchyManager.Instance.IsComponentHierarchyEnabled("https://unknown.example.org/ccm/"));
+            }
+            finally
+            {
+                if (repository.State == TeamRepositoryState.LOGGED_IN)
+                    repository.Logout();
+                TeamPlatform.GetTeamRepositoryClient().RemoveTeamRepository(repository);
+                server.Stop();
+            }
         }
     }
 }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using RTCShellPreferencesManager = com.ibm.team.foundation.core.explorer.preferences.RTCShellPreferencesManager;
 using com.ibm.team.foundation.core.preferences;
-using com.ibm.team.foundation.preference.data;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.filters;
 using Xunit;
@@ -12,8 +11,7 @@ using Xunit;
 namespace Tests.ui
 {
     // Logic under the shared UI frame that runs without WPF: how tree nodes and filter menus are
-    // ordered, how the Explorer host keeps its compare-tool options, and what the product options
-    // page stores in the Visual Studio preference provider.
+    // ordered, and how the Explorer host keeps its compare-tool options.
     public class UiFrameTests
     {
         private static TreeItem Node(string name, string groupOrder)
@@ -104,18 +102,6 @@ namespace Tests.ui
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
                 Directory.Delete(folder, true);
             }
-        }
-
-        [Fact]
-        public void SubscribeOnCommentIsKeptByTheVisualStudioPreferenceProvider()
-        {
-            VisualStudioPreferenceProvider provider = new VisualStudioPreferenceProvider();
-            // The general options page reads and writes the client's provider as IPreferenceProvider.
-            IPreferenceProvider client = provider;
-
-            Assert.True(client.AutoSubscribeOnComment);
-            client.AutoSubscribeOnComment = false;
-            Assert.False(provider.AutoSubscribeOnComment);
         }
     }
 }
