@@ -6,11 +6,13 @@ using com.ibm.team.build.data;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.process.common;
 using Tests.clients;
+using Tests.core;
 using Xunit;
 
 namespace Tests.ArtifactsUi
 {
     // The Builds node of the team artifacts navigator: the children of Build Definitions.
+    [Collection(RepositoryClientCollection.Name)]
     public class BuildsNodeTests : ClientTestBase
     {
         public BuildsNodeTests()

@@ -4,6 +4,7 @@ using com.ibm.team.repository;
 using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.util;
 using Tests.clients;
+using Tests.core;
 using Xunit;
 
 namespace Tests.scc
@@ -11,6 +12,7 @@ namespace Tests.scc
     // The read scope the workspace, stream and component editors and properties show: the
     // repository's read permission mode (0 public, 1 private, 2 shared) with the owner and context,
     // resolved against the process areas of the server stand-in.
+    [Collection(RepositoryClientCollection.Name)]
     public class ReadScopeTests : ClientTestBase
     {
         public ReadScopeTests()

@@ -6,12 +6,14 @@ using RTCShellPreferencesManager = com.ibm.team.foundation.core.explorer.prefere
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.filters;
+using Tests.core;
 using Xunit;
 
 namespace Tests.ui
 {
     // Logic under the shared UI frame that runs without WPF: how tree nodes and filter menus are
     // ordered, and how the Explorer host keeps its compare-tool options.
+    [Collection(RepositoryClientCollection.Name)]
     public class UiFrameTests
     {
         private static TreeItem Node(string name, string groupOrder)
