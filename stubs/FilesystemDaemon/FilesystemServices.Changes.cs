@@ -9,20 +9,55 @@ namespace FilesystemDaemonStub
 {
     internal static partial class FilesystemServices
     {
+        /// <summary>The sync view last answered (null before the first): the nodes its descriptions are of.</summary>
+        private static JObject lastSyncView;
+
+        /// <summary>The members of a sync view node that a description shows, with the category of each.</summary>
+        private static readonly Dictionary<string, string> DescriptionSections = new Dictionary<string, string>
+        {
+            { "workspaceName", "Workspace" },
+            { "componentName", "Component" },
+            { "changeSetComment", "Comment" },
+            { "authorContributorName", "Author" },
+            { "lastChangeFormattedDate", "Modified" },
+            { "label", "Work item" },
+            { "path", "Path" },
+            { "pathHint", "Path" },
+        };
+
         private static void RegisterChanges(DaemonHost host, DaemonState state)
         {
             // SyncViewDTO getSyncView() / getJoinSyncView() / getRefreshSyncView(): the sandbox of
-            // the daemon (every known sandbox for the daemon of none), computed afresh each time.
+            // the daemon (every known sandbox for the daemon of none), computed afresh each time;
+            // the daemon keeps the last one for its descriptions.
             DaemonHandler syncView = call => Locked(state, () =>
-                Reply.Object(Dtos.SyncNamespace + ".SyncViewDTO", new SyncView(state).Build(SandboxesOf(state))));
+                Reply.Object(Dtos.SyncNamespace + ".SyncViewDTO", lastSyncView = new SyncView(state).Build(SandboxesOf(state))));
             host.Get(Service, "syncView", syncView);
             host.Get(Service, "joinSyncView", syncView);
             host.Get(Service, "refreshSyncView", syncView);
 
-            // DescriptionSyncDTO getSyncDescription(ParmsSyncDescription { id }): the stand-in keeps
-            // no description of its sync views, so the list of sections is empty.
-            host.Get(Service, "syncDescription", call =>
-                Reply.Object(Dtos.SyncNamespace + ".DescriptionSyncDTO", new JObject(new JProperty("items", new JArray()))));
+            // DescriptionSyncDTO getSyncDescription(ParmsSyncDescription { id }): the sections
+            // describing a node of the last sync view: for the view itself one, naming its
+            // workspaces; for another node one for each member that names it. An id the view
+            // doesn't have is a fault.
+            host.Get(Service, "syncDescription", call => Locked(state, () =>
+            {
+                string id = call.Get("id");
+                JObject node = lastSyncView == null ? null : new[] { lastSyncView }.Concat(lastSyncView.Descendants().OfType<JObject>())
+                    .FirstOrDefault(o => o["id"] is JValue && (string)o["id"] == id);
+                if (node == null)
+                    throw DaemonFault.ItemNotFound("SyncViewNode", id);
+                JArray items = new JArray();
+                List<string> workspaces = Dtos.Objects(node["workspaces"]).Select(w => (string)w["workspaceName"]).ToList();
+                if (workspaces.Count > 0)
+                    items.Add(new JObject(new JProperty("value", string.Join(", ", workspaces))));
+                foreach (KeyValuePair<string, string> section in DescriptionSections)
+                {
+                    if (!string.IsNullOrEmpty((string)node[section.Key]))
+                        items.Add(new JObject(new JProperty("category", section.Value), new JProperty("value", node[section.Key])));
+                }
+                return Reply.Object(Dtos.SyncNamespace + ".DescriptionSyncDTO", new JObject(new JProperty("items", items)));
+            }));
 
             // CheckInResultDTO postCheckInChanges(ParmsCheckInChanges { paths[] { sandboxPath,
             // resourcesToCheckIn[], changeSet, newChangeSetComment }, components[] { workspace,
