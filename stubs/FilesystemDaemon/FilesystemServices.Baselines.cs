@@ -16,7 +16,7 @@ namespace FilesystemDaemonStub
             {
                 JObject parms = call.Parameters("requests");
                 List<JObject> requests = FormTree.Objects(parms["requests"]);
-                JArray uncheckedIn = UncheckedIn(state, requests.Select(r => new KeyValuePair<JObject, string>(r, (string)r["componentItemId"])), parms);
+                JArray uncheckedIn = UncheckedIn(state, requests.Select(r => new KeyValuePair<string, ICollection<string>>((string)r.SelectToken("workspace.workspaceItemId"), new[] { (string)r["componentItemId"] })), parms);
                 if (uncheckedIn != null)
                     return Reply.Object(Dtos.WorkspaceNamespace + ".CreateBaselineResultDTO", new JObject(
                         new JProperty("cancelled", true), new JProperty("configurationsWithUncheckedInChanges", uncheckedIn)));
@@ -42,7 +42,7 @@ namespace FilesystemDaemonStub
             host.Post(Service, "createBaselineSet", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("excludedComponentItemIds");
-                JArray uncheckedIn = UncheckedIn(state, new[] { new KeyValuePair<JObject, string>(parms, null) }, parms);
+                JArray uncheckedIn = UncheckedIn(state, new[] { new KeyValuePair<string, ICollection<string>>((string)parms.SelectToken("workspace.workspaceItemId"), null) }, parms);
                 if (uncheckedIn != null)
                     return Reply.Object(Dtos.WorkspaceNamespace + ".CreateBaselineSetResultDTO", new JObject(
                         new JProperty("cancelled", true), new JProperty("configurationsWithUncheckedInChanges", uncheckedIn)));
@@ -122,18 +122,19 @@ namespace FilesystemDaemonStub
         }
 
         /// <summary>
-        /// The configurations of the requests (a workspace, and a component or all of them) that
-        /// have unchecked-in changes, when the pending-changes instruction is not to go on; else null.
+        /// The configurations of the requests (a workspace, and its given components or all of them
+        /// for null) that have unchecked-in changes, when the pending-changes instruction is not to
+        /// go on; else null.
         /// </summary>
-        private static JArray UncheckedIn(DaemonState state, IEnumerable<KeyValuePair<JObject, string>> requests, JObject parms)
+        private static JArray UncheckedIn(DaemonState state, IEnumerable<KeyValuePair<string, ICollection<string>>> requests, JObject parms)
         {
             if ((string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction") == "continue")
                 return null;
             JArray result = new JArray();
-            foreach (KeyValuePair<JObject, string> request in requests)
+            foreach (KeyValuePair<string, ICollection<string>> request in requests)
             {
-                string workspaceId = (string)request.Key.SelectToken("workspace.workspaceItemId");
-                foreach (KeyValuePair<ShareRecord, int> changes in HasUncheckedInChanges(state, workspaceId, request.Value != null ? new List<string> { request.Value } : null))
+                string workspaceId = request.Key;
+                foreach (KeyValuePair<ShareRecord, int> changes in HasUncheckedInChanges(state, workspaceId, request.Value))
                 {
                     result.Add(new JObject(
                         new JProperty("changeCount", changes.Value),

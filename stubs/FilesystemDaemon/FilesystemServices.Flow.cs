@@ -13,7 +13,7 @@ namespace FilesystemDaemonStub
             // DeliverResultDTO postDeliver(ParmsDeliver { deliverWorkspaces[], deliverComponents[],
             // deliverChangeSetsOrBaselines[], pendingChangesDilemmaHandler }): adds the outgoing
             // change sets of the source to the target. Unchecked-in changes of a delivered component
-            // cancel it, unless the instructions say to go on.
+            // cancel it (and are named), unless the instructions say to go on.
             host.Post(Service, "deliver", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("deliverWorkspaces", "deliverComponents", "deliverComponents.componentItemIds",
@@ -26,12 +26,10 @@ namespace FilesystemDaemonStub
                 foreach (JObject request in FormTree.Objects(parms["deliverChangeSetsOrBaselines"]))
                     deliveries.Add(new Delivery(state, request, null, FormTree.Strings(request["changeSetItemIds"])));
 
-                string pending = (string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction");
-                foreach (Delivery delivery in deliveries)
-                {
-                    if (pending != "continue" && delivery.ChangeSets.Count > 0 && HasUncheckedInChanges(state, delivery.SourceId, delivery.ComponentIds).Count > 0)
-                        return Reply.Object(Dtos.ChangeSetNamespace + ".DeliverResultDTO", new JObject(new JProperty("cancelled", true)));
-                }
+                JArray uncheckedIn = UncheckedIn(state, deliveries.Select(d => new KeyValuePair<string, ICollection<string>>(d.SourceId, d.ComponentIds)), parms);
+                if (uncheckedIn != null)
+                    return Reply.Object(Dtos.ChangeSetNamespace + ".DeliverResultDTO", new JObject(
+                        new JProperty("cancelled", true), new JProperty("configurationsWithUncheckedInChanges", uncheckedIn)));
                 foreach (Delivery delivery in deliveries)
                 {
                     if (delivery.ChangeSets.Count == 0)
