@@ -62,23 +62,21 @@ namespace FilesystemDaemonStub
             }));
 
             // ResolveWithProposedResultDTO postResolveWithProposed(ParmsResolveWithProposed { workspace,
-            // conflictsToResolve[] { componentItemId, versionableItemId } }): takes the incoming
-            // states; the sandboxes get them.
+            // conflictsToResolve[] { componentItemId, versionableItemId }, outOfSyncInstructions }):
+            // takes the incoming states; the sandboxes get them.
             host.Post(Service, "resolveWithProposed", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("conflictsToResolve");
-                Resolve(state, parms, "proposed");
-                return Reply.Object("com.ibm.team.filesystem.rest.client.conflict.ResolveWithProposedResultDTO", new JObject(new JProperty("cancelled", false)));
+                return Reply.Object("com.ibm.team.filesystem.rest.client.conflict.ResolveWithProposedResultDTO", Resolve(state, parms, "proposed"));
             }));
 
             // ResolveAsMergedResultDTO postResolveAsMerged(ParmsResolveAsMerged { workspace,
-            // conflictsToResolve[] }): the workspace's state (with the sandbox's local change,
-            // checked in first) becomes the merge of both.
+            // conflictsToResolve[], outOfSyncInstructions }): the workspace's state (with the
+            // sandbox's local change, checked in first) becomes the merge of both.
             host.Post(Service, "resolveAsMerged", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("conflictsToResolve");
-                Resolve(state, parms, "merged");
-                return Reply.Object("com.ibm.team.filesystem.rest.client.conflict.ResolveAsMergedResultDTO", new JObject(new JProperty("cancelled", false)));
+                return Reply.Object("com.ibm.team.filesystem.rest.client.conflict.ResolveAsMergedResultDTO", Resolve(state, parms, "merged"));
             }));
         }
 
@@ -399,14 +397,27 @@ namespace FilesystemDaemonStub
             return update;
         }
 
-        /// <summary>Resolves the conflicts of a request the given way, then updates the sandboxes.</summary>
-        private static void Resolve(DaemonState state, JObject parms, string mode)
+        /// <summary>
+        /// Resolves the conflicts of a request the given way, then updates the sandboxes. A sandbox
+        /// out of sync with a component of those conflicts cancels it (and is named), unless the
+        /// out-of-sync instruction says to go on.
+        /// </summary>
+        private static JObject Resolve(DaemonState state, JObject parms, string mode)
         {
             string url = (string)parms.SelectToken("workspace.repositoryUrl");
             string workspaceId = RequireToken(parms, "workspace.workspaceItemId");
             RepositoryConnection repository = state.Repository(url);
+            List<JObject> conflicts = FormTree.Objects(parms["conflictsToResolve"]);
+            JArray outOfSync = new JArray();
+            foreach (Sandbox sandbox in state.KnownSandboxes())
+            {
+                foreach (ShareRecord share in OutOfSyncShares(state, sandbox, workspaceId).Where(s => conflicts.Any(c => (string)c["componentItemId"] == s.ComponentId)))
+                    outOfSync.Add(Share(sandbox, share));
+            }
+            if (outOfSync.Count > 0 && (string)parms.SelectToken("outOfSyncInstructions.outOfSyncWithPendingChanges") != "continue")
+                return new JObject(new JProperty("cancelled", true), new JProperty("outOfSyncShares", outOfSync));
             List<string> components = new List<string>();
-            foreach (JObject conflict in FormTree.Objects(parms["conflictsToResolve"]))
+            foreach (JObject conflict in conflicts)
             {
                 string componentId = (string)conflict["componentItemId"];
                 string itemId = (string)conflict["versionableItemId"];
@@ -418,7 +429,7 @@ namespace FilesystemDaemonStub
                     {
                         List<LocalChange> changes = sandbox.LocalChanges(workspaceId, componentId).Where(c => c.Item != null && c.Item.ItemId == itemId).ToList();
                         if (changes.Count > 0)
-                            changeSetId = CheckIn(state, sandbox, changes[0].Share, changes, null, "Merges", new JObject());
+                            changeSetId = CheckIn(state, sandbox, changes[0].Share, changes, null, "Merges", parms);
                     }
                 }
                 JObject request = new JObject(
@@ -433,6 +444,7 @@ namespace FilesystemDaemonStub
             }
             SandboxUpdater.Update(state, repository, workspaceId, components);
             state.Channel.Refresh();
+            return new JObject(new JProperty("cancelled", false));
         }
     }
 }
