@@ -37,19 +37,29 @@ namespace FilesystemDaemonStub
                     new JProperty("cancelled", false), new JProperty("baselines", baselines)));
             }));
 
-            // CreateBaselineSetResultDTO postCreateBaselineSet(ParmsCreateBaselineSet { workspace, name,
-            // comment, pendingChangesDilemmaHandler }): a snapshot of the workspace.
+            // CreateBaselineSetResultDTO postCreateBaselineSet(ParmsCreateBaselineSet { workspace,
+            // excludedComponentItemIds[], name, comment, pendingChangesDilemmaHandler }): a snapshot
+            // of the workspace's components but the excluded ones; an excluded component the
+            // workspace doesn't have is a fault.
             host.Post(Service, "createBaselineSet", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("excludedComponentItemIds");
-                JArray uncheckedIn = UncheckedIn(state, new[] { new KeyValuePair<string, ICollection<string>>((string)parms.SelectToken("workspace.workspaceItemId"), null) }, parms);
+                string url = (string)parms.SelectToken("workspace.repositoryUrl");
+                RepositoryConnection repository = state.Repository(url);
+                string workspaceId = RequireToken(parms, "workspace.workspaceItemId");
+                JObject workspace = (JObject)repository.Operation("workspace", new JObject(new JProperty("workspaceId", workspaceId)));
+                List<string> components = Dtos.Objects(workspace["components"]).Select(c => (string)c["componentId"]).ToList();
+                List<string> excluded = FormTree.Strings(parms["excludedComponentItemIds"]);
+                string unknown = excluded.FirstOrDefault(c => !components.Contains(c));
+                if (unknown != null)
+                    throw DaemonFault.ItemNotFound("Component", unknown);
+                JArray uncheckedIn = UncheckedIn(state, new[] { new KeyValuePair<string, ICollection<string>>(workspaceId, components.Except(excluded).ToList()) }, parms);
                 if (uncheckedIn != null)
                     return Reply.Object(Dtos.WorkspaceNamespace + ".CreateBaselineSetResultDTO", new JObject(
                         new JProperty("cancelled", true), new JProperty("configurationsWithUncheckedInChanges", uncheckedIn)));
-                string url = (string)parms.SelectToken("workspace.repositoryUrl");
-                RepositoryConnection repository = state.Repository(url);
                 JObject snapshot = (JObject)repository.Operation("createSnapshot", new JObject(
-                    new JProperty("workspaceId", RequireToken(parms, "workspace.workspaceItemId")),
+                    new JProperty("workspaceId", workspaceId),
+                    new JProperty("excludedComponentIds", new JArray(excluded.Cast<object>().ToArray())),
                     new JProperty("name", parms["name"]),
                     new JProperty("comment", parms["comment"])));
                 state.Channel.Refresh();
