@@ -13,6 +13,9 @@ namespace FilesystemDaemonStub
         private static readonly Dictionary<string, KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>> Comparisons =
             new Dictionary<string, KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>>(StringComparer.Ordinal);
 
+        /// <summary>The repository URLs of the two contexts of each comparison, by input id.</summary>
+        private static readonly Dictionary<string, KeyValuePair<string, string>> ComparisonRepositories = new Dictionary<string, KeyValuePair<string, string>>(StringComparer.Ordinal);
+
         private static void RegisterChangeExplorer(DaemonHost host, DaemonState state)
         {
             // String postCompareCE(ParmsCompareCE { context1, context2 { repositoryUrl, itemId, type },
@@ -28,6 +31,7 @@ namespace FilesystemDaemonStub
                 Dictionary<string, List<string>> second = ContextHistories(state, (JObject)parms["context2"], included);
                 string id = Guid.NewGuid().ToString("N");
                 Comparisons[id] = new KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>(first, second);
+                ComparisonRepositories[id] = new KeyValuePair<string, string>((string)parms.SelectToken("context1.repositoryUrl"), (string)parms.SelectToken("context2.repositoryUrl"));
                 return Reply.Primitive("string", id);
             }));
 
@@ -48,25 +52,33 @@ namespace FilesystemDaemonStub
             }));
 
             // CEComponentSyncDTO getChangedComponentCE(ParmsGetChangedComponentCE { inputId, incoming,
-            // componentItemId }): the change sets of the component one context has and the other lacks.
+            // componentItemId }): the change sets of the component one context has and the other
+            // lacks, and its baselines (left out when none) whose change sets the one context all
+            // has and the other not.
             host.Get(Service, "changedComponentCE", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters();
                 bool incoming = FormTree.Bool(parms["incoming"], true);
                 KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> comparison = Comparison((string)parms["inputId"]);
+                KeyValuePair<string, string> repositories = ComparisonRepositories[(string)parms["inputId"]];
                 string componentId = (string)parms["componentItemId"];
                 List<string> from, to;
                 (incoming ? comparison.Key : comparison.Value).TryGetValue(componentId, out from);
                 (incoming ? comparison.Value : comparison.Key).TryGetValue(componentId, out to);
-                return Reply.Object(Dtos.SyncNamespace + ".CEComponentSyncDTO", new JObject(
-                    new JProperty("changeSets", new JArray((to ?? new List<string>()).Except(from ?? new List<string>()).Cast<object>().ToArray())),
-                    new JProperty("baselines", new JArray())));
+                JObject answer = (JObject)state.Repository(incoming ? repositories.Value : repositories.Key).Operation("baselines", new JObject(new JProperty("componentId", componentId)));
+                Func<List<string>, JObject, bool> holds = (history, baseline) => history != null && baseline["history"].All(t => history.Contains((string)t));
+                JArray baselines = new JArray(Dtos.Objects(answer["baselines"]).Where(b => holds(to, b) && !holds(from, b)).Select(b => b["itemId"]).Cast<object>().ToArray());
+                JObject result = new JObject(new JProperty("changeSets", new JArray((to ?? new List<string>()).Except(from ?? new List<string>()).Cast<object>().ToArray())));
+                if (baselines.Count > 0)
+                    result.Add("baselines", baselines);
+                return Reply.Object(Dtos.SyncNamespace + ".CEComponentSyncDTO", result);
             }));
 
             // void postDeallocateCE(ParmsDeallocateCE { inputID }): lets the comparison go.
             host.Post(Service, "deallocateCE", call => Locked(state, () =>
             {
                 Comparisons.Remove(call.Get("inputID") ?? string.Empty);
+                ComparisonRepositories.Remove(call.Get("inputID") ?? string.Empty);
                 return Reply.Void();
             }));
         }
