@@ -652,7 +652,7 @@ namespace RepositoryServerStub
             return baseline;
         }
 
-        internal ScmSnapshotRecord NewSnapshot(ScmWorkspaceRecord workspace, string name, string comment, string creatorItemId)
+        internal ScmSnapshotRecord NewSnapshot(ScmWorkspaceRecord workspace, string name, string comment, string creatorItemId, ICollection<string> excludedComponentIds = null)
         {
             if (string.IsNullOrEmpty(name))
                 throw ServiceFault.BadParameter("A snapshot needs a name.");
@@ -665,7 +665,7 @@ namespace RepositoryServerStub
                 CreatorItemId = creatorItemId,
                 Created = DateTime.UtcNow,
             };
-            foreach (ScmConfiguration configuration in workspace.Configurations)
+            foreach (ScmConfiguration configuration in workspace.Configurations.Where(c => excludedComponentIds == null || !excludedComponentIds.Contains(c.ComponentId)))
             {
                 ScmBaselineRecord current = Baselines.FirstOrDefault(b => b.ItemId == configuration.BaselineId);
                 bool unchanged = current != null && current.Configuration.History.SequenceEqual(configuration.History);

@@ -117,7 +117,7 @@ namespace RepositoryServerStub
             Add(registry, scm, "createBaseline", (s, r, u) => ScmJson.Baseline(s,
                 s.NewBaseline(s.RequireWorkspace(Require(r, "workspaceId")), Require(r, "componentId"), (string)r["name"], (string)r["comment"], u.ItemId)));
             Add(registry, scm, "createSnapshot", (s, r, u) => ScmJson.Snapshot(s,
-                s.NewSnapshot(s.RequireWorkspace(Require(r, "workspaceId")), (string)r["name"], (string)r["comment"], u.ItemId)));
+                s.NewSnapshot(s.RequireWorkspace(Require(r, "workspaceId")), (string)r["name"], (string)r["comment"], u.ItemId, Strings(r["excludedComponentIds"]))));
             Add(registry, scm, "snapshots", (s, r, u) =>
             {
                 string workspaceId = Require(r, "workspaceId");
