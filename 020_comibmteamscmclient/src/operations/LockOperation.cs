@@ -8,6 +8,7 @@ using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.operationrunner;
+using com.ibm.team.scm.common;
 using com.ibm.team.scm.ui.util;
 
 namespace com.ibm.team.scm.client.operations
@@ -18,13 +19,21 @@ namespace com.ibm.team.scm.client.operations
     public static class LockOperation
     {
         /// <summary>
-        /// Asks whether to take the locks on the files the reports name and, when the user agrees,
-        /// locks them in the background with a progress dialog; a failure is reported to the user.
+        /// Asks whether to take the locks on the files the reports name, unless the saved resume
+        /// option already answers, and saves an answer the user asks to remember. When the answer
+        /// is yes it locks them in the background with a progress dialog; a failure is reported to
+        /// the user.
         /// </summary>
         public static void PromptAndAcquireLocks(DependencyObject parent, StreamLockReportDTO[] locks, Boolean toRelease, string message)
         {
-            string action = null;
+            IAutoLockOptions options = ScmClient.DefaultInstance.AutoLockOptions;
+            string action = options.ResumeLockedAction;
             List<LockWrapper> toAcquire = AutoLockUtil.PromptForLocks(parent, locks, toRelease, message, ref action);
+            if (options.ResumeLockedAction != action)
+            {
+                options.ResumeLockedAction = action;
+                options.Save();
+            }
             if (toAcquire == null || toAcquire.Count == 0)
             {
                 return;
