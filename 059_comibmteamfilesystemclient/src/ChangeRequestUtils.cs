@@ -72,16 +72,17 @@ namespace com.ibm.team.filesystem.client
         /// reads the change request through the repository's proxy, adds an
         /// oslc_cm:tracksChangeSet property pointing at the change set and writes the change request
         /// back. Returns false when it held such a link already, or when there was no change
-        /// request to read.
+        /// request to read. The suffix carries the OAuth tokens of a sign-in (see GetOAuthTokens).
         /// </summary>
         /// <param name="repoURL">the repository of the change set</param>
         /// <param name="targetUri">the change request</param>
         /// <param name="changeSetUri">the web address of the change set</param>
+        /// <param name="suffix">query parameters added to the proxy request</param>
         /// <exception cref="OslcLoginFailedException">the change request server wants a sign-in;
         /// its URL is the sign-in page</exception>
-        public static bool TryAddBackLink(string repoURL, string targetUri, string changeSetUri)
+        public static bool TryAddBackLink(string repoURL, string targetUri, string changeSetUri, string suffix = "")
         {
-            return EditChangeRequest(repoURL, targetUri, string.Empty, doc =>
+            return EditChangeRequest(repoURL, targetUri, suffix, doc =>
             {
                 XmlElement changeRequest = doc.GetElementsByTagName("ChangeRequest", OSLC_CM_NAMESPACE)[0] as XmlElement;
                 if (changeRequest == null)
@@ -145,9 +146,9 @@ namespace com.ibm.team.filesystem.client
 
         /// <summary>
         /// Builds "&amp;oauth_token=..&amp;request_token_secret=..&amp;oauth_provider=.." from the
-        /// query of the decoded sign-in page address, for TryRemoveBackLink to retry with. If
-        /// oauth_provider is absent it is given the value "undefined". Without a cookie the sign-in
-        /// did not happen, and the result is empty.
+        /// query of the decoded sign-in page address, for TryRemoveBackLink and TryAddBackLink to
+        /// retry with. If oauth_provider is absent it is given the value "undefined". Without a
+        /// cookie the sign-in did not happen, and the result is empty.
         /// </summary>
         /// <param name="url">the sign-in page of an OslcLoginFailedException</param>
         /// <param name="cookie">the cookie the sign-in left</param>

@@ -17,8 +17,8 @@ using Xunit;
 namespace Tests.scm
 {
     // The links of change sets: to work items of the repository, and to change requests (OSLC),
-    // where removing one takes its back link off the change request, through the repository's
-    // proxy, and the link off the change set.
+    // where adding or removing one also adds or takes off its back link on the change request,
+    // through the repository's proxy.
     [Collection(RepositoryClientCollection.Name)]
     public class ChangeSetLinkTests
     {
@@ -74,6 +74,40 @@ namespace Tests.scm
                 Assert.True(operation.Run(null));
                 Assert.Equal(new[] { otherChangeSet }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
                 Assert.Empty(standIns.Server.Scm.ChangeRequestsOf(changeSet));
+            }
+        }
+
+        [Fact]
+        public void AddsAChangeRequestLinkAndItsBackLinkAfterAnOAuthSignIn()
+        {
+            using (ScmStandIns standIns = new ScmStandIns())
+            {
+                string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+                string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
+                string changeSetUri = url + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet;
+                string changeRequest = standIns.Server.ChangeRequests.Add("Defect 7");
+                standIns.Server.ChangeRequests.RequireOAuth = true;
+
+                // What the handler does with the change request picked.
+                AssociateChangeRequestOperation operation = new AssociateChangeRequestOperation(new AssociateChangeRequestOperation.Arguments
+                {
+                    SourceRepo = url,
+                    ChangesetIDs = new[] { changeSet },
+                    changesetUri = new[] { changeSetUri },
+                    changesetComment = new[] { "Fix" },
+                    OslcLinks = new[] { new AssociateChangeRequestOperation.Arguments.OslcData { Label = "Defect 7", OslcLink = changeRequest } },
+                });
+
+                // The change request server wants a sign-in before the back link is written.
+                OslcLoginFailedException e = Assert.Throws<OslcLoginFailedException>(() => operation.Run(null));
+                Assert.Equal(changeRequest, e.itemURL);
+                Assert.Empty(standIns.Server.ChangeRequests.BackLinks(changeRequest));
+
+                // The browser signs in at the page named; the retry carries its tokens.
+                operation.Suffix = ChangeRequestUtils.GetOAuthTokens(e.URL, SignIn(e.URL));
+                Assert.True(operation.Run(null));
+                Assert.Equal(new[] { changeSetUri }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
+                Assert.Equal(new[] { changeRequest }, standIns.Server.Scm.ChangeRequestsOf(changeSet));
             }
         }
 

@@ -48,6 +48,12 @@ namespace com.ibm.team.filesystem.client.operations
 
         private readonly Arguments arguments;
 
+        /// <summary>
+        /// Query parameters added to the change request requests: the OAuth tokens of a sign-in
+        /// the change request server asked for (see ChangeRequestUtils.GetOAuthTokens).
+        /// </summary>
+        public string Suffix { get; set; }
+
         public AssociateChangeRequestOperation(Arguments arguments)
         {
             this.arguments = arguments;
@@ -76,9 +82,15 @@ namespace com.ibm.team.filesystem.client.operations
                         FilesystemClient.DefaultInstance.AddChangeRequest(parms, new SubProgressMonitor(monitor, 5));
 
                         // The change set keeps its link when the back link fails; the user is told.
+                        // A sign-in the change request server asks for goes to the caller, which
+                        // runs the operation again with the tokens in Suffix.
                         try
                         {
-                            ChangeRequestUtils.TryAddBackLink(arguments.SourceRepo, link.OslcLink, arguments.changesetUri[c]);
+                            ChangeRequestUtils.TryAddBackLink(arguments.SourceRepo, link.OslcLink, arguments.changesetUri[c], Suffix);
+                        }
+                        catch (OslcLoginFailedException)
+                        {
+                            throw;
                         }
                         catch (Exception e)
                         {
