@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using com.ibm.team.explorer.admin;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
 using com.ibm.team.foundation.core.client;
@@ -15,11 +16,12 @@ namespace Tests.scm
     /// <summary>
     /// The host's part for the source-control jobs, and the two stand-ins they talk to. Once per
     /// run it puts the daemon stand-in where the client looks for the daemon
-    /// (&lt;third-party folder&gt;\scmtools\eclipse\scm.exe, the folder given by the install
-    /// registry the host sets) and points the daemon registry (SCM_CONFIG_DIRECTORY) at a folder of
-    /// the run. Each instance starts a repository stand-in with two users, a project area, a
-    /// stream "Main" with a component "Core" holding a few files, and logs alice in; Dispose stops
-    /// the daemons the client started, logs out and stops the stand-in.
+    /// (&lt;third-party folder&gt;\scmtools\eclipse\scm.exe, the "3rd Party" folder beside the
+    /// client's assembly, where the client's default install registry finds it) and points the
+    /// daemon registry (SCM_CONFIG_DIRECTORY) at a folder of the run. Each instance starts a
+    /// repository stand-in with two users, a project area, a stream "Main" with a component "Core"
+    /// holding a few files, and logs alice in; Dispose stops the daemons the client started, logs
+    /// out and stops the stand-in.
     /// </summary>
     internal sealed class ScmStandIns : IDisposable
     {
@@ -100,7 +102,9 @@ namespace Tests.scm
             {
                 if (thirdPartyFolder != null)
                     return;
-                string folder = Path.Combine(ClientTestEnvironment.DataFolder, "3rd Party");
+                // As an install has it: a "3rd Party" folder beside the client's assembly (the
+                // runner's shadow copy of it, if it makes one).
+                string folder = Path.Combine(Path.GetDirectoryName(typeof(ClientEnvironment).Assembly.Location), "3rd Party");
                 string eclipse = Path.Combine(folder, "scmtools", "eclipse");
                 Directory.CreateDirectory(eclipse);
                 string bin = AppDomain.CurrentDomain.BaseDirectory;
@@ -113,72 +117,11 @@ namespace Tests.scm
                 Environment.SetEnvironmentVariable("SCM_CONFIG_DIRECTORY", registry);
                 if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("USERPROFILE")))
                     Environment.SetEnvironmentVariable("USERPROFILE", Environment.GetFolderPath(Environment.SpecialFolder.UserProfile));
-                ClientEnvironment.CurrentApplicationInstallRegistry = new TestInstallRegistry(folder);
-                // What the source-control package sets from its auto-lock options page.
+                // What the source-control package sets from its auto-lock options page: no automatic
+                // locks, and a prompt where locks are held.
                 if (com.ibm.team.scm.client.ScmClient.DefaultInstance.AutoLockOptions == null)
-                    com.ibm.team.scm.client.ScmClient.DefaultInstance.AutoLockOptions = new TestAutoLockOptions();
+                    com.ibm.team.scm.client.ScmClient.DefaultInstance.AutoLockOptions = new DataAutoLockOptions(null, null, null, null, null, false);
                 thirdPartyFolder = folder;
-            }
-        }
-
-        /// <summary>The auto-lock options of the test host: no automatic locks, and locks are left as they are.</summary>
-        private sealed class TestAutoLockOptions : com.ibm.team.scm.common.IAutoLockOptions
-        {
-            public bool PromptNotifyBeforeLock
-            {
-                get { return false; }
-            }
-
-            public bool EnableAutoLock { get; set; }
-            public string DeliverLockedAction { get; set; }
-            public string SuspendLockedAction { get; set; }
-            public string DiscardLockedAction { get; set; }
-            public string UndoLockedAction { get; set; }
-            public string ResumeLockedAction { get; set; }
-
-            public void Save()
-            {
-            }
-        }
-
-        /// <summary>The install registry of the test host: the third-party folder of the run.</summary>
-        private sealed class TestInstallRegistry : IInstallRegistryProvider
-        {
-            private readonly string thirdParty;
-
-            public TestInstallRegistry(string thirdParty)
-            {
-                this.thirdParty = thirdParty;
-            }
-
-            public string InstallRegKey
-            {
-                get { return string.Empty; }
-            }
-
-            public string InstallPath
-            {
-                get { return Path.GetDirectoryName(thirdParty); }
-            }
-
-            public string ThirdPartyFolderPath
-            {
-                get { return thirdParty; }
-            }
-
-            public string InstallBinPath
-            {
-                get { return AppDomain.CurrentDomain.BaseDirectory; }
-            }
-
-            public string JREBinPath
-            {
-                get { return Path.Combine(thirdParty, "jre", "bin"); }
-            }
-
-            public string HelpPath
-            {
-                get { return Path.Combine(InstallPath, "help"); }
             }
         }
     }
