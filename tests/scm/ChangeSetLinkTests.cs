@@ -5,6 +5,8 @@ using System.Net;
 using System.Text;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.repository;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.common.wrappers;
@@ -28,6 +30,8 @@ namespace Tests.scm
             using (ScmStandIns standIns = new ScmStandIns())
             {
                 string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+                string sandbox = standIns.NewSandbox("links");
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, standIns.Repository, standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream), null, null);
                 string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
                 string defect = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "defect", "Fix the readme", "alice");
                 string task = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "task", "Review the readme", "alice");
@@ -35,6 +39,17 @@ namespace Tests.scm
                 List<WorkItemSummary> picked = new List<WorkItemSummary> { new WorkItemSummary { ItemId = defect }, new WorkItemSummary { ItemId = task } };
                 Assert.True(new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(url, standIns.Stream, changeSet, null) }, picked).Run(null));
                 Assert.Equal(new[] { defect, task }, standIns.Server.Scm.WorkItemsOf(changeSet));
+
+                // The sandbox shows the links (here on the incoming change set) by number and summary.
+                ChangeSetSyncDTO incoming = Assert.Single(Assert.Single(Assert.Single(FilesystemClient.DefaultInstance.GetSyncView(sandbox, null).Workspaces).Components).IncomingChangeSetsAfterBasis);
+                Assert.Equal(new[] { standIns.Server.WorkItems.Get(defect).Id + ": Fix the readme", standIns.Server.WorkItems.Get(task).Id + ": Review the readme" },
+                    incoming.WorkItems.Select(w => w.Label).ToArray());
+
+                // A work item the repository doesn't have is not found.
+                List<WorkItemSummary> unknown = new List<WorkItemSummary> { new WorkItemSummary { ItemId = "_NoSuchWorkItem000000000" } };
+                TeamRepositoryException e = Assert.Throws<TeamRepositoryException>(() =>
+                    new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(url, standIns.Stream, changeSet, null) }, unknown).Run(null));
+                Assert.Equal(404, e.StatusCode);
 
                 // A work item known by its location is looked up by the number it ends in; only
                 // the one named is removed.

@@ -5,7 +5,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.rest.client.changeset;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.sync;
-using com.ibm.team.repository;
 using Tests.core;
 using Xunit;
 
@@ -117,33 +116,6 @@ namespace Tests.scm
             Assert.Empty(filesystemClient.GetOutOfSyncItems(standIns.Repository.ConnectionInfo.RepositoryURI, workspace, null, false, null).OutOfSyncShares);
             Assert.False(filesystemClient.CheckInChanges(other, main, null).Cancelled);
             Assert.Equal("int main() { return 4; }\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "App/src/main.c"));
-        }
-
-        [Fact]
-        public void LinksAChangeSetToAWorkItem()
-        {
-            string workItem = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "defect", "Fix the readme", "alice");
-            int number = standIns.Server.WorkItems.Get(workItem).Id;
-            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
-            string readme = Path.Combine(sandbox, "App", "readme.txt");
-            File.WriteAllText(readme, "Fixed\n");
-            string changeSet = Assert.Single(filesystemClient.CheckInChanges(sandbox, readme, null).ChangeSetsCommitted);
-            string url = standIns.Repository.ConnectionInfo.RepositoryURI;
-
-            FilesystemWorkItemClient.DefaultInstance.AddWorkItem(url, workspace, changeSet, workItem, null);
-
-            ChangeSetSyncDTO outgoing = Assert.Single(Assert.Single(Assert.Single(filesystemClient.GetSyncView(sandbox, null).Workspaces).Components).OutgoingChangeSetsAfterBasis);
-            WorkItemSyncDTO linked = Assert.Single(outgoing.WorkItems);
-            Assert.Equal(workItem, linked.WorkItemItemId);
-            Assert.Equal(number + ": Fix the readme", linked.Label);
-            Assert.Equal(new[] { workItem }, standIns.Server.Scm.WorkItemsOf(changeSet));
-
-            FilesystemWorkItemClient.DefaultInstance.RemoveWorkItem(url, workspace, changeSet, workItem, null);
-            Assert.Empty(standIns.Server.Scm.WorkItemsOf(changeSet));
-
-            TeamRepositoryException e = Assert.Throws<TeamRepositoryException>(() =>
-                FilesystemWorkItemClient.DefaultInstance.AddWorkItem(url, workspace, changeSet, "_NoSuchWorkItem000000000", null));
-            Assert.Equal(404, e.StatusCode);
         }
 
         [Fact]
