@@ -5,6 +5,8 @@ using System.Net;
 using System.Text;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.repository;
 using com.ibm.team.repository.service.rest.internalimpl;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.common.wrappers;
@@ -17,8 +19,8 @@ using Xunit;
 namespace Tests.scm
 {
     // The links of change sets: to work items of the repository, and to change requests (OSLC),
-    // where removing one takes its back link off the change request, through the repository's
-    // proxy, and the link off the change set.
+    // where adding or removing one also adds or takes off its back link on the change request,
+    // through the repository's proxy.
     [Collection(RepositoryClientCollection.Name)]
     public class ChangeSetLinkTests
     {
@@ -28,6 +30,8 @@ namespace Tests.scm
             using (ScmStandIns standIns = new ScmStandIns())
             {
                 string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+                string sandbox = standIns.NewSandbox("links");
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, standIns.Repository, standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream), null, null);
                 string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
                 string defect = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "defect", "Fix the readme", "alice");
                 string task = standIns.Server.WorkItems.AddWorkItem(standIns.ProjectArea, "task", "Review the readme", "alice");
@@ -35,6 +39,17 @@ namespace Tests.scm
                 List<WorkItemSummary> picked = new List<WorkItemSummary> { new WorkItemSummary { ItemId = defect }, new WorkItemSummary { ItemId = task } };
                 Assert.True(new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(url, standIns.Stream, changeSet, null) }, picked).Run(null));
                 Assert.Equal(new[] { defect, task }, standIns.Server.Scm.WorkItemsOf(changeSet));
+
+                // The sandbox shows the links (here on the incoming change set) by number and summary.
+                ChangeSetSyncDTO incoming = Assert.Single(Assert.Single(Assert.Single(FilesystemClient.DefaultInstance.GetSyncView(sandbox, null).Workspaces).Components).IncomingChangeSetsAfterBasis);
+                Assert.Equal(new[] { standIns.Server.WorkItems.Get(defect).Id + ": Fix the readme", standIns.Server.WorkItems.Get(task).Id + ": Review the readme" },
+                    incoming.WorkItems.Select(w => w.Label).ToArray());
+
+                // A work item the repository doesn't have is not found.
+                List<WorkItemSummary> unknown = new List<WorkItemSummary> { new WorkItemSummary { ItemId = "_NoSuchWorkItem000000000" } };
+                TeamRepositoryException e = Assert.Throws<TeamRepositoryException>(() =>
+                    new AddWorkItemsOperation(new List<ChangeSetData> { new ChangeSetData(url, standIns.Stream, changeSet, null) }, unknown).Run(null));
+                Assert.Equal(404, e.StatusCode);
 
                 // A work item known by its location is looked up by the number it ends in; only
                 // the one named is removed.
@@ -74,6 +89,40 @@ namespace Tests.scm
                 Assert.True(operation.Run(null));
                 Assert.Equal(new[] { otherChangeSet }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
                 Assert.Empty(standIns.Server.Scm.ChangeRequestsOf(changeSet));
+            }
+        }
+
+        [Fact]
+        public void AddsAChangeRequestLinkAndItsBackLinkAfterAnOAuthSignIn()
+        {
+            using (ScmStandIns standIns = new ScmStandIns())
+            {
+                string url = standIns.Repository.ConnectionInfo.RepositoryURI;
+                string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
+                string changeSetUri = url + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet;
+                string changeRequest = standIns.Server.ChangeRequests.Add("Defect 7");
+                standIns.Server.ChangeRequests.RequireOAuth = true;
+
+                // What the handler does with the change request picked.
+                AssociateChangeRequestOperation operation = new AssociateChangeRequestOperation(new AssociateChangeRequestOperation.Arguments
+                {
+                    SourceRepo = url,
+                    ChangesetIDs = new[] { changeSet },
+                    changesetUri = new[] { changeSetUri },
+                    changesetComment = new[] { "Fix" },
+                    OslcLinks = new[] { new AssociateChangeRequestOperation.Arguments.OslcData { Label = "Defect 7", OslcLink = changeRequest } },
+                });
+
+                // The change request server wants a sign-in before the back link is written.
+                OslcLoginFailedException e = Assert.Throws<OslcLoginFailedException>(() => operation.Run(null));
+                Assert.Equal(changeRequest, e.itemURL);
+                Assert.Empty(standIns.Server.ChangeRequests.BackLinks(changeRequest));
+
+                // The browser signs in at the page named; the retry carries its tokens.
+                operation.Suffix = ChangeRequestUtils.GetOAuthTokens(e.URL, SignIn(e.URL));
+                Assert.True(operation.Run(null));
+                Assert.Equal(new[] { changeSetUri }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
+                Assert.Equal(new[] { changeRequest }, standIns.Server.Scm.ChangeRequestsOf(changeSet));
             }
         }
 
