@@ -5,10 +5,13 @@ using System.Threading;
 using System.Windows;
 using System.Windows.Threading;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.foundation.core.data;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.msscci.@internal;
 using com.ibm.team.msscci.common.@internal.preferences;
 using com.ibm.team.msscci.operations;
+using com.ibm.team.msscci.util;
+using com.ibm.team.repository;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.ui;
 using Tests.core;
@@ -77,15 +80,17 @@ namespace Tests.msscci
 
             Assert.Equal(BaseOperation.OPERATION_OK, share.Execute(null));
             Assert.Null(share.Failure);
+            Assert.Null(share.Advises);
             Assert.Equal("Adds the library", standIns.Server.Scm.ChangeSetComment(Assert.Single(share.ChangeSetsCommitted)));
             Assert.Equal("int util() { return 1; }\n", standIns.Server.Scm.FileContent(workspace, standIns.Component, "Lib/util.c"));
             Assert.True(FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, Path.Combine(lib, "util.c"), null).Shared);
 
-            // A second share of the same folder is refused.
+            // A second share of the same folder is refused, and the user is advised of it.
             Share again = new Share(ui, session, arguments, "Again");
             again.Execute(null);
-            Assert.NotNull(again.Failure);
+            TeamRepositoryException refused = Assert.IsType<TeamRepositoryException>(again.Failure);
             Assert.Null(again.ChangeSetsCommitted);
+            Assert.Equal(refused.Message, Assert.Single(Assert.Single(again.Advises).SubOperations).Message);
         }
 
         private static Dispatcher StartUiThread()
@@ -105,8 +110,11 @@ namespace Tests.msscci
             return dispatcher;
         }
 
-        // The operation as SccAdd makes it; it shows no progress and keeps what would go to the
-        // advice or error dialog.
+        // The operation as SccAdd makes it. Its progress dialog is a WPF window, and so are the
+        // advice and error dialogs its WorkerCompleted shows: that method names the advice dialog
+        // class, so under Mono it can't be compiled even when it shows nothing. The override keeps
+        // the exception and what the method hands to the advice dialog (its first step,
+        // MsscciUtil.GetAdvises).
         private sealed class Share : ShareOperation
         {
             public Share(Dispatcher ui, SessionDataCache session, ShareArguments arguments, string comment)
@@ -114,9 +122,15 @@ namespace Tests.msscci
 
             public Exception Failure { get; private set; }
 
+            public OperationData[] Advises { get; private set; }
+
             protected override IProgressViewer GetProgressViewer(DependencyObject parent, string title) { return new HiddenProgressViewer(); }
 
-            protected override void WorkerCompleted(object argument, int result, bool wasCancelled, Exception exception) { Failure = exception; }
+            protected override void WorkerCompleted(object argument, int result, bool wasCancelled, Exception exception)
+            {
+                Failure = exception;
+                Advises = MsscciUtil.GetAdvises(exception, OperationTitle);
+            }
         }
     }
 }
