@@ -6,6 +6,7 @@ using System.Text;
 using com.ibm.team.build.client;
 using com.ibm.team.build.client.wrappers;
 using com.ibm.team.build.rest;
+using com.ibm.team.build.util;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository;
 using RepositoryServerStub;
@@ -127,9 +128,14 @@ namespace Tests.clients
             BuildResultContributionWrapper download = result.BuildResultContributionWrappers.Single(c => c.ContributionTypeId == BuildResultContributionType.Artifact);
             Assert.Equal("app.zip", download.GetFileNamePropVal());
             Assert.Equal(zip.Length, download.GetSizePropVal());
-            Collector collector = new Collector();
-            builds.GetContent(Repository, download.ContentId, new NullProgressMonitor(), collector);
-            Assert.Equal(zip, collector.Bytes.ToArray());
+            // As the download of the build result editor saves it: the downloader writes the bytes
+            // the content proxy reports to its stream.
+            MemoryStream saved = new MemoryStream();
+            NullProgressMonitor monitor = new NullProgressMonitor();
+            ContentDownloader downloader = new ContentDownloader(download.GetSizePropVal(), saved, monitor);
+            builds.GetContent(Repository, download.ContentId, monitor, downloader);
+            Assert.Equal(zip, saved.ToArray());
+            Assert.Null(downloader.StreamException);
 
             RecordedRequest fetch = Server.Requests.Last(r => r.Path.StartsWith("resource/content/", StringComparison.Ordinal));
             Assert.Equal("resource/content/" + download.ContentId, fetch.Path);
@@ -153,19 +159,6 @@ namespace Tests.clients
             Server.Builds.SetEngineActive(idleEngine, true);
             builds.PostBuildRequest(Repository, "release", false, new List<BuildPropertyData>(), new List<BuildPropertyData>());
             Assert.Equal("NOT_STARTED", Assert.Single(Server.Builds.Results(release)).State);
-        }
-
-        // Gathers the bytes of a download as the content proxy reports them.
-        private sealed class Collector : IBytesReporter
-        {
-            public readonly MemoryStream Bytes = new MemoryStream();
-
-            public bool ReportBytes(byte[] bytes, out Exception exp)
-            {
-                exp = null;
-                Bytes.Write(bytes, 0, bytes.Length);
-                return true;
-            }
         }
     }
 }
