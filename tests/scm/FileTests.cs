@@ -6,6 +6,8 @@ using com.ibm.team.filesystem.client.operations;
 using com.ibm.team.filesystem.rest;
 using com.ibm.team.filesystem.rest.client.resource;
 using com.ibm.team.filesystem.rest.client.sync;
+using com.ibm.team.msscci.common.clientenv;
+using com.ibm.team.msscci.common.@internal.preferences;
 using com.ibm.team.repository;
 using com.ibm.team.scm.client;
 using com.ibm.team.scm.rich.rest.dto;
@@ -130,7 +132,9 @@ namespace Tests.scm
         {
             string output = Path.Combine(Path.GetDirectoryName(sandbox), Path.GetFileName(sandbox) + "-compared.txt");
             string arguments = "-c \"cat '${file1Path}' '${file2Path}' > '" + output + ".new' && mv '" + output + ".new' '" + output + "'\"";
-            OpenCompareEditor.Options = new TestCompareOptions { UseExternalEditor = true, SupportsCompare = true, TwoWayExecutable = "/bin/sh", TwoWayRemoteArguments = arguments, TwoWayLocalArguments = arguments };
+            // The host's compare options, as the MSSCCI provider makes them from its chosen tool.
+            CustomToolPreferences tool = new CustomToolPreferences { TwoWayCompareExecutable = "/bin/sh", TwoWayRemoteArgs = arguments, TwoWayLocalArgs = arguments };
+            OpenCompareEditor.Options = MsscciCompareOptions.GetCompareEditorOptions(tool, ExternalCompareToolPreferences.OPEN_DEFAULT_COMPARE_TOOL, true);
             try
             {
                 File.WriteAllText(readme, "Changed\n");
@@ -168,38 +172,6 @@ namespace Tests.scm
         private ChangeSetSyncDTO Outgoing()
         {
             return Assert.Single(Component().OutgoingChangeSetsAfterBasis);
-        }
-
-        /// <summary>The host's external compare options (the options page in Visual Studio).</summary>
-        private sealed class TestCompareOptions : com.ibm.team.scm.common.IExternalCompareOptions
-        {
-            public string Name { get; set; }
-            public string DisplayName { get; set; }
-            public bool SupportsCompare { get; set; }
-            public string TwoWayExecutable { get; set; }
-            public string TwoWayLocalArguments { get; set; }
-            public string TwoWayRemoteArguments { get; set; }
-            public bool SupportsThreeWayCompare { get; set; }
-            public string ThreeWayExecutable { get; set; }
-            public string ThreeWayArguments { get; set; }
-            public bool SupportsAuto { get; set; }
-            public string AutoExecutable { get; set; }
-            public string AutoArguments { get; set; }
-            public bool UseExternalEditor { get; set; }
-            public int ExternalEditorFilterInstruction { get; set; }
-            public string ExternalEditorFilter { get; set; }
-            public bool UseExternalAuto { get; set; }
-            public int ExternalAutoFilterInstruction { get; set; }
-            public string ExternalAutoFilter { get; set; }
-            public string CompareProperties { get; set; }
-
-            public void PreOpen()
-            {
-            }
-
-            public void Save()
-            {
-            }
         }
     }
 }
