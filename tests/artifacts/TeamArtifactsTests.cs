@@ -1,4 +1,5 @@
 using System.Linq;
+using com.ibm.team.feeds.notifications;
 using com.ibm.team.foundation.notificationframework;
 using com.ibm.team.process.ui.authentication;
 using Xunit;
@@ -9,11 +10,6 @@ namespace Tests.artifacts
     // history and the rule that lets desktop notifications through.
     public class TeamArtifactsTests
     {
-        private sealed class Alert : NotificationInfo
-        {
-            public override bool IsSameTo(NotificationInfo e) { return ReferenceEquals(this, e); }
-        }
-
         [Fact]
         public void LoginPageKeepsKerberosRealmsAndKdcsApart()
         {
@@ -39,10 +35,10 @@ namespace Tests.artifacts
             trigger.ShowInfo = true;
             trigger.ShowWarning = false;
 
-            Assert.True(trigger.shouldHandle("builds", "buildFailed", new Alert { Severity = NotificationInfo.ERROR }));
-            Assert.True(trigger.shouldHandle("builds", "buildDone", new Alert { Severity = NotificationInfo.INFO }));
-            Assert.False(trigger.shouldHandle("builds", "buildSlow", new Alert { Severity = NotificationInfo.WARNING }));
-            Assert.False(trigger.shouldHandle("feeds", "buildFailed", new Alert { Severity = NotificationInfo.ERROR }));
+            Assert.True(trigger.shouldHandle("builds", "buildFailed", new NewsItemNotificationInfo { Severity = NotificationInfo.ERROR }));
+            Assert.True(trigger.shouldHandle("builds", "buildDone", new NewsItemNotificationInfo { Severity = NotificationInfo.INFO }));
+            Assert.False(trigger.shouldHandle("builds", "buildSlow", new NewsItemNotificationInfo { Severity = NotificationInfo.WARNING }));
+            Assert.False(trigger.shouldHandle("feeds", "buildFailed", new NewsItemNotificationInfo { Severity = NotificationInfo.ERROR }));
         }
     }
 }
