@@ -113,43 +113,12 @@ namespace com.ibm.team.filesystem.ui.handlers
 
 		/// <summary>
 		/// Retries the operation after a sign-in the change request server asks for, as removing a
-		/// change request does; a second failure for the same item URL ends it.
+		/// change request does.
 		/// </summary>
 		protected override bool RunOperationInBackground(AbstractOperation operation, IProgressMonitor monitor)
 		{
-			bool bRetry = false;
-			bool bResult = false;
-			string lastItemURL = string.Empty;
-			do
-			{
-				try
-				{
-					bRetry = false;
-					bResult = base.RunOperationInBackground(operation, monitor);
-				}
-				catch (OslcLoginFailedException ex)
-				{
-					if (lastItemURL == ex.itemURL)
-					{
-						break;
-					}
-					lastItemURL = ex.itemURL;
-					string cookie = string.Empty;
-					ITeamRepository repo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(ex.ConsumerRepo);
-					SetSessionCookies(repo);
-					dispatcher.Invoke(System.Windows.Threading.DispatcherPriority.Input, new ThreadStart(delegate
-					{
-						cookie = ShowPickerInUiThread(ex.URL);
-					}));
-					RepositoryRestServiceProxy.DefaultInstance
-						.GetServiceInterfaceManagerForRepository(repo)
-						.GetGenericContentInterface()
-						.setCookie(cookie);
-					(operation as AssociateChangeRequestOperation).Suffix = ChangeRequestUtils.GetOAuthTokens(ex.URL, cookie);
-					bRetry = true;
-				}
-			} while (bRetry == true);
-			return bResult;
+			return RemoveChangeRequestHandler.RunSigningIn(dispatcher, () => base.RunOperationInBackground(operation, monitor),
+				suffix => (operation as AssociateChangeRequestOperation).Suffix = suffix);
 		}
 
 		protected override bool EvaluateCanExecute(object sender, CanExecuteRoutedEventArgs args)

@@ -432,18 +432,25 @@ namespace com.ibm.team.filesystem.ui.handlers
       }
     }
 
-    private string showLoginDialog(string oauthUri)
+    private static string showLoginDialog(string oauthUri)
     {
       WebBrowserDialog dialog = new WebBrowserDialog();
       dialog.show(oauthUri);
       return dialog.ResultCookie;
     }
 
-    /// <summary>
-    /// Retries the operation after each OSLC login failure until it succeeds or fails twice in a
-    /// row for the same item URL, which stops an endless login loop.
-    /// </summary>
     protected override bool RunOperationInBackground(AbstractOperation operation, IProgressMonitor monitor)
+    {
+      return RunSigningIn(dispatcher, () => base.RunOperationInBackground(operation, monitor),
+          suffix => (operation as RemoveChangeRequestOperation).Suffix = suffix);
+    }
+
+    /// <summary>
+    /// Runs an operation of a change request link, and again after each OSLC login failure with
+    /// the sign-in's tokens as its suffix, until it succeeds or fails twice in a row for the same
+    /// item URL, which stops an endless login loop. Adding a link signs in the same way.
+    /// </summary>
+    internal static bool RunSigningIn(Dispatcher dispatcher, Func<bool> run, Action<string> setSuffix)
     {
       bool bRetry = false;
       bool bResult = false;
@@ -454,7 +461,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         try
         {
           bRetry = false;
-          bResult = base.RunOperationInBackground(operation, monitor);
+          bResult = run();
         }
         catch (OslcLoginFailedException ex)
         {
@@ -478,7 +485,7 @@ namespace com.ibm.team.filesystem.ui.handlers
               .GetServiceInterfaceManagerForRepository(repo)
               .GetGenericContentInterface()
               .setCookie(cookie);
-          (operation as RemoveChangeRequestOperation).Suffix = ChangeRequestUtils.GetOAuthTokens(ex.URL, cookie);
+          setSuffix(ChangeRequestUtils.GetOAuthTokens(ex.URL, cookie));
           bRetry = true;
         }
       } while (bRetry == true);
