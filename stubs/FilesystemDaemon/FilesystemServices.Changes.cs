@@ -274,6 +274,24 @@ namespace FilesystemDaemonStub
         }
 
         /// <summary>
+        /// The shares of the known sandboxes out of sync with the requests (a workspace and its
+        /// components), when the out-of-sync instruction is not to go on; else null.
+        /// </summary>
+        private static JArray OutOfSync(DaemonState state, IEnumerable<KeyValuePair<string, ICollection<string>>> requests, JObject parms)
+        {
+            JArray result = new JArray();
+            foreach (KeyValuePair<string, ICollection<string>> request in requests)
+            {
+                foreach (Sandbox sandbox in state.KnownSandboxes())
+                {
+                    foreach (ShareRecord share in OutOfSyncShares(state, sandbox, request.Key).Where(s => request.Value.Contains(s.ComponentId)))
+                        result.Add(Share(sandbox, share));
+                }
+            }
+            return result.Count > 0 && (string)parms.SelectToken("outOfSyncInstructions.outOfSyncWithPendingChanges") != "continue" ? result : null;
+        }
+
+        /// <summary>
         /// Checks local changes of one share's workspace and component into a change set and
         /// records the new states as loaded. Returns the change set's id, or null when the share
         /// is out of sync and the instructions say to cancel.

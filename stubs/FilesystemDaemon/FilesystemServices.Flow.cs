@@ -26,7 +26,7 @@ namespace FilesystemDaemonStub
                 foreach (JObject request in FormTree.Objects(parms["deliverChangeSetsOrBaselines"]))
                     deliveries.Add(new Delivery(state, request, null, FormTree.Strings(request["changeSetItemIds"])));
 
-                JArray uncheckedIn = UncheckedIn(state, deliveries.Select(d => new KeyValuePair<string, ICollection<string>>(d.SourceId, d.ComponentIds)), parms);
+                JArray uncheckedIn = UncheckedIn(state, deliveries.Where(d => d.ChangeSets.Count > 0).Select(d => new KeyValuePair<string, ICollection<string>>(d.SourceId, d.ComponentIds)), parms);
                 if (uncheckedIn != null)
                     return Reply.Object(Dtos.ChangeSetNamespace + ".DeliverResultDTO", new JObject(
                         new JProperty("cancelled", true), new JProperty("configurationsWithUncheckedInChanges", uncheckedIn)));
@@ -190,39 +190,17 @@ namespace FilesystemDaemonStub
             }
 
             JObject cancelled = new JObject(new JProperty("cancelled", true));
+            List<KeyValuePair<string, ICollection<string>>> configurations = updates.Select(u => new KeyValuePair<string, ICollection<string>>(u.WorkspaceId, u.ComponentIds)).ToList();
             // A sandbox out of sync with a workspace to update stops the update.
-            JArray outOfSync = new JArray();
-            foreach (Update update in updates)
-            {
-                foreach (Sandbox sandbox in state.KnownSandboxes())
-                {
-                    foreach (ShareRecord share in OutOfSyncShares(state, sandbox, update.WorkspaceId).Where(s => update.ComponentIds.Contains(s.ComponentId)))
-                        outOfSync.Add(Share(sandbox, share));
-                }
-            }
-            if (outOfSync.Count > 0 && (string)parms.SelectToken("outOfSyncInstructions.outOfSyncWithPendingChanges") != "continue")
+            JArray outOfSync = OutOfSync(state, configurations, parms);
+            if (outOfSync != null)
             {
                 cancelled.Add("outOfSyncShares", outOfSync);
                 return cancelled;
             }
             // Unchecked-in changes in a component the update changes.
-            JArray uncheckedIn = new JArray();
-            foreach (Update update in updates)
-            {
-                foreach (KeyValuePair<ShareRecord, int> changes in HasUncheckedInChanges(state, update.WorkspaceId, update.ComponentIds))
-                {
-                    uncheckedIn.Add(new JObject(
-                        new JProperty("changeCount", changes.Value),
-                        new JProperty("configuration", new JObject(
-                            new JProperty("componentItemId", changes.Key.ComponentId),
-                            new JProperty("connection", new JObject(
-                                new JProperty("contextItemId", update.WorkspaceId),
-                                new JProperty("isWorkspaceContext", true),
-                                new JProperty("repositoryId", update.Repository.RepositoryId),
-                                new JProperty("repositoryURL", update.RepositoryUrl)))))));
-                }
-            }
-            if (uncheckedIn.Count > 0 && (string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction") != "continue")
+            JArray uncheckedIn = UncheckedIn(state, configurations, parms);
+            if (uncheckedIn != null)
             {
                 cancelled.Add("configurationsWithUncheckedInChanges", uncheckedIn);
                 return cancelled;
@@ -408,13 +386,8 @@ namespace FilesystemDaemonStub
             string workspaceId = RequireToken(parms, "workspace.workspaceItemId");
             RepositoryConnection repository = state.Repository(url);
             List<JObject> conflicts = FormTree.Objects(parms["conflictsToResolve"]);
-            JArray outOfSync = new JArray();
-            foreach (Sandbox sandbox in state.KnownSandboxes())
-            {
-                foreach (ShareRecord share in OutOfSyncShares(state, sandbox, workspaceId).Where(s => conflicts.Any(c => (string)c["componentItemId"] == s.ComponentId)))
-                    outOfSync.Add(Share(sandbox, share));
-            }
-            if (outOfSync.Count > 0 && (string)parms.SelectToken("outOfSyncInstructions.outOfSyncWithPendingChanges") != "continue")
+            JArray outOfSync = OutOfSync(state, new[] { new KeyValuePair<string, ICollection<string>>(workspaceId, conflicts.Select(c => (string)c["componentItemId"]).ToList()) }, parms);
+            if (outOfSync != null)
                 return new JObject(new JProperty("cancelled", true), new JProperty("outOfSyncShares", outOfSync));
             List<string> components = new List<string>();
             foreach (JObject conflict in conflicts)
