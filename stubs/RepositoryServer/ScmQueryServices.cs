@@ -65,19 +65,9 @@ namespace RepositoryServerStub
             // per component, per contributor the locked versionables.
             registry.Post(ScmServices.ScmRichService, "findLocks", call =>
             {
-                string[] streams = call.GetAll("streamItemIds");
-                string[] components = call.GetAll("componentItemIds");
-                string[] versionables = call.GetAll("versionableItemId");
-                string lockedBy = call.Get("lockedByContributorId");
-                int length = ScmServices.GetInt(call, "length") ?? int.MaxValue;
                 lock (scm.Sync)
                 {
-                    List<ScmLockRecord> locks = scm.Locks
-                        .Where(l => streams.Length == 0 || streams.Contains(l.StreamId))
-                        .Where(l => components.Length == 0 || components.Contains(l.ComponentId))
-                        .Where(l => versionables.Length == 0 || versionables.Contains(l.VersionableId))
-                        .Where(l => lockedBy == null || l.OwnerItemId == lockedBy)
-                        .Take(Math.Max(0, length)).ToList();
+                    List<ScmLockRecord> locks = ScmServices.FindLocks(scm, call);
                     return ReturnValue.Object(ScmDtoJson.RichDtoNamespace + ".ScmWorkspaceLocksResult", new JObject(
                         new JProperty("workspaceLocksList", new JArray(locks.GroupBy(l => l.StreamId).Select(byStream => new JObject(
                             new JProperty("workspace", ScmDtoJson.Handle(ScmDtoJson.WorkspaceHandleType, byStream.Key)),

@@ -274,19 +274,9 @@ namespace RepositoryServerStub
             // contributor the locked versionables.
             registry.Get(ScmRestService, "findLocks", call =>
             {
-                string[] streams = call.GetAll("streamItemIds");
-                string[] components = call.GetAll("componentItemIds");
-                string[] versionables = call.GetAll("versionableItemId");
-                string lockedBy = call.Get("lockedByContributorId");
-                int length = GetInt(call, "length") ?? int.MaxValue;
                 lock (scm.Sync)
                 {
-                    List<ScmLockRecord> locks = scm.Locks
-                        .Where(l => streams.Length == 0 || streams.Contains(l.StreamId))
-                        .Where(l => components.Length == 0 || components.Contains(l.ComponentId))
-                        .Where(l => versionables.Length == 0 || versionables.Contains(l.VersionableId))
-                        .Where(l => lockedBy == null || l.OwnerItemId == lockedBy)
-                        .Take(Math.Max(0, length)).ToList();
+                    List<ScmLockRecord> locks = FindLocks(scm, call);
                     return ReturnValue.Array(ScmDtoJson.ScmNamespace + ".dto.WorkspaceLocks", locks.GroupBy(l => l.StreamId).Select(byStream =>
                         new JObject(
                             new JProperty("workspace", ScmDtoJson.Handle(ScmDtoJson.WorkspaceHandleType, byStream.Key)),
@@ -408,6 +398,25 @@ namespace RepositoryServerStub
                 filter = "*";
             string body = string.Join(".*", filter.Split('*').Select(Regex.Escape));
             return new Regex("^" + body + "$", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+        }
+
+        /// <summary>
+        /// The locks that a ParmsLockSearchCriteria { streamItemIds, componentItemIds,
+        /// versionableItemId, lockedByContributorId, length } finds; the caller holds scm.Sync.
+        /// </summary>
+        internal static List<ScmLockRecord> FindLocks(ScmData scm, ServiceCall call)
+        {
+            string[] streams = call.GetAll("streamItemIds");
+            string[] components = call.GetAll("componentItemIds");
+            string[] versionables = call.GetAll("versionableItemId");
+            string lockedBy = call.Get("lockedByContributorId");
+            int length = GetInt(call, "length") ?? int.MaxValue;
+            return scm.Locks
+                .Where(l => streams.Length == 0 || streams.Contains(l.StreamId))
+                .Where(l => components.Length == 0 || components.Contains(l.ComponentId))
+                .Where(l => versionables.Length == 0 || versionables.Contains(l.VersionableId))
+                .Where(l => lockedBy == null || l.OwnerItemId == lockedBy)
+                .Take(Math.Max(0, length)).ToList();
         }
 
         internal static int? GetInt(ServiceCall call, string name)
