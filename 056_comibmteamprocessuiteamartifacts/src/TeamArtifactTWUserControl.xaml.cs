@@ -221,9 +221,9 @@ namespace com.ibm.team.process.ui.teamartifacts
 		}
 
 		/// <summary>
-		/// Refreshes the top-level project area nodes. Null for both arguments means every
-		/// connected project area. Each area refreshes in its own background operation, and its
-		/// expanded state is restored when that operation completes.
+		/// Refreshes the project area nodes, at the top level or under a root. Null for both
+		/// arguments means every connected project area. Each area refreshes in its own background
+		/// operation, and its expanded state is restored when that operation completes.
 		/// </summary>
 		private void RefreshPAs(Dictionary<ProjectAreaWorkingCopy, Boolean> selectedPAs,
 			Dictionary<TeamAreaWorkingCopy, Boolean> selectedTAs)
@@ -233,7 +233,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 			List<ProjectAreaWorkingCopy> affectedPAs = GetAffectedPAList(selectedPAs, selectedTAs);
 			List<TreeItem> selectedPATANodes = new List<TreeItem>();
 			// Do new Refresh method
-			foreach (object item in this.TreeView_TeamArtifactsTW.Items)
+			foreach (object item in TreeNodes(this.TreeView_TeamArtifactsTW))
 			{
 				if (item is TATreeItem)
 				{
@@ -253,7 +253,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 							// Initialize
 							paItem.IsThisItemExpanded = false;
 							// Decorate current expanded state
-							TreeViewItem treeViewItem = this.TreeView_TeamArtifactsTW.ItemContainerGenerator.ContainerFromItem(selectedTreeItem) as TreeViewItem;
+							TreeViewItem treeViewItem = ContainerOf(this.TreeView_TeamArtifactsTW, selectedTreeItem);
 							// ContainerFromItem returns null when no container has been generated
 							// for the item. Such a node is then treated as collapsed.
 							if (null != treeViewItem && treeViewItem.IsExpanded)
@@ -309,8 +309,8 @@ namespace com.ibm.team.process.ui.teamartifacts
 				// If refresh failed, do nothing
 				return;
 			}
-			// In top level, find the refreshed project area item
-			foreach (object item in tree.Items)
+			// At the top level and under the roots, find the refreshed project area item
+			foreach (object item in TreeNodes(tree))
 			{
 				TATreeItem tATreeItem = item as TATreeItem;
 				if (null != tATreeItem)
@@ -318,7 +318,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 					ProjectAreaWorkingCopy paHandle = tATreeItem.Handle as ProjectAreaWorkingCopy;
 					if (null != (paHandle as ProjectAreaWorkingCopy) && (new ProjectAreaComparer()).Equals(paHandle, projItem.Handle))
 					{
-						TreeViewItem treeViewItem = tree.ItemContainerGenerator.ContainerFromItem(tATreeItem) as TreeViewItem;
+						TreeViewItem treeViewItem = ContainerOf(tree, tATreeItem);
 						if (null != treeViewItem && projItem.IsThisItemExpanded)
 						{
 							// Expand
@@ -327,6 +327,36 @@ namespace com.ibm.team.process.ui.teamartifacts
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// The tree's top-level items and their children: project area nodes stand at the top
+		/// level or, as the connections data provider puts them, under the Project Areas root.
+		/// </summary>
+		private static IEnumerable<object> TreeNodes(CustomTreeView tree)
+		{
+			foreach (object item in tree.Items)
+			{
+				yield return item;
+				if (item is TreeItem)
+				{
+					foreach (TreeItem child in (TreeItem)item)
+					{
+						yield return child;
+					}
+				}
+			}
+		}
+
+		/// <summary>
+		/// The TreeViewItem of a node, taken from its parent's container when the parent has one
+		/// in the tree, else from the tree. Null when no container has been generated.
+		/// </summary>
+		private static TreeViewItem ContainerOf(CustomTreeView tree, TreeItem item)
+		{
+			TreeViewItem parent = null == item.Parent ? null : tree.ItemContainerGenerator.ContainerFromItem(item.Parent) as TreeViewItem;
+			ItemContainerGenerator generator = null == parent ? tree.ItemContainerGenerator : parent.ItemContainerGenerator;
+			return generator.ContainerFromItem(item) as TreeViewItem;
 		}
 
 		private List<ProjectAreaWorkingCopy> GetAffectedPAList(Dictionary<ProjectAreaWorkingCopy, Boolean> selectedPAs,
