@@ -18,6 +18,8 @@ namespace FilesystemDaemonStub
             // delivers the change sets, links each to the work items, and comments on them and
             // resolves them. Work items the repository doesn't know are unreachable: the reply is
             // cancelled with their count, unless the instruction is to continue without them.
+            // Unchecked-in changes of the delivered components cancel it too (and are named), as
+            // for deliver.
             host.Post(WorkItemServices.Service, "deliverAndResolve", call => Locked(state, () =>
             {
                 JObject parms = call.Parameters("changeSets", "workItemIds");
@@ -27,12 +29,14 @@ namespace FilesystemDaemonStub
                 List<string> known = KnownWorkItems(delivery.Repository, parms, out workItemResult);
 
                 bool cancel = UnreachableCancel(parms, workItemResult);
-                if (!cancel && (string)parms.SelectToken("pendingChangesHandler.pendingChangesInstruction") != "continue")
-                    cancel = HasUncheckedInChanges(state, delivery.SourceId, delivery.ComponentIds).Count > 0;
-                if (cancel)
+                JArray uncheckedIn = cancel ? null : UncheckedIn(state, new[] { new KeyValuePair<string, ICollection<string>>(delivery.SourceId, delivery.ComponentIds) },
+                    new JObject(new JProperty("pendingChangesDilemmaHandler", parms["pendingChangesHandler"])));
+                if (cancel || uncheckedIn != null)
                 {
-                    return Reply.Object(WorkItemsNamespace + ".DeliverAndResolveResultDTO", new JObject(
-                        new JProperty("cancelled", true), new JProperty("workItemResult", workItemResult)));
+                    JObject cancelled = new JObject(new JProperty("cancelled", true), new JProperty("workItemResult", workItemResult));
+                    if (uncheckedIn != null)
+                        cancelled.Add("configurationsWithUncheckedInChanges", uncheckedIn);
+                    return Reply.Object(WorkItemsNamespace + ".DeliverAndResolveResultDTO", cancelled);
                 }
 
                 LinkWorkItems(delivery.Repository, delivery.ChangeSets, known);

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.workitems.rest;
 using com.ibm.team.scm.workitem.operations;
@@ -11,10 +12,10 @@ namespace Tests.workitemui
 {
     // Deliver and resolve (the change set menu's job): the change sets go to the flow target,
     // are linked to the work items, and those get the comment and are resolved. A work item the
-    // repository doesn't know stops it until the user says to go on without it. Submitting for
-    // review links and comments without resolving, and can take the change sets out of the
-    // workspace (suspend) while they are reviewed. Delivering all
-    // outgoing change sets asks for work items to link when any of them has none.
+    // repository doesn't know, or a change not checked in, stops it until the user says to go on.
+    // Submitting for review links and comments without resolving, and can take the change sets
+    // out of the workspace (suspend) while they are reviewed. Delivering all outgoing change sets
+    // asks for work items to link when any of them has none.
     [Collection(RepositoryClientCollection.Name)]
     public class DeliverAndResolveTests
     {
@@ -37,8 +38,16 @@ namespace Tests.workitemui
                 Assert.DoesNotContain(changeSet, standIns.Server.Scm.ChangeSetHistory(standIns.Stream, standIns.Component));
                 Assert.Equal("new", standIns.Server.WorkItems.Get(defect).State);
 
-                // The handler's retry carries the user's answer on the same operation.
+                // The handler's retry carries the user's answer on the same operation. A change not
+                // checked in to the source stops it again, naming its configuration for the handler.
                 operation.WorkItemDilemmaHandler.unreachableWorkItemInstruction = "continue";
+                string sandbox = standIns.NewSandbox("resolve");
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+                File.WriteAllText(Path.Combine(sandbox, "App", "readme.txt"), "Not checked in\n");
+                Assert.False(operation.Run(null));
+                Assert.Equal(standIns.Component, Assert.Single(operation.Result.ConfigurationsWithUncheckedInChanges).Configuration.ComponentItemId);
+
+                operation.PendingChangesDilemma.Instruction.pendingChangesInstruction = "continue";
                 Assert.True(operation.Run(null));
                 Assert.Contains(changeSet, standIns.Server.Scm.ChangeSetHistory(standIns.Stream, standIns.Component));
                 Assert.Equal(new[] { defect }, standIns.Server.Scm.WorkItemsOf(changeSet));
