@@ -253,7 +253,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 							// Initialize
 							paItem.IsThisItemExpanded = false;
 							// Decorate current expanded state
-							TreeViewItem treeViewItem = ContainerOf(this.TreeView_TeamArtifactsTW, selectedTreeItem);
+							TreeViewItem treeViewItem = CustomTreeView.ContainerFromItem(this.TreeView_TeamArtifactsTW, selectedTreeItem);
 							// ContainerFromItem returns null when no container has been generated
 							// for the item. Such a node is then treated as collapsed.
 							if (null != treeViewItem && treeViewItem.IsExpanded)
@@ -318,7 +318,7 @@ namespace com.ibm.team.process.ui.teamartifacts
 					ProjectAreaWorkingCopy paHandle = tATreeItem.Handle as ProjectAreaWorkingCopy;
 					if (null != (paHandle as ProjectAreaWorkingCopy) && (new ProjectAreaComparer()).Equals(paHandle, projItem.Handle))
 					{
-						TreeViewItem treeViewItem = ContainerOf(tree, tATreeItem);
+						TreeViewItem treeViewItem = CustomTreeView.ContainerFromItem(tree, tATreeItem);
 						if (null != treeViewItem && projItem.IsThisItemExpanded)
 						{
 							// Expand
@@ -346,17 +346,6 @@ namespace com.ibm.team.process.ui.teamartifacts
 					}
 				}
 			}
-		}
-
-		/// <summary>
-		/// The TreeViewItem of a node, taken from its parent's container when the parent has one
-		/// in the tree, else from the tree. Null when no container has been generated.
-		/// </summary>
-		private static TreeViewItem ContainerOf(CustomTreeView tree, TreeItem item)
-		{
-			TreeViewItem parent = null == item.Parent ? null : tree.ItemContainerGenerator.ContainerFromItem(item.Parent) as TreeViewItem;
-			ItemContainerGenerator generator = null == parent ? tree.ItemContainerGenerator : parent.ItemContainerGenerator;
-			return generator.ContainerFromItem(item) as TreeViewItem;
 		}
 
 		private List<ProjectAreaWorkingCopy> GetAffectedPAList(Dictionary<ProjectAreaWorkingCopy, Boolean> selectedPAs,
