@@ -3,7 +3,6 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator
     using System;
     using System.Windows;
     using com.ibm.team.workitem.ui.editors.lightweighteditor;
-    using com.ibm.team.workitem.ui.editors.openworkitem;
     using com.ibm.team.workitem.ui.explorer.attributes;
 
     /// <summary>The creation dialog opened from a creation context.</summary>
@@ -11,7 +10,7 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator
     {
         /// <summary>Creates the dialog for the context's project area and work item type.</summary>
         public LightweightWorkItemCreationDialog(DependencyObject parent, LightweightWorkItemCreationContext context, String initialSummary, String initialDescription)
-            : base(parent, CreateInput(context), initialSummary, initialDescription)
+            : base(parent, ProcessAwareLightWeightWorkitemUIProvider.CreateInputObject(context), initialSummary, initialDescription)
         {
             InitializeEditorControl();
         }
@@ -20,16 +19,6 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemcreator
         public WorkItemSummary CreatedWorkItem
         {
             get { return CreatedWorkitem; }
-        }
-
-        private static OpenWorkItemEditorData CreateInput(LightweightWorkItemCreationContext context)
-        {
-            OpenWorkItemEditorData input = new OpenWorkItemEditorData(context.TeamRepository, null, -1) { ProjectArea = context.ProjectArea };
-            if (context.WorkItemType != null)
-            {
-                input.TypeId = context.WorkItemType.Id;
-            }
-            return input;
         }
     }
 }

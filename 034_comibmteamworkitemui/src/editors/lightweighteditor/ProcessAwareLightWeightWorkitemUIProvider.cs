@@ -127,7 +127,7 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
             input.IsOperationSuccessful = true;
         }
 
-        private OpenWorkItemEditorData CreateInputObject(LightweightWorkItemCreationContext context)
+        internal static OpenWorkItemEditorData CreateInputObject(LightweightWorkItemCreationContext context)
         {
             ITeamRepository repository = context.TeamRepository;
             OpenWorkItemEditorData input = new OpenWorkItemEditorData(repository, null, -1) { ProjectArea = context.ProjectArea };
