@@ -116,20 +116,8 @@ namespace FilesystemDaemonStub
             JObject found = (JObject)repository.Operation("changeSets", new JObject(new JProperty("ids", ids)));
             List<string> components = Dtos.Objects(found["changeSets"]).Select(c => (string)c["componentId"]).Distinct().ToList();
 
-            JArray uncheckedIn = new JArray();
-            foreach (KeyValuePair<ShareRecord, int> changes in HasUncheckedInChanges(state, workspaceId, components))
-            {
-                uncheckedIn.Add(new JObject(
-                    new JProperty("changeCount", changes.Value),
-                    new JProperty("configuration", new JObject(
-                        new JProperty("componentItemId", changes.Key.ComponentId),
-                        new JProperty("connection", new JObject(
-                            new JProperty("contextItemId", workspaceId),
-                            new JProperty("isWorkspaceContext", true),
-                            new JProperty("repositoryId", repository.RepositoryId),
-                            new JProperty("repositoryURL", url)))))));
-            }
-            if (uncheckedIn.Count > 0 && (string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction") != "continue")
+            JArray uncheckedIn = UncheckedIn(state, new[] { new KeyValuePair<string, ICollection<string>>(workspaceId, components) }, parms);
+            if (uncheckedIn != null)
                 return new JObject(new JProperty("cancelled", true), new JProperty("configurationsWithUncheckedInChanges", uncheckedIn));
 
             JObject request = new JObject(new JProperty("workspaceId", workspaceId), new JProperty("changeSetIds", ids));
