@@ -31,14 +31,7 @@ namespace FilesystemDaemonStub
                     return Reply.Object(Dtos.ChangeSetNamespace + ".DeliverResultDTO", new JObject(
                         new JProperty("cancelled", true), new JProperty("configurationsWithUncheckedInChanges", uncheckedIn)));
                 foreach (Delivery delivery in deliveries)
-                {
-                    if (delivery.ChangeSets.Count == 0)
-                        continue;
-                    delivery.Repository.Operation("deliver", new JObject(
-                        new JProperty("sourceId", delivery.SourceId),
-                        new JProperty("targetId", delivery.TargetId),
-                        new JProperty("changeSetIds", new JArray(delivery.ChangeSets.Cast<object>().ToArray()))));
-                }
+                    delivery.Deliver();
                 state.Channel.Refresh();
                 return Reply.Object(Dtos.ChangeSetNamespace + ".DeliverResultDTO", new JObject(
                     new JProperty("cancelled", false),
@@ -113,6 +106,17 @@ namespace FilesystemDaemonStub
                 }
                 if (changeSets != null && changeSets.Except(ChangeSets).Any())
                     throw DaemonFault.BadParameter("Only outgoing change sets of the workspace can be delivered.");
+            }
+
+            /// <summary>Adds the change sets to the target; a delivery without change sets does nothing.</summary>
+            public void Deliver()
+            {
+                if (ChangeSets.Count == 0)
+                    return;
+                Repository.Operation("deliver", new JObject(
+                    new JProperty("sourceId", SourceId),
+                    new JProperty("targetId", TargetId),
+                    new JProperty("changeSetIds", new JArray(ChangeSets.Cast<object>().ToArray()))));
             }
         }
 

@@ -40,13 +40,7 @@ namespace FilesystemDaemonStub
                 }
 
                 LinkWorkItems(delivery.Repository, delivery.ChangeSets, known);
-                if (delivery.ChangeSets.Count > 0)
-                {
-                    delivery.Repository.Operation("deliver", new JObject(
-                        new JProperty("sourceId", delivery.SourceId),
-                        new JProperty("targetId", delivery.TargetId),
-                        new JProperty("changeSetIds", new JArray(delivery.ChangeSets.Cast<object>().ToArray()))));
-                }
+                delivery.Deliver();
                 delivery.Repository.Operation("resolveWorkItems", new JObject(
                     new JProperty("workItemIds", new JArray(known.Cast<object>().ToArray())),
                     new JProperty("comment", (string)parms["workItemComment"]),
