@@ -9,12 +9,17 @@ namespace FilesystemDaemonStub
 {
     internal static partial class FilesystemServices
     {
-        /// <summary>The comparisons set up and not yet let go, by input id: the two contexts' change sets per component.</summary>
-        private static readonly Dictionary<string, KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>> Comparisons =
-            new Dictionary<string, KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>>(StringComparer.Ordinal);
+        /// <summary>The comparisons set up and not yet let go, by input id.</summary>
+        private static readonly Dictionary<string, ComparisonInput> Comparisons = new Dictionary<string, ComparisonInput>(StringComparer.Ordinal);
 
-        /// <summary>The repository URLs of the two contexts of each comparison, by input id.</summary>
-        private static readonly Dictionary<string, KeyValuePair<string, string>> ComparisonRepositories = new Dictionary<string, KeyValuePair<string, string>>(StringComparer.Ordinal);
+        /// <summary>A comparison: the two contexts' change sets per component, and their repository URLs.</summary>
+        private sealed class ComparisonInput
+        {
+            public Dictionary<string, List<string>> First;
+            public Dictionary<string, List<string>> Second;
+            public string FirstRepository;
+            public string SecondRepository;
+        }
 
         private static void RegisterChangeExplorer(DaemonHost host, DaemonState state)
         {
@@ -30,8 +35,13 @@ namespace FilesystemDaemonStub
                 Dictionary<string, List<string>> first = ContextHistories(state, (JObject)parms["context1"], included);
                 Dictionary<string, List<string>> second = ContextHistories(state, (JObject)parms["context2"], included);
                 string id = Guid.NewGuid().ToString("N");
-                Comparisons[id] = new KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>>(first, second);
-                ComparisonRepositories[id] = new KeyValuePair<string, string>((string)parms.SelectToken("context1.repositoryUrl"), (string)parms.SelectToken("context2.repositoryUrl"));
+                Comparisons[id] = new ComparisonInput
+                {
+                    First = first,
+                    Second = second,
+                    FirstRepository = (string)parms.SelectToken("context1.repositoryUrl"),
+                    SecondRepository = (string)parms.SelectToken("context2.repositoryUrl"),
+                };
                 return Reply.Primitive("string", id);
             }));
 
@@ -42,9 +52,9 @@ namespace FilesystemDaemonStub
             {
                 JObject parms = call.Parameters();
                 bool incoming = FormTree.Bool(parms["incoming"], true);
-                KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> comparison = Comparison((string)parms["inputId"]);
-                Dictionary<string, List<string>> from = incoming ? comparison.Key : comparison.Value;
-                Dictionary<string, List<string>> to = incoming ? comparison.Value : comparison.Key;
+                ComparisonInput comparison = Comparison((string)parms["inputId"]);
+                Dictionary<string, List<string>> from = incoming ? comparison.First : comparison.Second;
+                Dictionary<string, List<string>> to = incoming ? comparison.Second : comparison.First;
                 return Reply.Object(Dtos.SyncNamespace + ".CESyncDTO", new JObject(
                     new JProperty("addedComponents", new JArray(to.Keys.Where(c => !from.ContainsKey(c)).Cast<object>().ToArray())),
                     new JProperty("removedComponents", new JArray(from.Keys.Where(c => !to.ContainsKey(c)).Cast<object>().ToArray())),
@@ -59,13 +69,12 @@ namespace FilesystemDaemonStub
             {
                 JObject parms = call.Parameters();
                 bool incoming = FormTree.Bool(parms["incoming"], true);
-                KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> comparison = Comparison((string)parms["inputId"]);
-                KeyValuePair<string, string> repositories = ComparisonRepositories[(string)parms["inputId"]];
+                ComparisonInput comparison = Comparison((string)parms["inputId"]);
                 string componentId = (string)parms["componentItemId"];
                 List<string> from, to;
-                (incoming ? comparison.Key : comparison.Value).TryGetValue(componentId, out from);
-                (incoming ? comparison.Value : comparison.Key).TryGetValue(componentId, out to);
-                JObject answer = (JObject)state.Repository(incoming ? repositories.Value : repositories.Key).Operation("baselines", new JObject(new JProperty("componentId", componentId)));
+                (incoming ? comparison.First : comparison.Second).TryGetValue(componentId, out from);
+                (incoming ? comparison.Second : comparison.First).TryGetValue(componentId, out to);
+                JObject answer = (JObject)state.Repository(incoming ? comparison.SecondRepository : comparison.FirstRepository).Operation("baselines", new JObject(new JProperty("componentId", componentId)));
                 Func<List<string>, JObject, bool> holds = (history, baseline) => history != null && baseline["history"].All(t => history.Contains((string)t));
                 JArray baselines = new JArray(Dtos.Objects(answer["baselines"]).Where(b => holds(to, b) && !holds(from, b)).Select(b => b["itemId"]).Cast<object>().ToArray());
                 JObject result = new JObject(new JProperty("changeSets", new JArray((to ?? new List<string>()).Except(from ?? new List<string>()).Cast<object>().ToArray())));
@@ -78,14 +87,13 @@ namespace FilesystemDaemonStub
             host.Post(Service, "deallocateCE", call => Locked(state, () =>
             {
                 Comparisons.Remove(call.Get("inputID") ?? string.Empty);
-                ComparisonRepositories.Remove(call.Get("inputID") ?? string.Empty);
                 return Reply.Void();
             }));
         }
 
-        private static KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> Comparison(string id)
+        private static ComparisonInput Comparison(string id)
         {
-            KeyValuePair<Dictionary<string, List<string>>, Dictionary<string, List<string>>> comparison;
+            ComparisonInput comparison;
             if (id == null || !Comparisons.TryGetValue(id, out comparison))
                 throw DaemonFault.ItemNotFound("ChangeExplorerInput", id);
             return comparison;
