@@ -99,12 +99,12 @@ namespace FilesystemDaemonStub
                     result.Add("totalEntries", baseline != null ? 1 : 0);
                     return Reply.Object(Dtos.SyncNamespace + ".GetBaselinesDTO", result);
                 }
+                List<string> requested = FormTree.Strings(parms["baselineItemIds"]);
                 JObject answer = (JObject)repository.Operation("baselines", new JObject(
-                    new JProperty("ids", new JArray(FormTree.Strings(parms["baselineItemIds"]).Cast<object>().ToArray())),
+                    new JProperty("ids", new JArray(requested.Cast<object>().ToArray())),
                     new JProperty("componentId", componentId)));
                 List<JObject> baselines = Dtos.Objects(answer["baselines"]).ToList();
                 // Baselines asked for by id come in the order asked.
-                List<string> requested = FormTree.Strings(parms["baselineItemIds"]);
                 if (requested.Count > 0)
                     baselines = baselines.OrderBy(b => requested.IndexOf((string)b["itemId"])).ToList();
                 int max;
