@@ -253,10 +253,8 @@ namespace FilesystemDaemonStub
             string componentId = (string)request["componentItemId"];
             RepositoryConnection repository = state.Repository(url);
             Sandbox sandbox = Sandbox.OpenOrCreate((string)request["sandboxPath"] ?? state.SandboxRoot);
-            JObject workspace = (JObject)repository.Operation("workspace", new JObject(new JProperty("workspaceId", workspaceId)));
-            JObject component = Dtos.Objects(workspace["components"]).FirstOrDefault(c => (string)c["componentId"] == componentId);
-            if (component == null)
-                throw DaemonFault.ItemNotFound("Component", componentId);
+            JObject component;
+            JObject workspace = WorkspaceWithComponent(repository, workspaceId, componentId, out component);
             Tree tree = Tree.Fetch(repository, workspaceId, componentId);
             string prefix = ((string)request["relativeLoadPath"] ?? string.Empty).Replace('\\', '/').Trim('/');
 
@@ -294,7 +292,7 @@ namespace FilesystemDaemonStub
                     Directory.Delete(full, true);
                 tree.Write(sandbox, rootItem, sharePath, workspaceId, items);
             }
-            sandbox.Update(m =>
+            UpdateWithWorkspace(sandbox, url, workspaceId, workspace, m =>
             {
                 foreach (ShareRecord share in shares)
                 {
@@ -305,6 +303,28 @@ namespace FilesystemDaemonStub
                 }
                 foreach (KeyValuePair<string, LoadedItem> item in items)
                     m.Items[item.Key] = item.Value;
+            });
+        }
+
+        /// <summary>The workspace, as the repository gives it, and its component; a fault when it has no such component.</summary>
+        private static JObject WorkspaceWithComponent(RepositoryConnection repository, string workspaceId, string componentId, out JObject component)
+        {
+            JObject workspace = (JObject)repository.Operation("workspace", new JObject(new JProperty("workspaceId", workspaceId)));
+            component = Dtos.Objects(workspace["components"]).FirstOrDefault(c => (string)c["componentId"] == componentId);
+            if (component == null)
+                throw DaemonFault.ItemNotFound("Component", componentId);
+            return workspace;
+        }
+
+        /// <summary>
+        /// Changes the sandbox's metadata, with the workspace made one of its active workspaces when
+        /// it is not yet, and remembers the sandbox.
+        /// </summary>
+        private static void UpdateWithWorkspace(Sandbox sandbox, string url, string workspaceId, JObject workspace, Action<SandboxMetadata> change)
+        {
+            sandbox.Update(m =>
+            {
+                change(m);
                 if (!m.Workspaces.Any(w => w.WorkspaceId == workspaceId))
                     m.Workspaces.Add(new ActiveWorkspace { RepositoryUrl = url, WorkspaceId = workspaceId, WorkspaceName = (string)workspace["name"] });
             });

@@ -30,10 +30,8 @@ namespace FilesystemDaemonStub
                     if (componentId == null)
                         throw DaemonFault.BadParameter("Sharing into a new component is not supported here.");
                     RepositoryConnection repository = state.Repository(url);
-                    JObject workspace = (JObject)repository.Operation("workspace", new JObject(new JProperty("workspaceId", workspaceId)));
-                    JObject component = Dtos.Objects(workspace["components"]).FirstOrDefault(c => (string)c["componentId"] == componentId);
-                    if (component == null)
-                        throw DaemonFault.ItemNotFound("Component", componentId);
+                    JObject component;
+                    JObject workspace = WorkspaceWithComponent(repository, workspaceId, componentId, out component);
                     Sandbox sandbox = Sandbox.OpenOrCreate((string)request["sandboxPath"] ?? state.SandboxRoot);
                     List<ShareRecord> shares = new List<ShareRecord>();
                     foreach (string item in FormTree.Strings(request["itemsToShare"]))
@@ -56,13 +54,7 @@ namespace FilesystemDaemonStub
                             RemotePath = relative.Substring(relative.LastIndexOf('/') + 1),
                         });
                     }
-                    sandbox.Update(m =>
-                    {
-                        m.Shares.AddRange(shares);
-                        if (!m.Workspaces.Any(w => w.WorkspaceId == workspaceId))
-                            m.Workspaces.Add(new ActiveWorkspace { RepositoryUrl = url, WorkspaceId = workspaceId, WorkspaceName = (string)workspace["name"] });
-                    });
-                    DaemonRegistry.Remember(sandbox.Root);
+                    UpdateWithWorkspace(sandbox, url, workspaceId, workspace, m => m.Shares.AddRange(shares));
                     if (!checkIn)
                         continue;
                     List<LocalChange> changes = sandbox.LocalChanges(workspaceId, componentId)
