@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 using System.Windows.Threading;
@@ -47,6 +48,12 @@ namespace com.ibm.team.filesystem.client.operations
         }
 
         private readonly Arguments arguments;
+        /// <summary>
+        /// The (change request, change set) index pairs this operation wrote a back link for. A run
+        /// after a sign-in skips them; the other pairs, including those whose back link failed or
+        /// was not written, are sent again as before.
+        /// </summary>
+        private readonly HashSet<Tuple<int, int>> linkedPairs = new HashSet<Tuple<int, int>>();
 
         /// <summary>
         /// Query parameters added to the change request requests: the OAuth tokens of a sign-in
@@ -72,6 +79,12 @@ namespace com.ibm.team.filesystem.client.operations
                     for (int c = 0; c < changeSets; c++)
                     {
                         ProgressMonitorUtil.CheckCancel(monitor);
+                        Tuple<int, int> pair = Tuple.Create(l, c);
+                        if (linkedPairs.Contains(pair))
+                        {
+                            monitor.Worked(10);
+                            continue;
+                        }
                         ParmsPostAddChangeRequest parms = new ParmsPostAddChangeRequest();
                         parms.repositoryUrl = arguments.SourceRepo;
                         parms.changeSetId = arguments.ChangesetIDs[c];
@@ -86,7 +99,10 @@ namespace com.ibm.team.filesystem.client.operations
                         // runs the operation again with the tokens in Suffix.
                         try
                         {
-                            ChangeRequestUtils.TryAddBackLink(arguments.SourceRepo, link.OslcLink, arguments.changesetUri[c], Suffix);
+                            if (ChangeRequestUtils.TryAddBackLink(arguments.SourceRepo, link.OslcLink, arguments.changesetUri[c], Suffix))
+                            {
+                                linkedPairs.Add(pair);
+                            }
                         }
                         catch (OslcLoginFailedException)
                         {
