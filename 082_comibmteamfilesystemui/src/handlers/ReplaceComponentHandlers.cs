@@ -167,7 +167,6 @@ namespace com.ibm.team.filesystem.ui.handlers
       {
         var dialog = new BaselineListDialog(ParentControl, FilesystemUILibraryResources.SelectBaselineToReplace);
         var workspaceName = wrapper.WorkspaceWrapper == null ? null : wrapper.WorkspaceWrapper.Name;
-        var isStream = wrapper.WorkspaceWrapper == null ? false : wrapper.WorkspaceWrapper.IsStream;
         dialog.ShowBaselines(wrapper.RepositoryURL, wrapper.ComponentId, wrapper.WorkspaceId, workspaceName);
         if (dialog.DialogResult.Value == true && dialog.SelectedBaseline != null)
         {
