@@ -110,10 +110,9 @@ namespace com.ibm.team.msscci.common.ui.tray
             properties[KEY_CLIENT_NAME] = clientName;
             properties[KEY_PROJECT_NAME] = projectName;
             properties[KEY_SANDBOX_PATH] = sandboxPath;
-            // String concatenation, not addition: process id 1234 with unique id 5 gives "12345".
-            // Unregistering builds the same key from the current process id, so the key takes it
-            // here too; processId (the IDE's) goes as KEY_PROCESS_ID.
-            properties[KEY_UNIQUE_ID] = Process.GetCurrentProcess().Id + uniqueId.ToString();
+            // The key is built from this process id, as unregistering builds it; processId (the
+            // IDE's) goes as KEY_PROCESS_ID.
+            properties[KEY_UNIQUE_ID] = UniqueIdKey(uniqueId);
             properties[KEY_PROCESS_ID] = processId.ToString();
             properties[KEY_PROVIDER_NAMEDPIPE_SERVER_NAME] = PROVIDER_NAMEDPIPE_SERVER_NAME;
 
@@ -171,6 +170,16 @@ namespace com.ibm.team.msscci.common.ui.tray
             return result;
         }
 
+        /// <summary>
+        /// The key a registration goes by, the same for registering and unregistering: string
+        /// concatenation, not addition, of this process id and uniqueId, so process id 1234 with
+        /// unique id 5 gives "12345".
+        /// </summary>
+        private static string UniqueIdKey(int uniqueId)
+        {
+            return Process.GetCurrentProcess().Id + uniqueId.ToString();
+        }
+
         public static int UnregisterWithTrayApplication(int uniqueId, bool bExit)
         {
             // Unregistering never starts the tray program; when the probe finds it not running,
@@ -184,7 +193,7 @@ namespace com.ibm.team.msscci.common.ui.tray
             int result = 0;
             IDictionary<string, string> properties = new Dictionary<string, string>();
             properties[KEY_COMMAND] = COMMAND_UNREGISTER_WITH_TRAY_APP;
-            properties[KEY_UNIQUE_ID] = Process.GetCurrentProcess().Id + uniqueId.ToString();
+            properties[KEY_UNIQUE_ID] = UniqueIdKey(uniqueId);
             string value = StringUtil.PropertiesToString(properties);
 
             string data;
