@@ -156,14 +156,7 @@ namespace com.ibm.team.filesystem.client.operations
                         // prepare params for locking a list of lock wrappers
                         foreach (LockWrapper wrapper in lockWrappers)
                         {
-                            ParmsLock lockParams = new ParmsLock();
-                            lockParams.workspace = new ParmsWorkspace();
-                            lockParams.workspace.repositoryUrl = wrapper.RepositoryURL;
-                            lockParams.workspace.workspaceItemId = wrapper.StreamItemId;
-                            lockParams.componentItemId = wrapper.ComponentItemId;
-                            lockParams.versionable = new ParmsVersionable();
-                            lockParams.versionable.itemId = wrapper.FileItemId;
-                            lockParams.versionable.versionableItemType = "file";
+                            ParmsLock lockParams = NewParmsLock(wrapper);
                             // Looks up a loaded workspace for this stream and component in the
                             // sync cache; when none is loaded, the lock is sent without a source
                             // workspace.
@@ -499,6 +492,23 @@ namespace com.ibm.team.filesystem.client.operations
         #endregion
 
         #region Private Methods
+
+        /// <summary>
+        /// The lock of the wrapper's file in its stream and component, without a source workspace;
+        /// transferring locks sends it as it is.
+        /// </summary>
+        internal static ParmsLock NewParmsLock(LockWrapper wrapper)
+        {
+            ParmsLock lockParams = new ParmsLock();
+            lockParams.workspace = new ParmsWorkspace();
+            lockParams.workspace.repositoryUrl = wrapper.RepositoryURL;
+            lockParams.workspace.workspaceItemId = wrapper.StreamItemId;
+            lockParams.componentItemId = wrapper.ComponentItemId;
+            lockParams.versionable = new ParmsVersionable();
+            lockParams.versionable.itemId = wrapper.FileItemId;
+            lockParams.versionable.versionableItemType = "file";
+            return lockParams;
+        }
 
         /// <summary>
         /// Find the flow targets to lock files in. The flow target of the component is chosen.

@@ -8,7 +8,6 @@ using com.ibm.team.filesystem.client.rest.parameters;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.operations;
-using com.ibm.team.foundation.core.wrappers;
 using com.ibm.team.process.common;
 using com.ibm.team.repository.client;
 using com.ibm.team.scm.common.events;
@@ -41,15 +40,7 @@ namespace com.ibm.team.filesystem.client.operations
                 int i = 0;
                 foreach (LockWrapper wrapper in lockWrappers)
                 {
-                    ParmsLock parm = new ParmsLock();
-                    parm.workspace = new ParmsWorkspace();
-                    parm.workspace.repositoryUrl = ((Wrapper)wrapper).RepositoryURL;
-                    parm.workspace.workspaceItemId = wrapper.StreamItemId;
-                    parm.componentItemId = wrapper.ComponentItemId;
-                    parm.versionable = new ParmsVersionable();
-                    parm.versionable.itemId = wrapper.FileItemId;
-                    parm.versionable.versionableItemType = "file";
-                    locks[i++] = parm;
+                    locks[i++] = LockResourcesOperation.NewParmsLock(wrapper);
                 }
                 ParmsTransferLocks parms = new ParmsTransferLocks();
                 parms.locks = locks;
@@ -64,7 +55,7 @@ namespace com.ibm.team.filesystem.client.operations
                 foreach (LockWrapper wrapper in lockWrappers)
                 {
                     resources.Add(new ResourceTransferEventArgs.ResourceData(
-                        TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(((Wrapper)wrapper).RepositoryURL),
+                        TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(wrapper.RepositoryURL),
                         wrapper.FileItemId, wrapper.ComponentItemId, wrapper.StreamItemId, contributor.ItemId));
                 }
                 if (dispatcher != null && resources.Count > 0)
