@@ -20,8 +20,8 @@ using Xunit;
 namespace Tests.FilesystemUi
 {
     // The operations the Pending Changes and Locks views hand to the daemon (hand locks over,
-    // merge a pending patch, accept chosen change sets, link change requests) and the locks
-    // search of the Locks view, against the two stand-ins.
+    // merge a pending patch, accept chosen change sets) and the locks search of the Locks view,
+    // against the two stand-ins.
     [Collection(RepositoryClientCollection.Name)]
     public class PendingChangesOperationTests : IDisposable
     {
@@ -97,31 +97,6 @@ namespace Tests.FilesystemUi
             Assert.False(accept.Result.Cancelled);
             Assert.Equal("Hello again\n", File.ReadAllText(readme));
             Assert.Equal("int main() { return 1; }\n", File.ReadAllText(Path.Combine(sandbox, "App", "src", "main.c")));
-        }
-
-        [Fact]
-        public void LinksChangeSetsToTheChangeRequestsPickedBothWays()
-        {
-            string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
-            string changeSetUri = url + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet;
-            string changeRequest = standIns.Server.ChangeRequests.Add("Defect 7");
-
-            AssociateChangeRequestOperation.Arguments arguments = new AssociateChangeRequestOperation.Arguments
-            {
-                SourceRepo = url,
-                ChangesetIDs = new[] { changeSet },
-                changesetUri = new[] { changeSetUri },
-                changesetComment = new[] { "Fix" },
-                OslcLinks = new[] { new AssociateChangeRequestOperation.Arguments.OslcData { Label = "Defect 7", OslcLink = changeRequest } },
-            };
-            Assert.True(new AssociateChangeRequestOperation(arguments).Run(null));
-            Assert.Equal(new[] { changeRequest }, standIns.Server.Scm.ChangeRequestsOf(changeSet));
-            Assert.Equal(new[] { changeSetUri }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
-
-            // Linking again adds neither link twice.
-            Assert.True(new AssociateChangeRequestOperation(arguments).Run(null));
-            Assert.Single(standIns.Server.Scm.ChangeRequestsOf(changeSet));
-            Assert.Single(standIns.Server.ChangeRequests.BackLinks(changeRequest));
         }
 
         [Fact]

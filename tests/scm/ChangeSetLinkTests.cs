@@ -123,6 +123,11 @@ namespace Tests.scm
                 Assert.True(operation.Run(null));
                 Assert.Equal(new[] { changeSetUri }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
                 Assert.Equal(new[] { changeRequest }, standIns.Server.Scm.ChangeRequestsOf(changeSet));
+
+                // Linking again adds neither link twice.
+                Assert.True(operation.Run(null));
+                Assert.Single(standIns.Server.Scm.ChangeRequestsOf(changeSet));
+                Assert.Single(standIns.Server.ChangeRequests.BackLinks(changeRequest));
             }
         }
 
