@@ -28,17 +28,10 @@ namespace Tests.FilesystemUi
         private readonly ScmStandIns standIns = new ScmStandIns();
         private readonly FilesystemClient filesystemClient = FilesystemClient.DefaultInstance;
         private readonly string url;
-        private readonly string workspace;
-        private readonly string sandbox;
-        private readonly string readme;
 
         public PendingChangesOperationTests()
         {
             url = standIns.Repository.ConnectionInfo.RepositoryURI;
-            workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Work", standIns.Stream);
-            sandbox = standIns.NewSandbox("operations");
-            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
-            readme = Path.Combine(sandbox, "App", "readme.txt");
         }
 
         public void Dispose()
@@ -49,12 +42,13 @@ namespace Tests.FilesystemUi
         [Fact]
         public void FindsLocksWithTheirNamesAndHandsTheUsersOwnOver()
         {
+            string sandbox = LoadedSandbox(out _);
             standIns.Server.Scm.LockFile(standIns.Stream, standIns.Component, "App/readme.txt", "alice");
             standIns.Server.Scm.LockFile(standIns.Stream, standIns.Component, "App/src/main.c", "bob");
             string alice = standIns.Server.GetUserItemId("alice");
             string bob = standIns.Server.GetUserItemId("bob");
-            string readmeId = ItemId(readme);
-            string mainId = ItemId(Path.Combine(sandbox, "App", "src", "main.c"));
+            string readmeId = ItemId(sandbox, Path.Combine(sandbox, "App", "readme.txt"));
+            string mainId = ItemId(sandbox, Path.Combine(sandbox, "App", "src", "main.c"));
 
             // The Locks view's search: alice's locks, named for display.
             LocksSearchData.LocksInfo found = LocksSearchData.GetLocks(standIns.Repository,
@@ -84,6 +78,7 @@ namespace Tests.FilesystemUi
         [Fact]
         public void AcceptsChosenChangeSetsFromTheirWorkspaceOrByIdAlone()
         {
+            string sandbox = LoadedSandbox(out string workspace);
             string first = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "bob", "Readme", new Dictionary<string, string> { { "App/readme.txt", "Hello again\n" } });
             string second = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "bob", "Main", new Dictionary<string, string> { { "App/src/main.c", "int main() { return 1; }\n" } });
             ParmsWorkspace target = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace };
@@ -95,7 +90,7 @@ namespace Tests.FilesystemUi
                     changeSets = new[] { new ParmsChangeSet { repositoryUrl = url, changeSetItemId = second } } } });
             Assert.True(accept.Run(null));
             Assert.False(accept.Result.Cancelled);
-            Assert.Equal("Hello again\n", File.ReadAllText(readme));
+            Assert.Equal("Hello again\n", File.ReadAllText(Path.Combine(sandbox, "App", "readme.txt")));
             Assert.Equal("int main() { return 1; }\n", File.ReadAllText(Path.Combine(sandbox, "App", "src", "main.c")));
         }
 
@@ -118,7 +113,16 @@ namespace Tests.FilesystemUi
             return search.SearchEntries.Cast<BaselineViewObject>().Select(b => b.BaselineName).ToArray();
         }
 
-        private string ItemId(string path)
+        // alice's workspace on the stream, loaded into a new sandbox; returns the sandbox.
+        private string LoadedSandbox(out string workspace)
+        {
+            workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Work", standIns.Stream);
+            string sandbox = standIns.NewSandbox("operations");
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            return sandbox;
+        }
+
+        private string ItemId(string sandbox, string path)
         {
             return filesystemClient.GetResourceProperties(sandbox, path, null).ItemId;
         }
