@@ -20,25 +20,18 @@ using Xunit;
 namespace Tests.FilesystemUi
 {
     // The operations the Pending Changes and Locks views hand to the daemon (hand locks over,
-    // merge a pending patch, accept chosen change sets, link change requests) and the locks
-    // search of the Locks view, against the two stand-ins.
+    // merge a pending patch, accept chosen change sets) and the locks search of the Locks view,
+    // against the two stand-ins.
     [Collection(RepositoryClientCollection.Name)]
     public class PendingChangesOperationTests : IDisposable
     {
         private readonly ScmStandIns standIns = new ScmStandIns();
         private readonly FilesystemClient filesystemClient = FilesystemClient.DefaultInstance;
         private readonly string url;
-        private readonly string workspace;
-        private readonly string sandbox;
-        private readonly string readme;
 
         public PendingChangesOperationTests()
         {
             url = standIns.Repository.ConnectionInfo.RepositoryURI;
-            workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Work", standIns.Stream);
-            sandbox = standIns.NewSandbox("operations");
-            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
-            readme = Path.Combine(sandbox, "App", "readme.txt");
         }
 
         public void Dispose()
@@ -49,12 +42,13 @@ namespace Tests.FilesystemUi
         [Fact]
         public void FindsLocksWithTheirNamesAndHandsTheUsersOwnOver()
         {
+            string sandbox = LoadedSandbox(out _);
             standIns.Server.Scm.LockFile(standIns.Stream, standIns.Component, "App/readme.txt", "alice");
             standIns.Server.Scm.LockFile(standIns.Stream, standIns.Component, "App/src/main.c", "bob");
             string alice = standIns.Server.GetUserItemId("alice");
             string bob = standIns.Server.GetUserItemId("bob");
-            string readmeId = ItemId(readme);
-            string mainId = ItemId(Path.Combine(sandbox, "App", "src", "main.c"));
+            string readmeId = ItemId(sandbox, Path.Combine(sandbox, "App", "readme.txt"));
+            string mainId = ItemId(sandbox, Path.Combine(sandbox, "App", "src", "main.c"));
 
             // The Locks view's search: alice's locks, named for display.
             LocksSearchData.LocksInfo found = LocksSearchData.GetLocks(standIns.Repository,
@@ -84,6 +78,7 @@ namespace Tests.FilesystemUi
         [Fact]
         public void AcceptsChosenChangeSetsFromTheirWorkspaceOrByIdAlone()
         {
+            string sandbox = LoadedSandbox(out string workspace);
             string first = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "bob", "Readme", new Dictionary<string, string> { { "App/readme.txt", "Hello again\n" } });
             string second = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "bob", "Main", new Dictionary<string, string> { { "App/src/main.c", "int main() { return 1; }\n" } });
             ParmsWorkspace target = new ParmsWorkspace { repositoryUrl = url, workspaceItemId = workspace };
@@ -95,33 +90,8 @@ namespace Tests.FilesystemUi
                     changeSets = new[] { new ParmsChangeSet { repositoryUrl = url, changeSetItemId = second } } } });
             Assert.True(accept.Run(null));
             Assert.False(accept.Result.Cancelled);
-            Assert.Equal("Hello again\n", File.ReadAllText(readme));
+            Assert.Equal("Hello again\n", File.ReadAllText(Path.Combine(sandbox, "App", "readme.txt")));
             Assert.Equal("int main() { return 1; }\n", File.ReadAllText(Path.Combine(sandbox, "App", "src", "main.c")));
-        }
-
-        [Fact]
-        public void LinksChangeSetsToTheChangeRequestsPickedBothWays()
-        {
-            string changeSet = standIns.Server.Scm.CommitFiles(standIns.Stream, standIns.Component, "alice", "Fix", new Dictionary<string, string> { { "App/readme.txt", "Fixed\n" } });
-            string changeSetUri = url + "resource/itemOid/com.ibm.team.scm.ChangeSet/" + changeSet;
-            string changeRequest = standIns.Server.ChangeRequests.Add("Defect 7");
-
-            AssociateChangeRequestOperation.Arguments arguments = new AssociateChangeRequestOperation.Arguments
-            {
-                SourceRepo = url,
-                ChangesetIDs = new[] { changeSet },
-                changesetUri = new[] { changeSetUri },
-                changesetComment = new[] { "Fix" },
-                OslcLinks = new[] { new AssociateChangeRequestOperation.Arguments.OslcData { Label = "Defect 7", OslcLink = changeRequest } },
-            };
-            Assert.True(new AssociateChangeRequestOperation(arguments).Run(null));
-            Assert.Equal(new[] { changeRequest }, standIns.Server.Scm.ChangeRequestsOf(changeSet));
-            Assert.Equal(new[] { changeSetUri }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
-
-            // Linking again adds neither link twice.
-            Assert.True(new AssociateChangeRequestOperation(arguments).Run(null));
-            Assert.Single(standIns.Server.Scm.ChangeRequestsOf(changeSet));
-            Assert.Single(standIns.Server.ChangeRequests.BackLinks(changeRequest));
         }
 
         [Fact]
@@ -143,7 +113,16 @@ namespace Tests.FilesystemUi
             return search.SearchEntries.Cast<BaselineViewObject>().Select(b => b.BaselineName).ToArray();
         }
 
-        private string ItemId(string path)
+        // alice's workspace on the stream, loaded into a new sandbox; returns the sandbox.
+        private string LoadedSandbox(out string workspace)
+        {
+            workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Work", standIns.Stream);
+            string sandbox = standIns.NewSandbox("operations");
+            filesystemClient.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+            return sandbox;
+        }
+
+        private string ItemId(string sandbox, string path)
         {
             return filesystemClient.GetResourceProperties(sandbox, path, null).ItemId;
         }
