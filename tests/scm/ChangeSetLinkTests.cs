@@ -104,14 +104,15 @@ namespace Tests.scm
                 standIns.Server.ChangeRequests.RequireOAuth = true;
 
                 // What the handler does with the change request picked.
-                AssociateChangeRequestOperation operation = new AssociateChangeRequestOperation(new AssociateChangeRequestOperation.Arguments
+                AssociateChangeRequestOperation.Arguments arguments = new AssociateChangeRequestOperation.Arguments
                 {
                     SourceRepo = url,
                     ChangesetIDs = new[] { changeSet },
                     changesetUri = new[] { changeSetUri },
                     changesetComment = new[] { "Fix" },
                     OslcLinks = new[] { new AssociateChangeRequestOperation.Arguments.OslcData { Label = "Defect 7", OslcLink = changeRequest } },
-                });
+                };
+                AssociateChangeRequestOperation operation = new AssociateChangeRequestOperation(arguments);
 
                 // The change request server wants a sign-in before the back link is written.
                 OslcLoginFailedException e = Assert.Throws<OslcLoginFailedException>(() => operation.Run(null));
@@ -124,8 +125,8 @@ namespace Tests.scm
                 Assert.Equal(new[] { changeSetUri }, standIns.Server.ChangeRequests.BackLinks(changeRequest));
                 Assert.Equal(new[] { changeRequest }, standIns.Server.Scm.ChangeRequestsOf(changeSet));
 
-                // Linking again adds neither link twice.
-                Assert.True(operation.Run(null));
+                // Linking again (a new pick of the same change request) adds neither link twice.
+                Assert.True(new AssociateChangeRequestOperation(arguments) { Suffix = operation.Suffix }.Run(null));
                 Assert.Single(standIns.Server.Scm.ChangeRequestsOf(changeSet));
                 Assert.Single(standIns.Server.ChangeRequests.BackLinks(changeRequest));
             }
