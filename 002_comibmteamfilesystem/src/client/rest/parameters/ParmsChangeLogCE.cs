@@ -20,13 +20,13 @@ namespace com.ibm.team.filesystem.client.rest.parameters {
     public bool showDirectionNodes;
     
     /// <summary>Include components in change log (default is &quot;true&quot;)</summary>
-    public bool includeComponents;
+    public bool includeComponents = true;
     
     /// <summary>Include paths in change log (default is &quot;true&quot;)</summary>
-    public bool includePaths;
+    public bool includePaths = true;
     
     /// <summary>Include change sets in change log (default is &quot;true&quot;)</summary>
-    public bool includeChangeSets;
+    public bool includeChangeSets = true;
     
     /// <summary>Show user that created a change set (default is &quot;false&quot;)</summary>
     public bool showChangeSetCreator;
@@ -35,21 +35,21 @@ namespace com.ibm.team.filesystem.client.rest.parameters {
     public bool showChangeSetCreationDate;
     
     /// <summary>Include work items in change log (default is &quot;true&quot;)</summary>
-    public bool includeWorkItems;
+    public bool includeWorkItems = true;
     
     /// <summary>Show work items in change set in change log even if includeWorkItems
     ///  is set to false (default is &quot;false&quot;)</summary>
     public bool showChangeSetWorkItems;
     
     /// <summary>Include OSLC links in change log (default is &quot;true&quot;)</summary>
-    public bool includeOslcLinks;
+    public bool includeOslcLinks = true;
     
     /// <summary>Show OSLC links in change set in change log even if includeOslcLinks
     ///  is set to false (default is &quot;false&quot;)</summary>
     public bool showChangeSetOslcLinks;
     
     /// <summary>Include baselines in change log (default is &quot;true&quot;)</summary>
-    public bool includeBaselines;
+    public bool includeBaselines = true;
     
     /// <summary>Show creator of a baseline (default is &quot;false&quot;)</summary>
     public bool showBaselineCreator;
@@ -58,16 +58,16 @@ namespace com.ibm.team.filesystem.client.rest.parameters {
     public bool showBaselineCreationDate;
     
     /// <summary>Include contributors in change log (default is &quot;true&quot;)</summary>
-    public bool includeContributors;
+    public bool includeContributors = true;
     
     /// <summary>Include &quot;in&quot; or &quot;out&quot; direction indicator in change log (default is &quot;true&quot;)</summary>
-    public bool includeDirection;
+    public bool includeDirection = true;
     
     /// <summary>Include version identifiers in change log (default is &quot;true&quot;)</summary>
-    public bool includeVersionIdentifiers;
+    public bool includeVersionIdentifiers = true;
     
     /// <summary>Show the versionables (default is &quot;true&quot;)</summary>
-    public bool showVersionables;
+    public bool showVersionables = true;
     
     /// <summary>Show version IDs (default is &quot;false&quot;).</summary>
     public bool showVersionIDs;
