@@ -309,9 +309,8 @@ namespace com.ibm.team.filesystem.common.preferences
 
 		#region private helper methods
 		/// <summary>
-		/// Only the last element is compared, so the list is not fully sorted. For example, if the
-		/// last entry has time "5" and the new one has "7", the new one is inserted just before
-		/// that last entry.
+		/// Keeps the list ordered newest first. For example, if an entry has time "5" and the new
+		/// one has "7", the new one is inserted before the first such older entry.
 		/// </summary>
 		private void InsertHistoryEntryByTime(List<SandboxWorkingCopy> historyList, SandboxWorkingCopy data)
 		{
@@ -323,11 +322,14 @@ namespace com.ibm.team.filesystem.common.preferences
 				return;
 			}
 
-			//if last entry is older than the current data, insert before the last entry
-			if (String.Compare(historyList[total-1].LastUsedTime, data.LastUsedTime) < 0)
+			//insert before the first entry that is older than the current data
+			for (int i = 0; i < total; i++)
 			{
-				historyList.Insert(total-1, data);
-				return;
+				if (String.Compare(historyList[i].LastUsedTime, data.LastUsedTime) < 0)
+				{
+					historyList.Insert(i, data);
+					return;
+				}
 			}
 
 			//otherwise add item to end of list
