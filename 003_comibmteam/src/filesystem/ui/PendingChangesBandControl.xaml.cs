@@ -274,8 +274,9 @@ namespace com.ibm.team.filesystem.ui
 
             PopulateViewInBackground();
 
-            // Loaded can fire more than once, for example when the band is re-parented, and every
-            // firing adds this handler again.
+            // Loaded can fire more than once, for example when the band is re-parented, so any
+            // earlier subscription is removed before the handler is added again.
+            com.ibm.team.scm.common.events.ScmEventMediator.DefaultInstance.ScmPreferencesChanged -= ScmPreferencesChanged;
             com.ibm.team.scm.common.events.ScmEventMediator.DefaultInstance.ScmPreferencesChanged += ScmPreferencesChanged;
         }
 
