@@ -63,13 +63,16 @@ namespace com.ibm.team.foundation.service.cachemanager
                 bool present = false;
                 lock (cacheLock)
                 {
-                    // Only the lookup is under the lock; the following Remove runs outside it.
+                    // The lookup and the Remove both run under the lock.
                     present = cache.TryGetValue(key, out storeObject);
+                    if (present)
+                    {
+                        cache.Remove(key);
+                    }
                 }
                 // A missing key returns null, as does a key stored with a null value.
                 if (present)
                 {
-                    cache.Remove(key);
                     return storeObject;
                 }
             }
