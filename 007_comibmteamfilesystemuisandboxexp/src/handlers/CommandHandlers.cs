@@ -479,28 +479,28 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
     {
         private String sandbox;
         private TreeView parent;
-        private SandboxItemWrapper wrapper;
-        protected readonly String fileOrFolderFullName;
 
 
         /// <summary>
-        /// The item to compare is fixed when the handler is constructed, taken from the tree's
-        /// selection at that moment. Later changes to the selection do not affect it, and an empty
-        /// selection makes the cast of SelectedItem fail on its Handle access.
+        /// The item to compare is taken from the tree's selection each time it is read, so an
+        /// empty selection or a later change of the selection is seen.
         /// </summary>
         public CompareWithSandboxICommandHandler(TreeView parentUI, ICommand command)
             : base(parentUI, command)
         {
             parent = parentUI;
-            TreeItem selected = (TreeItem)parent.SelectedItem;
             sandbox = SyncCache.Instance.GetCopyFileArea();
-            if (selected.Handle is SandboxItemWrapper)
-            {
-                wrapper = selected.Handle as SandboxItemWrapper;
-                // This stays null when the selected handle is not a sandbox item. The compare
-                // handlers check for null and then do nothing.
-                fileOrFolderFullName = GetSandboxItemPath(wrapper, sandbox);
+        }
 
+        protected String fileOrFolderFullName
+        {
+            get
+            {
+                TreeItem selected = parent.SelectedItem as TreeItem;
+                SandboxItemWrapper wrapper = selected != null ? selected.Handle as SandboxItemWrapper : null;
+                // This is null when nothing is selected or the selected handle is not a sandbox
+                // item. The compare handlers check for null and then do nothing.
+                return wrapper != null ? GetSandboxItemPath(wrapper, sandbox) : null;
             }
         }
 
