@@ -43,7 +43,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             // The selection is read once, when the handler is built; fileSystemInfo stays null if
             // that item's handle is not a SandboxItemWrapper.
             TreeItem treeItem = (TreeItem)parent.SelectedItem;
-            if (treeItem.Handle is SandboxItemWrapper)
+            if (treeItem != null && treeItem.Handle is SandboxItemWrapper)
             {
                 wrapper =  treeItem.Handle as SandboxItemWrapper;
                 fileSystemInfo = wrapper.Handle;
