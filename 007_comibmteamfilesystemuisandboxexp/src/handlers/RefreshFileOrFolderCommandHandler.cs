@@ -5,6 +5,7 @@ using System.Windows.Controls;
 using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
+using com.ibm.team.foundation.core.io;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.foundation.core.status;
 using com.ibm.team.foundation.ui;
@@ -64,12 +65,14 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 		protected override void PerformExecute(object sender, System.Windows.Input.ExecutedRoutedEventArgs e)
         {
             Object parameter = e.Parameter;
+            sandbox = SyncCache.Instance.GetCopyFileArea();
+            isSandboxIncludedInRefresh = false;
 
             List<String> resourcesToRefresh = new List<string>();
             if (parameter != null && parameter is CommandSource && (CommandSource)parameter == CommandSource.BUTTON)
             {
-                // This flag is never reset to false, so after it is set once, every later refresh
-                // from this handler covers the whole sandbox.
+                // This flag is reset at the start of each execution, so only this refresh
+                // covers the whole sandbox.
                 isSandboxIncludedInRefresh = true;
             }
             else if (parameter is CustomTreeView)
@@ -90,7 +93,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                             FileSystemInfo itemFileSystemInfo = wrapper.Handle;
                             String fileOrFolderFullName = GetSandboxItemPath(wrapper, sandbox);
 
-                            if (sandbox.Equals(fileOrFolderFullName, StringComparison.OrdinalIgnoreCase))
+                            if (string.Equals(sandbox, fileOrFolderFullName, StringComparison.OrdinalIgnoreCase))
                             {
                                 // Once the root is included, refreshing it covers everything, so
                                 // the remaining selections are not looked at.
@@ -113,7 +116,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
         /// <summary>
         /// Merges a path into the list while avoiding nested duplicates, using case-insensitive
-        /// substring tests. For example, with the list ["C:\a\b"] and path "C:\a", the result is
+        /// ancestor tests. For example, with the list ["C:\a\b"] and path "C:\a", the result is
         /// ["C:\a"]. With the list ["C:\a"] and path "C:\a\b", the result stays ["C:\a"].
         /// </summary>
         private void AddPathToRefreshList(ref List<String> refreshList, String path)
@@ -124,9 +127,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
             foreach (String refreshedPath in refreshList)
             {
-                // An existing entry contains the new path, so the new path is treated as its
+                // An existing entry lies under the new path, so the new path is treated as its
                 // ancestor. It is added only once, and the existing entry is dropped.
-                if (refreshedPath.ToLower().Contains(path.ToLower()))
+                if (ResilientPath.IsSameOrChildOf(refreshedPath, path))
                 {
                     if (!parentCheck)
                     {
@@ -137,7 +140,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 else
                 {
 
-                    if (!(path.ToLower().Contains(refreshedPath.ToLower())))
+                    if (!ResilientPath.IsSameOrChildOf(path, refreshedPath))
                     {
                         refreshListCopy.Add(refreshedPath);
                     }
