@@ -15,7 +15,7 @@ using com.ibm.team.foundation.ui;
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 {
     /// <summary>
-    /// Removes the selected sandbox items from the ignore list under a single share root.
+    /// Removes the selected sandbox items from the ignore list under their share roots.
     /// </summary>
     public class RemoveFromIgnoreListSandboxCommandHandler : SandboxAbstractCommandHandler
     {
@@ -60,10 +60,25 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                     
                 } 
             
-                // The share root comes from the first collected path only, so every selected item
-                // is treated as under that root; paths[0] throws if nothing usable was selected.
-                string shareRoot = SandboxUtil.GetShareRoot(paths[0]);
-                IgnoreUnignoreUtility.Unignore(sandbox, shareRoot, paths);
+                // The collected paths are grouped by share root and each group is unignored under its own root.
+                List<string> shareRoots = new List<string>();
+                List<List<string>> rootPaths = new List<List<string>>();
+                foreach (string itemPath in paths)
+                {
+                    string shareRoot = SandboxUtil.GetShareRoot(itemPath);
+                    int index = shareRoots.FindIndex(r => String.Equals(r, shareRoot));
+                    if (index < 0)
+                    {
+                        shareRoots.Add(shareRoot);
+                        rootPaths.Add(new List<string>());
+                        index = shareRoots.Count - 1;
+                    }
+                    rootPaths[index].Add(itemPath);
+                }
+                for (int i = 0; i < shareRoots.Count; i++)
+                {
+                    IgnoreUnignoreUtility.Unignore(sandbox, shareRoots[i], rootPaths[i]);
+                }
             }
         }
 
