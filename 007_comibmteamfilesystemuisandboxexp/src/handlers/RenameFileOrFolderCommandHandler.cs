@@ -11,8 +11,8 @@ using com.ibm.team.foundation.ui;
 namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 {
 	/// <summary>
-	/// Handles renaming the selected file or folder. The target is captured at construction, not
-	/// read from the command parameter.
+	/// Handles renaming the selected file or folder. The target is read from the current selection
+	/// of the command parameter when the command executes.
 	/// </summary>
 	class RenameFileOrFolderCommandHandler : SandboxAbstractCommandHandler
 	{
@@ -33,8 +33,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 			if (treeItem.Handle is SandboxItemWrapper)
 			{
 				wrapper = treeItem.Handle as SandboxItemWrapper;
-				// If the selection is not a sandbox item, this field stays null and PerformExecute
-				// would fail when it dereferences it.
+				// If the selection is not a sandbox item, this field stays null until PerformExecute
+				// reads the current selection.
 				fileSystemInfo = wrapper.Handle;
 			}
 			sandbox = SyncCache.Instance.GetCopyFileArea();
@@ -52,8 +52,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 					Object handle = item.Handle;
 					if (handle is SandboxItemWrapper)
 					{
-                        // The directory flag is derived from the captured FileSystemInfo type, not
-                        // from the item in the current selection.
+                        // The directory flag is derived from the FileSystemInfo type of the item
+                        // in the current selection.
+                        fileSystemInfo = ((SandboxItemWrapper)handle).Handle;
                         RenameFilesUtility_VS.RenameFileOrFolder(sandbox, fileSystemInfo.FullName, fileSystemInfo is DirectoryInfo);
 					}
 				}
