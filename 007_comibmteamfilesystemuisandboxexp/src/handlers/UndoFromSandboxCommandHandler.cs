@@ -80,13 +80,12 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
                 }
 
-                // The share root comes from the first selected item even if that item was filtered
-                // out above; if it is not a SandboxTreeItem, sandBoxItem is null and the next line
-                // throws.
-                SandboxTreeItem sandBoxItem = selectedFiles[0] as SandboxTreeItem;
-                object itemHandle1 = sandBoxItem.Handle;
+                // The share root comes from the first selected SandboxTreeItem whose handle is a
+                // SandboxItemWrapper, even if that item was filtered out above.
+                SandboxTreeItem sandBoxItem = selectedFiles.Find(o => o is SandboxTreeItem && ((SandboxTreeItem)o).Handle is SandboxItemWrapper) as SandboxTreeItem;
+                object itemHandle1 = sandBoxItem != null ? sandBoxItem.Handle : null;
 
-                // When the first item's handle is not a SandboxItemWrapper, nothing is undone for
+                // When no selected item has a SandboxItemWrapper handle, nothing is undone for
                 // any of the selection.
                 if (itemHandle1 is SandboxItemWrapper)
                 {
