@@ -410,6 +410,7 @@ namespace com.ibm.team.msscci.tray.application
             Thread requestHandler = new Thread(this.HandleRequests);
             // The apartment state can only be set before Start.
             requestHandler.SetApartmentState(ApartmentState.STA);
+            requestHandler.IsBackground = true;
             // Dispatcher.CurrentDispatcher is read here on the startup (UI) thread and handed to
             // the handler thread. Reading it inside HandleRequests would create a new dispatcher
             // for that thread instead.
@@ -430,25 +431,43 @@ namespace com.ibm.team.msscci.tray.application
             // to the last unregister is sent before the loop ends.
             while (!s_exitFlag)
             {
-                // One client connection per request. ReadToEnd returns only once the client closes
-                // its end, so a client that keeps the pipe open blocks this loop.
-                s_namedPipeServerStreamIn.WaitForConnection();
-                StreamReader br = new StreamReader(s_namedPipeServerStreamIn);
-                string input = br.ReadToEnd();
+                try
+                {
+                    // One client connection per request. ReadToEnd returns only once the client closes
+                    // its end, so a client that keeps the pipe open blocks this loop.
+                    s_namedPipeServerStreamIn.WaitForConnection();
+                    StreamReader br = new StreamReader(s_namedPipeServerStreamIn);
+                    string input = br.ReadToEnd();
 
-                // The command pipe is disconnected before the command is handled, so the next
-                // requester can connect while this one waits for its answer on the separate
-                // response pipe.
-                s_namedPipeServerStreamIn.Disconnect();
+                    // The command pipe is disconnected before the command is handled, so the next
+                    // requester can connect while this one waits for its answer on the separate
+                    // response pipe.
+                    s_namedPipeServerStreamIn.Disconnect();
 
-                IDictionary<string, string> propertiesIn = StringUtil.StringToProperties(input);
+                    IDictionary<string, string> propertiesIn = StringUtil.StringToProperties(input);
 
-                int parseResult = HandleCommand(propertiesIn);
+                    // Commands change the tray menu, so they run on the UI thread that owns it.
+                    int parseResult = (int)((Dispatcher)dispatcher).Invoke(DispatcherPriority.Normal, new Func<IDictionary<string, string>, int>(HandleCommand), propertiesIn);
 
-                // Point to point comm here...caller ought to block waiting to hear from us...
-                propertiesIn[TrayApplicationHelper.KEY_RESULT] = parseResult.ToString();
-                input = StringUtil.PropertiesToString(propertiesIn);
-                SendResponse(input);
+                    // Point to point comm here...caller ought to block waiting to hear from us...
+                    propertiesIn[TrayApplicationHelper.KEY_RESULT] = parseResult.ToString();
+                    input = StringUtil.PropertiesToString(propertiesIn);
+                    SendResponse(input);
+                }
+                catch (Exception e)
+                {
+                    RTCTrace.Exception(e);
+                    try
+                    {
+                        if (s_namedPipeServerStreamIn.IsConnected)
+                        {
+                            s_namedPipeServerStreamIn.Disconnect();
+                        }
+                    }
+                    catch (Exception)
+                    {
+                    }
+                }
             }
 
             try
@@ -779,7 +798,7 @@ namespace com.ibm.team.msscci.tray.application
                                                 deleteCmdMsg += string.Format("{0}={1}{2}", TrayApplicationHelper.KEY_UNIQUE_ID, pInfo.UniqueId, Environment.NewLine);
                                                 // The unregister is routed through the command pipe
                                                 // instead of calling DoDetach directly. It is then
-                                                // handled on the handler thread like any other
+                                                // received on the handler thread like any other
                                                 // request, including the exit once the last provider
                                                 // is gone.
                                                 PostCommandToSelf(deleteCmdMsg);
