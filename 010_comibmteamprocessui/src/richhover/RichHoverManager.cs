@@ -336,10 +336,13 @@ namespace com.ibm.team.process.ui.richhover
                 }
 
                 // Store these in memory for now (until shutdown)
-                cookieMap[argument.OAuthToken] = cookie;
-                // The empty entry makes GetOAuthTokens rebuild the token query from this sign-in's
-                // response URI.
-                oauthMap[argument.OAuthToken] = String.Empty;
+                if (!string.IsNullOrEmpty(argument.OAuthToken))
+                {
+                    cookieMap[argument.OAuthToken] = cookie;
+                    // The empty entry makes GetOAuthTokens rebuild the token query from this sign-in's
+                    // response URI.
+                    oauthMap[argument.OAuthToken] = String.Empty;
+                }
 
                 if (shouldUseProxyUri)
                 {
@@ -656,6 +659,7 @@ namespace com.ibm.team.process.ui.richhover
                         status = WebExceptionStatus.ConnectFailure;
                         result = result + "ERROR: " + we.Message;
                     }
+                    temp.Close();
                 }
                 else
                 {
@@ -724,26 +728,32 @@ namespace com.ibm.team.process.ui.richhover
         /// <summary>
         /// Builds "&amp;oauth_token=..&amp;request_token_secret=..&amp;oauth_provider=.." from the
         /// decoded response URI. If oauth_provider is absent it is given the value "undefined". The
-        /// result is cached per authority only when both the cookie and the token string are
-        /// non-empty.
+        /// result is cached per authority only when there is an authority and both the cookie and
+        /// the token string are non-empty.
         /// </summary>
         private string GetOAuthTokens(string authorityURI, string responseUri, string cookie)
         {
             string oAuthTokens;
-            if (!oauthMap.TryGetValue(authorityURI, out oAuthTokens) || string.IsNullOrEmpty(oAuthTokens))
+            if (authorityURI == null || !oauthMap.TryGetValue(authorityURI, out oAuthTokens) || string.IsNullOrEmpty(oAuthTokens))
             {
-                oauthMap.Remove(authorityURI);
+                if (authorityURI != null)
+                {
+                    oauthMap.Remove(authorityURI);
+                }
 
                 // OAuth tokens are contained in the query string of the response
                 responseUri = System.Web.HttpUtility.UrlDecode(responseUri, Encoding.UTF8);
 
                 // Get the response uri query string
-                string[] toks = responseUri.Split('&');
+                string[] toks = responseUri.Substring(responseUri.IndexOf('?') + 1).Split('&');
                 Dictionary<string, string> queryList = new Dictionary<string, string>();
                 foreach (string tok in toks)
                 {
-                    string[] keyValue = tok.Split('=');
-                    queryList.Add(keyValue[0], keyValue[1]);
+                    string[] keyValue = tok.Split(new char[] { '=' }, 2);
+                    if (keyValue.Length == 2)
+                    {
+                        queryList[keyValue[0]] = keyValue[1];
+                    }
                 }
 
                 StringBuilder sb = new StringBuilder();
@@ -765,7 +775,7 @@ namespace com.ibm.team.process.ui.richhover
                 }
 
                 oAuthTokens = sb.ToString();
-                if (!string.IsNullOrEmpty(cookie) && !string.IsNullOrEmpty(oAuthTokens))
+                if (authorityURI != null && !string.IsNullOrEmpty(cookie) && !string.IsNullOrEmpty(oAuthTokens))
                 {
                     this.cookieMap[authorityURI] = cookie;
                     this.oauthMap[authorityURI] = oAuthTokens;
