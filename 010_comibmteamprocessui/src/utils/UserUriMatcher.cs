@@ -111,18 +111,18 @@ namespace com.ibm.team.process.ui.utils
                 // A layout suffix is cut off, with "?" checked before "&"; without one the id runs
                 // to the end of the string.
                 int endIndex = displayedUrlString.LastIndexOf("?layout=contentOnly");
-                if (endIndex < 0)
+                if (endIndex < startIndex)
                 {
                     endIndex = displayedUrlString.LastIndexOf("&layout=contentOnly");
                 }
                 string userId = string.Empty;
-                if (endIndex < 0)
+                if (endIndex < startIndex)
                 {
                     userId = displayedUrlString.Substring(startIndex + userKey.Length);
                 }
                 else
                 {
-                    // Substring throws if the layout suffix comes before the key.
+                    // The layout suffix here always follows the key.
                     userId = displayedUrlString.Substring(startIndex + userKey.Length, endIndex - startIndex - userKey.Length);
                 }
                 return userId;
