@@ -175,7 +175,7 @@ namespace com.ibm.team.process.ui.web
                 return error;
             }
 
-            String temp = uri.Substring(postion + "&error=".Length + 2);
+            String temp = uri.Substring(postion + "&error=".Length);
             // The value ends at the next '&', or at the end of the uri when no '&' follows.
             int next = temp.IndexOf("&");
             if (next < 0)
