@@ -309,9 +309,11 @@ namespace com.ibm.team.feeds
 
             if (fChannel.IsExternalFeed)
             {
-                // Credentials are copied only when the channel's user differs from the last one
-                // used, so a changed password alone under the same username is not picked up here.
-                if (fChannel.ExternalAuthenticationNeeded && !fChannel.Username.Equals(this.fCachedUserId))
+                // Credentials are copied only when the channel's user or password differs from the
+                // ones currently held by the connection.
+                if (fChannel.ExternalAuthenticationNeeded && (this.webConnectionInfo.NetworkCredentials == null
+                    || !string.Equals(fChannel.Username, this.webConnectionInfo.NetworkCredentials.UserName)
+                    || !string.Equals(fChannel.Password, this.webConnectionInfo.NetworkCredentials.Password)))
                 {
                     if (this.webConnectionInfo.NetworkCredentials != null)
                     {
@@ -354,8 +356,8 @@ namespace com.ibm.team.feeds
                     };
 
                     // Input priority queues the dialog behind pending input on the dispatcher of
-                    // the feed manager.
-                    FeedManager.getDefault().Dispatcher.BeginInvoke(DispatcherPriority.Input, uiThreadCode);
+                    // the feed manager, and the fetch waits for the dialog and any retry.
+                    FeedManager.getDefault().Dispatcher.Invoke(DispatcherPriority.Input, uiThreadCode);
                 }
                 catch (Exception e)
                 {
