@@ -538,15 +538,14 @@ namespace com.ibm.team.feeds
         }
 
         /// <summary>
-        /// Matches when the stored id contains repositoryId as a substring, not by equality, so an
-        /// id that is part of a longer id can match the wrong node; an empty repositoryId matches
-        /// the first repository.
+        /// Matches when the trimmed stored id equals repositoryId exactly; returns null when no
+        /// repository matches.
         /// </summary>
         private UserPreference GetRepositoryNode(String repositoryId) {
             this.feedPreferences.GetPreferences(REPOSITORY);
             foreach (UserPreference pref in this.feedPreferences.GetPreferences(REPOSITORY)) {
                 String repoId = pref.Get(ITEMID);
-                if (pref.Get(ITEMID).Contains(repositoryId)) {
+                if (pref.Get(ITEMID).Trim().Equals(repositoryId)) {
                     return pref;
                 }
             }
