@@ -799,7 +799,7 @@ public class NewsitemAggregationBin : IDateProvider {
 	}
 
 	private bool IsRead(NewsItemWrapper obj) {
-		if (obj != null && obj.IsUnread == true) {
+		if (obj != null && obj.IsUnread == false) {
 			return true;
 		}
 		return false;
