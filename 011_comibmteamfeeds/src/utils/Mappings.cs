@@ -51,9 +51,8 @@ namespace com.ibm.team.feeds.utils
 
         public static Boolean isUnknown(String relation)
         {
-            // True for owner (0) as well as for unrecognised relations (-1), because the test is
-            // at most 0.
-            return getSubjectRelationshipValue(relation) <= 0;
+            // True only for null or unrecognised relations (-1); owner (0) is a known relation.
+            return getSubjectRelationshipValue(relation) < 0;
         }
 
         public Mappings()
