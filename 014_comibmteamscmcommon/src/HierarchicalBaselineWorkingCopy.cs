@@ -49,13 +49,18 @@ namespace com.ibm.team.scm.common
 
         public override bool Equals(object obj)
         {
+            if (object.ReferenceEquals(this, obj))
+            {
+                return true;
+            }
+
             if (!(obj is HierarchicalBaselineWorkingCopy))
             {
                return false;
             }
 
             HierarchicalBaselineWorkingCopy x = obj as HierarchicalBaselineWorkingCopy;
-            // Objects with a null ItemId are never equal, even to themselves. This matches
+            // Objects with a null ItemId are equal only to themselves. This matches
             // GetHashCode falling back to the reference hash.
             bool componentItemIdMatch = (this.ItemId != null) && this.ItemId.Equals(x.ItemId);
             // Null ComponentIds count as a match only when both are null.
