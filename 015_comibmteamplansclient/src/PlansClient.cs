@@ -442,7 +442,7 @@ namespace com.ibm.team.plans.client
 
         /// <summary>
         /// Returns the first matching plan of the team area whose iteration equals iterationId, or
-        /// null. The owner id is passed where the constructor expects the owning iteration id. The
+        /// null. The plan's iteration id is passed as its owning iteration id. The
         /// search is capped at 25 results, so later matches are never seen. A null iterationId
         /// throws.
         /// </summary>
@@ -467,7 +467,7 @@ namespace com.ibm.team.plans.client
                     if (iterationId.Equals(dto.IterationItemId))
                     {
                         return new PlanWrapper(repository.ConnectionInfo.RepositoryURI,
-                                dto.Label, dto.ItemId, PlanWrapper.GetPlanType(dto.PlanType), projectAreaItemId, dto.Owner, dto.WebURL);
+                                dto.Label, dto.ItemId, PlanWrapper.GetPlanType(dto.PlanType), projectAreaItemId, dto.IterationItemId, dto.WebURL);
                     }
                 }
             }
