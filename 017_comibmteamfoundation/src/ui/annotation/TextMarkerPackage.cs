@@ -46,6 +46,13 @@ namespace com.ibm.team.foundation.ui.annotation
             var scmService = base.GetService(typeof(SVsShell)) as IVsShell;
             if (scmService != null)
             {
+                object zombie;
+                ErrorHandler.ThrowOnFailure(scmService.GetProperty((int)__VSSPROPID.VSSPROPID_Zombie, out zombie));
+                if (zombie is bool && !(bool)zombie)
+                {
+                    ((IServiceContainer)this).AddService(typeof(IAnnotationServiceProvider), CreateService, true);
+                    return;
+                }
                 // The cookie is kept so the handler can stop listening after the shell is ready.
                 ErrorHandler.ThrowOnFailure(scmService.AdviseShellPropertyChanges(this, out cookie));
             }
