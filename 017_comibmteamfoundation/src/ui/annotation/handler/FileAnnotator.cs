@@ -488,6 +488,7 @@ namespace com.ibm.team.foundation.ui.annotation.handler
 
                 // The lock is on the blame list itself, so other code touching it must lock the
                 // same object.
+                if (blames == null) return;
                 lock (blames)
                 {
 
@@ -556,18 +557,18 @@ namespace com.ibm.team.foundation.ui.annotation.handler
                     }
                     else if (textLineChange.iOldEndLine < textLineChange.iNewEndLine) //new line added.
                     {
-                        // Lines after the start line up to the new end are counted as new; the
-                        // start line itself is treated as edited.
-                        for (int i = textLineChange.iStartLine + 1; i <= textLineChange.iNewEndLine; i++)
+                        // Lines after the old end line up to the new end are counted as new; the
+                        // lines up to the old end are treated as edited.
+                        for (int i = textLineChange.iOldEndLine + 1; i <= textLineChange.iNewEndLine; i++)
                         {
                             lineAdded.Add(i);
                         }
                     }
                     else if (textLineChange.iNewEndLine < textLineChange.iOldEndLine)//some lines deleted.
                     {
-                        // Removes the lines after the start line up to the old end; example start
-                        // 4, old end 6 removes lines 5 and 6.
-                        lineRemoved.Add(new LineRange(textLineChange.iStartLine + 1, textLineChange.iOldEndLine));
+                        // Removes the lines after the new end line up to the old end; example new
+                        // end 4, old end 6 removes lines 5 and 6.
+                        lineRemoved.Add(new LineRange(textLineChange.iNewEndLine + 1, textLineChange.iOldEndLine));
                     }
 
                 }
