@@ -102,7 +102,7 @@ namespace com.ibm.team.foundation.ui.annotation.marker
 
             foreach (var markerHelper in markerHelpers)
             {
-                if (isTopLinePartiallyVisible && markerHelper.CoversLineNumber(partiallyVisibleTopLine - 1))
+                if (isTopLinePartiallyVisible && markerHelper.CoversLineNumber(partiallyVisibleTopLine))
                 {
                     DrawAnnotationRectangle(lineCountAdjustment, markerHelper, 0);
                 }
