@@ -123,8 +123,8 @@ namespace com.ibm.team.foundation.ui.annotation.marker
             {
                 ThrowIfDisposed();
                 // The margin sits to the left of the text, so its size here is the element's
-                // height as laid out by WPF.
-                return markerElement.ActualHeight;
+                // width as laid out by WPF.
+                return markerElement.ActualWidth;
             }
         }
 
