@@ -162,14 +162,14 @@ namespace com.ibm.team.process.ui.authentication
 		/// login was successful</returns>
 		public static bool LoginSuccessfully(Dispatcher dispatcher, string repositoryUrl)
 		{
-			// Null or empty is rejected first, because the dispatcher overload would otherwise
-			// open the creation dialog.
+			// Null or empty is rejected first, because no stored connection information can
+			// match it.
 			if (String.IsNullOrEmpty(repositoryUrl))
 			{
 				return false;
 			}
 
-			ITeamRepository repo = ValidateRepositoryConnection(dispatcher, repositoryUrl);
+			ITeamRepository repo = LoginIfValidRepository(repositoryUrl, dispatcher, null);
 			if (repo == null)
 			{
 				return false;
