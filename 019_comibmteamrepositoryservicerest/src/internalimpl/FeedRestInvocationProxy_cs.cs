@@ -327,16 +327,19 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             {
                 if (isUnAuthorizedRequest)
                 {
-                    // Retries at most once with the same state marked IsRetry. Afterward the
-                    // exception is overwritten with a web authentication failure whatever the
-                    // retry did.
+                    // Retries at most once with the same state marked IsRetry, keeping the
+                    // retry's outcome. Without a retry the exception is reported as a web
+                    // authentication failure.
                     if (ShouldRetry(requestState))
                     {
                         requestState.IsRetry = true;
+                        requestState.ThrownException = null;
                         PerformRequest(requestState);                        
                     }
-
-                    requestState.ThrownException = new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
+                    else
+                    {
+                        requestState.ThrownException = new WebAuthenticationFailedException(webConnectionInfo.ServerUrl);
+                    }
                 }
                 else if (ex is WebAuthenticationFailedException)
                 {
@@ -360,7 +363,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
             // just gets passed pack by default in EndCall. If the credentials were cleared, we will do a GET without an Authorization
             // header and get a 401. At this point we would return a WebPreconditionsFailedException since this is irecoverable. If we 
             // don't catch WebPreconditionsFailedException earlier, we are doing a pointless retry. 
-            if (webConnectionInfo.HasCredentials() && request.Method == "get")
+            if (webConnectionInfo.HasCredentials() && String.Equals(request.Method, "get", StringComparison.OrdinalIgnoreCase))
             {
                 return true;
             }
