@@ -512,8 +512,8 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                             info.IsDatabaseAvailable = infoDTO.DatabaseAvailable;
                             info.Version = infoDTO.Version;
                             info.PublicUri = infoDTO.PublicURI;
-                            // Checks StateId on the freshly created info, not on the DTO.
-                            if (info.StateId != null)
+                            // Copies the state only when the DTO carries one.
+                            if (infoDTO.ServerState != null)
                             {
                                 info.StateId = infoDTO.ServerState.ServerStateId;
                                 info.ServerRenamedMessage = infoDTO.ServerState.LastStateChangeMessage;
