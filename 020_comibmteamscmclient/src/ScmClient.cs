@@ -1865,9 +1865,9 @@ namespace com.ibm.team.scm.client
                         visOptName = readDefersTo.ItemId;
                         if (visScope.Equals(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE) )
                         {
-                            // A project id that was resolved must also have come back from the
-                            // server, or the indexer throws.
-                            if(producedInProjectIds.Contains(visOptName))
+                            // Only a project id that came back from the server is given a
+                            // name.
+                            if(idToName.ContainsKey(visOptName))
                             {
                                 componentOwner.OptionalProjectAreaName = idToName[visOptName];
                                 sar.OptionalDeferToName = idToName[visOptName];
@@ -2012,7 +2012,7 @@ namespace com.ibm.team.scm.client
                             visOptDeferToHandle = readDefersTo.ItemId;
                             if (visibilityScope.Equals(VisibilityData.ACCESS_GROUP_SCOPE))
                             {
-                                if (groupContextIds.Contains(visOptDeferToHandle))
+                                if (idToName.ContainsKey(visOptDeferToHandle))
                                 {
                                     visOptDeferToName = idToName[visOptDeferToHandle];
                                 }
@@ -2493,7 +2493,7 @@ namespace com.ibm.team.scm.client
                 int totalSize = changeSetIds.Length;
                 List<ScmChangeSet> bigResult = new List<ScmChangeSet>();
                 int leftOver = totalSize;
-                bool complete = false;
+                bool complete = totalSize == 0;
                 int next = 0;
                 while (!complete)
                 {
