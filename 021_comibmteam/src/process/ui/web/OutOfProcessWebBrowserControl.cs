@@ -1150,16 +1150,21 @@ namespace com.ibm.team.process.ui.web
         }
 
         /// <summary>
-        /// The pipes are closed and the child process is killed only when disposing with a non-null
-        /// components container.
+        /// The pipes are closed and a running child process is killed when disposing.
         /// </summary>
         protected override void Dispose(bool disposing)
         {
-            if (disposing && (components != null))
+            if (disposing)
             {
-                components.Dispose();
+                if (components != null)
+                {
+                    components.Dispose();
+                }
                 ClosePipes();
-                KillBrowserProcess();
+                if (childBrowserProcess != null && !childBrowserProcess.HasExited)
+                {
+                    KillBrowserProcess();
+                }
             }
             base.Dispose(disposing);
         }
