@@ -80,6 +80,8 @@ namespace com.ibm.team.process.ui.web
 
         private bool ClickEventAdded { get; set; }
 
+        private HtmlDocument clickEventDocument;
+
         public WebUIWFControl()
         {
             this.InitializeComponent();
@@ -137,11 +139,12 @@ namespace com.ibm.team.process.ui.web
         private void PostDocumentCompleted()
         {
             var doc = WebBrowser.Document;
-            // ClickEventAdded makes the click handler attach at most once for the lifetime of this
-            // control.
-            if (doc != null && !ClickEventAdded)
+            // ClickEventAdded and clickEventDocument make the click handler attach at most once
+            // per loaded document.
+            if (doc != null && (!ClickEventAdded || doc != clickEventDocument))
             {
                 ClickEventAdded = true;
+                clickEventDocument = doc;
                 doc.Click += new HtmlElementEventHandler(doc_Click);
             }
         }
