@@ -244,7 +244,7 @@ namespace com.ibm.team.scm.workitem.handlers
             // Yes/No buttons are shown. Only an explicit Yes continues, so closing the dialog any
             // other way cancels the check-in.
             BasicMessageDialog dialog = new BasicMessageDialog(ParentControl, ScmWorkItemLibraryResources.Checkin, ScmWorkItemLibraryResources.CheckIn_Not_Associate_Question,
-                SystemIcons.Question, BasicMessageDialog.Yes_No, MessageBoxResult.OK, MessageBoxResult.No);
+                SystemIcons.Question, BasicMessageDialog.Yes_No, MessageBoxResult.Yes, MessageBoxResult.No);
             WPFUtil.ShowModalDialog(dialog);
             return dialog.Result == MessageBoxResult.Yes;
         }
