@@ -66,7 +66,7 @@ namespace com.ibm.team.scm.workitem.handlers
         {
             // In the pending change sets accept view, removal skips the per-item selection dialog
             // and asks a single yes/no question instead. Quick edit also opens every linked item
-            // without a selection dialog there, because GetWorkItems receives the negated flag.
+            // without a selection dialog there, because GetWorkItems receives the same flag.
             if (viewHint == WrapperViewContext.ScmPendingChangeSetsAcceptView)
             {
                 this.showRemoveWISelDialog = false;
@@ -214,7 +214,7 @@ namespace com.ibm.team.scm.workitem.handlers
                         {
                             // GetWorkItems returns null when its dialog is cancelled, which the
                             // null check below covers.
-                            List<String> workitems = GetWorkItems(changeSetDataList, !showRemoveWISelDialog);
+                            List<String> workitems = GetWorkItems(changeSetDataList, showRemoveWISelDialog);
                             List<ProjectAreaWorkingCopy> listOfPAWorkingCopy = ProjectAreaPicker.GetAllConnectedProjectAreas(repo, false);
                             if (listOfPAWorkingCopy != null && listOfPAWorkingCopy.Count > 0)
                             {
