@@ -11,10 +11,10 @@ namespace com.ibm.team.workitem.build.commands
     public class WorkItemBuildCommands
     {
         /// <summary>
-        /// The first argument is the command name; the second is the localized menu text.
+        /// The first argument is the localized menu text; the second is the command name.
         /// </summary>
-        public static RoutedUICommand ShowWorkItemsIncludeInBuild = new RoutedUICommand("WorkItemsIncludedInBuild", WorkItemUIResourceUtil.WorkItemsIncludedInBuild, typeof(WorkItemBuildCommands));
-        public static RoutedUICommand ShowWorkItemsReportedInBuild = new RoutedUICommand("WorkItemsAgainstTheBuild", WorkItemUIResourceUtil.WorkItemsAgainstTheBuild, typeof(WorkItemBuildCommands));
-        public static RoutedUICommand AssociateWorkItem = new RoutedUICommand("AssociateWorkItem", WorkItemUIResourceUtil.AssociateWorkItem_Menu, typeof(WorkItemBuildCommands));
+        public static RoutedUICommand ShowWorkItemsIncludeInBuild = new RoutedUICommand(WorkItemUIResourceUtil.WorkItemsIncludedInBuild, "WorkItemsIncludedInBuild", typeof(WorkItemBuildCommands));
+        public static RoutedUICommand ShowWorkItemsReportedInBuild = new RoutedUICommand(WorkItemUIResourceUtil.WorkItemsAgainstTheBuild, "WorkItemsAgainstTheBuild", typeof(WorkItemBuildCommands));
+        public static RoutedUICommand AssociateWorkItem = new RoutedUICommand(WorkItemUIResourceUtil.AssociateWorkItem_Menu, "AssociateWorkItem", typeof(WorkItemBuildCommands));
     }
 }
