@@ -274,7 +274,7 @@ namespace com.ibm.team.scm.ui {
             if (uiShell != null)
             {
                 // The constant is passed to the shell exactly as given.
-                uiShell.RefreshPropertyBrowser(-2147352570);
+                uiShell.RefreshPropertyBrowser(-1);
             }
         }
 
