@@ -107,7 +107,7 @@ namespace com.ibm.team.scm.ui.menucontributions
                    return true;
             }         
                         
-            return (wrapper.WorkspaceId != null && SyncCache.Instance.IsLoadedComponent(wrapper.RepositoryURL, wrapper.WorkspaceId, wrapper.ComponentId)) || true;
+            return !(wrapper.WorkspaceId != null && SyncCache.Instance.IsLoadedComponent(wrapper.RepositoryURL, wrapper.WorkspaceId, wrapper.ComponentId));
             
         }
 
