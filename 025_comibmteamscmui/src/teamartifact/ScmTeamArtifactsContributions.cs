@@ -278,7 +278,11 @@ namespace com.ibm.team.scm.ui.teamartifact
                             // Assumes a provider was already registered for this project area when
                             // its node was first expanded; if it was removed on disconnect or
                             // logout, the indexer throws KeyNotFoundException.
-                            StreamDataProvider provider = streamDataProviders[pa];
+                            StreamDataProvider provider;
+                            lock (streamDataProviders)
+                            {
+                                provider = streamDataProviders[pa];
+                            }
                             //indicates we need to refetch components
                             items = provider.RepopulateStream(tItem, new SubProgressMonitor(monitor, 100));
                         }
@@ -316,7 +320,11 @@ namespace com.ibm.team.scm.ui.teamartifact
                                 {
                                     // The indexer throws if no provider was registered for this
                                     // project area.
-                                    StreamDataProvider p = streamDataProviders[proj];
+                                    StreamDataProvider p;
+                                    lock (streamDataProviders)
+                                    {
+                                        p = streamDataProviders[proj];
+                                    }
                                     items = p.PopulateComponentsForFolder(tItem, new SubProgressMonitor(monitor, 100));
                                 }
                             }
@@ -335,7 +343,11 @@ namespace com.ibm.team.scm.ui.teamartifact
                         ProjectAreaWorkingCopy pa = tItem.Parent.Handle as ProjectAreaWorkingCopy;
                         if (pa != null)
                         {
-                            StreamDataProvider p = streamDataProviders[pa];
+                            StreamDataProvider p;
+                            lock (streamDataProviders)
+                            {
+                                p = streamDataProviders[pa];
+                            }
                             //indicates we need to refetch components
                             items = p.RepopulateStreamsAndComponents(tItem, new SubProgressMonitor(monitor, 100));
                         }
@@ -494,13 +506,16 @@ namespace com.ibm.team.scm.ui.teamartifact
             List<ProjectAreaWorkingCopy> projects = e.GetProjectAreas();
             foreach (ProjectAreaWorkingCopy project in projects)
             {
-                // Not done under the streamDataProviders lock, unlike the expansion paths.
-                if (streamDataProviders.ContainsKey(project))
+                // Done under the streamDataProviders lock, like the expansion paths.
+                lock (streamDataProviders)
                 {
-                    StreamDataProvider dataProvider = streamDataProviders[project] as StreamDataProvider;
-                    dataProvider.RemoveSubscriptions();
-                    streamDataProviders.Remove(project);
-                    WorkspaceRegistry.DefaultInstance.RemoveProjectArea(project);
+                    if (streamDataProviders.ContainsKey(project))
+                    {
+                        StreamDataProvider dataProvider = streamDataProviders[project] as StreamDataProvider;
+                        dataProvider.RemoveSubscriptions();
+                        streamDataProviders.Remove(project);
+                        WorkspaceRegistry.DefaultInstance.RemoveProjectArea(project);
+                    }
                 }
             }
         }
@@ -513,12 +528,15 @@ namespace com.ibm.team.scm.ui.teamartifact
             List<ProjectAreaWorkingCopy> projects = e.GetProjectAreas();
             foreach (ProjectAreaWorkingCopy project in projects)
             {
-                if (streamDataProviders.ContainsKey(project))
+                lock (streamDataProviders)
                 {
-                    StreamDataProvider dataProvider = streamDataProviders[project] as StreamDataProvider;
-                    dataProvider.RemoveSubscriptions();
-                    streamDataProviders.Remove(project);
-                    WorkspaceRegistry.DefaultInstance.RemoveProjectArea(project);
+                    if (streamDataProviders.ContainsKey(project))
+                    {
+                        StreamDataProvider dataProvider = streamDataProviders[project] as StreamDataProvider;
+                        dataProvider.RemoveSubscriptions();
+                        streamDataProviders.Remove(project);
+                        WorkspaceRegistry.DefaultInstance.RemoveProjectArea(project);
+                    }
                 }
             }
         }
