@@ -123,7 +123,7 @@ namespace com.ibm.team.scm.ui.teamartifact.component
                         }
                         if (!foundParentWorkspace)
                         {
-                            break;
+                            continue;
                         }
                         // The workspace identity comes from the parent component's Parent. Only
                         // the stream flag comes from the tree walk above.
