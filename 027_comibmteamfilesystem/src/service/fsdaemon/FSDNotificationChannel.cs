@@ -176,9 +176,9 @@ namespace com.ibm.team.filesystem.service.fsdaemon
 
                 int json_length = int.Parse(json_length_str);
 
-                // For "k progress 5 {...}" with the size field ending at index 12, at least 18
-                // characters are needed before the body is complete.
-                if (m_content.Length < size_field_end + json_length + 1)
+                // For "k progress 5 {...}" with the size field ending at index 12, at least 19
+                // characters are needed before the body and the character after it are present.
+                if (m_content.Length < size_field_end + json_length + 2)
                 {
                     // probably an incomplete notification message
                     _unprocessed = m_content;
