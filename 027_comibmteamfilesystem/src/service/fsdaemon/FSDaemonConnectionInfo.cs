@@ -63,7 +63,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
                 return null;
             }
 
-            using (var reader = new System.IO.BinaryReader(System.IO.File.Open(lockFile, System.IO.FileMode.Open)))
+            using (var reader = new System.IO.BinaryReader(System.IO.File.Open(lockFile, System.IO.FileMode.Open, System.IO.FileAccess.Read, System.IO.FileShare.ReadWrite)))
             {
                 try
                 {
