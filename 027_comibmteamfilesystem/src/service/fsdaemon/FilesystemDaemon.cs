@@ -210,7 +210,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
 				    // A daemon recorded in the folder's metadata is reused. ownDaemon is false
 				    // because this instance did not start it.
 				    if (info != null) {
-					    RTCTrace.Msg(TraceLevel.Warning, String.Format("Getting port and key information from the metadata of a running Daemon, URI {0}, key {1}", info.BaseURI, info.Key));
+					    RTCTrace.Msg(TraceLevel.Warning, String.Format("Getting port and key information from the metadata of a running Daemon, URI {0}", info.BaseURI));
 					    ownDaemon = false;
 					    return info;
 				    }
@@ -248,13 +248,17 @@ namespace com.ibm.team.filesystem.service.fsdaemon
 				RTCTrace.Msg(TraceLevel.Info, "Running daemon with arguments " + command);
 				
 				daemonProcess = CreateProcess(scmPath, command);
-				// Buffers are created once per instance, and a repeated start reuses them. Their
-				// log files are opened for appending, so earlier output is kept.
+				// Buffers are created once per instance, and a repeated start reuses them after Reset
+				// clears their text. Their log files are opened for appending, so earlier output is kept there.
 				if (standardOut == null) {
 					standardOut = new OutputBuffer(logDaemonOutputAndError, DaemonOutputFilePath);
+				} else {
+					standardOut.Reset();
 				}
 				if (standardError == null) {
 					standardError = new OutputBuffer(logDaemonOutputAndError, DaemonErrorFilePath);
+				} else {
+					standardError.Reset();
 				}
 
 				daemonProcess.OutputDataReceived += standardOut.ReadHandler;
@@ -296,7 +300,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
 						Monitor.Wait(standardOut, 2000 /*ms*/);
 
                         int lines = standardOut.NumberOfLines;
-					    String message = "FileSystemDaemon: trying to create connection info from command " + standardOut.Buffer;
+					    String message = "FileSystemDaemon: trying to create connection info from command output, lines: " + lines;
 					    RTCTrace.Msg(TraceLevel.Warning, message);
 					    // Parsing needs at least two lines of standard output. It runs again only
 					    // after new lines have arrived, so the same partial output is not parsed
@@ -478,6 +482,13 @@ namespace com.ibm.team.filesystem.service.fsdaemon
 					lock (this) {
 						return processOutput.ToString();
 					}
+				}
+			}
+
+			public void Reset () {
+				lock (this) {
+					processOutput.Length = 0;
+					numLines = 0;
 				}
 			}
 
