@@ -182,7 +182,7 @@ namespace com.ibm.team.process.ui.favorites
                 WrapperData itemData = item.Handle as WrapperData;
                 // Two items are duplicates when they share both repository URL and item id; only
                 // the direct children of the parent are checked, not the whole subtree.
-                if (itemData != null && data.RepoURL.Equals(itemData.RepoURL) && data.ItemId.Equals(itemData.ItemId))
+                if (itemData != null && String.Equals(data.RepoURL, itemData.RepoURL) && data.ItemId.Equals(itemData.ItemId))
                 {
                     MessageDialog.Info(null, FavoritesResources.PreventingDuplicates ,FavoritesResources.PreventingDuplicatesMsg);
                     return true;
