@@ -368,7 +368,7 @@ namespace com.ibm.team.build.client {
 								    buildEngineWrapper.EngineStatus = client.wrappers.BuildEngineStatusType.INACTIVE;
 				               } else if (record.MonitoringThresholdExceeded) {
 				                   buildEngineWrapper.EngineStatus = client.wrappers.BuildEngineStatusType.WARNING;
-				               } else if (record.InProgressBuilds != null && record.InProgressBuilds != null) {
+				               } else if (record.InProgressBuilds != null && record.InProgressBuilds.Length > 0) {
 				                   buildEngineWrapper.EngineStatus = client.wrappers.BuildEngineStatusType.BUSY;
 				               }
 				               wrappers.Add(buildEngineWrapper);
