@@ -185,6 +185,10 @@ namespace com.ibm.team.workitem.ui.bindings
                         // wrapper takes its repository URI from the validated repository.
                         repo = RepositoryConnectionUtils.ValidateRepositoryConnection(control.WorkItemControl(),
                             selectedItem.ProjectArea.Parent.ConnectionInfo.RepositoryURI);
+                        if (repo == null)
+                        {
+                            return;
+                        }
                         selectedWorkItemWrapper = new WorkItemHistoryWrapper(repo.ConnectionInfo.RepositoryURI, 
                             selectedItem.ItemId, selectedItem.Summary,
                             selectedItem.Id, repo);
