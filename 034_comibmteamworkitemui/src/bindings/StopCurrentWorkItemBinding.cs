@@ -175,6 +175,8 @@ namespace com.ibm.team.workitem.ui.bindings
                         // Checks that the item's repository is connected before building the
                         // wrapper; the returned repository supplies the URI stored on the wrapper.
                         repository = RepositoryConnectionUtils.ValidateRepositoryConnection(w.WorkItemControl(), item.ProjectArea.Parent.ConnectionInfo.RepositoryURI);
+                        if (repository == null)
+                            return;
                         currentWork = new WorkItemHistoryWrapper(repository.ConnectionInfo.RepositoryURI, item.ItemId, item.Summary, item.Id, repository);
                         currentWork.ProjectArea = item.ProjectArea;
                         currentWork.ProjectAreaItemId = item.ProjectArea.DTO.ItemId;
