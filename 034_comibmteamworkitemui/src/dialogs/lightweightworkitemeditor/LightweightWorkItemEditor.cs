@@ -524,6 +524,10 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor
             {
                 modifiedAttributeValues.Add("summary", Summary.Content);
             }
+            if (IsDescriptionSet)
+            {
+                modifiedAttributeValues.Add("description", Description.Content);
+            }
             if (IsResolutionSet)
                 {
                     // A cleared resolution is sent as "0" rather than failing. No other field has
@@ -597,6 +601,10 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor
             if (IsSummarySet)
             {
                 modifiedAttributeValues.Add("summary", Summary);
+            }
+            if (IsDescriptionSet)
+            {
+                modifiedAttributeValues.Add("description", Description);
             }
             if (IsStateSet)
             {
