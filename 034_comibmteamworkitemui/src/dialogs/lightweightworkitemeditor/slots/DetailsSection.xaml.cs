@@ -998,9 +998,9 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots
                         }
                         if (currentCategory != null)
                         {
-                            // currentCategory is reassigned to the return value, which is the
-                            // instance held in the list if one matched.
-                            currentCategory = InsertUIItemToList(values, 0, currentCategory);
+                            // currentCategory is replaced by the instance held in the list if
+                            // one matched.
+                            currentCategory = InsertUIItemToList(values, 0, currentCategory) ?? currentCategory;
                         }
                     }
                     else
@@ -1012,7 +1012,7 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots
                         }
                         if (currentIteration != null)
                         {
-                            currentIteration = InsertUIItemToList(values, 0, currentIteration);
+                            currentIteration = InsertUIItemToList(values, 0, currentIteration) ?? currentIteration;
                         }
                     }
                     //Display only 5 entries
