@@ -633,10 +633,9 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemselection
 		}
 
 		/// <summary>
-		/// Each call builds a new WorkItemSelector and adds it to matchingWorkItemsGrid, and
-		/// SubscribeToEvents attaches the checkbox and combo handlers again, so repeated calls
-		/// (load, login, repository change) add more viewers and more handler copies, and one click
-		/// can then start several searches.
+		/// Each call builds a new WorkItemSelector that replaces the previous one in
+		/// matchingWorkItemsGrid, and SubscribeToEvents keeps a single copy of each checkbox and
+		/// combo handler, so repeated calls (load, login, repository change) start one search per click.
 		/// </summary>
 		private void UpdateControls()
 		{
@@ -668,12 +667,17 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemselection
 
 		private void CreateViewer()
 		{
+			if (workItemSelector != null)
+				matchingWorkItemsGrid.Children.Remove(workItemSelector);
 			workItemSelector = new WorkItemSelector(this.ProjectArea, multipleSelection);
 			workItemSelector.SearchCompleted += new EventHandler(viewer_SearchCompleted);
 			workItemSelector.listBox.SelectionChanged += new SelectionChangedEventHandler(matchingWorkItems_SelectionChanged);
 			workItemSelector.listBox.MouseDoubleClick += new System.Windows.Input.MouseButtonEventHandler(listBox_MouseDoubleClick);
-			// These handlers go on the shared query results list, so every UpdateControls call
-			// attaches one more copy of each.
+			// These handlers go on the shared query results list, so any earlier copy is detached
+			// before each is attached.
+			_Control_Query_Results._ListBox_QueryResults.MouseDoubleClick -= new System.Windows.Input.MouseButtonEventHandler(listBox_MouseDoubleClick);
+			_Control_Query_Results._ListBox_QueryResults.SelectionChanged -= new SelectionChangedEventHandler(matchingWorkItems_SelectionChanged);
+			_Control_Query_Results._ListBox_QueryResults.DataContextChanged -= new DependencyPropertyChangedEventHandler(_Control_Query_Results_DataContextChanged);
 			_Control_Query_Results._ListBox_QueryResults.MouseDoubleClick += new System.Windows.Input.MouseButtonEventHandler(listBox_MouseDoubleClick);
 			_Control_Query_Results._ListBox_QueryResults.SelectionChanged += new SelectionChangedEventHandler(matchingWorkItems_SelectionChanged);
 			_Control_Query_Results._ListBox_QueryResults.DataContextChanged += new DependencyPropertyChangedEventHandler(_Control_Query_Results_DataContextChanged);
@@ -684,6 +688,11 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemselection
 
 		private void SubscribeToEvents()
 		{
+			currentUserOnlyCheckBox.Checked -= new RoutedEventHandler(OnCurrentUserOnlyCheckBox_Checked);
+			currentUserOnlyCheckBox.Unchecked -= new RoutedEventHandler(OnCurrentUserOnlyCheckBox_Checked);
+			workitemTypeCombo.SelectionChanged -= new SelectionChangedEventHandler(workitemTypeCombo_SelectionChanged);
+			includeResolvedCheckBox.Checked -= new RoutedEventHandler(OnIncludeResolvedCheckBox_Checked);
+			includeResolvedCheckBox.Unchecked -= new RoutedEventHandler(OnIncludeResolvedCheckBox_Checked);
 			currentUserOnlyCheckBox.Checked += new RoutedEventHandler(OnCurrentUserOnlyCheckBox_Checked);
 			currentUserOnlyCheckBox.Unchecked += new RoutedEventHandler(OnCurrentUserOnlyCheckBox_Checked);
 			workitemTypeCombo.SelectionChanged += new SelectionChangedEventHandler(workitemTypeCombo_SelectionChanged);
