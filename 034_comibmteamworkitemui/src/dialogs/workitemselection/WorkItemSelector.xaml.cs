@@ -286,9 +286,9 @@ namespace com.ibm.team.workitem.ui.dialogs.workitemselection
                         return 1;
                     }
 
-                    // Ascending order puts the oldest entries first, so Prune removes from the
-                    // tail, which holds the most recent ones.
-                    return x.TimeLastAccessed.CompareTo(y.TimeLastAccessed);
+                    // Descending order puts the most recent entries first, so Prune removes from
+                    // the tail, which holds the oldest ones.
+                    return y.TimeLastAccessed.CompareTo(x.TimeLastAccessed);
                 }
             }
 
