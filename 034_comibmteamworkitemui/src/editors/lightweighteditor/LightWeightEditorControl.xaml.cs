@@ -70,6 +70,7 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
         /// when that widget changes.
         /// </summary>
         private IWorkItemEditorWidget previousMandatoryCheckFailedWidget = null;
+        private bool attributeValidationFailed = false;
 
         public LightWeightEditorControl()
         {
@@ -160,6 +161,10 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
                     List<string> approvalsValueList = new List<string>();
 
                     CollectAdditionalSaveInformation(attributeIdList, attributeValueList, linksValueList, approvalsValueList);
+                    if (this.attributeValidationFailed)
+                    {
+                        return null;
+                    }
 
                     monitor.Worked(25);
 
@@ -193,8 +198,8 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
 
                     monitor.Worked(35);
 
-                    // Null is returned only when there is no view controller; PostSave then reads
-                    // from a null result.
+                    // Null is returned when there is no view controller or validation fails;
+                    // PostSave then treats the save as failed.
                     return resultReport;
                 }
             }
@@ -240,6 +245,11 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
                     // user can try again.
                     this.EnableActionButton(true);
                 }
+            }
+            else if (result == null)
+            {
+                this.ActionFailed = true;
+                this.EnableActionButton(true);
             }
             else if (result.Severity == LightweightWorkItemCreatorConstants.ERROR)
             {
@@ -317,6 +327,7 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
         private void CollectAdditionalSaveInformation(List<string> attributeIdList, List<string> attributeValueList, List<string> linksValueList, List<string> approvalsValueList)
         {
             Dictionary<string, string> dictionary;
+            this.attributeValidationFailed = false;
             // Attribute ids and values are added before validation, so an over-large description
             // is still in the lists.
             if (viewController.GetSaveAttributeData(out dictionary))
@@ -329,10 +340,11 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
                     attributeValueList.Add(dictionary[key]);
                 }
 
-                // When validation fails, link and approval data are not collected, but the save
-                // itself still goes ahead.
+                // When validation fails, link and approval data are not collected and the save
+                // does not go ahead.
                 if (!this.ValidateAttributeValues(dictionary))
                 {
+                    this.attributeValidationFailed = true;
                     return;
                 }
             }
