@@ -325,7 +325,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
             {
                 FetchWorkItemLinkHeaderInformation(projectArea, true, null);
             }
-            if (SourceLinkTypesForprojectArea != null && SourceLinkTypesForprojectArea.ContainsKey(projectArea.DTO.ItemId))
+            if (projectArea != null && SourceLinkTypesForprojectArea != null && SourceLinkTypesForprojectArea.ContainsKey(projectArea.DTO.ItemId))
             {
                 return SourceLinkTypesForprojectArea[projectArea.DTO.ItemId];
             }
@@ -342,7 +342,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
             {
                 FetchWorkItemLinkHeaderInformation(projectArea, true, null);
             }
-            if (TargetLinkTypesForprojectArea != null && TargetLinkTypesForprojectArea.ContainsKey(projectArea.DTO.ItemId))
+            if (projectArea != null && TargetLinkTypesForprojectArea != null && TargetLinkTypesForprojectArea.ContainsKey(projectArea.DTO.ItemId))
             {
                 return TargetLinkTypesForprojectArea[projectArea.DTO.ItemId];
             }
@@ -362,7 +362,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
             {
                 FetchWorkItemLinkHeaderInformation(projectArea, true, null);
             }
-            if (OslcLinkTypesForprojectArea != null && OslcLinkTypesForprojectArea.ContainsKey(projectArea.DTO.ItemId))
+            if (projectArea != null && OslcLinkTypesForprojectArea != null && OslcLinkTypesForprojectArea.ContainsKey(projectArea.DTO.ItemId))
             {
                 return OslcLinkTypesForprojectArea[projectArea.DTO.ItemId];
             }
@@ -461,7 +461,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
             {
                 FetchWorkItemApprovalHeaderInformation(projectArea, true, null);
             }
-            if (projectAreaToApprovalsTypeMap != null && projectAreaToApprovalsTypeMap.ContainsKey(projectArea.DTO.ItemId))
+            if (projectArea != null && projectAreaToApprovalsTypeMap != null && projectAreaToApprovalsTypeMap.ContainsKey(projectArea.DTO.ItemId))
             {
                 return projectAreaToApprovalsTypeMap[projectArea.DTO.ItemId];
             }
@@ -478,7 +478,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
             {
                 FetchWorkItemApprovalHeaderInformation(projectArea, true, null);
             }
-            if (projectAreaToApprovalsStateMap != null && projectAreaToApprovalsStateMap.ContainsKey(projectArea.DTO.ItemId))
+            if (projectArea != null && projectAreaToApprovalsStateMap != null && projectAreaToApprovalsStateMap.ContainsKey(projectArea.DTO.ItemId))
             {
                 return projectAreaToApprovalsStateMap[projectArea.DTO.ItemId];
             }
@@ -547,6 +547,8 @@ namespace com.ibm.team.workitem.ui.editors.presentation
         private void DefaultInstanceProjectAreasRefreshed(object sender, com.ibm.team.process.common.events.ProjectAreaOperationEventArgs e)
         {
             List<ProjectAreaWorkingCopy> projectAreas = e.GetProjectAreas();
+            lock (LockObject)
+            {
             workItemPresentationMap.Clear();
             workItemEditorTabFieldsDisplayMap.Clear();
             foreach (ProjectAreaWorkingCopy projectArea in projectAreas)
@@ -597,6 +599,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                 {
                     projectAreaToAttributeNullvalueMap.Remove(projectArea.DTO.ItemId);
                 }              
+            }
             }
         }
 
@@ -834,6 +837,8 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                 EditorPresentationDTO wsESFDTOinfo;
                 ITeamRepository repo = TeamRepositoryClient.DefaultInstance.GetTeamRepository(wrapper.RepositoryURL);
                 List<EditorTabPresentationAttribute> editorTabsPresentationInformationList = new List<EditorTabPresentationAttribute>();
+                lock (LockObject)
+                {
                 if (workItemPresentationMap.ContainsKey(wrapper.RepositoryURL))
                 {
                     Dictionary<string, List<EditorTabPresentationAttribute>> editorTabsMapForGivenRepo = workItemPresentationMap[wrapper.RepositoryURL];
@@ -850,6 +855,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                             return;
                         }
                     }
+                }
                 }
                 monitor.Worked(1);
                 // When the repository is not connected, nothing is stored. A refetch has already
@@ -945,6 +951,8 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                                         }
                                         if (editorTabPresentationFields.SectionPresentationList != null && editorTabPresentationFields.SectionPresentationList.Count > 0)
                                         {
+                                            lock (LockObject)
+                                            {
                                             if (!workItemEditorTabFieldsDisplayMap.ContainsKey(wrapper.RepositoryURL))
                                             {
                                                 Dictionary<string, EditorTabPresentationAttribute> editorTabDisplayfeatures = new Dictionary<string, EditorTabPresentationAttribute> { { wrapper.WorkItemItemID, editorTabPresentationFields } };
@@ -967,6 +975,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                                                 // unchanged.
                                                 workItemEditorTabFieldsDisplayMap.Remove(wrapper.RepositoryURL);
                                                 workItemEditorTabFieldsDisplayMap.Add(wrapper.RepositoryURL, editorTabPresentationDetails);
+                                            }
                                             }
                                         }
                                     }
