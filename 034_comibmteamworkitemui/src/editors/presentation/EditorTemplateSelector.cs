@@ -202,11 +202,10 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                         {
                             return ((FrameworkElement)container).TryFindResource("TimeDurationTextBoxTemplate") as DataTemplate;
                         }
-                    // Time duration uses the date picker template, whereas estimate and time spent
-                    // use the duration text box.
+                    // Time duration, like estimate and time spent, uses the duration text box.
                     case "com.ibm.team.workitem.kind.timeDuration":
                         {
-                            return ((FrameworkElement)container).TryFindResource("DateMonthPickerTemplate") as DataTemplate;
+                            return ((FrameworkElement)container).TryFindResource("TimeDurationTextBoxTemplate") as DataTemplate;
                         }
                     case "com.ibm.team.workitem.kind.text":
                         {
