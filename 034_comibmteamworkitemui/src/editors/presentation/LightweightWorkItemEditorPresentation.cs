@@ -37,7 +37,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
 
         /// <summary>
         /// GetAttributesListForProjectArea holds this lock while reading the cache.
-        /// FetchEditorPresentationDetailsFromServer writes the cache without taking it.
+        /// FetchEditorPresentationDetailsFromServer holds it while writing the cache.
         /// </summary>
         private object lockObject = new object();
 
@@ -103,11 +103,10 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                         {
                             if (sectionPresentationDTO.Presentations != null)
                             {
-                                // A new list is created for every section that has presentations,
-                                // which replaces the previous one. Only the attributes from the
-                                // last such section reach the cache. For example, with sections of
-                                // 3 and 2 presentations, the 2 from the last section are cached.
-                                tabAttributes = new List<DetailsAttribute>(sectionPresentationDTO.Presentations.Length);
+                                // One list is created for the first section that has presentations,
+                                // and later sections add to it. For example, with sections of
+                                // 3 and 2 presentations, all 5 are cached.
+                                tabAttributes = tabAttributes ?? new List<DetailsAttribute>(sectionPresentationDTO.Presentations.Length);
                                 foreach (com.ibm.team.workitem.rest.dto.PresentationDTO presentation in sectionPresentationDTO.Presentations)
                                 {
                                     // Presentations that carry an attribute id map to a single
@@ -138,6 +137,8 @@ namespace com.ibm.team.workitem.ui.editors.presentation
 
                         // An empty result never overwrites the cache. The earlier entry, if any,
                         // is kept.
+                        lock (lockObject)
+                        {
                         if (tabAttributes != null && tabAttributes.Count > 0)
                         {
                             if (!projectAreaToDisplayAttributes.ContainsKey(projectArea.DTO.ItemId))
@@ -157,6 +158,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
                                 }
                                 attributeMaps.Add(workitemTypeId, tabAttributes);
                             }
+                        }
                         }
                     }
                     monitor.Worked(8);
