@@ -101,7 +101,7 @@ namespace com.ibm.team.workitem.ui.editors.presentation
         /// <summary>
         /// Right
         /// </summary>
-        public const string CustomLayoutRightSection = "Right";
+        public const string CustomLayoutRightSection = "right";
 
         /// <summary>
         /// Regular Expression Validator
