@@ -350,8 +350,8 @@ namespace com.ibm.team.workitem.ui.editors.utils {
                     if(links.Count > 0) {
                         richHoverDataObject = RichHoverUtil.GetHoverData(editorData.Repository, links.ToArray(), new SubProgressMonitor(monitor, 20));
                     }
-                    // This second pass does not skip null link types or null LinkDTOs as the first
-                    // pass did, so those must be non-null here.
+                    // This second pass does not skip null link types or null link entries as the
+                    // first pass did, so those must be non-null here.
                     foreach(LinkTypeDTO linkType in linksDto) {
                         EditorLinksDataFields linkTreeData = new EditorLinksDataFields();
                         linkTreeData.Id = linkType.Id;
@@ -364,7 +364,7 @@ namespace com.ibm.team.workitem.ui.editors.utils {
                         linkTreeData.IsUserDeleteable = linkType.IsUserDeleteable;
                         linkTreeData.IsUserWriteable = linkType.IsUserWriteable;
                         linkTreeData.ItemType = linkType.ItemType;
-                        if(linkType.LinkDTOs.Length > 0) {
+                        if(linkType.LinkDTOs != null && linkType.LinkDTOs.Length > 0) {
                             linkTreeData.LinkDataList = new List<LinkData>();
                             foreach(LinkDTO target in linkType.LinkDTOs) {
                                 LinkData linkData = new LinkData();
