@@ -124,12 +124,13 @@ namespace com.ibm.team.workitem.ui.editors.widgets
         public virtual void SetWidgetDataContext(object context)
         {
             // Detached before the value is set in code so that setting IsChecked cannot fire Click
-            // and mark the page dirty. On a null context it returns while still detached, so
-            // clicks stay unrecorded until a later setter subscribes again.
+            // and mark the page dirty. On a null context it reattaches before returning, so
+            // clicks are still recorded.
             UnSubscribeToEvents();
             UIItemDTO localContext = context as UIItemDTO;
             if (localContext == null)
             {
+                SubscribeToEvents();
                 return;
             }
             else
@@ -152,6 +153,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             UIItemDTO localContext = context as UIItemDTO;
             if (localContext == null)
             {
+                SubscribeToEvents();
                 return;
             }
             else
