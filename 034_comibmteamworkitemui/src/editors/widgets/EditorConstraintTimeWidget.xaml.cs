@@ -280,12 +280,14 @@ namespace com.ibm.team.workitem.ui.editors.widgets
         public void SetWidgetModifiedValue(object context)
         {
             UIItemDTO UIItem = context as UIItemDTO;
-            this.IsEnabled = false;
             if (UIItem == null)
             {
                 MonthPickerItemTextBox.Text = string.Empty;
+                this.IsModified = true;
+                EditorTab.SetPageDirty(new System.EventArgs());
                 return;
             }
+            this.IsEnabled = false;
             DateTime convertedDate;
             string convertValue = DateTime.TryParse(UIItem.Label, out convertedDate) ? convertedDate.ToShortDateString() : UIItem.Label;
             string dateTimeTextField = MonthPickerItemTextBox.Text;
