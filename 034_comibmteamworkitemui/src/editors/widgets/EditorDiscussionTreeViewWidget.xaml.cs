@@ -336,9 +336,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                             LinkUri = link.Uri[0],
                             WebUri = link.Weburi[0]
                         };
-                        // Link offsets are used as dictionary keys, so two links at the same
-                        // offset throw here and no links are applied to that comment.
-                        links.Add(aLink.Offset, aLink);
+                        // Link offsets are used as dictionary keys, so of two links at the same
+                        // offset only the last one is kept.
+                        links[aLink.Offset] = aLink;
                     }
 
                     // Order the dictionary of links by their offset. Sort them backwards and search
@@ -360,7 +360,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                         // When at least four characters follow the link text, a link already
                         // followed by "</a>" is left alone. Otherwise the range is widened by one
                         // character, starting one character earlier unless the offset is 0.
-                        if (posL < strLength && posLRight < strLength)
+                        if (posL < strLength && posLRight <= strLength)
                         {
                             string test = content.Substring(posL, 4);
                             if (!test.Contains("</a>"))
