@@ -316,6 +316,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 
             try
             {
+                this.Grid_EnumerationList.Children.Clear();
+                this.Grid_EnumerationList.RowDefinitions.Clear();
+
                 // No values means no rows, so HasValidValue stays false.
                 if (result == null || result.Count == 0)
                 {
