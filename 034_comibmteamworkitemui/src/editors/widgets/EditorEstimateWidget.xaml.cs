@@ -21,6 +21,11 @@ namespace com.ibm.team.workitem.ui.editors.widgets
         /// </summary>
         private double estimateValueinMilliseconds;
 
+        /// <summary>
+        /// True when the user has typed in the text box since the value was last set.
+        /// </summary>
+        private bool estimateTextEdited;
+
         #region Constructor
 
         /// <summary>
@@ -189,7 +194,10 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             }
 
             // Re-reads the text box first so edits made without losing focus are included.
-            this.UpdateEstimateinMilliSeconds();
+            if (this.estimateTextEdited)
+            {
+                this.UpdateEstimateinMilliSeconds();
+            }
             this.EditorTab.UpdateSaveAttributeData(
                 this.AttributeIdentifier,
                 this.estimateValueinMilliseconds + " ms");
@@ -218,6 +226,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
         private void PopulateEstimateTimeStrings(UIItemDTO context)
         {
             this.DisplayTextBox.Text = string.Empty;
+            this.estimateTextEdited = false;
             // Hours is the default unit when the value is null, unparsable or negative.
             this.TimeUnitSelectorCombo.SelectedItem = this.HoursItem;
             if (context == null)
@@ -248,8 +257,8 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             // places: 5400000 ms gives "1.5" hours, 90000 ms gives "1.5" minutes.
             if (timeSpan.TotalHours >= 1)
             {
-                // Invariant culture writes a dot, while UpdateEstimateinMilliSeconds parses with
-                // the current culture.
+                // Invariant culture writes a dot, which UpdateEstimateinMilliSeconds reads before
+                // trying the current culture.
                 this.EstimateTextBox.Text = Math.Round(timeSpan.TotalHours, 2, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
                 this.TimeUnitSelectorCombo.SelectedItem = this.HoursItem;
             }
@@ -258,16 +267,21 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                 this.EstimateTextBox.Text = Math.Round(timeSpan.TotalMinutes, 2, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
                 this.TimeUnitSelectorCombo.SelectedItem = this.MinutesItem;
             }
-            else if (timeSpan.Seconds > 0)
+            else if (timeSpan.Ticks > 0)
             {
                 this.EstimateTextBox.Text = Math.Round(timeSpan.TotalSeconds, 2, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
                 this.TimeUnitSelectorCombo.SelectedItem = this.SecondsItem;
+            }
+            else
+            {
+                this.EstimateTextBox.Text = "0";
             }
         }
        
 
         private void OnEstimateTextChanged(object sender, TextChangedEventArgs e)
         {
+            this.estimateTextEdited = true;
             // EditorTab is null before the widget is attached; typing then does not mark anything.
             if (this.EditorTab != null)
             {
@@ -361,7 +375,8 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             double durationValue;
             // Text that does not parse leaves the previous value; for example "2" with Minutes
             // gives 120000 ms.
-            if (double.TryParse(durationString, out durationValue))
+            if (double.TryParse(durationString, NumberStyles.Float, CultureInfo.InvariantCulture, out durationValue)
+                || double.TryParse(durationString, out durationValue))
             {
                 var timeUnitEnum = ((this.TimeUnitSelectorCombo.SelectedItem as ComboBoxItem).Tag is DurationUtil.TimeUnitEnum ? (DurationUtil.TimeUnitEnum)((this.TimeUnitSelectorCombo.SelectedItem as ComboBoxItem).Tag) : default(DurationUtil.TimeUnitEnum));
                 switch (timeUnitEnum)
