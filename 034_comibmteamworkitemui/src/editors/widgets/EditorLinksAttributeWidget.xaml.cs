@@ -290,9 +290,6 @@ namespace com.ibm.team.workitem.ui.editors.widgets
       List<object> selectedItems = LinksTreeView.GetSelectedItems ();
       if (selectedItems != null && selectedItems.Count > 0)
       {
-        // The snapshot is a shallow list of the same group objects, so only positions are frozen,
-        // not the groups' contents.
-        List<EditorLinksGroupItem> backupData = LinksTreeViewDataContext.ToList ();
         foreach (object selectedItem in selectedItems)
         {
           var eLinkITem = selectedItem as EditorLinksTreeItem;
@@ -307,16 +304,15 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                 try
                 {
                   // selectedGroup.Remove runs first and the indexed group's Remove runs again
-                  // afterwards. Both act on the same group whenever the snapshot index still
-                  // matches, so the second call is expected to find nothing left to remove.
+                  // afterwards. Both act on the same group, so the second call is expected to
+                  // find nothing left to remove.
                   if (selectedGroup.Remove (eLinkITem))
                   {
                     EditorTab.SetPageDirty (e);
-                    // The index comes from a snapshot taken before this loop, while RemoveAt below
-                    // can shift the live collection. After a group is removed, a later item in a
-                    // later group can hit the wrong index. Groups are matched on both id and end
-                    // because one link type can appear once per end.
-                    var index = backupData.FindIndex(match => match.LinksGroupItemId == selectedGroup.LinksGroupItemId && match.IsEndSource == selectedGroup.IsEndSource);
+                    // The index is looked up in the live collection on each pass, because RemoveAt
+                    // below can shift it. Groups are matched on both id and end because one link
+                    // type can appear once per end.
+                    var index = LinksTreeViewDataContext.ToList().FindIndex(match => match.LinksGroupItemId == selectedGroup.LinksGroupItemId && match.IsEndSource == selectedGroup.IsEndSource);
                     LinksTreeViewDataContext[index].Remove (eLinkITem);
                     // An empty group is taken off the tree so that link types without links are
                     // not shown. HasValidValue depends on this.
@@ -344,7 +340,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                   if (selectedGroup.Remove (eLinkITem))
                   {
                     EditorTab.SetPageDirty (e);
-                    var index = backupData.FindIndex(match => match.LinksGroupItemId == selectedGroup.LinksGroupItemId && match.IsEndSource == selectedGroup.IsEndSource);
+                    var index = LinksTreeViewDataContext.ToList().FindIndex(match => match.LinksGroupItemId == selectedGroup.LinksGroupItemId && match.IsEndSource == selectedGroup.IsEndSource);
                     LinksTreeViewDataContext[index].Remove (eLinkITem);
                     if (LinksTreeViewDataContext[index].SubItems.Count == 0)
                     {
