@@ -85,7 +85,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                             IsArchived = projectArea.DTO.Archived
                         };
                         // When the picker returns both a project and a team area, both are added,
-                        // and the later result decides whether the save runs.
+                        // and the save runs if either of them was new.
                         value = AddToDataContext(uiItem);
                     }
                     if (areaId != null)
@@ -96,7 +96,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                             Label = areaId.Name,
                             IsArchived = false
                         };
-                        value = AddToDataContext(uiItem);
+                        value = AddToDataContext(uiItem) ?? value;
                     }
                     // A null result means every chosen area was already in the list, so nothing is
                     // saved and the page is not dirtied.
