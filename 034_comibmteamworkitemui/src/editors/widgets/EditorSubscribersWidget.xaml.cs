@@ -436,9 +436,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                     }
                     else if ((eargs.PropertyAttributeValue.Equals(false.ToString(), StringComparison.InvariantCultureIgnoreCase)) && (index>=0))
                     {
-                        // A removal here does not set IsModified, so it is saved only if something
-                        // else has already marked the widget modified.
+                        // A removal marks the widget modified, so it is saved like an addition.
                         newList.RemoveAt(index);
+                        IsModified = true;
                        
                     }
                     // The list is rebuilt even when nothing changed.
