@@ -538,10 +538,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             IterationDTO tmp = TargetComboBox.SelectedItem as IterationDTO;
             if (null != tmp)
             {
-                // Returns true when any of these hold: no null value is known, the selected id
-                // equals the null value's id, the selected id is non-empty, or the null value's id
-                // is non-empty.
-                if (null == nullValue || tmp.Id.Equals(nullValue.Id) || !string.IsNullOrEmpty(tmp.Id) || !string.IsNullOrEmpty(nullValue.Id))
+                // Returns true when no null value is known or the selected id differs from the
+                // null value's id.
+                if (null == nullValue || !string.Equals(tmp.Id, nullValue.Id))
                 {
                     return true;
                 }
@@ -727,16 +726,13 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                 }
             }
 
+            //add more... option
+            UIItemDTO targetMoreOption = WorkItemUIConstants.MORE_ITERATION;
+            final.RemoveAll(item => targetMoreOption.Equals(item));
             //limit the items to show
             if (final.Count > MaxDisplayedComboBox)
             {
                 final.RemoveRange(MaxDisplayedComboBox, final.Count - MaxDisplayedComboBox);
-            }
-            //add more... option
-            UIItemDTO targetMoreOption = WorkItemUIConstants.MORE_OPTION;
-            if (final.Contains(targetMoreOption))
-            {
-                final.Remove(targetMoreOption);
             }
             //reset sequence
             targetList.Clear();
