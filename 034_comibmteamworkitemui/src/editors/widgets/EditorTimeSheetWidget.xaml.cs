@@ -342,6 +342,14 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             //remove from timesheetview list.
             timeSheetViewList.Remove(selectedItem);
 
+            //release the time code of a deleted new entry for its week; a saved entry stays on the server,
+            //so its code stays used.
+            string weekKey = selectedItem.CorrespondingWeek.StartDate.ToShortDateString();
+            if (selectedItem.IsNewItem == ViewStatusTag.New && ViewEntryUsedTimeCodeMap.ContainsKey(weekKey))
+            {
+                ViewEntryUsedTimeCodeMap[weekKey].RemoveAll(code => code == selectedItem.TimeCode);
+            }
+
             //remove pending modifications of the deleted entry.
             if (ModifiedValuesMap.ContainsKey(selectedItem))
             {
@@ -863,21 +871,21 @@ namespace com.ibm.team.workitem.ui.editors.widgets
         }
 
         /// <summary>
-        /// Sums the week totals of the displayed entries.
+        /// Sums the week totals of all entries.
         /// </summary>
         /// <param name="totalValue"></param>
         /// <returns></returns>
         private bool GetCumulativeTimespent(out double totalValue)
         {
-            // Only the rows in TimeSheetViewDataContext are summed, that is, the rows of the week
-            // currently shown. For example, WeekTotal_Time values "7.5" and "2" give 9.5.
+            // The rows in timeSheetViewList are summed, that is, the rows of every loaded week.
+            // For example, WeekTotal_Time values "7.5" and "2" give 9.5.
             totalValue = 0;
             double tempValue;
 
             //This udpatation requires only when there is a modified item
-            if (TimeSheetViewDataContext != null)
+            if (timeSheetViewList != null)
             {
-                foreach (TimeSheetViewEntryItem obj in TimeSheetViewDataContext)
+                foreach (TimeSheetViewEntryItem obj in timeSheetViewList)
                 {
                     tempValue = 0;
 
