@@ -366,8 +366,8 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 		/// </summary>
 		private void SetEditableDurationValue(TimeSpan timeSpan)
 		{
-			// This checks the component parts, not the totals. So 1 day exactly (Hours = 0) falls
-			// through to no branch and leaves the text unchanged, and 90 minutes shows as 1.5
+			// This checks the component parts, not the totals. So 1 day exactly (Hours = 0) or zero
+			// falls through to the last branch and shows total hours, and 90 minutes shows as 1.5
 			// hours.
 			if (timeSpan.Hours > 0)
 			{
@@ -383,6 +383,11 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 			{
 				TimeSpentTextBox.Text = Math.Round(timeSpan.TotalSeconds, 2, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
 				TimeUnitSelectorCombo.SelectedItem = SecondsItem;
+			}
+			else
+			{
+				TimeSpentTextBox.Text = Math.Round(timeSpan.TotalHours, 2, MidpointRounding.AwayFromZero).ToString(CultureInfo.InvariantCulture);
+				TimeUnitSelectorCombo.SelectedItem = HoursItem;
 			}
 		}
 
@@ -497,7 +502,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
 			}
 
 			double timeSpan;
-			if (double.TryParse(text, out timeSpan))
+			if (double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out timeSpan) || double.TryParse(text, out timeSpan))
 			{
 				var compboxtag = ((ComboBoxItem) TimeUnitSelectorCombo.SelectedItem).Tag;
 				// A unit tag that is not a TimeUnitEnum is read as minutes.
