@@ -67,10 +67,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             {
                 System.IO.Directory.CreateDirectory(tmpPath);
             }
-            // ChangeExtension replaces whatever follows the last dot in the file name. If
-            // AttributeIdentifier contains a dot, the text after that dot, timestamp included,
-            // becomes "html".
-            string htmlFilePath = System.IO.Path.ChangeExtension(System.IO.Path.Combine(tmpPath, tmpFileName), "html");
+            // The ".html" extension is appended, so any dots in AttributeIdentifier and the
+            // timestamp stay in the file name.
+            string htmlFilePath = System.IO.Path.Combine(tmpPath, tmpFileName + ".html");
             StreamWriter out1 = new StreamWriter(htmlFilePath);
             out1.Write(htmlContent);
             out1.Close();
