@@ -476,7 +476,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                         // example, with offset 10 and length 5 the span ends at 15, and characters
                         // 15 to 18 are checked for a closing anchor tag.
                         int startToEndDocument = lengthDocument + 4;
-                        if ((lengthDocument < documentLength) && (startToEndDocument < documentLength))
+                        if ((lengthDocument < documentLength) && (startToEndDocument <= documentLength))
                         {
                             string t = content.Substring(lengthDocument, 4);
                             // If the text is already followed by a closing anchor tag, it is left
