@@ -374,7 +374,7 @@ namespace com.ibm.team.workitem.ui.events
         {
             if (webUiWorkItemLinkContextMenu != null)
             {
-                webUiWorkItemLinkContextMenu(this, args);
+                webUiWorkItemLinkContextMenu(sender, args);
             }
         }
 
