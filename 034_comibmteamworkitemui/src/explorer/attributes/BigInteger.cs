@@ -174,17 +174,17 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
                     int comparison = arrayOfFirstCharacters[j].CompareTo(arrayOfSecondCharacters[k]);
                     if (comparison != 0)
                     {
-                        result = comparison;
+                        result = System.Math.Sign(comparison);
                         break;
                     }
                 }
                 if (result == 0)
                 {
-                    if ((j < first.RawValue.Length) && (k > second.RawValue.Length))
+                    if ((j < first.RawValue.Length) && (k >= second.RawValue.Length))
                     {
                         result = 1;
                     }
-                    if ((j > first.RawValue.Length) && (k < second.RawValue.Length))
+                    if ((j >= first.RawValue.Length) && (k < second.RawValue.Length))
                     {
                         result = -1;
                     }
@@ -263,10 +263,9 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
                 return check;
             }
 
-            // The first character of each normalized value is dropped before comparing, so only
-            // the remaining characters take part.
-            char[] arrayOfFirstCharacters = first.RawValue.Substring(1).ToCharArray();
-            char[] arrayOfSecondCharacters = second.RawValue.Substring(1).ToCharArray();
+            // Every character of each normalized value takes part in the compare.
+            char[] arrayOfFirstCharacters = first.RawValue.ToCharArray();
+            char[] arrayOfSecondCharacters = second.RawValue.ToCharArray();
 
             int i = 0;
 
@@ -289,7 +288,7 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
                 int l = arrayOfFirstCharacters[j].CompareTo(arrayOfSecondCharacters[k]);
                 if (l != 0)
                 {
-                    i = l;
+                    i = System.Math.Sign(l);
                 }
             }
             }
