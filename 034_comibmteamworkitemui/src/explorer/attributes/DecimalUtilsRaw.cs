@@ -142,8 +142,8 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
                 tempBuilder.Append(characters[i]);
             }
 
-            // The rebuilt value in normalized is never returned. The unsigned text is returned as
-            // it is, so "-007.50" gives "007.50".
+            // The rebuilt value in normalized is returned without leading or trailing zeros,
+            // so "-007.50" gives "7.5".
             string tempIntegralPart = ParseIntegerPart(tempBuilder.ToString());
             string tempFractionalPart = ParseFractionalPart(tempBuilder.ToString());
 
@@ -158,15 +158,15 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
             }
             else
             {
-                normalized.Append(tempIntegralPart);
+                normalized.Append(removedLeadingIntegral);
             }
 
             if (!string.IsNullOrEmpty(removedTrailingFractional))
             {
                 normalized.Append(INVARIANT_DECIMAL_SEPARATOR);
-                normalized.Append(tempFractionalPart);
+                normalized.Append(removedTrailingFractional);
             }
-            return tempBuilder.ToString();
+            return normalized.ToString();
         }
 
         /// <summary>
