@@ -96,15 +96,14 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
                 return false;
             }
             // The identifier and icon play no part in equality; the display name alone decides
-            // within one project area. DisplayName must not be null here or this throws.
-            return DisplayName.Equals(l.DisplayName);
+            // within one project area. A null DisplayName equals only another null DisplayName.
+            return String.Equals(DisplayName, l.DisplayName);
         }
 
         public override int GetHashCode()
         {
-            // Reference hash while Equals compares values, so equal literals can land in different
-            // hash buckets; do not use them as dictionary keys.
-            return base.GetHashCode();
+            // Hash on the display name, which Equals always compares, so equal literals share a hash.
+            return displayName == null ? 0 : displayName.GetHashCode();
         }
 
         /// <summary>
