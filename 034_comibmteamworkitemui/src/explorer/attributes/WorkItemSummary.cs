@@ -48,9 +48,8 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
 
         public override int GetHashCode()
         {
-            // Reference hash while Equals compares ItemId, so equal summaries may not match in a
-            // hashed collection.
-            return base.GetHashCode();
+            // Hash on ItemId, matching Equals.
+            return ItemId == null ? 0 : ItemId.GetHashCode();
         }
     }
 }
