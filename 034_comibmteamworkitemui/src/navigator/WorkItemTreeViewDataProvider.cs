@@ -174,7 +174,7 @@ namespace com.ibm.team.workitem.ui.navigator
                                 {
                                     if (sq.Queries == null || sq.Queries.Length <= 0)
                                     {
-                                        showQuery = true;
+                                        continue;
                                     }
                                     else
                                     {
