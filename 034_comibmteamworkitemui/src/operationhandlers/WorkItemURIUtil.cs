@@ -64,9 +64,9 @@ namespace com.ibm.team.workitem.ui.operationhandlers
                 return;
             }
             int pos = url.IndexOf(workItemIdWithSlash);
-            int questionMark = url.IndexOf("?");
-            // When "?" comes before the identifier the length is negative and Substring throws
-            // ArgumentOutOfRangeException.
+            int questionMark = pos == -1 ? url.IndexOf("?") : url.IndexOf("?", pos + workItemIdWithSlash.Length);
+            // Only a "?" after the identifier is considered, so the length below is never
+            // negative.
             if (pos != -1 && questionMark != -1)
             {
                 /* Query parameters are available in the end, in such case the length is set to the characters before them;
