@@ -132,7 +132,7 @@ namespace com.ibm.team.workitem.ui.projectareaselection {
                     }
                 }
             }
-            else if ((projectAreaList.Count > 1)) {
+            else if ((projectAreaList.Count >= 1)) {
                 // ok we have picked project areas already so add them to the menu
                 projectAreaList.Sort(new global::com.ibm.team.workitem.ui.utils.comparer.ProjectAreaNameComparer());
                 // Counts how many connected project areas share each name, e.g. two "Core" entries
