@@ -62,13 +62,12 @@ namespace com.ibm.team.workitem.ui.usercontrols
         }
 
         /// <summary>
-        /// Any non-empty text counts as valid here, even text that Value later fails to parse and
-        /// returns as empty.
+        /// Text counts as valid here only when Value parses it to a non-empty result.
         /// </summary>
         private void MonthPickerItemTextBoxSelectionChanged(object sender, RoutedEventArgs e)
         {
             string monthPickerText = MonthPickerItemTextBox.Text;
-            if (!string.IsNullOrEmpty(monthPickerText))
+            if (!string.IsNullOrEmpty(monthPickerText) && !string.IsNullOrEmpty(Value))
             {
                 RaiseValidValueEnteredEvent();
             }
