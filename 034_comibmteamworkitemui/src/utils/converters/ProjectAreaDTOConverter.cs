@@ -16,8 +16,8 @@ namespace com.ibm.team.workitem.ui.utils.converters
             {
                 return ((ProjectAreaDTO)value).Name;
             }
-            // A null value reaches ToString here and throws.
-            return value.ToString();
+            // A null value shows as empty text.
+            return value == null ? String.Empty : value.ToString();
         }
 
         public object ConvertBack(object value, Type targetType, object parameter, System.Globalization.CultureInfo culture)
