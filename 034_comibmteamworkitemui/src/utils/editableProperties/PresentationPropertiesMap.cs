@@ -446,10 +446,9 @@ namespace com.ibm.team.workitem.ui.utils.editableProperties
                     {
                         monitor.Worked(forIcon);
                     }
-                    // The check uses state.Id, but the entry is added under type label plus state
-                    // label. The check never matches those keys, so two states with the same label
-                    // make Add throw.
-                    if (!stateIdToActionValuesMap.ContainsKey(state.Id))
+                    // The entry is keyed by type label plus state label. A later state with the
+                    // same label keeps the first state's list.
+                    if (!stateIdToActionValuesMap.ContainsKey(type.Label + state.Label))
                     {
                         stateIdToActionValuesMap.Add(type.Label + state.Label, actionValueList);
                     }
