@@ -100,18 +100,40 @@ namespace com.ibm.team.workitem.ui.utils.flowdocumentutils
             string[] whiteListedTags = HtmlTags.WhiteListedTags;
             if ((whiteListedTags != null) && (whiteListedTags.Length > 0))
             {
+                string tagName = GetTagName(tag);
                 foreach (string whiteListedTag in whiteListedTags)
                 {
-                    // A match is any listed name found anywhere in the string as a substring.
-                    // Whole-name equality is not required.
-                    int tokenIndex = tag.IndexOf(whiteListedTag);
-                    if (tokenIndex >= 0)
+                    // A match requires the tag name to equal a listed name as a whole.
+                    if (string.Equals(tagName, whiteListedTag, StringComparison.Ordinal))
                     {
                         return true;
                     }
                 }
             }
             return false;
+        }
+
+        private static string GetTagName(string tag)
+        {
+            string name = tag.Trim();
+            string opening = HtmlTags.OpeningToken.ToString();
+            string slash = HtmlTags.TagCloseSlash.ToString();
+            string closing = HtmlTags.ClosingToken.ToString();
+            if (name.StartsWith(opening))
+            {
+                name = name.Substring(opening.Length);
+            }
+            if (name.StartsWith(slash))
+            {
+                name = name.Substring(slash.Length);
+            }
+            int end = 0;
+            while (end < name.Length && !char.IsWhiteSpace(name[end])
+                && name[end].ToString() != closing && name[end].ToString() != slash)
+            {
+                end++;
+            }
+            return name.Substring(0, end);
         }
 
         public static bool IsWhiteListedTag(string tag)
