@@ -40,9 +40,10 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
             // The "no default" flag is evaluated once at construction. While it is true, every
             // ProjectArea assignment also becomes the default.
             noDefaultArea = ConnectedProjectAreas.DefaultInstance.GetDefaultProjectArea(true) == null;
-            // With no area given, the first connected area is used, or null if none. This may come
-            // from a repository other than restrictToRepository.
-            this.projectArea = projectArea ?? GetFallBackProjectArea();
+            // With no area given, the first connected area is used, or null if none. When
+            // restrictToRepository is set, only that repository's areas are considered.
+            List<ProjectAreaWorkingCopy> fallBackAreas = projectArea == null ? GetConnectedProjectAreas() : null;
+            this.projectArea = projectArea ?? (fallBackAreas != null && fallBackAreas.Count > 0 ? fallBackAreas[0] : null);
 
             var wizardLauncher = new NewWorkItemWizardLauncher(this);
             wizardLauncher.WizardReturn += wizardLauncher_WizardReturn;
