@@ -191,6 +191,11 @@ namespace com.ibm.team.workitem.ui.workitemhistory.currentwork
                      break;
                   }
                }
+               else
+               {
+                  //the current work item already matches this sandbox
+                  break;
+               }
             }
 
          }
