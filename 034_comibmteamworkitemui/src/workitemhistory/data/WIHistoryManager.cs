@@ -479,9 +479,9 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
                     }
 
                 }
-                // This is reached with fewer than 3 groups only when the 3-day group did not take
-                // the merged branch above, so no entry is listed twice.
-                if (displayedGroups < 3)
+                // This is reached only when the 3-day group is absent or did not take the merged
+                // branch above, so no entry is listed twice.
+                if (displayedGroups < 3 || !sortedList.ContainsKey(3))
                 {
                     {
 
