@@ -60,9 +60,14 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
             
             // Clearing first means only the given list is written from memory. Entries still in
             // the file from other sessions are added back by the merge, and so are any entries
-            // missing from the list. The clear also drops the work item selection node from
-            // memory.
+            // missing from the list. The work item selection node is kept in memory across the
+            // clear.
+            UserPreference[] selectionPrefs = this.workitemHistoryPreferences.GetPreferences(WORKITEMSELECTION);
             this.workitemHistoryPreferences.ClearPreferences();
+            foreach (UserPreference selectionPref in selectionPrefs)
+            {
+                this.workitemHistoryPreferences.UpdatePreference(selectionPref);
+            }
             foreach (WorkItemHistoryWrapper wrapper in historyList)
             {
                 // Each single-entry store already merges and saves. The merge below runs once more
@@ -221,16 +226,12 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
                 historyList.Add(data);
                 return;
             }
-            if (String.Compare(historyList[i - 1].TimeStamp, data.TimeStamp) < 0)
+            while (i > 0 && String.Compare(historyList[i - 1].TimeStamp, data.TimeStamp) < 0)
             {
-                historyList.Insert(i - 1, data);
-                return;
+                i--;
             }
-            else
-            {
-                historyList.Add(data);
-                return;
-            }
+            historyList.Insert(i, data);
+            return;
         }
 
         internal void StoreWorkItemHistoryEntry(WorkItemHistoryWrapper entry)
