@@ -575,7 +575,7 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
 
                 //5. Older items: Everything older than 5 days will be collated into a single OlderThan5 Days header
                 // but data is preserved
-                if (filledTillDay < 3)
+                if (!workItemHistoryMap.ContainsKey(3) || filledTillDay < 3)
                 {
                     var days4 = 3;
                     String title4 = String.Format(WorkItemUILibraryResources.WI_HISTORY_OLDER_THAN, days4);
