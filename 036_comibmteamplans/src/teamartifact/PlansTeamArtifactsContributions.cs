@@ -27,8 +27,8 @@ namespace com.ibm.team.plans.teamartifact
     public class PlansTeamArtifactsContributions
     {
         /// <summary>
-        /// Static and unsynchronised; it is read from the expand handler while a project area lock
-        /// is held, and from the event handlers without one.
+        /// Static; every access locks the dictionary, since it is read from the expand handler while
+        /// a project area lock is held, and from the event handlers without one.
         /// </summary>
         private static readonly Dictionary<string, PlansTreeViewDataProvider> plansDataProviders = new Dictionary<string, PlansTreeViewDataProvider>();
 
@@ -75,14 +75,17 @@ namespace com.ibm.team.plans.teamartifact
             string key = GetDataProviderKey(projectAreaWorkingCopy);
             // The first request creates the provider, and later requests reuse it until
             // ClearDataProviders removes it.
-            if (plansDataProviders.ContainsKey(key))
+            lock (plansDataProviders)
             {
-                dataProvider = plansDataProviders[key];
-            }
-            else
-            {
-                dataProvider = new PlansTreeViewDataProvider(projectAreaWorkingCopy);
-                plansDataProviders[key] = dataProvider;
+                if (plansDataProviders.ContainsKey(key))
+                {
+                    dataProvider = plansDataProviders[key];
+                }
+                else
+                {
+                    dataProvider = new PlansTreeViewDataProvider(projectAreaWorkingCopy);
+                    plansDataProviders[key] = dataProvider;
+                }
             }
 
             return dataProvider;
@@ -276,9 +279,14 @@ namespace com.ibm.team.plans.teamartifact
                 foreach (ProjectAreaWorkingCopy project in refreshedProjectAreas)
                 {
                     string key = GetDataProviderKey(project);
-                    if (plansDataProviders.ContainsKey(key))
+                    PlansTreeViewDataProvider provider;
+                    lock (plansDataProviders)
                     {
-                        plansDataProviders[key].ClearData();
+                        plansDataProviders.TryGetValue(key, out provider);
+                    }
+                    if (provider != null)
+                    {
+                        provider.ClearData();
                     }
                 }
             }
@@ -292,11 +300,19 @@ namespace com.ibm.team.plans.teamartifact
                 foreach (ProjectAreaWorkingCopy project in disconnectedProjectAreas)
                 {
                     string key = GetDataProviderKey(project);
-                    if (plansDataProviders.ContainsKey(key))
+                    PlansTreeViewDataProvider provider;
+                    lock (plansDataProviders)
+                    {
+                        plansDataProviders.TryGetValue(key, out provider);
+                    }
+                    if (provider != null)
                     {
                         // ClearData runs before the provider is removed.
-                        plansDataProviders[key].ClearData();
-                        plansDataProviders.Remove(key);
+                        provider.ClearData();
+                        lock (plansDataProviders)
+                        {
+                            plansDataProviders.Remove(key);
+                        }
                     }
                 }
             }
