@@ -7,7 +7,7 @@ using com.ibm.team.plans.data;
 namespace com.ibm.team.plans.util
 {
     /// <summary>
-    /// Orders items of the same Type by SortAttribute, using culture-sensitive string comparison.
+    /// Orders items by SortAttribute, using culture-sensitive string comparison.
     /// </summary>
     class PlansTreeItemsComparator : IComparer<PlansTreeViewItem>
     {
@@ -21,15 +21,14 @@ namespace com.ibm.team.plans.util
         {
             try
             {
-                // Items of different types compare as equal, so this ordering is meaningful only
-                // within one type.
+                // Sort attributes carry a group prefix, so they also order items of different types.
                 if (x.Type == y.Type)
                 {
                     return String.Compare(x.SortAttribute, y.SortAttribute);
                 }
 
-                // We should never get to this point
-                return 0;
+                // Items of different types are ordered by their group-prefixed sort attributes
+                return String.Compare(x.SortAttribute, y.SortAttribute);
             }
             catch (Exception e)
             {
