@@ -86,6 +86,7 @@ namespace com.ibm.team.filesystem.changeset.data
             {
                 // Replacing index 0 instead of inserting keeps the count at one and notifies bound
                 // views.
+                var placeholderItem = getUnresolvedChildrenPlaceholderItem(parent);
                 var pendingChildrenChangesetTreeItem = new PendingChildrenChangesetTreeItem(parent);
 
                 // We cannot insert the item anywhere somewhere else
@@ -98,13 +99,15 @@ namespace com.ibm.team.filesystem.changeset.data
                 var progressViewer = new TreeNodeProgressViewer(dispatcher, pendingChildrenChangesetTreeItem);
                 var sigma = new OperationRunner<ChangesetTreeItem, List<ChangesetTreeItem>>(progressViewer);
 
-                sigma.Run(new OperationRunner<ChangesetTreeItem,List<ChangesetTreeItem>>.RunWithProgress(ComputeChildrenInBackground),
+                sigma.Run(new OperationRunner<ChangesetTreeItem,List<ChangesetTreeItem>>.RunWithProgress(
+                                    (p, m) => ComputeChildrenInBackground(p, m, placeholderItem)),
                                     parent,
                                     new OperationRunner<ChangesetTreeItem, List<ChangesetTreeItem>>.RunCompleted(ComputationCompleted));
              }
         }
 
-        private List<ChangesetTreeItem> ComputeChildrenInBackground(ChangesetTreeItem parent, IProgressMonitor monitor)
+        private List<ChangesetTreeItem> ComputeChildrenInBackground(ChangesetTreeItem parent, IProgressMonitor monitor,
+            UnresolvedChildrenPlaceholderItem childProviderPlaceholderItem)
         {
             // The invocation list is copied so each provider can be invoked on its own and its
             // failure caught separately.
@@ -114,8 +117,6 @@ namespace com.ibm.team.filesystem.changeset.data
                 delegates.AddRange(ChildrenProviders.GetInvocationList());
             }
             
-            UnresolvedChildrenPlaceholderItem childProviderPlaceholderItem =
-                getUnresolvedChildrenPlaceholderItem(parent);
             if (childProviderPlaceholderItem != null)
             {
                 childProviderPlaceholderItem.AddChildrenProviderDelegates(delegates);
