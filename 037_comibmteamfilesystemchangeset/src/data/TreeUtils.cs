@@ -415,8 +415,8 @@ namespace com.ibm.team.filesystem.changeset.data
                     {
                         // Splits 50 units among the baselines with integer division, so 3
                         // baselines get 16 each. More than 50 baselines give 0 units each. An
-                        // empty, non-null array would divide by zero here.
-                        int numberOfBaselines = 50 / compDTO.Baselines.Length;
+                        // empty, non-null array gives 0 units and the loop does not run.
+                        int numberOfBaselines = compDTO.Baselines.Length > 0 ? 50 / compDTO.Baselines.Length : 0;
                         foreach (String baseline in compDTO.Baselines)
                         {
                             RawChangeSetDataProvider.BaselineIdName idName = rDP.GetBaselineIdName(componentID, baseline, new SubProgressMonitor(monitor, numberOfBaselines));
@@ -739,9 +739,12 @@ namespace com.ibm.team.filesystem.changeset.data
 
             ChangesetTreeItem folderChange = new ChangesetTreeItem(changeDTO.PathHint, parent, ChangesetTreeItemType.FOLDER, changeDTO, associatedChangesetID, associatedComponentID);
             SetFolderGlph(folderChange, isIncoming, changeDTO);
-            // Unlike the file and symbolic link nodes, this folder node is always added to the
-            // top-level collection, whatever parent is passed in.
-            _changesetCollection.Add(folderChange);
+            // Like the file and symbolic link nodes, this folder node is added under parent, or to
+            // the top-level collection when parent is null.
+            if (parent != null)
+                parent.Add(folderChange);
+            else
+                _changesetCollection.Add(folderChange);
         }
 
         private static List<ChangesetTreeItem> CreateNodesForPortSources(ChangesetTreeItem treeitem)
