@@ -255,10 +255,9 @@ namespace com.ibm.team.filesystem.changeset.handler
                 type = sourceType
             };
 
-            // Side A's container id is outgoingId, the id of the chosen target, not the id of the
-            // wrapper's own workspace.
+            // Side A's container id is the id of the wrapper's own workspace.
             SetConfigAndCallCE(null, wrapper.RepositoryURL, outgoingId, sourceType, wrapper.Name, targetName,
-                               source, destination, outgoingId, restSourceId);
+                               source, destination, wrapper.ItemId, restSourceId);
         }
 
         /// <summary>
