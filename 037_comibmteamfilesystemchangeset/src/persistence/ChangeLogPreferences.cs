@@ -105,7 +105,7 @@ namespace com.ibm.team.filesystem.changeset.persistence
             }
             set
             {
-                UserPreferences.SetPreference(changeLogPreferences, DEFAULT_REPOSITORY_PREFS, AREA_LOCATION, value.ToString());
+                UserPreferences.SetPreference(changeLogPreferences, DEFAULT_REPOSITORY_PREFS, AREA_LOCATION, value ?? UNSET_PATH);
             }
         }
 
