@@ -181,7 +181,7 @@ namespace com.ibm.team.filesystem.changeset.ui
         /// <summary>
         /// Keeps at most one location in the saved list that was added by this page: a new name
         /// replaces the previous one and goes to the front, while a name already in the list is
-        /// just selected after the previous addition is removed.
+        /// just selected after the previous addition, unless it is that name, is removed.
         /// </summary>
         internal void UpdateNewLocation(String fileName)
         {
@@ -194,7 +194,10 @@ namespace com.ibm.team.filesystem.changeset.ui
             }
             else
             {
-                parms.SavedAreaLocations.Remove(newLocation);
+                if (fileName != newLocation)
+                {
+                    parms.SavedAreaLocations.Remove(newLocation);
+                }
                 _Area_Location_Combo.SelectedItem = fileName;
             }
         }
