@@ -249,7 +249,7 @@ namespace com.ibm.team.filesystem.changeset.ui
                 changeSetID = url.Substring(csppos + SCM_CS_SERVICE.Length); // no additional parms
                 return;
             }
-            string[] parms = url.Split('&');
+            string[] parms = (pos != -1 ? url.Substring(pos + 1) : url).Split('&');
             foreach (string parm in parms)
             {
                 if (parm.StartsWith(ChangeSetDisplay.SCM_WS_TOKEN) &&
