@@ -92,11 +92,11 @@ namespace com.ibm.team.filesystem.changeset.ui
         /// </summary>
         public void ApplyFilter(string filterText)
         {
+            // Requests are ignored while another operation holds the busy flag.
+            if (!IsSafeToSwitchOrRefresh())
+                return;
             try
             {
-                // Requests are ignored while another operation holds the busy flag.
-                if (!IsSafeToSwitchOrRefresh())
-                    return;
                 // Do apply filtering only if current page is not the initial page.
                 if (GetActivePageID() != null && GetActivePageID().Equals(ChangeSetPageRegistry.CHANGESET_VIEW))
                 {
@@ -168,6 +168,7 @@ namespace com.ibm.team.filesystem.changeset.ui
             {
                 // This runs whether the refresh succeeded or failed, so the view always resumes
                 // listening for sync events after the unsubscribe in SyncViewEventFired.
+                SyncEventsMediator.DefaultInstance.SyncViewEvent -= new SyncEventsMediator.SyncViewHandler(SyncViewEventFired);
                 SyncEventsMediator.DefaultInstance.SyncViewEvent += new SyncEventsMediator.SyncViewHandler(SyncViewEventFired);
                 // Clears the busy flag even when ShowChangeSets threw, so later filter, switch and
                 // refresh requests are accepted again.
