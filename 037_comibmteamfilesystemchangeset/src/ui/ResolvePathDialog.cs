@@ -181,14 +181,14 @@ namespace com.ibm.team.filesystem.changeset.ui
                             }
                             else
                             {
-                                // Reselecting a workspace already listed clears the selection
-                                // rather than selecting the existing entry.
-                                resolveCombo.SelectedIndex = -1;
+                                // Reselecting a workspace already listed selects the existing
+                                // entry.
+                                resolveCombo.SelectedIndex = resolveCombo.Items.IndexOf(item);
                             }
                         }
                         else
                         {
-                            // Every path that yields no new item clears the selection, so the
+                            // Every path that yields no item clears the selection, so the
                             // special entry can be chosen again to reopen the picker.
                             resolveCombo.SelectedIndex = -1;
                         }
