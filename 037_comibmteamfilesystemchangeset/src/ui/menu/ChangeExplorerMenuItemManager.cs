@@ -21,11 +21,15 @@ namespace com.ibm.team.filesystem.changeset.ui.menu
         {
             List<ContributedMenuItem> menuItems = new List<ContributedMenuItem>();
 
-            // Only a selection whose items all share one type gets entries; a mixed selection, or
-            // an empty set, falls through with no items.
+            // A selection whose items all share one type gets that type's entries; a mixed selection
+            // gets the mixed-selection entries, and an empty set falls through with no items.
             if (types.Count == 1)
             {
                 AddMenuItemsForHomogeneous(types.First(), menuItems);
+            }
+            else if (types.Count > 1)
+            {
+                AddMenuItemsForNonhomogeneous(types, menuItems);
             }
 
             // Callers get null rather than an empty list when nothing applies, so they must check
