@@ -112,7 +112,6 @@ namespace com.ibm.team.foundation.ui
                 bool newValue = (bool)e.NewValue;
                 if ((bool)newValue)
                 {
-                    control.MouseDown += OnMouseLeftButtonDown;
                     control.MouseLeftButtonDown += OnMouseLeftButtonDown;
                     control.KeyDown += OnKeyDown;
                 }
