@@ -422,7 +422,7 @@ namespace com.ibm.team.foundation.ui
         // triggers observable collection events
         public void RefreshTreeItem(TreeItem child, int oldIndex)
         {
-            child.MoveItem(oldIndex, oldIndex);
+            this.MoveItem(oldIndex, oldIndex);
         }
 
         public static void InsertByName(List<TreeItem> childList, TreeItem newChild)
