@@ -120,12 +120,11 @@ namespace com.ibm.team.foundation.ui.dialogs
         }
 
         /// <summary>
-        /// Runs on every edit, so a non-empty but invalid value re-enables OK that the validation
-        /// error had disabled.
+        /// Runs on every edit; OK is enabled only for a non-empty value without a validation error.
         /// </summary>
         private void OnTextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!String.IsNullOrEmpty(this._inputBox.Text))
+            if (!String.IsNullOrEmpty(this._inputBox.Text) && !Validation.GetHasError(this._inputBox))
             {
                 this.OkButton.IsEnabled = true;
             }
