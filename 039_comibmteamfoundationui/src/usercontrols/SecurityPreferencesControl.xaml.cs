@@ -62,7 +62,7 @@ namespace com.ibm.team.foundation.ui.usercontrols
         {
             // A preference is written and announced only when it differs from the stored value, so
             // unchanged settings raise no event.
-            if (enableTls11 != ClientEnvironment.CurrentPreferenceProvider.EnableTls11)
+            if (SecurityManager.Instance.IsTls11Supported && enableTls11 != ClientEnvironment.CurrentPreferenceProvider.EnableTls11)
             {
                 ClientEnvironment.CurrentPreferenceProvider.EnableTls11 = this.enableTls11;
                 Tls11PreferenceEventArgs e = new Tls11PreferenceEventArgs
@@ -71,7 +71,7 @@ namespace com.ibm.team.foundation.ui.usercontrols
                 };
                 CoreEventsMediator.DefaultInstance.OnSecurityPreferenceChanged(e);
             }
-            if (enableTls12 != ClientEnvironment.CurrentPreferenceProvider.EnableTls12)
+            if (SecurityManager.Instance.IsTls12Supported && enableTls12 != ClientEnvironment.CurrentPreferenceProvider.EnableTls12)
             {
                 ClientEnvironment.CurrentPreferenceProvider.EnableTls12 = this.enableTls12;
                 Tls12PreferenceEventArgs e = new Tls12PreferenceEventArgs
