@@ -164,8 +164,7 @@ namespace com.ibm.team.foundation.ui.util
         }
 
         /// <summary>
-        /// Neither the URL nor the text is HTML-escaped, so quotes or angle brackets in them end up
-        /// in the markup as they are.
+        /// The URL and the text are HTML-escaped before they are placed in the markup.
         /// </summary>
         private static string addTagForHTML(string copyString, string copyURL)
         {
@@ -177,9 +176,9 @@ namespace com.ibm.team.foundation.ui.util
             StringBuilder tag = new StringBuilder();
             tag.Append("<a ");
             tag.Append("href=\"");
-            tag.Append(copyURL);
+            tag.Append(HttpUtility.HtmlAttributeEncode(copyURL));
             tag.Append("\"  class=\"link\">");
-            tag.Append(copyString);
+            tag.Append(HttpUtility.HtmlEncode(copyString));
             tag.Append("</a>");
             return tag.ToString();
         }
@@ -278,19 +277,19 @@ namespace com.ibm.team.foundation.ui.util
             body.Append(POSTHEADER_FOR_HTML_FORMAT);
             string bodyText = body.ToString();
 
-            // The offsets are character counts, so they match the byte offsets the clipboard
-            // format expects only while the header and body stay single-byte text.
-            int endHtml = headerLength + bodyText.Length;
+            // The header is ASCII; body offsets are counted as UTF-8 bytes, as the clipboard
+            // format expects.
+            int endHtml = headerLength + Encoding.UTF8.GetByteCount(bodyText);
 
             int startFragment = bodyText.IndexOf(HTML_START_FRAGMENT_COMMENT, 0);
             // StartFragment points just past the start marker; if the marker were missing it would
             // fall back to the start of the body.
-            startFragment = startFragment >= 0 ? headerLength + startFragment + HTML_START_FRAGMENT_COMMENT.Length : headerLength;
+            startFragment = startFragment >= 0 ? headerLength + Encoding.UTF8.GetByteCount(bodyText.Substring(0, startFragment)) + HTML_START_FRAGMENT_COMMENT.Length : headerLength;
 
             int endFragment = bodyText.IndexOf(HTML_END_FRAGMENT_COMMENT, 0);
             // EndFragment points at the start of the end marker, so the marker itself lies outside
             // the fragment.
-            endFragment = endFragment >= 0 ? headerLength + endFragment : endHtml;
+            endFragment = endFragment >= 0 ? headerLength + Encoding.UTF8.GetByteCount(bodyText.Substring(0, endFragment)) : endHtml;
 
             StringBuilder result = new StringBuilder();
             // The selection range is given the same bounds as the fragment.
