@@ -86,7 +86,7 @@ namespace com.ibm.team.foundation.ui.util
 
                 foreach (Object item in items)
                 {
-                    itemCompType = items[0].GetType();
+                    itemCompType = (item != null) ? item.GetType() : null;
                     if (item == null || !itemType.IsInstanceOfType(item) || itemType != itemCompType)
                     {
                         return false;
