@@ -84,11 +84,11 @@ namespace com.ibm.team.scm.ui
             if (jsonObject is JSONArray)
             {
                 JSONArray jsonArr = jsonObject as JSONArray;
-                if (jsonArr.Count == 1 && jsonArr.Get(1) is String)
+                if (jsonArr.Count == 1 && jsonArr.Get(0) is String)
                 {
-                    errString = jsonArr.Get(1) as string;
+                    errString = jsonArr.Get(0) as string;
                 } 
-                else if (jsonArr.Count >= 1)
+                else if (jsonArr.Count >= 2)
                 {
                     Object jsonErrorObj = jsonArr.Get(1);
                     if (jsonErrorObj is JSONObject && jsonErrorObj is JSONObject)
