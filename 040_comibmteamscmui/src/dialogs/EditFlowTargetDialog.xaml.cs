@@ -99,9 +99,7 @@ namespace com.ibm.team.scm.ui.dialogs
                 foreach (var item in ListBox_Components.Items)
                 {
                     ListBox_ComponentDetailItem componentDetailItem = item as ListBox_ComponentDetailItem;
-                    var container = ListBox_Components.ItemContainerGenerator.
-                                   ContainerFromItem(item) as ListBoxItem;
-                    if (container != null && componentDetailItem != null && container.IsSelected)
+                    if (componentDetailItem != null && ListBox_Components.SelectedItems.Contains(item))
                     {
                         SelectedComponents.Add(componentDetailItem.ComponentId);
                     }
