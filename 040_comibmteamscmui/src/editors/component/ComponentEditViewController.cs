@@ -530,11 +530,10 @@ namespace com.ibm.team.scm.ui.editors.component
             {
                 if (error != null)
                 {
-                    // Errors that are not a TeamRepositoryException are not reported here. The
-                    // editor tab also stays disabled in that case.
-                    if (error is TeamRepositoryException)
+                    // Any error other than a permission error is reported, and the editor is
+                    // left dirty with the tab enabled so the save can be retried.
                     {
-                        if ((error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
+                        if (error is TeamRepositoryException && (error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
                         {
                             // A permission error that comes after a successful save means the new
                             // owner or visibility has removed this user's read access. The editor
