@@ -88,6 +88,20 @@ namespace com.ibm.team.scm.ui.editors.graphicalbaseline
                 return false;
             }
 
+            // Expects "...#componentId=X&contextId=a,b[&more]"; the second parameter is read as
+            // the context ids and the rest are kept verbatim as extra parameters.
+            string[] urlParts = url.Split('#');
+            if (urlParts.Length < 2)
+            {
+                return false;
+            }
+            string fragment = urlParts[1];
+            string[] parameters = fragment.Split('&');
+            if (parameters.Length < 2)
+            {
+                return false;
+            }
+
             if (graph == null)
             {
                 graph = new HistoryGraph();
@@ -95,10 +109,6 @@ namespace com.ibm.team.scm.ui.editors.graphicalbaseline
             graph.RepositoryId = data.Repository.RepositoryId;
             graph.ComponentId = data.ComponentId;
 
-            // Expects "...#componentId=X&contextId=a,b[&more]"; the second parameter is read as
-            // the context ids and the rest are kept verbatim as extra parameters.
-            string fragment = url.Split('#')[1];
-            string[] parameters = fragment.Split('&');
             string[] contextParameter = parameters[1].Split('=');
             string[] contextIds = contextParameter[1].Split(',');
             graph.ContextIds = new List<string>();
