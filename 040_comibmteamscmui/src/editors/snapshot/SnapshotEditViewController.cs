@@ -152,7 +152,7 @@ namespace com.ibm.team.scm.ui.editors.snapshot
             {
                 monitor.Worked(10);
                 // The tab stays disabled while saving; DoPostSave re-enables it via UpdateEditor
-                // on success, or directly on a repository error.
+                // on success, or directly on an error or a cancel.
                 tabControl.DisableEditorTab();
                 FilesystemClient.DefaultInstance.UpdateBaselineSet(
                     data.SnapshotName,
@@ -181,21 +181,18 @@ namespace com.ibm.team.scm.ui.editors.snapshot
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Verbose, "SnapshotEditViewController: Entering DoPostSave");
                 if (isCancelled)
                 {
+                    tabControl.EnableEditorTab();
                     return;
                 }
 
                 if (error != null)
                 {
-                    // Only repository errors restore the dirty flag and are reported; other errors
-                    // leave the editor as is.
-                    if (error is TeamRepositoryException)
-                    {
-                        editor.Dirty = true;
-                        tabControl.EnableEditorTab();
-                        String title = ScmUILibrary_VSResources.Save_Snapshot_Failed_Title;
-                        String message = String.Format(ScmUILibrary_VSResources.Save_Snapshot_Failed_Message, data.SnapshotName);
-                        ExceptionHandler.Handle(this.Parent, title, message, error);
-                    }
+                    // Any error restores the dirty flag, re-enables the tab and is reported.
+                    editor.Dirty = true;
+                    tabControl.EnableEditorTab();
+                    String title = ScmUILibrary_VSResources.Save_Snapshot_Failed_Title;
+                    String message = String.Format(ScmUILibrary_VSResources.Save_Snapshot_Failed_Message, data.SnapshotName);
+                    ExceptionHandler.Handle(this.Parent, title, message, error);
                     return;
                 }
 
