@@ -573,7 +573,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 					List<ContributorWorkingCopy> wcs = contributorSelectionDialog.GetSelectedContributors();
 					// The owner is changed only when exactly one user was picked and differs from
 					// the current owner. A selection of several users is ignored.
-					if (wcs.Count == 1 && editorData.OwningContributor != null && !wcs[0].ItemId.Equals(editorData.OwningContributor.ItemId)) {
+					if (wcs.Count == 1 && (editorData.OwningContributor == null || !wcs[0].ItemId.Equals(editorData.OwningContributor.ItemId))) {
 						editorData.OwningContributor = wcs[0];
 						controller.RaisePageDirty(sender, e);
 						if (editorData.Visibility == null ) {
