@@ -851,9 +851,9 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 // We need to fetch the component owner details again, especially for the new components
 				SetComponentDetails(new SubProgressMonitor(monitor, 20));
 
-				// This re-reads data.WorkspaceId, which is not updated by the save call itself, so
-				// for a new item it is whatever id the editor data already held.
-				WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(data.Repository, data.WorkspaceId, new SubProgressMonitor(monitor, 20));
+				// This reads the id from the details returned by the save call, so a new item is
+				// found by the id the server assigned.
+				WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(data.Repository, data.WorkspaceDetails != null ? data.WorkspaceDetails.ItemId : data.WorkspaceId, new SubProgressMonitor(monitor, 20));
 				if (workspaceDTO != null)
 				{
 					data.Workspace = workspaceDTO.Workspace;
@@ -902,8 +902,8 @@ namespace com.ibm.team.scm.ui.editors.workspace
 					return;
 				}
 				
-				// Errors that are not TeamRepositoryException fall through here without any
-				// handling or message.
+				// Errors that are not TeamRepositoryException re-enable the editor and show the
+				// save failure message.
 				if (error != null) // Save had errors
 				{					
                     if (error is TeamRepositoryException)
@@ -946,6 +946,16 @@ namespace com.ibm.team.scm.ui.editors.workspace
 				    	        String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName); 
 				    	    com.ibm.team.foundation.ui.ExceptionHandler.Handle(Parent, warningTitle, warningMsg, error);
                         }
+                    }
+                    else
+                    {
+                        editor.Dirty = true;
+                        tabControl.EnableEditorTab();
+                        string warningTitle = ScmUILibrary_VSResources.Save_Workspace_Failed_Title;
+                        string warningMsg = data.IsStream ?
+                            String.Format(ScmUILibrary_VSResources.Save_Stream_Failed_Message, data.WorkspaceName) :
+                            String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName);
+                        com.ibm.team.foundation.ui.ExceptionHandler.Handle(Parent, warningTitle, warningMsg, error);
                     }
 				}
 				else // Save Successful without errors
