@@ -433,7 +433,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 			WorkspaceFlowEntryDTO[] flowTargets = data.WorkspaceDetails.FlowEntries;
 
 			// With no flow entries the existing list stays empty and no server query is made, so
-			// the progress monitor is never started.
+			// the progress monitor is never started; the displayed flow targets are still updated.
 			if (flowTargets != null && flowTargets.Length > 0)
 			{
 				// Pass through the below data structures/contents:
@@ -552,6 +552,10 @@ namespace com.ibm.team.scm.ui.editors.workspace
 					RTCTrace.Msg(TraceLevel.Verbose, "WorkspaceEditViewController: Exiting GetWorkspaceFlowTargets");
 					monitor.Done();
 				}
+			}
+			else
+			{
+				data.UpdateFlowTargetDetails();
 			}
 		}
 

@@ -513,8 +513,8 @@ namespace com.ibm.team.scm.ui.editors.workspace
             
             foreach (ListBox_FlowTargetDetailItem existingDetailedItem in FlowTargetListSource)
             {
-                // With a null or empty existing list the first pass does nothing, so every
-                // displayed item stays rather than the list being cleared. When at least one
+                // With a null or empty existing list every displayed item is dropped, so the
+                // list is cleared. When at least one
                 // existing target is present, items with a null Handle never match and are
                 // dropped.
                 if (existingFlowTargets != null && existingFlowTargets.Count!=0)
@@ -538,6 +538,10 @@ namespace com.ibm.team.scm.ui.editors.workspace
                     {
                         to_remove.Add(existingDetailedItem);
                     }
+                }
+                else
+                {
+                    to_remove.Add(existingDetailedItem);
                 }
             }
             // Removal waits until after the first pass because FlowTargetListSource cannot be
@@ -615,11 +619,11 @@ namespace com.ibm.team.scm.ui.editors.workspace
                     ComponentListSource.Add(compItem);
                 }
             }
+            }
             //remove components that we might have added recently...remove
             List<ListBox_ComponentDetailItem> to_remove = new List<ListBox_ComponentDetailItem>();
-            // This pass and the trace below sit inside the non-empty check above. They run only
-            // when the details report at least one component; with none, ComponentListSource keeps
-            // its items.
+            // This pass and the trace below run whether or not the details report any component;
+            // with none, ComponentListSource is emptied.
             foreach (ListBox_ComponentDetailItem compItem in ComponentListSource)
             {
                 bool found = false;
@@ -645,7 +649,6 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 ComponentListSource.Remove(compItem);
             }
             RTCTrace.Msg(TraceLevel.Verbose,"Number of components now is "+ComponentListSource.Count);
-            }
         }
 
 		#region INotifyPropertyChanged Members
