@@ -19,7 +19,8 @@ namespace com.ibm.team.scm.ui.operations
         public string DefersToItemId { get; private set; }
 
         /// <summary>
-        /// Always false: set in the constructor and again after the server call, never true.
+        /// True until the server call has returned; after that a failure or cancel no longer undoes
+        /// the change.
         /// </summary>
         public bool IsCancellable { get; private set; }
 
@@ -31,7 +32,7 @@ namespace com.ibm.team.scm.ui.operations
             this.Visibility = newVisibility;
             this.DefersToItemId = newDefersToItemId;
 
-            IsCancellable = false;
+            IsCancellable = true;
         }
 
         /// <param name="monitor">progress monitor</param>
