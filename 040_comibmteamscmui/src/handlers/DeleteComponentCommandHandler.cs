@@ -34,7 +34,7 @@ namespace com.ibm.team.scm.ui.handlers
 				TreeView tree = (TreeView)param;
 				TreeItem selectedItem = (TreeItem)tree.SelectedItem;
 				// It is an delete component operation only when the selected item is a component item
-				if (!(selectedItem.Handle is ComponentWorkingCopy))
+				if (selectedItem == null || !(selectedItem.Handle is ComponentWorkingCopy))
 				{
 					e.CanExecute = false;
 					return;
