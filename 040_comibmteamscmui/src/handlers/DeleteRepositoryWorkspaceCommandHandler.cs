@@ -38,7 +38,7 @@ namespace com.ibm.team.scm.ui.handlers
 
                 TreeItem selectedItem = (TreeItem)treeView.SelectedItem;
 
-                if (selectedItem.Handle is WorkspaceWorkingCopy)
+                if (selectedItem != null && selectedItem.Handle is WorkspaceWorkingCopy)
                 {
                     e.CanExecute = true;
                     return;
