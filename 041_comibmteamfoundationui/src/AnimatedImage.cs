@@ -16,6 +16,7 @@ namespace com.ibm.team.foundation.ui {
 
 		private GifBitmapDecoder decoder;
 		private Int32Animation animation;
+		private bool animating;
 		private Uri uri;
 
 		public int FrameIndex {
@@ -59,6 +60,8 @@ namespace com.ibm.team.foundation.ui {
 				Uri uri = e.NewValue as Uri;
 				// A null Uri leaves the previous decoder and animation in place.
 				if (uri != null) {
+					bool running = image.animating;
+					image.StopAnimation();
 					image.decoder = new GifBitmapDecoder(uri, BitmapCreateOptions.PreservePixelFormat,
 						BitmapCacheOption.Default);
 					// Plays at five frames per second. For example, 12 frames give 2 seconds plus
@@ -70,6 +73,9 @@ namespace com.ibm.team.foundation.ui {
 					// Shows the first frame right away so the image is not blank before Show
 					// starts the animation.
 					image.Source = image.decoder.Frames[0];
+					if (running) {
+						image.StartAnimation();
+					}
 				}
 			}
 		}
@@ -86,11 +92,13 @@ namespace com.ibm.team.foundation.ui {
 
 		private void StartAnimation() {
 			BeginAnimation(FrameIndexProperty, animation);
+			animating = animation != null;
 		}
 
 		private void StopAnimation() {
 			// Passing null removes the animation, and FrameIndex returns to its base value.
 			BeginAnimation(FrameIndexProperty, null);
+			animating = false;
 		}
 	}
 }
