@@ -25,9 +25,11 @@ namespace com.ibm.team.foundation.ui {
 			get { return isCheckedBindingName; }
 			set {
 				isCheckedBindingName = value;
-				// This re-targets the same Binding instance that the item container style's setter
-				// holds.
-				isCheckedBinding.Path = new PropertyPath(value);
+				// A binding in use cannot change, so a new style based on the current one carries
+				// a new binding; setting it regenerates the containers.
+				Style style = new Style(typeof(TreeViewItem), ItemContainerStyle);
+				style.Setters.Add(new Setter(IsItemCheckedProperty, new Binding(value)));
+				this.ItemContainerStyle = style;
 			}
 		}
 
@@ -171,6 +173,7 @@ namespace com.ibm.team.foundation.ui {
 					item.MouseLeftButtonDown += new MouseButtonEventHandler(OnMouseLeftButtonDown);
 					item.KeyDown += new KeyEventHandler(OnKeyDown);
 				} else {
+					item.MouseDown -= new MouseButtonEventHandler(OnMouseLeftButtonDown);
 					item.MouseLeftButtonDown -= new MouseButtonEventHandler(OnMouseLeftButtonDown);
 					item.KeyDown -= new KeyEventHandler(OnKeyDown);
 				}
@@ -183,6 +186,9 @@ namespace com.ibm.team.foundation.ui {
 		/// <param name="sender"></param>
 		/// <param name="e"></param>
 		private static void OnMouseLeftButtonDown(object sender, MouseButtonEventArgs e) {
+			if (e.ChangedButton != MouseButton.Left) {
+				return;
+			}
 			ToggleItemCheckedState(sender as DependencyObject);
 			// Marking the event handled stops it bubbling to ancestor TreeViewItems, so only the
 			// clicked node toggles.
