@@ -194,14 +194,23 @@ namespace com.ibm.team.foundation.ui
                 lastDirectChild1 = tis;
             }
             // firstParents[1] is tvi1's direct parent. If the walk there does not reach tvi2, it
-            // continues with the ancestor's children after tvi1's branch.
+            // continues after tvi1's branch at each level up to the ancestor, then with the
+            // ancestor's children after that branch.
             int tvi1index = Items_IndexOf(firstParents[1], (TreeViewItem)tvi1);
             if (tvi1index != -1)
             {
                 if (!GetElements(firstParents[1], tvi1index, tvi2, elements))
                 {
-                    GetElements(ancestor, lastDirectChild1Index + 1,
-                        tvi2, elements);
+                    bool found = false;
+                    for (int level = 1; !found && level + 1 < firstParents.IndexOf(ancestor); level++)
+                    {
+                        found = GetElements(firstParents[level + 1], Items_IndexOf(firstParents[level + 1], (TreeViewItem)firstParents[level]) + 1, tvi2, elements);
+                    }
+                    if (!found)
+                    {
+                        GetElements(ancestor, lastDirectChild1Index + 1,
+                            tvi2, elements);
+                    }
                 }
             }
             return elements;
@@ -354,9 +363,9 @@ namespace com.ibm.team.foundation.ui
 
         public static object ItemFromContainer(TreeView treeView, TreeViewItem container)
         {
-            TreeViewItem itemThatMightBeInContainer = (TreeViewItem)treeView.ItemContainerGenerator.ItemFromContainer(container);
+            object itemThatMightBeInContainer = treeView.ItemContainerGenerator.ItemFromContainer(container);
 
-            if (itemThatMightBeInContainer != null)
+            if (itemThatMightBeInContainer != null && itemThatMightBeInContainer != DependencyProperty.UnsetValue)
                 return itemThatMightBeInContainer;
 
             return ItemFromContainer(treeView.ItemContainerGenerator, treeView.Items, container);
@@ -370,12 +379,12 @@ namespace com.ibm.team.foundation.ui
 
                 if (container != null)
                 {
-                    TreeViewItem itemInContainer = (TreeViewItem)container.ItemContainerGenerator.ItemFromContainer(searchedContainer);
+                    object itemInContainer = container.ItemContainerGenerator.ItemFromContainer(searchedContainer);
 
-                    if (itemInContainer != null)
+                    if (itemInContainer != null && itemInContainer != DependencyProperty.UnsetValue)
                         return itemInContainer;
 
-                    TreeViewItem recursionResult = ItemFromContainer(container.ItemContainerGenerator, container.Items, searchedContainer) as TreeViewItem;
+                    object recursionResult = ItemFromContainer(container.ItemContainerGenerator, container.Items, searchedContainer);
 
                     if (recursionResult != null)
                         return recursionResult;
