@@ -54,14 +54,14 @@ namespace com.ibm.team.foundation.ui
             bool isVisible = (this.DropDown.Visibility == Visibility.Visible) ? true : false;
             if (show && !isVisible)
             {
-                this.DropDown.Visibility = Visibility.Visible;
+                this.DropDown.Visibility = ShowDropdown = Visibility.Visible;
                 OnPropertyChanged("ShowDropdown");
             }
             else if (!show)
             {
                 if (isVisible)
                 {
-                    this.DropDown.Visibility = Visibility.Collapsed;
+                    this.DropDown.Visibility = ShowDropdown = Visibility.Collapsed;
                     OnPropertyChanged("ShowDropdown");
                 }
             }
