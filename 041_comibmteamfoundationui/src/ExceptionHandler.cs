@@ -82,9 +82,9 @@ namespace com.ibm.team.foundation.ui
                     dialogMessage = dialogMessage + "\n\n" + coreException.InnerException.Message;
                 }
             }
-            // A CoreException takes its severity from its Status. Every other exception is shown
-            // as ERROR.
-            Severity severity = e is CoreException ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            // A CoreException with a Status takes its severity from that Status. Every other
+            // exception is shown as ERROR.
+            Severity severity = e is CoreException && ((CoreException)e).Status != null ? ((CoreException)e).Status.Severity : Severity.ERROR;
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
