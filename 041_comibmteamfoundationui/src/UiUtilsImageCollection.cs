@@ -85,9 +85,9 @@ namespace com.ibm.team.foundation.ui
         {
             try
             {
-                // The path is rooted, so it is resolved against the current drive, not the
-                // application folder.
-                return System.Drawing.Image.FromFile("/images" + FORWARD_SLASH + iconName);
+                // The image is read from the same assembly resource that the pack uri names.
+                return System.Drawing.Image.FromStream(System.Windows.Application.GetResourceStream(
+                    new Uri(FORWARD_SLASH + ASSEMBLY_PATH + COMPONENT_RESOURCE_PATH + iconName, UriKind.Relative)).Stream);
             }
             catch (Exception e)
             {
