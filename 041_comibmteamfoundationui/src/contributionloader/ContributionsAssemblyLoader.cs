@@ -23,10 +23,13 @@ namespace com.ibm.team.foundation.ui.contributionloader {
 				string[] files = Directory.GetFiles(contributionLocation, "*.dll", SearchOption.AllDirectories);
 
 				foreach (string file in files) {
-					// A file that fails to load throws out of this method and stops loading the
-					// rest.
-					Assembly assembly = Assembly.LoadFrom(file);
-					assemblies.Add(assembly);
+					// A file that is not a managed assembly is skipped and loading goes on
+					// with the rest.
+					try {
+						Assembly assembly = Assembly.LoadFrom(file);
+						assemblies.Add(assembly);
+					} catch (System.BadImageFormatException) {
+					}
 				}
 			}
 
