@@ -41,9 +41,9 @@ namespace com.ibm.team.foundation.ui.contributionloader {
                 // Go through all the types defined in the assembly
                 Type[] types = assembly.GetTypes();
                 foreach (Type type in types) {
-                    // Only concrete subclasses can be created. An abstract subclass would throw
-                    // and end the scan of that assembly.
-                    bool isMenuContribution = type.IsSubclassOf(typeof(MenuContributionExtension));
+                    // Only concrete subclasses can be created. An abstract subclass is skipped
+                    // so that the scan of that assembly goes on.
+                    bool isMenuContribution = type.IsSubclassOf(typeof(MenuContributionExtension)) && !type.IsAbstract;
                     if (isMenuContribution) {
                         MenuContributionExtension menuContribution = RegisterMenuContribution(type);
                         assemblyMenuContributions.Add(menuContribution);
