@@ -96,11 +96,11 @@ namespace com.ibm.team.foundation.ui.dialogs {
             _inputBox.SelectionLength = _inputBox.Text.Length;
         }
         /// <summary>
-        /// Runs after the validation handler on each edit and can re-enable OK for non-empty text
-        /// that is still invalid.
+        /// Runs after the validation handler on each edit and enables OK only for non-empty text
+        /// that has no validation error.
         /// </summary>
         private void OnTextChanged(object sender, TextChangedEventArgs e) {
-            if (!string.IsNullOrEmpty(_inputBox.Text)) {
+            if (!string.IsNullOrEmpty(_inputBox.Text) && !System.Windows.Controls.Validation.GetHasError(_inputBox)) {
                 OkButton.IsEnabled = true;
             }
             else {
