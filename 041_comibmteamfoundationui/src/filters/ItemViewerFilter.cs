@@ -199,9 +199,9 @@ namespace com.ibm.team.foundation.ui.filters
             if (obj is ItemViewerFilter)
             {
                 ItemViewerFilter that = (ItemViewerFilter)obj;
-                // The sort order decides only when both filters have one, so a lower number comes
-                // first: 1 before 5. If either lacks one, ordering falls back to name.
-                if ((fSortOrder != -1) && (that.fSortOrder != -1))
+                // The sort order decides only when both filters have one and they differ, so a lower
+                // number comes first: 1 before 5. Otherwise ordering falls back to name.
+                if ((fSortOrder != -1) && (that.fSortOrder != -1) && (fSortOrder != that.fSortOrder))
                 {
                     return fSortOrder < that.fSortOrder ? -1 : 1;
                 }
