@@ -28,10 +28,11 @@ namespace com.ibm.team.foundation.ui.graphs {
 
         public DataTable CreateBarGraphData(S[] xElements, T[] yElements, U[] handlers, V[] tooltips,
             string xColumnName, string yColumnName, string handlerColumnName, string toolTipColumnName) {
-            if ((xElements == null) || (yElements == null) || (handlers == null)) {
+            if ((xElements == null) || (yElements == null) || (handlers == null) || (tooltips == null)) {
                 return null;
             }
-            if ((xElements.Length != yElements.Length) || (xElements.Length != handlers.Length)) {
+            if ((xElements.Length != yElements.Length) || (xElements.Length != handlers.Length)
+                || (tooltips.Length < xElements.Length)) {
                 return null;
             }
             int count = xElements.Length;
