@@ -102,6 +102,10 @@ namespace com.ibm.team.foundation.ui.operationrunner
                 // Finish may already have run, in which case the dialog is never opened.
                 if (isFinished)
                 {
+                    if (blocking)
+                    {
+                        Mouse.OverrideCursor = oldCursor;
+                    }
                     return;
                 }
             }
