@@ -152,9 +152,10 @@ namespace com.ibm.team.foundation.ui.usercontrols.expander
             {
                 if (item is ExpanderDataTemplate)
                 {
-                    expanderDataTemplate = item as ExpanderDataTemplate;
-                    if ((expanderDataTemplate).DataContext == expanderItem)
+                    var candidate = item as ExpanderDataTemplate;
+                    if ((candidate).DataContext == expanderItem)
                     {
+                        expanderDataTemplate = candidate;
                         if (sectionHeightMap.ContainsKey(expanderItem))
                         {
                             sectionHeightMap.Remove(expanderItem);
