@@ -9,7 +9,7 @@ namespace com.ibm.team.foundation.ui.usercontrols.picker
     ///     The class PickerItem defines the data to be visualized in the picker control UI. Primarily the user can display icon and string representation of the object.
     /// </summary>
     ///     
-    public class PickerItem
+    public class PickerItem : INotifyPropertyChanged
     {
         private bool isSelected; // Temporary data. Do not persist.
         public PickerItem(string name, BitmapImage icon, object handle)
