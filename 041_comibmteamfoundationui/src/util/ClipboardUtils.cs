@@ -5,6 +5,7 @@ namespace com.ibm.team.foundation.ui.util
     using System.Diagnostics;
     using System.IO;
     using System.Text;
+    using System.Web;
     using System.Windows;
     using Controls = System.Windows.Controls;
     using Documents = System.Windows.Documents;
@@ -118,11 +119,11 @@ namespace com.ibm.team.foundation.ui.util
                 int startHtml = temp.Length;
                 temp.Append(addTagForHTML(copyString, copyURL));
 
-                int endHtml = temp.Length;
+                int endHtml = Encoding.UTF8.GetByteCount(temp.ToString());
 
                 temp.Append(POSTHEADER_FOR_HTML_FORMAT);
 
-                int endMainTag = temp.Length;
+                int endMainTag = Encoding.UTF8.GetByteCount(temp.ToString());
 
                 // Each placeholder is eight characters and formatString pads to exactly eight, so
                 // replacing does not shift any offset already measured. Offsets above eight digits
@@ -205,8 +206,7 @@ namespace com.ibm.team.foundation.ui.util
 
 
         /// <summary>
-        /// The text and URL are inserted without HTML escaping, so a quote or angle bracket in
-        /// either ends up in the markup as it is.
+        /// The text and URL are HTML-escaped before they are placed in the markup.
         /// </summary>
         private static String addTagForHTML(String copyString, String copyURL)
         {
@@ -219,10 +219,10 @@ namespace com.ibm.team.foundation.ui.util
 
             temp.Append("<a ");
             temp.Append("href=\"");
-            temp.Append(copyURL);
+            temp.Append(HttpUtility.HtmlAttributeEncode(copyURL));
             temp.Append("\"  ");
             temp.Append("class=\"link\"> ");
-            temp.Append(copyString);
+            temp.Append(HttpUtility.HtmlEncode(copyString));
             temp.Append("</a>");
             temp.Append("<br>");
 
@@ -281,11 +281,11 @@ namespace com.ibm.team.foundation.ui.util
                     }
                 }
 
-                int endHtml = temp.Length;
+                int endHtml = Encoding.UTF8.GetByteCount(temp.ToString());
 
                 temp.Append(POSTHEADER_FOR_HTML_FORMAT);
 
-                int endMainTag = temp.Length;
+                int endMainTag = Encoding.UTF8.GetByteCount(temp.ToString());
 
                 temp.Replace("11111111", formatString(startmainTag));
                 temp.Replace("22222222", formatString(endMainTag));
