@@ -44,6 +44,7 @@ namespace com.ibm.team.foundation.ui.util
                             {
                                 RTCTrace.Msg(TraceLevel.Warning, "Error responding to DropEvent : DragDropUtils -GetMousePosition "
                                     + e.Message);
+                                element = VisualTreeHelper.GetParent(element) as UIElement;
                             }
                             if (element == source)
                             {
