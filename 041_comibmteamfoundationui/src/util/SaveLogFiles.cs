@@ -87,8 +87,8 @@ namespace com.ibm.team.foundation.ui.util
             monitor = ProgressMonitorUtil.BeginWork(monitor, string.Format(UiUtilsResources.SavingLogs, fileName), 100);
             ZipPackage package = (Package.Open(fileName, FileMode.Create)) as ZipPackage;
             // Splits 100 units of progress evenly among the paths, for example 3 paths give 33
-            // each. An empty list makes this divide by zero.
-            int totalPerOperation = 100 / pathsToZip.Count;
+            // each. An empty list gives no share.
+            int totalPerOperation = pathsToZip.Count == 0 ? 0 : 100 / pathsToZip.Count;
 
             foreach (String path in pathsToZip)
             {
