@@ -118,6 +118,10 @@ namespace com.ibm.team.build.commands
                 foreach (object item in parameters)
                 {
                     BuildResultWrapper brWrapper = item as BuildResultWrapper;
+                    if (brWrapper == null)
+                    {
+                        continue;
+                    }
                     // The link is the repository URL, then the presentation path, then the item
                     // id, joined with no separator, the same form GetCopyStrings builds.
                     string url = brWrapper.RepositoryURL + BuildUIConstants.BUILD_PRESENTATION_URI + brWrapper.ItemId;
@@ -276,11 +280,11 @@ namespace com.ibm.team.build.commands
 
             switch (response.CheckingResult)
             {
-                // The error dialog is shown, but true is still returned, so the build request is
-                // posted afterwards anyway.
+                // The error dialog is shown and false is returned, so the build request is not
+                // posted.
                 case "ERROR":
                     HandleCheckingError(response, defintionID);
-                    return true;
+                    return false;
                 case "WARNING":
                     // Warnings go ahead only when the user answers Yes.
                     return HandleCheckingWarning(response, defintionID);
@@ -1529,7 +1533,7 @@ namespace com.ibm.team.build.commands
             SelectBuildTag buildTagWindow = new SelectBuildTag(null, parameterWrapper.Tags);
             buildTagWindow.ShowModalDialog();
             // An empty entry ends the command, so this path cannot clear a tag.
-            if (buildTagWindow.DialogResult == false || string.IsNullOrEmpty(buildTagWindow.GetTag()))
+            if (buildTagWindow.DialogResult != true || string.IsNullOrEmpty(buildTagWindow.GetTag()))
             {
                 return;
             }
