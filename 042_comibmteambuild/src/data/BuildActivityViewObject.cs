@@ -106,6 +106,7 @@ namespace com.ibm.team.build.data
         /// <param name="buildComplete">Is the build complete</param>
         public void UpdateData(List<BuildActivityWrapper> activityWrappers, bool buildComplete)
         {
+            IncompleteActivities = 0;
             // Build the graph
             BuildActivityGraph(activityWrappers);
             // the list of activity items to be displayed
