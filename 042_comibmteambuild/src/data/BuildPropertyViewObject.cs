@@ -203,7 +203,11 @@ namespace com.ibm.team.build.data
             // end.
             if (string.IsNullOrEmpty(x.Name)) //public builds keep some props null and build type custom
             {
-                return 1;
+                return string.IsNullOrEmpty(y.Name) ? 0 : 1;
+            }
+            if (string.IsNullOrEmpty(y.Name))
+            {
+                return -1;
             }
             return x.Name.CompareTo(y.Name);
         }
