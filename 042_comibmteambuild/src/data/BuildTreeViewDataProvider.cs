@@ -370,8 +370,8 @@ namespace com.ibm.team.build.data
         }
 
         /// <summary>
-        /// Unlike the definition providers, this has no fallback to _projectArea, so the parent
-        /// must resolve to a project area.
+        /// Like the definition providers, this falls back to _projectArea when the parent does not
+        /// resolve to a project area.
         /// </summary>
         private List<TreeItem> BuildEngine_ChildrenProviders(TreeItem parent, IProgressMonitor monitor)
         {
@@ -381,7 +381,7 @@ namespace com.ibm.team.build.data
                 monitor.Worked(25);
 
                 // find project area for this item
-                ProjectAreaWorkingCopy paCopy = BuildUtil.GetProjectArea(parent);
+                ProjectAreaWorkingCopy paCopy = BuildUtil.GetProjectArea(parent) ?? _projectArea;
                 ITeamRepository repo = paCopy.Parent;
 
                 List<BuildEngineWrapper> wrappers = BuildClient.DefaultInstance.GetEngines(paCopy.Parent, paCopy.DTO.ItemId);
