@@ -82,14 +82,17 @@ namespace com.ibm.team.build.teamartifact
             BuildTreeViewDataProvider dataProvider;
             String buildDataProviderKey = GetDataProviderKey(projectAreaWorkingCopy);
 
-            if(_buildDataProviders.ContainsKey(buildDataProviderKey))
+            lock (_buildDataProviders)
             {
-                dataProvider = _buildDataProviders[buildDataProviderKey];
-            }
-            else
-            {
-                dataProvider = new BuildTreeViewDataProvider(projectAreaWorkingCopy);
-                _buildDataProviders[buildDataProviderKey] = dataProvider;
+                if(_buildDataProviders.ContainsKey(buildDataProviderKey))
+                {
+                    dataProvider = _buildDataProviders[buildDataProviderKey];
+                }
+                else
+                {
+                    dataProvider = new BuildTreeViewDataProvider(projectAreaWorkingCopy);
+                    _buildDataProviders[buildDataProviderKey] = dataProvider;
+                }
             }
 
             return dataProvider;
@@ -314,10 +317,13 @@ namespace com.ibm.team.build.teamartifact
                 {
                     String buildDataProviderKey = GetDataProviderKey(pACopy);
 
-                    if (_buildDataProviders.ContainsKey(buildDataProviderKey))
+                    lock (_buildDataProviders)
                     {
-                        // clear cache
-                        _buildDataProviders[buildDataProviderKey].RemoveBuildContribution();
+                        if (_buildDataProviders.ContainsKey(buildDataProviderKey))
+                        {
+                            // clear cache
+                            _buildDataProviders[buildDataProviderKey].RemoveBuildContribution();
+                        }
                     }
                 }
             }
@@ -335,10 +341,13 @@ namespace com.ibm.team.build.teamartifact
                 {
                     String buildDataProviderKey = GetDataProviderKey(pACopy);
 
-                    if (_buildDataProviders.ContainsKey(buildDataProviderKey))
+                    lock (_buildDataProviders)
                     {
-                        _buildDataProviders[buildDataProviderKey].RemoveBuildContribution();
-                        _buildDataProviders.Remove(buildDataProviderKey);
+                        if (_buildDataProviders.ContainsKey(buildDataProviderKey))
+                        {
+                            _buildDataProviders[buildDataProviderKey].RemoveBuildContribution();
+                            _buildDataProviders.Remove(buildDataProviderKey);
+                        }
                     }
                 }
             }
