@@ -115,12 +115,12 @@ namespace com.ibm.team.build.ui
             bool isCancelled, 
             System.Exception exp)
         {
-            // After an error the dialog closes, but execution continues below with a null working
-            // copy.
+            // After an error the dialog closes and nothing below runs.
             if (exp != null)
             {
                 ExceptionHandler.HandleException(BuildUIResourceUtil.FetchingBuildData, BuildUIResources.ErrorFetchingProjectAreaDetails, exp);
                 Close();
+                return;
             }
             
             // Only a selected folder is passed to the filter; a selected definition gives null, so
