@@ -43,9 +43,9 @@ using com.ibm.team.build.client.wrappers;
                
                // get the stuff between ( and )
               int startIndex = _description.IndexOf(BuildPropertyData.PULLDOWN_PROPERTY_START_DELIM);
-              // The first start and end delimiters are used; an end before the start would make
-              // Substring throw.
-              int endIndex = _description.IndexOf(BuildPropertyData.PULLDOWN_PROPERTY_END_DELIM);
+              // The first start delimiter and the first end delimiter after it are used.
+              int endIndex = startIndex == -1 ? -1
+                  : _description.IndexOf(BuildPropertyData.PULLDOWN_PROPERTY_END_DELIM, startIndex + 1);
               
               if (startIndex == -1 || endIndex == -1)
               {
