@@ -456,10 +456,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                         }
                     }
                 }
-                // The share root comes from the first selected path, and the whole list is ignored
-                // as one batch.
-                String shareDir = SandboxUtil.GetShareRoot(paths[0]);
-                IgnoreUnignoreUtility.Ignore(sandbox, shareDir, paths);
+                // The paths are grouped by share root and each group is ignored under its own root.
+                foreach (IGrouping<String, String> group in paths.GroupBy(path => SandboxUtil.GetShareRoot(path)))
+                {
+                    IgnoreUnignoreUtility.Ignore(sandbox, group.Key, group.ToList());
+                }
 
             }
         }
