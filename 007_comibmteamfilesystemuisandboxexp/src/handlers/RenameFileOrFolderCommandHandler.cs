@@ -30,7 +30,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 			TreeItem treeItem = (TreeItem)this.parent.SelectedItem;
 
 			// get selected item
-			if (treeItem.Handle is SandboxItemWrapper)
+			if (treeItem != null && treeItem.Handle is SandboxItemWrapper)
 			{
 				wrapper = treeItem.Handle as SandboxItemWrapper;
 				// If the selection is not a sandbox item, this field stays null until PerformExecute
