@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common;
+using com.ibm.team.filesystem.common.preferences;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.filesystem.rest.client.locks;
 using com.ibm.team.repository.client;
@@ -172,6 +173,21 @@ namespace Tests.scc
             }
             Assert.False(history.GetMapOnDays().ContainsKey(1));
             Assert.Equal(1, groupsEmptied);
+        }
+
+        [Fact]
+        public void SandboxHistoryIsReadBackNewestFirst()
+        {
+            SandboxHistoryPersistenceManager store = new SandboxHistoryPersistenceManager("scc-history-" + Guid.NewGuid().ToString("N") + ".xml");
+            List<SandboxWorkingCopy> stored = new List<SandboxWorkingCopy>();
+            foreach (int days in new[] { 3, 2, 1 })
+            {
+                stored.Add(new SandboxWorkingCopy(Path.Combine(root, "sb" + days), DateTime.UtcNow.AddDays(-days).ToBinary().ToString()));
+            }
+            store.StoreSandboxHistoryEntry(stored);
+
+            List<string> read = store.GetSandboxHistory().ConvertAll(s => s.DisplayName);
+            Assert.Equal(new[] { Path.Combine(root, "sb1"), Path.Combine(root, "sb2"), Path.Combine(root, "sb3") }, read);
         }
 
         [Fact]
