@@ -137,6 +137,17 @@ namespace Tests.clients
         }
 
         [Fact]
+        public void ABinHoldsUnreadNewsUntilItsNewsAreRead()
+        {
+            Subscribe();
+            WaitForNews(2);
+
+            Assert.All(channel.AggregatedNewsItems.GetAllElements(), bin => Assert.True(bin.containsUnread()));
+            FeedHelper.MarkAllNewsRead(channel);
+            Assert.All(channel.AggregatedNewsItems.GetAllElements(), bin => Assert.False(bin.containsUnread()));
+        }
+
+        [Fact]
         public void MarksTheNewsReadAndUnsubscribes()
         {
             Subscribe();
