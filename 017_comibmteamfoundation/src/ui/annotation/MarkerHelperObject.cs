@@ -19,12 +19,12 @@ namespace com.ibm.team.foundation.ui.annotation
         }
 
         /// <summary>
-        /// Takes a 0-based line and compares it 1-based against BeginLine and EndLine, both ends
-        /// inclusive.
+        /// Takes a 0-based line; BeginLine is the marker's first line and EndLine the line after
+        /// its last.
         /// </summary>
         public bool CoversLineNumber(double lineNumber)
         {
-            return (BeginLine <= (lineNumber + 1)) && (EndLine >= (lineNumber + 1));
+            return (BeginLine <= lineNumber) && (EndLine >= (lineNumber + 1));
         }
     }
 }
