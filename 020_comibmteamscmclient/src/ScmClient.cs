@@ -1875,7 +1875,7 @@ namespace com.ibm.team.scm.client
                         }
                         else if (visScope.Equals(VisibilityData.ACCESS_GROUP_SCOPE) )
                         {
-                            if (groupContextIds.Contains(visOptName))
+                            if (idToName.ContainsKey(visOptName))
                             {
                                 sar.OptionalDeferToName = idToName[visOptName];
                             }
