@@ -78,6 +78,8 @@ namespace Tests.scm
 
             ScmChangeSetList changeSets = scmClient.GetChangeSets(standIns.Repository, new[] { changeSet }, null);
             Assert.Equal(standIns.Component, Assert.Single(changeSets.ChangeSets).ComponentItemId);
+            // A history without entries asks for no change sets.
+            Assert.Empty(scmClient.GetChangeSets(standIns.Repository, new string[0], null).ChangeSets);
         }
 
         private sealed class HistoryOptions : IHistoryOptions
