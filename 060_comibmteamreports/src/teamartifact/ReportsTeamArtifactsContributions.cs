@@ -61,14 +61,17 @@ namespace com.ibm.team.reports.teamartifact
 
             ReportsTreeViewDataProvider dataProvider;
             string key = GetDataProviderKey(projectAreaWorkingCopy);
-            if (reportsDataProviders.ContainsKey(key))
+            lock (reportsDataProviders)
             {
-                dataProvider = reportsDataProviders[key];
-            }
-            else
-            {
-                dataProvider = new ReportsTreeViewDataProvider(projectAreaWorkingCopy);
-                reportsDataProviders[key] = dataProvider;
+                if (reportsDataProviders.ContainsKey(key))
+                {
+                    dataProvider = reportsDataProviders[key];
+                }
+                else
+                {
+                    dataProvider = new ReportsTreeViewDataProvider(projectAreaWorkingCopy);
+                    reportsDataProviders[key] = dataProvider;
+                }
             }
 
             return dataProvider;
@@ -204,9 +207,14 @@ namespace com.ibm.team.reports.teamartifact
                 foreach (ProjectAreaWorkingCopy project in refreshedProjectAreas)
                 {
                     string key = GetDataProviderKey(project);
-                    if (reportsDataProviders.ContainsKey(key))
+                    ReportsTreeViewDataProvider provider;
+                    lock (reportsDataProviders)
                     {
-                        reportsDataProviders[key].ClearData();
+                        reportsDataProviders.TryGetValue(key, out provider);
+                    }
+                    if (provider != null)
+                    {
+                        provider.ClearData();
                     }
                 }
             }
@@ -220,10 +228,18 @@ namespace com.ibm.team.reports.teamartifact
                 foreach (ProjectAreaWorkingCopy project in disconnectedProjectAreas)
                 {
                     string key = GetDataProviderKey(project);
-                    if (reportsDataProviders.ContainsKey(key))
+                    ReportsTreeViewDataProvider provider;
+                    lock (reportsDataProviders)
                     {
-                        reportsDataProviders[key].ClearData();
-                        reportsDataProviders.Remove(key);
+                        reportsDataProviders.TryGetValue(key, out provider);
+                    }
+                    if (provider != null)
+                    {
+                        provider.ClearData();
+                        lock (reportsDataProviders)
+                        {
+                            reportsDataProviders.Remove(key);
+                        }
                     }
                 }
             }
