@@ -154,6 +154,7 @@ namespace com.ibm.team.filesystem.ui.data
         {
             if (HasUnresolvedChildren(parent))
             {
+                UnresolvedChildrenPlaceholderItem placeholder = getUnresolvedChildrenPlaceholderItem(parent);
                 PendingChildrenChangesetTreeItem pendingItem = new PendingChildrenChangesetTreeItem(parent);
 
                 //Replace placeholder with pending item
@@ -182,11 +183,12 @@ namespace com.ibm.team.filesystem.ui.data
 
                 // The children are computed off the UI thread, and ComputationCompleted receives
                 // the result afterwards.
-                runner.Run(ComputeChildrenInBackground, parent, ComputationCompleted);
+                runner.Run((p, m) => ComputeChildrenInBackground(p, m, placeholder), parent, ComputationCompleted);
             }
         }
 
-        private List<ChangesetTreeItem> ComputeChildrenInBackground(ChangesetTreeItem parent, IProgressMonitor monitor)
+        private List<ChangesetTreeItem> ComputeChildrenInBackground(ChangesetTreeItem parent, IProgressMonitor monitor,
+            UnresolvedChildrenPlaceholderItem placeholder)
         {
             List<Delegate> allProviders = new List<Delegate>();
 
@@ -195,7 +197,6 @@ namespace com.ibm.team.filesystem.ui.data
                 allProviders.AddRange(ChildrenProviders.GetInvocationList());
             }
 
-            UnresolvedChildrenPlaceholderItem placeholder = getUnresolvedChildrenPlaceholderItem(parent);
             if (placeholder != null)
             {
                 placeholder.AddChildrenProviderDelegates(allProviders);
