@@ -1207,8 +1207,7 @@ namespace com.ibm.team.filesystem.ui.data
             PopulateChanges(_changesetCollection, folder, cfsDTO.Changes, isIncoming, associatedChangesetID, associatedComponentID, movedFileMap);
 
             // A folder is attached only if at least one child was created. Its changes may all
-            // have been merged into move entries, or may all be folders, which go to the
-            // collection.
+            // have been merged into move entries.
             if (folder.Count != 0)
             {
                 if (parent != null)
@@ -1411,11 +1410,16 @@ namespace com.ibm.team.filesystem.ui.data
             {
                 return;
             }
-            // The node is added to the top-level collection rather than to parent, even though it
-            // is constructed with parent.
             ChangesetTreeItem folder = new ChangesetTreeItem(changeDTO.PathHint, parent, ChangesetTreeItemType.FOLDER, changeDTO, associatedChangesetID, associatedComponentID);
             SetFolderGlph(folder, isIncoming, changeDTO);
-            _changesetCollection.Add(folder);
+            if (parent != null)
+            {
+                parent.Add(folder);
+            }
+            else
+            {
+                _changesetCollection.Add(folder);
+            }
         }
 
         #region Port Change Sets
