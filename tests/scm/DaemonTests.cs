@@ -1,6 +1,7 @@
 using System.Linq;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.rest.client.core;
+using com.ibm.team.filesystem.service.fsdaemon;
 using com.ibm.team.filesystem.service.rest;
 using Tests.core;
 using Xunit;
@@ -27,6 +28,15 @@ namespace Tests.scm
                 Assert.Equal("alice", repository.UserId);
                 Assert.Equal(standIns.Server.GetUserItemId("alice"), repository.ContributorItemIdLoggedInContributor);
             }
+        }
+
+        [Fact]
+        public void ANotificationWhoseBodyEndsTheChunkIsKeptForTheNextChunk()
+        {
+            NotificationParser parser = new NotificationParser();
+            parser.Parse("k x 2 {}");
+            parser.Parse("\n");
+            Assert.True(parser.Notifications.ContainsKey("k"));
         }
     }
 }
