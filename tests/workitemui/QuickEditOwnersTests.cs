@@ -2,6 +2,8 @@ using System.Linq;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.client.operations;
 using com.ibm.team.workitem.query.rest.dto;
+using com.ibm.team.workitem.rest.dto;
+using com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor;
 using Tests.clients;
 using Tests.core;
 using Xunit;
@@ -27,6 +29,15 @@ namespace Tests.workitemui
 
             Assert.Equal(new[] { "Alice Arden", "Bob Bryce" }, owners.Select(o => o.Label).OrderBy(l => l).ToArray());
             Assert.Contains(owners, o => o.Id == AliceItemId);
+        }
+
+        [Fact]
+        public void SavesAnEditedDescription()
+        {
+            LightweightWorkItemEditorContext context = new LightweightWorkItemEditorContext("_item", null);
+            context.Description = new ContentDTO { Content = "New text" };
+
+            Assert.Equal("New text", context.GetModifiedAttributeStringValues()["description"]);
         }
     }
 }
