@@ -368,7 +368,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                             WebUri = link.Weburi[0]
                         };
 
-                        linkList.Add(actionLink.Offset, actionLink);
+                        linkList[actionLink.Offset] = actionLink;
                     }
 
                     // Sorting the map based on there offset in reverse.
