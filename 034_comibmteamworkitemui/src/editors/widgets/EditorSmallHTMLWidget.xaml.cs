@@ -410,7 +410,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                         * in some cases.
                         * This check confirms that the replacement happens always at the right location
                         */
-                        if ((nextOffset < originalLength) && (lastIndex < originalLength))
+                        if ((nextOffset < originalLength) && (lastIndex <= originalLength))
                         {
                             // Get the Sub String from the ElementEnd to originalLength - not very inefficient call
                             string tagCheckStr = rawString.Substring(nextOffset, 4);
