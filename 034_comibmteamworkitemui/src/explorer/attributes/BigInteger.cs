@@ -228,7 +228,7 @@ namespace com.ibm.team.workitem.ui.explorer.attributes
             // padded to the same length beforehand, for example with PadZerosLeft.
             for (int j = 0; j < arrayOfFirstCharacters.Length; j = j + 1)
             {
-                i = arrayOfFirstCharacters[j].CompareTo(arrayOfSecondCharacters[j]);
+                i = System.Math.Sign(arrayOfFirstCharacters[j].CompareTo(arrayOfSecondCharacters[j]));
                 if (i != 0)
                 {
                     break;
