@@ -6,6 +6,7 @@ using RTCShellPreferencesManager = com.ibm.team.foundation.core.explorer.prefere
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.filters;
+using com.ibm.team.workitem.ui.operationhandlers;
 using Tests.core;
 using Xunit;
 
@@ -104,6 +105,16 @@ namespace Tests.ui
                 Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", configHome);
                 Directory.Delete(folder, true);
             }
+        }
+
+        [Fact]
+        public void WorkItemIdIsReadAfterAQuestionMarkEarlierInTheUrl()
+        {
+            string itemId;
+            WorkItemURIUtil.GetItemIdFromUrl("https://host/ccm/web?lang=en#/resource/itemOid/com.ibm.team.workitem.WorkItem/_wi1",
+                "/resource/itemOid/com.ibm.team.workitem.WorkItem/", out itemId);
+
+            Assert.Equal("_wi1", itemId);
         }
     }
 }
