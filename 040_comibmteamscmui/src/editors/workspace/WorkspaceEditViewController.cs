@@ -902,7 +902,7 @@ namespace com.ibm.team.scm.ui.editors.workspace
 
 				if (isCancelled)
 				{
-					// nothing to do
+					tabControl.EnableEditorTab();
 					return;
 				}
 				
