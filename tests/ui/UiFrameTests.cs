@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
 using RTCShellPreferencesManager = com.ibm.team.foundation.core.explorer.preferences.RTCShellPreferencesManager;
@@ -47,6 +48,20 @@ namespace Tests.ui
             items.Sort(new TreeItemComparator());
 
             Assert.Same(renamed, items[0]);
+        }
+
+        [Fact]
+        public void RefreshingALeafChildTellsTheParentList()
+        {
+            TreeItem parent = Node("Streams", "");
+            TreeItem child = new TreeItem("main", null, parent);
+            parent.Add(child);
+            List<NotifyCollectionChangedAction> seen = new List<NotifyCollectionChangedAction>();
+            parent.CollectionChanged += (sender, e) => seen.Add(e.Action);
+
+            parent.RefreshTreeItem(child, 0);
+
+            Assert.Equal(NotifyCollectionChangedAction.Move, Assert.Single(seen));
         }
 
         [Fact]
