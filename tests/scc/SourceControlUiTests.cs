@@ -119,6 +119,23 @@ namespace Tests.scc
         }
 
         [Fact]
+        public void HistoryGraphKeepsItsSettingsForAnAddressWithoutContexts()
+        {
+            ITeamRepository repository = TeamPlatform.GetTeamRepositoryClient().CreateNewRepositoryConnection(
+                new TeamRepositoryConnectionInfo { RepositoryURI = "https://server/ccm/", UserName = "alice" });
+            try
+            {
+                HistoryGraphManager manager = new HistoryGraphManager(new GraphicalBaselineInput("_comp1", null, "Comp", repository));
+
+                Assert.False(manager.UpdateHistoryGraph("https://server/ccm/ShowGraphicalBaselines#componentId=_comp1", false));
+            }
+            finally
+            {
+                TeamPlatform.GetTeamRepositoryClient().RemoveTeamRepository(repository);
+            }
+        }
+
+        [Fact]
         public void HistoryGraphSettingsAreStoredPerComponentAndReadBack()
         {
             HistoryGraph graph = new HistoryGraph();
