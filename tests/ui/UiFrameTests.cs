@@ -3,10 +3,13 @@ using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.IO;
 using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
 using RTCShellPreferencesManager = com.ibm.team.foundation.core.explorer.preferences.RTCShellPreferencesManager;
 using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.foundation.ui;
 using com.ibm.team.foundation.ui.filters;
+using com.ibm.team.foundation.ui.util;
 using com.ibm.team.workitem.ui.operationhandlers;
 using Tests.core;
 using Xunit;
@@ -62,6 +65,19 @@ namespace Tests.ui
             parent.RefreshTreeItem(child, 0);
 
             Assert.Equal(NotifyCollectionChangedAction.Move, Assert.Single(seen));
+        }
+
+        [Fact]
+        public void ClipboardHtmlFragmentHoldsTheWholeEscapedLink()
+        {
+            string html = ClipboardUtils.StringToHtmlObjectConverter("\u8a2d\u8a08 <draft>", "https://server/ccm/item?id=1");
+            int start = int.Parse(Regex.Match(html, @"StartFragment:(\d+)").Groups[1].Value);
+            int end = int.Parse(Regex.Match(html, @"EndFragment:(\d+)").Groups[1].Value);
+
+            string fragment = Encoding.UTF8.GetString(Encoding.UTF8.GetBytes(html), start, end - start);
+
+            Assert.StartsWith("<a href=", fragment);
+            Assert.EndsWith("\u8a2d\u8a08 &lt;draft&gt;</a>", fragment);
         }
 
         [Fact]
