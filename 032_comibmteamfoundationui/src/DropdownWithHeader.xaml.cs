@@ -11,7 +11,7 @@ namespace com.ibm.team.foundation.ui
     {
 
         /// <summary>
-        /// Assigned only in the constructor. ShowDropDown changes the menu's Visibility directly.
+        /// Set in the constructor and by ShowDropDown, together with the menu's Visibility.
         /// </summary>
         public Visibility ShowDropdown { get; private set; }
         private bool IsDropDownCreated = false;
@@ -57,14 +57,14 @@ namespace com.ibm.team.foundation.ui
 
             if (show && !alreadyVisible)
             {
-                DropDown.Visibility = Visibility.Visible;
+                DropDown.Visibility = ShowDropdown = Visibility.Visible;
                 OnPropertyChanged("ShowDropdown");
             }
             else if (!show)
             {
                 if (alreadyVisible)
                 {
-                    DropDown.Visibility = Visibility.Collapsed;
+                    DropDown.Visibility = ShowDropdown = Visibility.Collapsed;
                     OnPropertyChanged("ShowDropdown");
                 }
             }
