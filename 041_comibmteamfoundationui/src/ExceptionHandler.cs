@@ -150,7 +150,7 @@ namespace com.ibm.team.foundation.ui
             {
                 dialogMessage = e.Message;
             }
-            Severity severity = e is CoreException ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = e is CoreException && ((CoreException)e).Status != null ? ((CoreException)e).Status.Severity : Severity.ERROR;
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
@@ -164,7 +164,7 @@ namespace com.ibm.team.foundation.ui
             {
                 dialogMessage = e.Message;
             }
-            Severity severity = e is CoreException ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = e is CoreException && ((CoreException)e).Status != null ? ((CoreException)e).Status.Severity : Severity.ERROR;
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
