@@ -100,6 +100,17 @@ namespace Tests.ui
         }
 
         [Fact]
+        public void FiltersWithTheSameSortOrderCompareByName()
+        {
+            ItemViewerFilter mine = new ItemViewerFilter(null, "mine", "Modified by me", ItemViewerFilter.GROUP_DISPLAY, true, 1, null);
+            ItemViewerFilter all = new ItemViewerFilter(null, "all", "All", ItemViewerFilter.GROUP_DISPLAY, true, 1, null);
+
+            Assert.Equal(0, mine.CompareTo(mine));
+            Assert.True(all.CompareTo(mine) < 0);
+            Assert.True(mine.CompareTo(all) > 0);
+        }
+
+        [Fact]
         public void ExplorerCompareToolOptionsSurviveStoreAndReload()
         {
             string folder = Path.Combine(Path.GetTempPath(), "uiframe-" + Guid.NewGuid().ToString("N"));
