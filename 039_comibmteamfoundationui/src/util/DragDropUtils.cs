@@ -45,6 +45,7 @@ namespace com.ibm.team.foundation.ui.util
                             catch(Exception excep)
                             {
                                 RTCTrace.Msg(TraceLevel.Warning, "Error responding to DropEvent : DragDropUtils -GetMousePosition " + excep.Message);
+                                sourceUIElement = VisualTreeHelper.GetParent(sourceUIElement) as UIElement;
                             }
 
 
