@@ -344,7 +344,7 @@ namespace com.ibm.team.filesystem.service.fsdaemon
 				daemonProcess.OutputDataReceived -= standardOut.ReadHandler;
 				daemonProcess.ErrorDataReceived -= standardError.ReadHandler;
 
-				RTCTrace.Msg(TraceLevel.Warning, String.Format("Started new SCM daemon ({0}) at {1}: {2}", scmPath, localFileArea, info1));
+				RTCTrace.Msg(TraceLevel.Warning, String.Format("Started new SCM daemon ({0}) at {1}: URI {2}", scmPath, localFileArea, info1.BaseURI));
 				
 				// Only a daemon started here keeps its Process reference.
 				if (!ownDaemon) {
