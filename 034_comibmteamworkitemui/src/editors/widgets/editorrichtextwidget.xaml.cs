@@ -437,10 +437,9 @@ namespace com.ibm.team.workitem.ui.editors.widgets
                         {
                             Offset = inlinelink.Offset, Length = inlinelink.Length, LinkUri = inlinelink.Uri[0], WebUri = inlinelink.Weburi[0]
                         };
-                        // Dictionary.Add throws on a duplicate key. Two inline links with the same
-                        // offset would abort building the document, and the caller would log the
-                        // error.
-                        allLinks.Add(alc.Offset, alc);
+                        // Link offsets are dictionary keys, so of two inline links with the same offset
+                        // only the last one is kept.
+                        allLinks[alc.Offset] = alc;
                     }
 
                     /*
