@@ -455,7 +455,7 @@ namespace com.ibm.team.scm.ui.extender
         		// Update properties tab
         		IVsUIShell vsUiShell = Package.GetGlobalService(typeof(SVsUIShell)) as IVsUIShell;
         		if (vsUiShell != null)
-        		    vsUiShell.RefreshPropertyBrowser(-2147352570);
+        		    vsUiShell.RefreshPropertyBrowser(-1);
 			}
         }
 
