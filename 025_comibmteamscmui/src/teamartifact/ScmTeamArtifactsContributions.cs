@@ -525,20 +525,7 @@ namespace com.ibm.team.scm.ui.teamartifact
         /// </summary>
         private void ProjectArea_Loggedout(object sender, ProjectAreaOperationEventArgs e)
         {
-            List<ProjectAreaWorkingCopy> projects = e.GetProjectAreas();
-            foreach (ProjectAreaWorkingCopy project in projects)
-            {
-                lock (streamDataProviders)
-                {
-                    if (streamDataProviders.ContainsKey(project))
-                    {
-                        StreamDataProvider dataProvider = streamDataProviders[project] as StreamDataProvider;
-                        dataProvider.RemoveSubscriptions();
-                        streamDataProviders.Remove(project);
-                        WorkspaceRegistry.DefaultInstance.RemoveProjectArea(project);
-                    }
-                }
-            }
+            ProjectArea_Disconnected(sender, e);
         }
         /**
         * this happens when the domain is added back to the tree 
