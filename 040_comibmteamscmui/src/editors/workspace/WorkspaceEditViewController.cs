@@ -910,12 +910,11 @@ namespace com.ibm.team.scm.ui.editors.workspace
 				// save failure message.
 				if (error != null) // Save had errors
 				{					
-                    if (error is TeamRepositoryException)
                     {
                         // A permission denied error on a stream gets its own warning and no retry
-                        // path, while every other repository error marks the editor dirty again so
-                        // the edits are kept.
-                        if ((error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException") && data.IsStream)
+                        // path, while every other error marks the editor dirty again so the edits
+                        // are kept.
+                        if (error is TeamRepositoryException && (error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException") && data.IsStream)
                         {
                             // If this was a stream, this could be because the stream setting were published out from under the editor.
                             // If so, this would produce a 403 exception. We should tell the customer that this stream is now locked
@@ -950,16 +949,6 @@ namespace com.ibm.team.scm.ui.editors.workspace
 				    	        String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName); 
 				    	    com.ibm.team.foundation.ui.ExceptionHandler.Handle(Parent, warningTitle, warningMsg, error);
                         }
-                    }
-                    else
-                    {
-                        editor.Dirty = true;
-                        tabControl.EnableEditorTab();
-                        string warningTitle = ScmUILibrary_VSResources.Save_Workspace_Failed_Title;
-                        string warningMsg = data.IsStream ?
-                            String.Format(ScmUILibrary_VSResources.Save_Stream_Failed_Message, data.WorkspaceName) :
-                            String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName);
-                        com.ibm.team.foundation.ui.ExceptionHandler.Handle(Parent, warningTitle, warningMsg, error);
                     }
 				}
 				else // Save Successful without errors
