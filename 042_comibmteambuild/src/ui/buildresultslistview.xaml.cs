@@ -610,6 +610,7 @@ namespace com.ibm.team.build.ui {
                    return;
               }
             
+              argument = BuildSearchArgs.GetNewArgs(argument);
               // Refresh and the personal-build toggle stay disabled until the completion callback
               // re-enables them, so a second load cannot start while one is running.
               UnderProcessing = true;
@@ -696,6 +697,12 @@ namespace com.ibm.team.build.ui {
               {
                    if (isCanceled)
                    {
+                        return;
+                   }
+
+                   if (exception != null)
+                   {
+                        ExceptionHandler.Handle(BuildUIResources.FetchingBuildResultsTitle, BuildUIResources.ErrorFetchingBuildData, exception);
                         return;
                    }
 
@@ -1311,7 +1318,7 @@ namespace com.ibm.team.build.ui {
               if (exception != null)
               {
                    ExceptionHandler.Handle(BuildUIResources.FetchingBuildResultsTitle, BuildUIResources.ErrorFetchingBuildData, exception);
-                   throw exception;
+                   return;
               }
               if ((null != itemsSource) &&
                   (null != result) &&
