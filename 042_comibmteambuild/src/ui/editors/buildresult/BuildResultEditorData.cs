@@ -59,7 +59,7 @@ internal sealed class BuildResultEditorData : INotifyPropertyChanged
         }
         set {
             this._brOverviewViewObject = value;
-            Notify("BrOverviewViewObject");
+            Notify("BrOverviewViewOject");
         }
     }
 
