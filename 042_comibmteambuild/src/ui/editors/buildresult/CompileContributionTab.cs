@@ -93,10 +93,12 @@ namespace com.ibm.team.build.ui.editors.buildresult
 
         private void FinishCompileFetch(CompileContributionTab tab, List<CompileComponentWrapper> wrappers, bool isCanceled, Exception exception)
         {
-            // A canceled or failed fetch leaves the tab disabled with its pending header, since
-            // EnableTab is never reached.
+            // A canceled or failed fetch is handled like an empty result, so the header is reset
+            // and loading still completes.
+            if (exception != null)
+                RTCTrace.Exception(exception);
             if (isCanceled || exception != null)
-                return;
+                wrappers = null;
 
             if (BeData == null || tab == null)
                 return;
