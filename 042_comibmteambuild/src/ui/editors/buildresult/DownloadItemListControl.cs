@@ -199,17 +199,17 @@ namespace com.ibm.team.build.ui.editors.buildresult
             // Without preference keys, items sort ascending by label then by name.
             if (string.IsNullOrEmpty(sortColumnKey) || string.IsNullOrEmpty(sortOrderKey))
             {
-                if (x.Label != null)
+                if (x.Label != null || y.Label != null)
                 {
-                    result = x.Label.CompareTo(y.Label);
+                    result = string.Compare(x.Label, y.Label);
                     if (result == 0)
                     {
-                        // A null name in x makes x greater, whatever y holds.
-                        return x.Name == null ? 1 : x.Name.CompareTo(y.Name);
+                        // A null name sorts before any non-null name.
+                        return string.Compare(x.Name, y.Name);
                     }
                     return result;
                 }
-                return 1;
+                return string.Compare(x.Name, y.Name);
             }
 
             string sortColumn = BuildPreferenceManager.GetPreferenceValue(sortColumnKey);
@@ -234,9 +234,8 @@ namespace com.ibm.team.build.ui.editors.buildresult
                         result = x.Name == null ? 1 : x.Name.CompareTo(y.Name);
                     break;
                 case "ContributedTime":
-                    // The same int cast applies here, so times far apart can compare as equal or
-                    // in the wrong order.
-                    result = (int)(x.ContributedTime - y.ContributedTime);
+                    // Times are compared directly, so times far apart keep their order.
+                    result = x.ContributedTime.CompareTo(y.ContributedTime);
                     if (result == 0)
                         result = x.Name == null ? 1 : x.Name.CompareTo(y.Name);
                     break;
