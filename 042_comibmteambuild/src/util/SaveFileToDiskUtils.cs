@@ -62,7 +62,13 @@ namespace com.ibm.team.build.util
             return string.Empty;
           }
 
-          return ResilientPath.Combine(saveDirectory, fileName);
+          var safeName = ResilientPath.GetFileName(fileName);
+          if (string.IsNullOrEmpty(safeName) || safeName == "." || safeName == "..")
+          {
+            return string.Empty;
+          }
+
+          return ResilientPath.Combine(saveDirectory, safeName);
         }
 
         public static bool DoesFileExist(string filePath)
