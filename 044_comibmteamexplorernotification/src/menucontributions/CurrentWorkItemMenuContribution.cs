@@ -129,7 +129,11 @@ namespace com.ibm.team.explorer.notification.menucontributions
         {
             // Manager events may arrive on another thread; Invoke marshals onto the dispatcher
             // thread and blocks until the menu is updated. Any event raised before
-            // AddContextMenuItems finds the item fields still null.
+            // AddContextMenuItems is ignored, since the items do not exist yet.
+            if (_currentWorkItem == null)
+            {
+                return;
+            }
             _dispatcher.Invoke(new ThreadStart(() =>
                                                     {
                                                         SetMenuItemData();
