@@ -58,9 +58,9 @@ namespace com.ibm.team.filesystem.ui.handlers
             if (control.FilterProjects != null)
             {
                 ProjectsReloadHandler.ProjectFiles = control.FilterProjects(TreeItemsUtil.GetIncomingFileList(treeItemList));
-                // The prompt and unloading happen only when more than one project file is
-                // affected; with zero or one project, UserChoice stays at its default.
-                if (ProjectsReloadHandler.ProjectFiles.Count > 1)
+                // The prompt and unloading happen only when at least one project file is
+                // affected; with no project, UserChoice stays at its default.
+                if (ProjectsReloadHandler.ProjectFiles.Count > 0)
                 {
                     VerifyProjectsReload(handler);
 
