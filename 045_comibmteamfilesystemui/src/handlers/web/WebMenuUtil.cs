@@ -72,12 +72,12 @@ namespace com.ibm.team.filesystem.ui.handlers.web
         return;
       }
 
-      string[] parameters = url.Split('&');
+      string[] parameters = (end != -1 ? url.Substring(end + 1) : url).Split('&');
 
       foreach (string tok in parameters)
       {
-        // Matches any token that starts with "workspace". The first token also still holds the
-        // path before the query.
+        // Matches any token that starts with "workspace". Only the query after the "?" is
+        // split when there is one.
         if (tok.StartsWith(SCM_WS_TOKEN) && tok.Length > SCM_WS_TOKEN.Length)
         {
           workspaceID = tok.Substring(SCM_WS_TOKEN.Length + 1);
