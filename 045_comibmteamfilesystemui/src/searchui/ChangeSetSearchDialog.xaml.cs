@@ -365,14 +365,24 @@ namespace com.ibm.team.filesystem.ui.searchui
                         ITeamRepository newRepo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(selectedWorkspace.repositoryUrl);
 
                         // The run is blocking, so selectedLocation is filled in before the next
-                        // line reads it. If the fetch fails or is cancelled, selectedLocation is
-                        // left unchanged, and the next line reads that earlier value or null.
+                        // line reads it. If the fetch fails or is cancelled, selectedLocation stays
+                        // null, the earlier value is restored and the previous item is reselected.
+                        ScmWorkspace previousLocation = selectedLocation;
+                        selectedLocation = null;
                         changeSelectedLocation(newRepo, selectedWorkspace.ItemId);
-                        LocationData defaultLocationData =
-                            new LocationData(selectedLocation.ItemId, selectedLocation.Name, selectedLocation.Stream);
-                        
-                        locationData.Insert(0, defaultLocationData);
-                        locationCombo.SelectedItem = defaultLocationData;
+                        if (selectedLocation != null)
+                        {
+                            LocationData defaultLocationData =
+                                new LocationData(selectedLocation.ItemId, selectedLocation.Name, selectedLocation.Stream);
+                            
+                            locationData.Insert(0, defaultLocationData);
+                            locationCombo.SelectedItem = defaultLocationData;
+                        }
+                        else
+                        {
+                            selectedLocation = previousLocation;
+                            locationCombo.SelectedIndex = locationCombo.Items.IndexOf(locationCombo.SelectionBoxItem);
+                        }
                     }
                     else
                         locationCombo.SelectedIndex = locationCombo.Items.IndexOf(locationCombo.SelectionBoxItem);
