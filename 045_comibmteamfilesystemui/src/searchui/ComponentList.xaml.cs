@@ -46,7 +46,8 @@ namespace com.ibm.team.filesystem.ui.searchui
 
         private void OnFinish(object obj, EventArgs args)
         {
-            this.DialogResult = GetSelectedComponent();
+            if (GetSelectedComponent())
+                this.DialogResult = true;
         }
 
         private void OnSelectionChanged(object obj, EventArgs args)
