@@ -64,6 +64,10 @@ namespace com.ibm.team.filesystem.ui.searchui
                     List<LocksViewObject> resourcesToRemove = new List<LocksViewObject>(resourcesUnlocked.ResourceList.Count);
                     foreach (LocksViewObject lockViewObject in lockViewObjects)
                     {
+                        if (lockViewObject == null || lockViewObject.Wrapper == null)
+                        {
+                            continue;
+                        }
                         // The key concatenates the same four fields in the same order as the
                         // unlock-event key, with no separator; both formats must change together
                         // or rows stop matching.
