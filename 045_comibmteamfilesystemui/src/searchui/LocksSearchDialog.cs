@@ -105,6 +105,7 @@ namespace com.ibm.team.filesystem.ui.searchui
             // Selecting the first repository here raises OnRepositorySelect, which loads user,
             // component and location entries before the later lines reset them.
             FillRepositoryInfo();
+            ownedByUserData.Clear();
             AddUserSelections(ownedByCombo.DataContext as ObservableCollection<UserData>);
             ownedByCombo.SelectedIndex = 0;
 
@@ -390,7 +391,8 @@ namespace com.ibm.team.filesystem.ui.searchui
          errorText.Content = string.Empty;
             // Checked only when a real component and location are chosen and a stream was picked
             // through the dialog.
-            if (GetComponentID() != null && GetLocationID() != null && selectedLocation != null)
+            if (GetComponentID() != null && GetLocationID() != null && selectedLocation != null
+                && selectedLocation.ItemId.Equals(GetLocationID()))
             {
                 String componentId = GetComponentID();
                 foreach (ComponentFlow flow in selectedLocation.CurrentComponentFlows)
