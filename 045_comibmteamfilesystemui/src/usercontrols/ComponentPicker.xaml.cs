@@ -119,6 +119,7 @@ namespace com.ibm.team.filesystem.ui.usercontrols
             // Runs after any dialog so the owner filter matches the final selection before the
             // search starts.
             SetOwnedUserInfo();
+            CancelSearch();
 
             PerformSearch(TextBox_SearchString.Text, data, Block_Progress);
         }
