@@ -76,12 +76,14 @@ namespace com.ibm.team.process.ui.utils {
     }
 
     public ContributorWrapper[] GetContributors(string repoURL) {
-      // Reads happen without taking lockInstance. A URI with nothing stored returns null, not an
+      // Reads also take lockInstance. A URI with nothing stored returns null, not an
       // empty array.
-      if (repoURL != null && contributorMap.ContainsKey(repoURL)) {
-        List<ContributorWrapper> myData = contributorMap[repoURL];
-        // Returns a copy, so callers can enumerate it while other threads keep adding.
-        return myData.ToArray();
+      lock (lockInstance) {
+        if (repoURL != null && contributorMap.ContainsKey(repoURL)) {
+          List<ContributorWrapper> myData = contributorMap[repoURL];
+          // Returns a copy, so callers can enumerate it while other threads keep adding.
+          return myData.ToArray();
+        }
       }
       return null;
     }
