@@ -43,6 +43,7 @@ namespace com.ibm.team.process.ui.wizards.connecttoprojectarea
             data = controller.WizardData as ConnectToProjectAreaWizardData;
             DataContext = data;
             InitializeComponent();
+            allItemsCheckStrategy = new ConnectProjectAreaCheckStrategy(Dispatcher);
 
             // This must be set before RepaintTree, because the background fetch reads it to filter
             // archived areas.
