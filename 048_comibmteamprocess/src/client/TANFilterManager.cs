@@ -76,7 +76,7 @@ namespace com.ibm.team.process.client
         public void AddProcessAreaFilter(
             string repositoryId, string projectAreaId, string processAreaID, bool state)
         {
-            if (!filterProcessAreas.ContainsKey(repositoryId))
+            if (!GetGroupedProcessAreas().ContainsKey(repositoryId))
             {
                 filterProcessAreas.Add(repositoryId, new List<FilterProcessArea>());
             }
