@@ -121,8 +121,7 @@ namespace com.ibm.team.scm.ui.filebrowser.view
 		}
 
 		/// <summary>
-		/// A null input still ends on the list page: the initial page is shown and then immediately
-		/// replaced.
+		/// A null input shows the initial page; any other input ends on the list page.
 		/// </summary>
 		public void LoadContents(ParmsRepositoryFileBrowser newInput)
 		{
@@ -135,7 +134,10 @@ namespace com.ibm.team.scm.ui.filebrowser.view
 				listViewPage.LoadResult(newInput);
 			}
 			currentInput = newInput;
-			SetActiveViewPage("com.ibm.team.scm.ui.filebrowser.view.list");
+			if (newInput != null)
+			{
+				SetActiveViewPage("com.ibm.team.scm.ui.filebrowser.view.list");
+			}
 		}
 
 		public void RefreshView()
