@@ -257,8 +257,9 @@ namespace com.ibm.team.foundation.ui.editors
 
                         switch ((tagVSQuerySaveResult)qea)
                         {
-                            // The user cancelled, yet S_OK is returned and pfSaveCanceled stays 0.
+                            // The user cancelled, so pfSaveCanceled is set.
                             case tagVSQuerySaveResult.QSR_NoSave_Cancel:
+                                pfSaveCanceled = ~0;
                                 break;
 
                             case tagVSQuerySaveResult.QSR_NoSave_Continue:
@@ -427,7 +428,7 @@ namespace com.ibm.team.foundation.ui.editors
 					    flags |= OLECMDF.OLECMDF_INVISIBLE;
                         flags &= ~OLECMDF.OLECMDF_ENABLED;
                         prgCmds[0].cmdf = (uint)flags;
-                        break;
+                        return VSConstants.S_OK;
 			    }
             }
 
@@ -436,7 +437,7 @@ namespace com.ibm.team.foundation.ui.editors
             // here we should return OLECMDERR_E_UNKNOWNGROUP to allow default processing to 
             // handle the cases where the IOleCommandTarget in this implementation doesn't 
             // recognize the pguidCmdGroup
-            return VSConstants.S_OK;
+            return (int)Microsoft.VisualStudio.OLE.Interop.Constants.OLECMDERR_E_UNKNOWNGROUP;
         }
 
         #endregion
