@@ -69,9 +69,9 @@ namespace com.ibm.team.scm.workitem
             {
                 Uri imageUri = GetImageUri(iconName);
 
-                // GetContentStream needs the pack scheme to be registered, which happens once a
+                // GetResourceStream needs the pack scheme to be registered, which happens once a
                 // WPF Application exists.
-                System.Windows.Resources.StreamResourceInfo info = System.Windows.Application.GetContentStream(imageUri);
+                System.Windows.Resources.StreamResourceInfo info = System.Windows.Application.GetResourceStream(imageUri);
                 if (info != null)
                 {
                     // The stream is not disposed here because GDI+ needs the source stream to stay
