@@ -157,9 +157,9 @@ namespace com.ibm.team.scm.workitem.handlers
 
 
                 PCTreeItem item = dropGrid.DataContext as PCTreeItem;
-                // As on enter, a DataContext that is not a PCTreeItem throws; nothing here catches
-                // it.
-                ChangeSetWrapper changeSetWrapper = (Object)item.Wrapper as ChangeSetWrapper;
+                // A DataContext that is not a PCTreeItem gives no change set, so nothing is
+                // added.
+                ChangeSetWrapper changeSetWrapper = item == null ? null : (Object)item.Wrapper as ChangeSetWrapper;
                 if (changeSetWrapper != null)
                 {
 
