@@ -1636,7 +1636,7 @@ namespace com.ibm.team.scm.workitem.wizards
             var resultsInput = new ResultsInputHolder();  
             currentCheckedChangeSets = GetCheckChangeSets();
             resultsInput.SelectedChangesetsList = currentCheckedChangeSets;
-            resultsInput.TargetList = targets;
+            resultsInput.TargetList = new List<TargetInputDetails>(targets);
             // Always asks for ported locations; nothing in this control turns them off.
             resultsInput.IncludePortsInSearch = true;
             resultsInput.ExpiredRepositories = new List<string>();
@@ -1808,7 +1808,7 @@ namespace com.ibm.team.scm.workitem.wizards
                         if (null != itemID && !ongoingInaccessibleItemIdList.Contains(itemID))
                         {
                             ongoingInaccessibleItemIdList.Add(itemID);
-                            GetResultsForTargetAndDisplay(resultsInput.TargetList);
+                            GetResultsForTargetAndDisplay(currentTargetsDisplayed);
                         } 
                         // Labels are changed on the TargetInputDetails objects themselves. These
                         // are the same instances held in currentTargetsDisplayed, so the mark
@@ -2722,6 +2722,11 @@ namespace com.ibm.team.scm.workitem.wizards
                 return;
             }
             // A null result (no snapshot) still reaches here when there was no exception.
+            if (null == result)
+            {
+                SetTargetMsg();
+                return;
+            }
             TargetInputDetails targetItem = new TargetInputDetails(result, argument.Description);
             if (!currentTargetsDisplayed.Exists(matchItem => matchItem.ItemId == targetItem.ItemId))
             {
