@@ -192,7 +192,10 @@ namespace com.ibm.team.foundation.ui.explorer.threading
                 // otherwise false lets the caller try again later.
                 if (_currentItemsInQueue == 0 && _dispatcherInactive)
                 {
-                    _parent.Close();
+                    // The window belongs to the dispatcher thread, so it is closed there, ahead of
+                    // the Background shutdown below.
+                    var parent = _parent;
+                    _currentDispatcher.BeginInvoke(new ThreadStart(() => parent.Close()));
                     _parent = null;
 
                     // The shutdown is queued at Background priority, so work that is already
