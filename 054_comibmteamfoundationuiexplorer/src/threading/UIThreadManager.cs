@@ -210,13 +210,14 @@ namespace com.ibm.team.foundation.ui.explorer.threading
         public void RunSyncOperationInUIThread(ThreadKey key, UIOperation opr, IProgressMonitor monitor)
         {
             RTCTrace.Msg(TraceLevel.Verbose, "Enter : Run synchronous operation in UI thread....");
-            // The lock stays held until the operation finishes, so every other call into the
-            // manager waits for it, whatever key it uses.
-            lock (DefaultInstanceSpinLock)
+            // The lock is held only while the thread is looked up, so the operation may call back
+            // into the manager while it runs.
+            try
             {
-                try
+                StandAloneUIThread standAloneUiThread;
+                lock (DefaultInstanceSpinLock)
                 {
-                    var standAloneUiThread = GetStandaloneUiThread(key, monitor) as StandAloneUIThread;
+                    standAloneUiThread = GetStandaloneUiThread(key, monitor) as StandAloneUIThread;
 
                     if (standAloneUiThread == null)
                     {
@@ -231,21 +232,21 @@ namespace com.ibm.team.foundation.ui.explorer.threading
                             string.Format(UiUtils_WinExplorerResources.ThreadDisposedWithKeyMsg,
                                           key));
                     }
-                    try
-                    {
-                        // Exceptions from the operation itself are already caught on the UI
-                        // thread; this catch only sees dispatch failures.
-                        standAloneUiThread.RunSyncOperation(opr);
-                    }
-                    catch (Exception exp)
-                    {
-                        RTCTrace.Exception(exp);
-                    }
                 }
-                finally
+                try
                 {
-                    RTCTrace.Msg(TraceLevel.Verbose, "Exit: Run synchronous operation in UI thread....");
+                    // Exceptions from the operation itself are already caught on the UI
+                    // thread; this catch only sees dispatch failures.
+                    standAloneUiThread.RunSyncOperation(opr);
                 }
+                catch (Exception exp)
+                {
+                    RTCTrace.Exception(exp);
+                }
+            }
+            finally
+            {
+                RTCTrace.Msg(TraceLevel.Verbose, "Exit: Run synchronous operation in UI thread....");
             }
         }
     }
