@@ -102,7 +102,7 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
         /// </summary>
         private static void WorkerCompletedTARefresh(TATreeItem argument, List<TeamAreaWrapper> myTeamAreas, bool isCanceled, Exception exception)
         {
-            if (isCanceled)
+            if (isCanceled || argument == null)
             {
                 return;
             }
@@ -112,8 +112,8 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
             // instead of stale entries.
             lock (argument)
             {
-                // A null argument, from a refresh with no selected root, throws here because lock
-                // needs an object.
+                // A null argument, from a refresh with no selected root, returns early above because
+                // lock needs an object.
                 argument.Clear();
             }
 
