@@ -216,10 +216,9 @@ namespace com.ibm.team.process.ui.teamartifacts.handlers
                             isExpanded = true;
                         }
                         
-                        // This is a hard cast, unlike the "as" casts elsewhere: a selected item
-                        // whose handle is not a ProjectAreaWorkingCopy throws InvalidCastException
-                        // here instead of being skipped.
-                        ProjectAreaWorkingCopy projAreaCopy = (ProjectAreaWorkingCopy)parentTreeItem.Handle;
+                        // A selected item whose handle is not a ProjectAreaWorkingCopy is
+                        // skipped.
+                        ProjectAreaWorkingCopy projAreaCopy = parentTreeItem.Handle as ProjectAreaWorkingCopy;
                         if (projAreaCopy != null)
                         {
                             ProjectAreaItem projItem = new ProjectAreaItem();
