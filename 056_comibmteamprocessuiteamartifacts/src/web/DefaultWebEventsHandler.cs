@@ -24,7 +24,17 @@ namespace com.ibm.team.process.ui.teamartifacts.web
 
         private void WebBrowserProcessLinkClicked(object sender, WebBrowserEventArgument e)
         {
-            this.OpenWebURL(new Uri(e.Href));
+            Uri webUrl;
+            try
+            {
+                webUrl = new Uri(e.Href);
+            }
+            catch (System.Exception ex)
+            {
+                RTCTrace.Msg(System.Diagnostics.TraceLevel.Warning, "DefaultWebEventsHandler::WebBrowserProcessLinkClicked : error - " + ex);
+                return;
+            }
+            this.OpenWebURL(webUrl);
         }
 
         /// <summary>
