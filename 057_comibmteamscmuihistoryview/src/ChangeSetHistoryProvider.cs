@@ -310,8 +310,10 @@ namespace com.ibm.team.scm.ui.historyview
                         hasNullStateIds = true;
                     }
                 }
-                // fileItemIDs and stateIDs are sized for every node, so any slots past count stay
-                // null and are still sent.
+                // fileItemIDs and stateIDs are cut down to count, so only nodes with a state id
+                // are sent.
+                Array.Resize(ref fileItemIDs, count);
+                Array.Resize(ref stateIDs, count);
                 ContentStatusDTO[] statusDtos = GetContentStatus(fileItemIDs, stateIDs, monitor);
                 foreach (ContentStatusDTO sDto in statusDtos)
                 {
