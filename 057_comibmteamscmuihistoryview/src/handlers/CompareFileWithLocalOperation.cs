@@ -33,7 +33,8 @@ namespace com.ibm.team.scm.ui.historyview.handlers
         /// <summary>
         /// Fails with an error status when no copy file area is open or the repository is unknown,
         /// and with a warning when no local path can be found. Otherwise it opens the compare
-        /// editor for stateId against the local file.
+        /// editor for stateId, or for the after state of the file's change when no state id was
+        /// given, against the local file.
         /// </summary>
         public override bool Run(IProgressMonitor monitor)
         {
@@ -69,11 +70,12 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                 monitor.Worked(1);
 
                 // Get changeset, changes
+                string compareStateId = stateId;
                 if(stateId == null)
                 {
                     // When no state was given, the change set must contain a change to this file,
-                    // or the compare stops with a "no state" error. The change found is not kept,
-                    // so stateId stays null and is passed on as null.
+                    // or the compare stops with a "no state" error. The after state of the change
+                    // found is used for the compare.
                     ParmsGetChangeSets getChangeSetParms = CreateGetChangeSetParms(repository, changeSetItemId);
 
                     ChangeSetSyncDTO[] changeSetDTOs = filesystemClient.GetChangeSetDTOs(getChangeSetParms,
@@ -90,6 +92,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                        Severity.Error,
                        ScmUIHistoryViewResources.ComparingWithLocalFile_error_nostate), null);
                     }
+                    compareStateId = change.AfterStateId;
                 }
 
                 // Find local Sandbox relative path
@@ -114,7 +117,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                        String.Format(ScmUIHistoryViewResources.CompareFileWithLocalHandler_NotLoadedDialogMessage, fileItem.Name)), null);
                 }
 
-                OpenCompareEditor.OpenOnChangeAndLocal(fileRepositoryUrl, copyFileArea, fileItem.FileItemId, stateId, localPath,
+                OpenCompareEditor.OpenOnChangeAndLocal(fileRepositoryUrl, copyFileArea, fileItem.FileItemId, compareStateId, localPath,
                     new SubProgressMonitor(monitor, 3));
             }
             finally
