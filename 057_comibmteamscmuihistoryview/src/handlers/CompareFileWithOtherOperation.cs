@@ -107,8 +107,8 @@ namespace com.ibm.team.scm.ui.historyview.handlers
 
                         // The label always comes from the selected change set, even when the state
                         // was taken from another one. Only the first work item or link is used.
-                        fileData[0].Label = GetLabel(changeSetDTOs[0].WorkItems != null ? changeSetDTOs[0].WorkItems[0] : null,
-                            changeSetDTOs[0].OslcLinks != null ? changeSetDTOs[0].OslcLinks[0] : null,
+                        fileData[0].Label = GetLabel(changeSetDTOs[0].WorkItems != null ? changeSetDTOs[0].WorkItems.FirstOrDefault() : null,
+                            changeSetDTOs[0].OslcLinks != null ? changeSetDTOs[0].OslcLinks.FirstOrDefault() : null,
                             changeSetDTOs[0].ChangeSetComment);
                     }
 
@@ -143,8 +143,8 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                         // change set or from the closest one found in the search.
                         fileData[1].StateId = change.AfterStateId;
                         fileData[1].PathHint = change.PathHint;
-                        fileData[1].Label = GetLabel(changeSetDTOs[0].WorkItems != null ? changeSetDTOs[0].WorkItems[0] : null,
-                            changeSetDTOs[0].OslcLinks != null ? changeSetDTOs[0].OslcLinks[0] : null,
+                        fileData[1].Label = GetLabel(changeSetDTOs[0].WorkItems != null ? changeSetDTOs[0].WorkItems.FirstOrDefault() : null,
+                            changeSetDTOs[0].OslcLinks != null ? changeSetDTOs[0].OslcLinks.FirstOrDefault() : null,
                             changeSetDTOs[0].ChangeSetComment);
                     }
 
