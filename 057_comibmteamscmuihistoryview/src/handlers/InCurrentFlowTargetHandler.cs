@@ -173,7 +173,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                                     ComponentSyncDTO dto = wrapper.ComponentWrapper.DescribingDTO as ComponentSyncDTO;
                                     targetItemId = incoming ? dto.TargetIncomingWorkspaceItemId : dto.TargetOutgoingWorkspaceItemId;
                                 }
-                                if (string.IsNullOrEmpty(targetItemId)) {
+                                if (string.IsNullOrEmpty(targetItemId) && wrapper.ComponentWrapper.WorkspaceWrapper != null && wrapper.ComponentWrapper.WorkspaceWrapper.DescribingDTO != null) {
                                     if (wrapper.ComponentWrapper.WorkspaceWrapper.DescribingDTO is WorkspaceSyncDTO) {
                                         WorkspaceSyncDTO dto = wrapper.ComponentWrapper.WorkspaceWrapper.DescribingDTO as WorkspaceSyncDTO;
                                         targetItemId = incoming ? dto.TargetIncomingWorkspaceItemId : dto.TargetOutgoingWorkspaceItemId;
