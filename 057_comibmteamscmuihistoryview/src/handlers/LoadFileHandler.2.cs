@@ -79,7 +79,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                 localChanges = loadFileOperation.Result.LocalChangeLocations;
             }
 
-            if (!result && localChanges != null && localChanges.Length > 0)
+            if (!this.isTestContext && !result && localChanges != null && localChanges.Length > 0)
             {
                 MessageBoxResult values = MessageDialog.OkCancel(this.ParentControl, this.ActionTitle, ScmUIHistoryViewResources.LoadAction_LocalChangesDialog_Message, MessageBoxResult.Cancel);
                 if (values == MessageBoxResult.OK)
