@@ -160,7 +160,7 @@ namespace com.ibm.team.scm.ui.historyview.standalone
         HistoryView GetHistoryView()
         {
             if (window != null)
-                return Instance.window.History_View;
+                return window.History_View;
             return null;
         }
         void SetTitle(string title)
