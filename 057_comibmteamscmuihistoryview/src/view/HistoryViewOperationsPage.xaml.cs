@@ -59,10 +59,13 @@ namespace com.ibm.team.scm.ui.historyview.view
             else
             {
                 this.input = historyInput as OperationHistoryInput;
-                // Inputs of any other type leave this.input null and the page untouched, so a
-                // later call cannot be treated as the same input.
+                // Inputs of any other type leave this.input null, detach the navigation handler and
+                // leave the page otherwise untouched, so a later call cannot be treated as the same input.
                 if (this.input == null)
+                {
+                    this.OperationHistory.Navigating -= webBrowser_Navigating;
                     return;
+                }
 
                 this.OperationHistory.RepositoryURL = this.input.RepositoryURL;
                 // Removing before adding keeps exactly one handler attached when the input changes
