@@ -44,14 +44,15 @@ namespace com.ibm.team.filesystem.client
         /// </summary>
         public static void registerIFSEventListener()
         {
-            // The registration methods dereference ContributeLogPaths.instance directly, so
-            // Instance must have been read first, or this throws a NullReferenceException.
+            // Reading Instance before taking defaultCFAlockInstance creates the singleton if
+            // needed without holding both locks at once.
+            ContributeLogPaths current = ContributeLogPaths.Instance;
             lock (defaultCFAlockInstance)
             {
                 if (!bDefaultCFAInitialized)
                 {
                     //Instansiate.
-                    ContributeLogPaths.instance.defaultCFAclient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(null);
+                    current.defaultCFAclient = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(null);
                     bDefaultCFAInitialized = true;
                 }
             }
@@ -70,7 +71,7 @@ namespace com.ibm.team.filesystem.client
                 {
 
                     //Instansiate.
-                    ContributeLogPaths.instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(null);
+                    ContributeLogPaths.Instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(null);
                     //Now publish the debug install paths to the server.
                     ContributeLogPaths.instance.client.postInstall(null);
                     // Set only after postInstall returns. If the post throws, the flag stays false
