@@ -380,10 +380,11 @@ namespace com.ibm.team.filesystem.client
 									// tuple at the same position, which relies on the server
 									// returning matches in request order.
 									iterationReturnResults[index].VersionableId = smallerSearchTuples[index].VersionableId;
-									index++;
+									break;
 								}
 							}
 						}
+						index++;
 					}
 
 					// Null slots are added too, so the returned array has one entry per search
