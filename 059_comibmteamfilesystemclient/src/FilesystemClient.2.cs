@@ -358,9 +358,10 @@ namespace com.ibm.team.filesystem.client
 					}
 				}
 
-				// The FileInfo was built before the file was written, but setting Attributes acts
-				// on the path, so the new file becomes read-only. The next call for the same
-				// version clears this flag before deleting it.
+				// The FileInfo was built before the file was written, so it is refreshed first;
+				// setting Attributes acts on the path, so the new file becomes read-only. The next
+				// call for the same version clears this flag before deleting it.
+				remoteFile.Refresh();
 				remoteFile.Attributes |= FileAttributes.ReadOnly;
 				return tempFilePath;
 
