@@ -135,9 +135,9 @@ namespace com.ibm.team.filesystem.client
                         string[] relativePaths = new string[paths.Length];
                         // Each rooted path is converted to a path relative to the sandbox before
                         // it is sent.
-                        for (int i = 0; i < paths.Length && ResilientPath.IsPathRooted(paths[i]) == true; i++)
+                        for (int i = 0; i < paths.Length; i++)
                         {
-                            relativePaths[i] = GetRelativePath(paths[i], copyFileArea);
+                            relativePaths[i] = ResilientPath.IsPathRooted(paths[i]) == true ? GetRelativePath(paths[i], copyFileArea) : paths[i];
                         }
                         parms.paths = relativePaths;
                     }
@@ -244,17 +244,15 @@ namespace com.ibm.team.filesystem.client
         public void SetChangeSetComment(ParmsSetChangeSetComment[] parms, IProgressMonitor monitor)
         {
             // An empty array sends nothing, but the monitor is still closed.
+            monitor = ProgressMonitorUtil.BeginWork(monitor, FilesystemClientResources.FilesystemClient_operation_update_changeset_comment, parms.Length * 10);
             try
             {
                 foreach (ParmsSetChangeSetComment parm in parms)
                 {
-                    // BeginWork runs once per comment, and its result replaces monitor, so each
-                    // later item starts from the monitor that the previous item returned.
-                    monitor = ProgressMonitorUtil.BeginWork(monitor, FilesystemClientResources.FilesystemClient_operation_update_changeset_comment, 10);
-
+                    // BeginWork runs once for all comments, and each comment takes 10 units of
+                    // that task.
                     var client = FSServiceInterfaceManager.DefaultInstance.GetFilesystemRestClient(new SubProgressMonitor(monitor, 2));
                     client.postSetChangeSetComment(parm, new SubProgressMonitor(monitor, 8));
-                    monitor.Worked(10);
                     // Cancellation is checked after each comment is set, so comments already sent
                     // stay set when a later one is cancelled.
                     ProgressMonitorUtil.CheckCancel(monitor);
