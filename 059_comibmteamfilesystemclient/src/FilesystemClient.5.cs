@@ -311,6 +311,7 @@ namespace com.ibm.team.filesystem.client {
 			catch(Exception e)
 			{
 				RTCTrace.Msg ( TraceLevel.Warning, e.ToString() );
+				throw;
 			}
 			finally {
 				monitor.Done();
