@@ -326,7 +326,7 @@ namespace com.ibm.team.filesystem.client
 					}
 				}
 				// A missing or empty details result returns the stream without its visibility set.
-				if (wdDTOs == null || wdDTOs.Length == 0)
+				if (swc == null || wdDTOs == null || wdDTOs.Length == 0)
 				{
 					return swc;
 				}
@@ -421,7 +421,7 @@ namespace com.ibm.team.filesystem.client
 						wdDTOMap.Add(wdDTO.ItemId, wdDTO);
 						ReadScopeDTO readScopeDTO = wdDTO.ReadScope;
 						// Access Group is the owning Team Area
-						IAuditableHandle ah = readScopeDTO.DefersTo;
+						IAuditableHandle ah = readScopeDTO == null ? null : readScopeDTO.DefersTo;
 						// Only access-group handles are collected here; project-area and team-area
 						// names come from the owner match below, not from a lookup.
 						if (ah is IAccessGroupHandle && !accessGroupItemIds.Contains(ah.ItemId))

@@ -172,8 +172,8 @@ namespace com.ibm.team.filesystem.client.registry
                 StreamWorkingCopy stream = FilesystemClient.DefaultInstance.GetStream(projectArea, workspaceId, true, new SubProgressMonitor(monitor, 95));
 
                 // The server copy is merged into the cached instance, and that cached instance is
-                // returned.
-                return UpdateStream(stream);
+                // returned. A stream whose owner was not found comes back null.
+                return stream == null ? null : UpdateStream(stream);
             }
             finally
             {
