@@ -60,7 +60,7 @@ namespace com.ibm.team.filesystem.client
                         // example, 25 workspaces with chunk 10 give batches of 10, 10 and 5, with
                         // toFetch going 15, 5, 0. A chunk of zero or less makes each batch take
                         // everything left, so all workspaces go in a single request.
-                        if (toFetch > chunk)
+                        if (chunk > 0 && toFetch > chunk)
                         {
                             amount = chunk;
                             toFetch -= chunk;
@@ -145,7 +145,7 @@ namespace com.ibm.team.filesystem.client
                                 {
                                     foreach (GetWorkspaceDetailsErrorDTO wse in resultDTO.Errors)
                                     {
-                                        if (wse.RepositoryUrl.Equals(query.RepositoryUrl) && wse.WorkspaceId.Equals(query.WorkspaceId))
+                                        if (string.Equals(wse.RepositoryUrl, query.RepositoryUrl) && wse.WorkspaceId.Equals(query.WorkspaceId))
                                         {
                                             wsErrFound = true;
                                             // A workspace reported in the errors always stays
