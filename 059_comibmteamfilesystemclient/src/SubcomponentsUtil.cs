@@ -30,10 +30,11 @@ namespace com.ibm.team.filesystem.client
         if (components != null && components.Count > 0)
           foreach (WorkspaceComponentDTO component in components)
           {
-            // CreateWorkingCopy returns null when a component has no baseline. That null is still
-            // added here, so callers of the flat case may receive null entries.
+            // CreateWorkingCopy returns null when a component has no baseline. That null is
+            // dropped here, as in the nested case.
             HierarchicalComponentWorkingCopy workingCopy = SubcomponentsUtil.CreateWorkingCopy(repository, workspace, component, (List<IHierarchicalComponentWorkingCopy>) null, (ComponentHierarchyDTO) null);
-            components1.Add((IHierarchicalComponentWorkingCopy) workingCopy);
+            if (workingCopy != null)
+              components1.Add((IHierarchicalComponentWorkingCopy) workingCopy);
           }
       }
       else
