@@ -3523,7 +3523,7 @@ namespace com.ibm.team.filesystem.client
             }
             foreach (String ignoredFolder in newIgnoredFolders)
             {
-                if (resourcePath.StartsWith(ignoredFolder))
+                if (path.StartsWith(ignoredFolder))
                 {
                     return true;
                 }
