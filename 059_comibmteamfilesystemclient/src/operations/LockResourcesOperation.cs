@@ -577,9 +577,9 @@ namespace com.ibm.team.filesystem.client.operations
                         string flowTargetId = GetFlowTargetId(name, repositoryUrl, propertiesDTO.Share.ContextItemId, defaultFlow, out targetRepositoryUrl, new SubProgressMonitor(monitor, 4));
                         if (!string.IsNullOrEmpty(targetRepositoryUrl) && !string.IsNullOrEmpty(flowTargetId))
                         {
-                            // The share's repository URL is used for the details lookup rather
-                            // than targetRepositoryUrl, which only has to be non-empty here.
-                            return GetFlowTargetStreamId(name, repositoryUrl, flowTargetId, new SubProgressMonitor(monitor, 6));
+                            // The flow target's own repository URL is used for the details lookup,
+                            // since it can differ from the share's repository.
+                            return GetFlowTargetStreamId(name, targetRepositoryUrl, flowTargetId, new SubProgressMonitor(monitor, 6));
                         }
                     }
                 }
