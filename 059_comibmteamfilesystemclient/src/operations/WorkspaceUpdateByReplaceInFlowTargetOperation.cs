@@ -50,8 +50,8 @@ namespace com.ibm.team.filesystem.client.operations
                     return false;
                 }
 
-                // Sized for every wrapper, but wrappers whose DTO is not a sync DTO are skipped,
-                // and their slots stay null in the request.
+                // Sized for every wrapper; wrappers whose DTO is not a sync DTO are skipped,
+                // and the array is trimmed to the filled slots before the request.
                 ParmsWorkspaceReplaceWithWorkspace[] rstParms =
                     new ParmsWorkspaceReplaceWithWorkspace[parmCount];
                 int counter = 0;
@@ -115,6 +115,7 @@ namespace com.ibm.team.filesystem.client.operations
                         }
                     }
                 }
+                System.Array.Resize(ref rstParms, counter);
                 parms.workspaceReplaceWithWorkspace = rstParms;
                 monitor.Worked(2);
                 ProgressMonitorUtil.CheckCancel(monitor);
@@ -138,7 +139,7 @@ namespace com.ibm.team.filesystem.client.operations
             {
                 foreach (ParmsWorkspaceReplaceWithWorkspace parm in parms.workspaceReplaceWithWorkspace)
                 {
-                    // Null slots left by skipped wrappers would fail here.
+                    // Skipped wrappers leave no slots, since the array is trimmed.
                     string repositoryUrl = parm.workspace.repositoryUrl;
                     string workspaceItemId = parm.workspace.workspaceItemId;
                     PendingChangesSynchronizer.RaiseWorkspaceRefreshEvent(repositoryUrl, workspaceItemId);
