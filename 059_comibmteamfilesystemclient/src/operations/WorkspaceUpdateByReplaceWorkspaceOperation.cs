@@ -35,16 +35,14 @@ namespace com.ibm.team.filesystem.client.operations
             int flowTargetCounter = 0;
 
             // Counting first sizes both arrays exactly. An artifact with both a snapshot and the
-            // flow-target flag is counted in both, but only the snapshot path fills it, which
-            // leaves a null slot in the flow-target array.
+            // flow-target flag is counted only as a snapshot, matching the fill loop below.
             foreach (WorkpaceToReplaceArtifact pt in workpaceToReplaceArtifactList)
             {
                 if (pt.baselineSetDTO != null)
                 {
                     baselineSetCounter++;
                 }
-
-                if (pt.latestFromFlowTarget)
+                else if (pt.latestFromFlowTarget)
                 {
                     flowTargetCounter++;
                 }
