@@ -118,8 +118,11 @@ namespace com.ibm.team.filesystem.client.registry
         private void OnSandboxDisconnect(object sender, SandboxEventArgs e)
         {
             // Any disconnect drops the data for every sandbox, not just the one in the event. This
-            // runs without taking lockinstance.
-            ClearAllPortsData();
+            // runs under lockinstance.
+            lock (lockinstance)
+            {
+                ClearAllPortsData();
+            }
         }
 
         /// <summary>
