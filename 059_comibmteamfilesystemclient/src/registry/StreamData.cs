@@ -376,8 +376,9 @@ namespace com.ibm.team.filesystem.client.registry
             {
                 // should not be here
                 RTCTrace.Msg(TraceLevel.Warning, ex);
-                // The exception is only traced and then rethrown, so the caller still sees the
-                // failure; the empty entry created above stays behind.
+                // The exception is traced and then rethrown, so the caller still sees the
+                // failure; the stream's entry is removed so the next request fetches again.
+                RemoveAllComponentsFromStream(stream);
                 throw;
             }
             finally
