@@ -625,10 +625,12 @@ namespace com.ibm.team.filesystem.client.registry {
          * Updates the provided workspace.
          */
         public void UpdateWorkspace(WorkspaceWorkingCopy workspace) {
-            // This does not call InitializeWorkspaces. InitializeWorkspaces must already have run,
-            // or myworkspaceData is null here.
+            // Before the workspace data is initialized nothing is cached, so there is nothing to
+            // update.
             lock (lockData) {
-                myworkspaceData.UpdateWorkspace(workspace);
+                if (myworkspaceData != null) {
+                    myworkspaceData.UpdateWorkspace(workspace);
+                }
             }
         }
 
