@@ -256,7 +256,7 @@ namespace com.ibm.team.explorer.scm
             ErrorEventArgs argument = (ErrorEventArgs)e.Arguments;
             if (argument != null && argument.GetException() is InternalBufferOverflowException)
             {
-                autolockNotification.Add("WatcherError", e);
+                autolockNotification["WatcherError"] = e;
                 ResetWatcher(e.Watcher.Path);
 
             }
@@ -362,8 +362,8 @@ namespace com.ibm.team.explorer.scm
             {
                 return;
             }
-            // The first event for a path adds a null entry, so the lookups below never miss the
-            // key.
+            // The first event for a path adds a null entry, so the lookups below find the key
+            // unless the batch tick clears the map meanwhile.
             if (!autolockNotification.ContainsKey(path))
             {
                 autolockNotification.Add(path, null);
@@ -455,7 +455,7 @@ namespace com.ibm.team.explorer.scm
                      // CANCELLED, and an exception replaces either one with the Exception object.
                      // Anything other than LOCKED, ALREADYLOCKED, "manualock" or null is counted
                      // as a failure later.
-                     if (!Equals(autolockNotification[path], ERROR))
+                     if (!Equals(autolockNotification.ContainsKey(path) ? autolockNotification[path] : null, ERROR))
                      {
                          autolockNotification[path] = LOCKED;
                      }
