@@ -449,7 +449,10 @@ namespace com.ibm.team.explorer.scm.commands {
             object parameter = e.Parameter;
             if (parameter is TreeView) {
                 TreeView tree = (TreeView)parameter;
-                TreeItem ti = (TreeItem)tree.SelectedItem;
+                TreeItem ti = tree.SelectedItem as TreeItem;
+                if (ti == null) {
+                    return;
+                }
                 // A selected stream opens the ordinary repository-workspace wizard for that
                 // stream. Only other nodes open the workspace-rule wizard.
                 if (ti.Handle is StreamWorkingCopy) {
