@@ -43,9 +43,10 @@ namespace com.ibm.team.explorer.scm.contextmenus.workspace {
             foreach (object obj in list) {
                 ScmTreeItem stri = obj as ScmTreeItem;
                 if (stri != null) {
-                    // Assumes every ScmTreeItem in the selection holds a WorkspaceWorkingCopy. Any
-                    // other handle leaves wwp null, and the next line throws.
+                    // Only ScmTreeItems that hold a WorkspaceWorkingCopy are wrapped. Any
+                    // other handle leaves wwp null, and the item is skipped.
                     WorkspaceWorkingCopy wwp = stri.Handle as WorkspaceWorkingCopy;
+                    if (wwp == null) continue;
                     WorkspaceWrapper w = new WorkspaceWrapper(wwp.Parent.ConnectionInfo.RepositoryURI, wwp.DTO.ItemId, wwp.DTO.Name, wwp.DTO, null, false);
                     // The WorkspaceView hint is what AllAreTanWorkspaceObjects checks, so without
                     // it this class would contribute nothing for these wrappers.
