@@ -167,8 +167,16 @@ namespace com.ibm.team.process.ui.authentication
         public void OnLoginError(ITeamRepository repository)
         {
 
-            // Unlike the other public methods, this one makes no dispatcher call and shows the
-            // error on the calling thread, so callers must already be on the UI thread.
+            // Like the other public methods, the error is shown on the dispatcher's thread when a
+            // dispatcher is set, and on the calling thread otherwise.
+            if (_dispatcher != null && !_dispatcher.CheckAccess())
+            {
+                _dispatcher.Invoke(DispatcherPriority.Send, (System.Threading.ThreadStart) delegate
+                                                               {
+                                                                   OnLoginError(repository);
+                                                               });
+                return;
+            }
             string info;
             string serverName = repository.ConnectionInfo.DisplayName;
 
