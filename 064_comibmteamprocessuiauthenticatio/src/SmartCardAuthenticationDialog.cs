@@ -164,8 +164,15 @@ namespace com.ibm.team.process.ui.authentication
         public void OnLoginError(ITeamRepository repository)
         {
 
-            // Runs on the calling thread with no dispatcher marshalling, unlike ChallengeUser and
-            // CheckForLoginRetries.
+            // Like ChallengeUser and CheckForLoginRetries, runs on the dispatcher thread when one is set.
+            if (_dispatcher != null && !_dispatcher.CheckAccess())
+            {
+                _dispatcher.Invoke(DispatcherPriority.Send, (System.Threading.ThreadStart) delegate
+                                                               {
+                                                                   OnLoginError(repository);
+                                                               });
+                return;
+            }
             string info;
             string serverName = repository.ConnectionInfo.DisplayName;
 
