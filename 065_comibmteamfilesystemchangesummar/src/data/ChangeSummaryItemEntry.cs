@@ -324,9 +324,9 @@ namespace com.ibm.team.filesystem.changesummary.data
                         predecessors = new String[changeInfo.PredecessorIndices.Length];
                         for (int i = 0; i < changeInfo.PredecessorIndices.Length; i++)
                         {
-                            // Fills predecessors by position i in the report's changes, not by the
-                            // value in PredecessorIndices.
-                            predecessors[i] = changesReport.Changes[i].ChangeSetId;
+                            // Fills predecessors with the change set id of the report's change at
+                            // each value in PredecessorIndices.
+                            predecessors[i] = changesReport.Changes[changeInfo.PredecessorIndices[i]].ChangeSetId;
                         }
                     }
                     else
