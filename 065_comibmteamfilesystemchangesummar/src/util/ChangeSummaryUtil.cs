@@ -540,7 +540,7 @@ namespace com.ibm.team.filesystem.changesummary.util
             changedParentIds = changedParentIdList.ToArray();
 
             List<String> changeSetIdList = new List<String>();
-            foreach (ScmConsolidatedChangeSetInfo csInfo in consolidatedCSReport.ChangeSetInfos)
+            foreach (ScmConsolidatedChangeSetInfo csInfo in (consolidatedCSReport.ChangeSetInfos ?? new ScmConsolidatedChangeSetInfo[0]))
             {
                 if (csInfo == null)
                 {
@@ -877,7 +877,7 @@ namespace com.ibm.team.filesystem.changesummary.util
                     {
                         rootItems.Sort(delegate(Object entry1, Object entry2)
                         {
-                            return ((ChangeSummaryParentEntry)entry1).Path.CompareTo(((ChangeSummaryParentEntry)entry2).Path);
+                            return String.Compare(((ChangeSummaryParentEntry)entry1).Path, ((ChangeSummaryParentEntry)entry2).Path);
                         });
                     }
                 }
@@ -950,7 +950,7 @@ namespace com.ibm.team.filesystem.changesummary.util
                     {
                         componentEntry.Children.Sort(delegate(ChangeSummaryParentEntry entry1, ChangeSummaryParentEntry entry2)
                         {
-                            return entry1.Path.CompareTo(entry2.Path);
+                            return String.Compare(entry1.Path, entry2.Path);
                         });
 
                         rootItems.Add(componentEntry);
