@@ -159,25 +159,22 @@ namespace com.ibm.team.filesystem.changesummary.view
                 return false;
             }
 
-            // Parsing happens before the state check, so the data model is re-parsed even when the
-            // request is then rejected as busy.
-            if (!m_dataModel.ParseInputChangeSets(inputChangeSets))
-            {
-                Diag.RTCTrace.Msg(TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Error parsing input change set wrappers");
-                return false;
-            }
-
-            // Only one computation may run at a time. The state returns to READY only in the
-            // completion callback of ValidateConsolidateChanges.
+            // Only one computation may run at a time. The state is checked before parsing, so a
+            // request rejected as busy leaves the data model untouched.
             if (m_state != State.READY)
             {
                 Diag.RTCTrace.Msg(TraceLevel.Warning, "ChangeSummaryContentControl.ShowChangeSummary(): State is not READY yet; ignoring the request");
                 return false;
             }
 
+            if (!m_dataModel.ParseInputChangeSets(inputChangeSets))
+            {
+                Diag.RTCTrace.Msg(TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Error parsing input change set wrappers");
+                return false;
+            }
+
             // The wait cursor and the COMPUTING state are set before the early returns below.
-            // Those later returns leave both in place, because only ValidateConsolidateChanges
-            // resets them.
+            // Those later returns reset both; otherwise ValidateConsolidateChanges resets them.
             m_csView.Cursor = System.Windows.Input.Cursors.Wait;
             m_state = State.COMPUTING_CONSOLIDATED_CHANGES;
             ClearToasterBarMessages();
@@ -206,6 +203,8 @@ namespace com.ibm.team.filesystem.changesummary.view
             if (string.IsNullOrEmpty(m_dataModel.RepositoryURI))
             {
                 Diag.RTCTrace.Msg(TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Invalid input or null repository");
+                m_state = State.READY;
+                m_csView.Cursor = null;
                 return false;
             }
 
@@ -213,6 +212,8 @@ namespace com.ibm.team.filesystem.changesummary.view
             if (!ChangeSummaryUtil.ValidateRepositoryConnection(this.Dispatcher, m_dataModel.RepositoryURI, out repository))
             {
                 Diag.RTCTrace.Msg(TraceLevel.Error, "ChangeSummaryContentControl.ShowChangeSummary(): Error validating repository");
+                m_state = State.READY;
+                m_csView.Cursor = null;
                 return false;
             }
 
