@@ -252,6 +252,7 @@ namespace com.ibm.team.filesystem.changesummary.view
             // This also drives Save Change Log. An earlier EnableSaveChangeLogMenu or
             // DisableSaveChangeLogMenu setting holds only until the next message or completion.
             m_refreshButton.IsEnabled = m_changeWorkspaceButton.IsEnabled = m_expandAllButton.IsEnabled = m_collapseAllButton.IsEnabled = m_detailsPaneMenuItem.IsEnabled = m_showChangeLog.IsEnabled = bEnable;
+            IsButtonEnabled = bEnable;
             // Makes WPF re-query CanExecute on commands bound to these controls.
             CommandManager.InvalidateRequerySuggested();
             // Tells bindings on IsButtonEnabled to read it again.
