@@ -79,7 +79,8 @@ namespace com.ibm.team.process.ui.teamadvisor
         {
             AdviseDataModel.DefaultInstance.AddItem(operationData);
             // The view is refreshed after each single add, so n operations cause n refreshes.
-            GetView().UpdateView();
+            TeamAdvisorUserControl view = GetView();
+            if (view != null) view.UpdateView();
         }
 
         private TeamAdvisorUserControl GetView()
