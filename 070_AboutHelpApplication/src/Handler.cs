@@ -134,10 +134,10 @@ namespace AboutHelpApplication
             // assembly.
             p.StartInfo = new ProcessStartInfo { FileName = "enable_pending_changes.bat", WorkingDirectory = dir };
             p.Start();
-            // Blocks the caller until the batch file exits, and the method returns true whatever
-            // the exit code is.
+            // Blocks the caller until the batch file exits, and the method returns true only when
+            // the exit code is zero.
             p.WaitForExit();
-            return true;
+            return p.ExitCode == 0;
         }
 
         private void OpenWebLink(String uri)
