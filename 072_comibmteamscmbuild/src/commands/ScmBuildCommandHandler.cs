@@ -943,9 +943,9 @@ namespace com.ibm.team.scm.build.commands
 
                     // now I have the workspace, whether it's a repo workspace , sandbox or a stream
                     WorkspaceDetailsDTO workspaceDTO = FilesystemClient.DefaultInstance.GetWorkspaceDetails(resultWrapper.RepositoryURL, buildSnapshot.OwningWorkspaceItemId, false, true, new SubProgressMonitor(monitor, 22));
-                    // A workspace with no flow entries has no stream to compare against, so the
-                    // command stops here before any flow lookup.
-                    if (workspaceDTO == null || workspaceDTO.FlowEntries == null || workspaceDTO.FlowEntries.Length == 0)
+                    // A workspace that is not itself a stream and has no flow entries has no stream
+                    // to compare against, so the command stops here before any flow lookup.
+                    if (workspaceDTO == null || (!workspaceDTO.Stream && (workspaceDTO.FlowEntries == null || workspaceDTO.FlowEntries.Length == 0)))
                         return null;
 
                     string streamId = null;
