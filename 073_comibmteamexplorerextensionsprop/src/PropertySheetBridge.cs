@@ -117,6 +117,7 @@ namespace com.ibm.team.explorer.extensions.propertysheet
 			// completion callback must return to this thread to touch the form.
 			var dispatcher = System.Windows.Threading.Dispatcher.CurrentDispatcher;
 			m_Container = new PropertiesContainer();
+			var container = m_Container;
 			var extenderProvider = (BasicResourceExtenderProvider)null;
 
 			var runner = new OperationRunner<string, AbstractResourceExtender>(m_Container);
@@ -156,7 +157,10 @@ namespace com.ibm.team.explorer.extensions.propertysheet
 				// was created.
 				dispatcher.Invoke(new System.Threading.ThreadStart(delegate
 				{
-					m_Container.SetChildContent(extenderProvider, extender);
+					if (container != m_Container || container.IsDisposed) return;
+					container.SetChildContent(extenderProvider, extender);
+					// A failed run shows its error in the container, which also logs it.
+					if (exp != null) container.ShowUnhandledException(exp.Message, exp);
 				}));
 			});
 
