@@ -57,8 +57,9 @@ namespace com.ibm.team.process.ui.teamdashboard.view
             // create the section provider.
             sectionProvider = new ExpanderChildrenComputer(Dispatcher);
 
-            // Loaded can fire more than once if the control is re-parented, and each time starts
-            // another background load that appends to the same collection.
+            // Loaded can fire more than once if the control is re-parented; the handler detaches
+            // itself so only one background load appends to the collection, and is attached again
+            // only when that load is cancelled or fails.
             this.Loaded += new RoutedEventHandler(OnTeamDashboardUserControlLoaded);
         }
 
@@ -78,6 +79,7 @@ namespace com.ibm.team.process.ui.teamdashboard.view
 
         private void OnTeamDashboardUserControlLoaded(object sender, RoutedEventArgs e)
         {
+            this.Loaded -= new RoutedEventHandler(OnTeamDashboardUserControlLoaded);
             IProgressViewer progressViewer = new com.ibm.team.foundation.ui.operationrunner.VsStatusbarProgressViewer(this,
             TeamDashboardResources.TeamDashboardUserControl_Loading);
             OperationRunner<SectionCollection, List<AbstractExpanderItem>> operation = new OperationRunner<SectionCollection, List<AbstractExpanderItem>>(progressViewer);
@@ -101,6 +103,10 @@ namespace com.ibm.team.process.ui.teamdashboard.view
         /// </summary>
         private void SectionsLoaded(SectionCollection input, List<AbstractExpanderItem> result, Boolean isCancelled, Exception error)
         {
+            if(isCancelled || error != null)
+            {
+                this.Loaded += new RoutedEventHandler(OnTeamDashboardUserControlLoaded);
+            }
             if(! isCancelled)
             {
                 if(error != null)
