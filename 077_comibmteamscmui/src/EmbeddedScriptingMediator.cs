@@ -204,9 +204,9 @@ namespace com.ibm.team.scm.ui
             StringWriter writer = new StringWriter();
             result.Serialize(writer, true);
             string jsonCall = writer.ToString();
-            // Spaces and newlines are stripped from the whole serialized text, which includes
-            // spaces inside string values.
-            jsonCall = jsonCall.Replace(" ", "");
+            // Line breaks are stripped from the whole serialized text; line breaks inside string
+            // values are escaped, so the values are kept intact.
+            jsonCall = jsonCall.Replace("\r", "");
             jsonCall = jsonCall.Replace("\n", "");
 
             CallBackArg callBackArg = new CallBackArg();
