@@ -183,10 +183,10 @@ namespace com.ibm.team.scm.ui
                 // "please ignore all ignorable files in $directory" yet.
                 String typestr = "directory-local";
 
-                if (this.globalRadio.IsChecked == true)
+                if (this.globalRadio.IsChecked == true && this.AncestorComboBox.SelectedItem != null)
                 {
                     // Recursive scope needs an ancestor to be selected; with none selected
-                    // SelectedItem is null and this throws.
+                    // the pattern stays directory-local.
                     String ancestor = ResilientPath.Combine(assumedSandbox, this.AncestorComboBox.SelectedItem.ToString());
                     ignorepath = ResilientPath.Combine(ancestor, basename);
                     typestr = "directory-recursive";
