@@ -32,6 +32,9 @@ namespace com.ibm.team.scm.ui
         /// </summary>
         private const string PACK_URI = "pack://application:,,,/{0};component/images/{1}";
 
+        [DllImport("user32.dll", SetLastError = true)]
+        private static extern bool DestroyIcon(IntPtr hIcon);
+
         /// <summary>
         /// This method converts the path object to a corresponding BitmapImage.
         /// If the path is a folder, we are using our folder image
@@ -61,7 +64,17 @@ namespace com.ibm.team.scm.ui
                     // Asks the shell for the small icon of the path; the returned handle is turned
                     // into a WPF bitmap.
                     Win32.SHGetFileInfo(filePath, 0, ref shinfo, (uint)Marshal.SizeOf(shinfo), Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
-                    return System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(shinfo.hIcon, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    try
+                    {
+                        return System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(shinfo.hIcon, System.Windows.Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
+                    }
+                    finally
+                    {
+                        if (shinfo.hIcon != IntPtr.Zero)
+                        {
+                            DestroyIcon(shinfo.hIcon);
+                        }
+                    }
                 }
                 catch (Exception e)
                 {
