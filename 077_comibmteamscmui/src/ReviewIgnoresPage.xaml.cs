@@ -179,7 +179,7 @@ namespace com.ibm.team.scm.ui
         private void patternListView_ColumnHeaderClicked(object sender, RoutedEventArgs e)
         {
             GridViewColumnHeader header = e.OriginalSource as GridViewColumnHeader;
-            if (header != null)
+            if (header != null && header.Column != null)
             {
                 ListSortDirection direction;
                 // Clicking the same header again flips the direction. A different header always
