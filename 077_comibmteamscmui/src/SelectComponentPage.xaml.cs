@@ -466,6 +466,7 @@ namespace com.ibm.team.scm.ui
                             WorkspaceHandle workspaceHandle = treeComponentHandle.ParentHandle as WorkspaceHandle;
                             wizardOutput.Workspace = workspaceHandle.Workspace;
                             wizardOutput.Folder = null;
+                            wizardOutput.NewFolderPath = null;
                             
                         }
                     }
@@ -485,6 +486,10 @@ namespace com.ibm.team.scm.ui
                             if (treeFolderHandle.ItemId.Equals(NEW_FOLDER))
                             {
                                 wizardOutput.NewFolderPath = treeFolderHandle.Path;
+                            }
+                            else
+                            {
+                                wizardOutput.NewFolderPath = null;
                             }
                             wizardOutput.Folder = treeFolderHandle.Folder;
                             wizardOutput.Component = component;
@@ -899,6 +904,11 @@ namespace com.ibm.team.scm.ui
                     wizardOutput.Workspace = null;
                     wizardOutput.Component = null;
                     wizardOutput.Folder = null;
+                }
+                else
+                {
+                    // the tree selection is used, so no new workspace is requested
+                    wizardOutput.NewWorkspace = null;
                 }
             }
         }
