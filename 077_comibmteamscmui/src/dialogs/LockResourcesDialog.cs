@@ -172,7 +172,7 @@ namespace com.ibm.team.scm.ui.dialogs
                     // The checked items are read before the children are built, so a stream
                     // already ticked elsewhere in the tree shows as ticked when it appears again
                     // under this node.
-                    IList<TreeItem> allSelectedItems = GetAllCheckedItems();
+                    IList<TreeItem> allSelectedItems = (IList<TreeItem>)this.Dispatcher.Invoke(DispatcherPriority.Normal, (Func<IList<TreeItem>>)GetAllCheckedItems);
 
                     if (theworkspace.Flows != null && theworkspace.Flows.Length > 0)
                     {
