@@ -495,9 +495,9 @@ namespace com.ibm.team.scm.ui.dialogs
 				globalContextCombo.SelectedItem = gcSelected;
 				return;
 			}
-			// Incoming links depend on the global context. They are refetched only when a context
-			// was already in use, because the first fetch, in the constructor, already used the
-			// initial one.
+			// Incoming links depend on the global context. They are refetched when a context
+			// was already in use, or when none were fetched because no context was saved at
+			// start; otherwise the first fetch, in the constructor, already used the initial one.
 			var wasPreviouslyResolved = (gcSelected != null);
 			gcSelected = gcData;
 			globalContextCombo.SelectedItem = gcSelected;
@@ -512,7 +512,7 @@ namespace com.ibm.team.scm.ui.dialogs
 			// In remove mode incoming links are never fetched, so only outgoing links are listed.
 			if (!remove)
 			{
-				if (wasPreviouslyResolved)
+				if (wasPreviouslyResolved || incomingResourceLinks == null)
 				{
 					UpdateIncomingArtifacts();
 				}
