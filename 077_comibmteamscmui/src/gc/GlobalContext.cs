@@ -63,13 +63,6 @@ namespace com.ibm.team.scm.ui.gc
             {
                 return false;
             }
-            // If this entry has no stored name, the other is rejected whenever its Name is
-            // non-null. That Name always is non-null, because it falls back to the URI.
-            if (name == null && entry.Name != null)
-            {
-                return false;
-            }
-
             /*
              * To be careful. The case of sandboxPath, locationUri and name matters.
              * Loading MRU entries from preferences text will not make it constant.
