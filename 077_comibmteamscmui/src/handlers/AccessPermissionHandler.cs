@@ -220,12 +220,18 @@ namespace com.ibm.team.scm.ui.handlers
                 ParmsGetVersionablePermissions requestParam = new ParmsGetVersionablePermissions();
                 requestParam.componentId = kvp.Key;
                 // Get the versionables details for individual component ids
-                requestParam.versionableItemId = new string[kvp.Value.Count];
-                requestParam.versionableItemType = new string[kvp.Value.Count];
-                requestParam.versionableItemTypeNamespace = new string[kvp.Value.Count];
-                for (int indexVersionable = 0; indexVersionable < kvp.Value.Count; indexVersionable++)
+                int versionableCount = 0;
+                foreach (ReadAccessHandlerArguments componentArg in kvp.Value)
                 {
-                    foreach (VersionableInfo versionalbleInfo in kvp.Value[indexVersionable].versionables)
+                    versionableCount += componentArg.versionables.Count;
+                }
+                requestParam.versionableItemId = new string[versionableCount];
+                requestParam.versionableItemType = new string[versionableCount];
+                requestParam.versionableItemTypeNamespace = new string[versionableCount];
+                int indexVersionable = 0;
+                for (int indexArg = 0; indexArg < kvp.Value.Count; indexArg++)
+                {
+                    foreach (VersionableInfo versionalbleInfo in kvp.Value[indexArg].versionables)
                     {
                         requestParam.versionableItemId[indexVersionable] = versionalbleInfo.ItemID;
                         // Types that are not a file or a link are treated as folders. This
@@ -249,6 +255,7 @@ namespace com.ibm.team.scm.ui.handlers
                             requestParam.versionableItemTypeNamespace[indexVersionable] = VERSIONABLE_FOLDER_ITEM_NAMESPACE;
 
                         }
+                        indexVersionable++;
                     }
 
                 }
@@ -352,13 +359,26 @@ namespace com.ibm.team.scm.ui.handlers
                 com.ibm.team.foundation.ui.ExceptionHandler.Handle(SCMUILibraryResources.AccessPermissions_FetchingPermissions, SCMUILibraryResources.AccessPermissions_ErrorFetchingPermissions, error);
                 return;
             }
-            // Results are paired with args by position. Each result was built per component, in
-            // the grouping order used by GetComponentsAndVersionablesFromArgs.
+            if (results == null)
+            {
+                return;
+            }
+            // Each result was built per component, in the first-seen grouping order used by
+            // GetComponentsAndVersionablesFromArgs, and is paired with that component's args.
+            List<string> componentOrder = new List<string>();
+            foreach (ReadAccessHandlerArguments componentArg in args)
+            {
+                if (!componentOrder.Contains(componentArg.componentID))
+                {
+                    componentOrder.Add(componentArg.componentID);
+                }
+            }
             for (int i = 0; i < results.Count; i++)
             {
                 ScmVersionablePermissionsResult result = results[i];
-                ReadAccessHandlerArguments arg = args[i];
-                isFolderSelected = args[i].IsFolderSelected;
+                string componentId = componentOrder[i];
+                ReadAccessHandlerArguments arg = args.Find(x => x.componentID == componentId);
+                isFolderSelected = args.Exists(x => x.componentID == componentId && x.IsFolderSelected);
                 // A null result stops the whole flow without a message, and no dialog is shown.
                 if (result == null)
                 {
@@ -497,10 +517,10 @@ namespace com.ibm.team.scm.ui.handlers
             {
                 for (int index = 1; index < visibilityDataList.Count; index ++)
                 {
-                    if (visibilityDataList[index-1].AccessScope != visibilityDataList[index].AccessScope && visibilityDataList[index-1].ScopeOwnerItemId != visibilityDataList[index].ScopeOwnerItemId)
+                    if (visibilityDataList[index-1].AccessScope != visibilityDataList[index].AccessScope || visibilityDataList[index-1].ScopeOwnerItemId != visibilityDataList[index].ScopeOwnerItemId)
                     {
                         // Public is shown as the default here when neighbouring entries differ in
-                        // both scope and owner.
+                        // scope or owner.
                         accessPermissionData.AccessScope = AccessPermissionData.PUBLIC_SCOPE;
                         return accessPermissionData;
                     }
@@ -810,7 +830,8 @@ namespace com.ibm.team.scm.ui.handlers
                     {
                         ParmsVersionable parmsVersionable = new ParmsVersionable();
                         parmsVersionable.itemId = arg.versionables[index].ItemID;
-                        if (arg.versionables[index].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase))
+                        if (arg.versionables[index].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase) ||
+                            arg.versionables[index].Type.Equals(VERSIONABLE_FILE_ITEM_TYPE, StringComparison.InvariantCultureIgnoreCase))
                         {
                             parmsVersionable.versionableItemType = VERSIONABLE_FILE_TYPE.ToLower();
                         }
