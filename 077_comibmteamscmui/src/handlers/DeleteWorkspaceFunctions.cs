@@ -94,7 +94,7 @@ namespace com.ibm.team.scm.ui.handlers
                     monitor.Worked(1);//Indicates progress to the UI
                     monitor.Done();
                 }
-            }, new object(), UnloadComplete);
+            }, workspaceWC, UnloadComplete);
         }
 
         /// <summary>
@@ -108,11 +108,15 @@ namespace com.ibm.team.scm.ui.handlers
         /// <param name="error">If the operation threw an error, this will be non-null.</param>
         private void UnloadComplete(object input, WorkspaceWorkingCopy workspaceWC, bool isCancelled, Exception error)
         {
+            if (isCancelled)
+            {
+                return;
+            }
             // On unload failure the delete step is never started, so a workspace is removed only
             // after its components are unloaded.
             if (error != null)
             {
-                ExceptionHandler.Handle(fo, SCMUILibraryResources.UNLOAD_FAILED_TITLE, string.Format(SCMUILibraryResources.UNLOAD_WORKSPACE_FAILED_MESSAGE, workspaceWC.DTO.Name), error);
+                ExceptionHandler.Handle(fo, SCMUILibraryResources.UNLOAD_FAILED_TITLE, string.Format(SCMUILibraryResources.UNLOAD_WORKSPACE_FAILED_MESSAGE, ((WorkspaceWorkingCopy)input).DTO.Name), error);
                 return;
             }
             DeleteWorkspace(workspaceWC);
@@ -160,7 +164,7 @@ namespace com.ibm.team.scm.ui.handlers
                     monitor.Worked(1);
                     monitor.Done();
                 }
-            }, new object(), DeleteComplete);
+            }, workspaceWC, DeleteComplete);
         }
 
         /// <summary>
@@ -188,7 +192,7 @@ namespace com.ibm.team.scm.ui.handlers
                 if (error != null)
                 {
                     ExceptionHandler.Handle(fo, SCMUILibraryResources.DELETE_WORKSPACE_FAILED_TITLE,
-                        string.Format(SCMUILibraryResources.DELETE_WORKSPACE_FAILED_MESSAGE, workspaceWC.DTO.Name), error);
+                        string.Format(SCMUILibraryResources.DELETE_WORKSPACE_FAILED_MESSAGE, ((WorkspaceWorkingCopy)input).DTO.Name), error);
                 }
                 else
                 {
