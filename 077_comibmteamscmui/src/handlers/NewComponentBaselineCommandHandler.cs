@@ -32,8 +32,8 @@ namespace com.ibm.team.scm.ui.handlers
     {
         /// <summary>
         /// Instance state persists across retries. The dilemma instructions and "already asked"
-        /// flags carry each user answer into the next CreateNewBaselines call. Because compWCs is
-        /// never cleared, a reused handler also keeps components from earlier invocations.
+        /// flags carry each user answer into the next CreateNewBaselines call. compWCs and the
+        /// flags are reset at the start of each invocation.
         /// </summary>
         private DependencyObject parent;
         private bool hasConflictChanges;
@@ -98,6 +98,8 @@ namespace com.ibm.team.scm.ui.handlers
             if (o is CustomTreeView)
             {
                 CustomTreeView parentUI = (CustomTreeView)o;
+                compWCs.Clear();
+                this.flagInaccessibleSubcomponents = this.flagConfigurationsWithUnCheckedInChanges = this.flagConfigurationsWithUncheckedInChangesInSubcomponents = this.flagActiveChangeSetsInSubcomponents = this.flagNotFoundConfigurationsInSubcomponents = false;
                 List<object> items = parentUI.GetSelectedItems();                
                 foreach(object i in items)
                 {
@@ -237,6 +239,7 @@ namespace com.ibm.team.scm.ui.handlers
             }
             
             // if the operation was cancelled, resultDTO contains details about the failure
+            if (result == null) return;
             if (result.Cancelled)
                     if (!HandleOperationFailure(result)) return;
 
@@ -287,8 +290,8 @@ namespace com.ibm.team.scm.ui.handlers
         /// </summary>
         private bool HandleOperationFailure(CreateBaselineResultDTO resultDTO)
         {
-            // CreateBaselineComplete reads result.Cancelled before calling here, so a null result
-            // fails there first.
+            // CreateBaselineComplete returns on a null result before calling here, so a null
+            // result does not reach this point.
             if (resultDTO == null)
             {
                 return false;
