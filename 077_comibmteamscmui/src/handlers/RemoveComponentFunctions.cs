@@ -90,16 +90,19 @@ namespace com.ibm.team.scm.ui.handlers
                     aMonitor.Worked(1);
                     aMonitor.Done();
                 }
-            }, new object(), UnloadComplete); 
+            }, componentWC, UnloadComplete); 
          } 
 
          private void UnloadComplete(Object input, ComponentWorkingCopy componentWC, bool isCancelled, Exception error)
          {
-             // Cancellation is not checked here, so a cancelled unload with no error still goes on
-             // to delete the component.
+             // A cancelled unload deletes nothing and reports no error.
+             if (isCancelled)
+             {
+                 return;
+             }
              if (error != null)
              {
-                 ExceptionHandler.Handle(parent, SCMUILibraryResources.UNLOAD_FAILED_TITLE, string.Format(SCMUILibraryResources.UNLOAD_COMPONENT_FAILED_MESSAGE, componentWC.Name), error);
+                 ExceptionHandler.Handle(parent, SCMUILibraryResources.UNLOAD_FAILED_TITLE, string.Format(SCMUILibraryResources.UNLOAD_COMPONENT_FAILED_MESSAGE, (componentWC ?? (input as ComponentWorkingCopy)).Name), error);
              }
              else
              {
