@@ -68,6 +68,8 @@ namespace com.ibm.team.scm.ui.handlers
                 List<bool> unloadWorkspace = new List<bool>();
                 List<bool> hasUnresolvedChanges = new List<bool>();
                 List<bool> hasOutgoingChanges = new List<bool>();
+                numberOfWorkspacesOutgoingChanges = 0;
+                numberOfWorkspacesPendingChanges = 0;
 
                 //handle items
                 foreach (object item in selectedItems)
@@ -93,8 +95,8 @@ namespace com.ibm.team.scm.ui.handlers
                                 hasOutgoing = WorkspaceOperationHandlerUtils.HasOutgoingChanges(wwc);
                                 if (hasOutgoing)
                                 {
-                                    // These counters are fields and are only incremented here;
-                                    // they choose whether the extra warnings are shown.
+                                    // These counters are fields, reset at the start of each
+                                    // execution; they choose whether the extra warnings are shown.
                                     numberOfWorkspacesOutgoingChanges++;
                                 }
                                 hasUnresolved = WorkspaceOperationHandlerUtils.HasUnresolvedChanges(wwc);
