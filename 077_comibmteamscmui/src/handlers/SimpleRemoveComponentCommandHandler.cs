@@ -78,6 +78,8 @@ namespace com.ibm.team.scm.ui.handlers
                 }
                 //handle items
                 focusedComponents.Clear();
+                this.numberOfComponentsOutgoingChanges = 0;
+                this.numberOfComponentsPendingChanges = 0;
 
                 // The three flag lists are filled in step with focusedComponents, so index i in
                 // each refers to the same component; the removal loop below relies on that order.
@@ -107,8 +109,8 @@ namespace com.ibm.team.scm.ui.handlers
                                     hasOutgoing = CheckLoadedComponentChangesUtility.HasOutgoingChanges(cid);
                                     if (hasOutgoing)
                                     {
-                                        // These counters are fields that are only ever incremented
-                                        // here, so they carry totals into the confirmation prompts
+                                        // These counters are fields reset before this loop, so they
+                                        // carry this run's totals into the confirmation prompts
                                         // below.
                                         this.numberOfComponentsOutgoingChanges++;
                                     }
