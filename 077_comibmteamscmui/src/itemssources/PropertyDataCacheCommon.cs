@@ -138,12 +138,13 @@ namespace com.ibm.team.scm.ui.itemssources
         }
 
         /// <summary>
-        /// Does not mark SYMLINKTYPE dirty, so ApplyChanges never sends a symlink type change made
+        /// Marks SYMLINKTYPE dirty, so ApplyChanges sends a symlink type change made
         /// through this method.
         /// </summary>
         public virtual void SetType(string type)
         {
             resourcePropertyData.SymlinkProperties.Type = type;
+            MarkDirty(ChangeableProperty.SYMLINKTYPE);
         }
 
         /// <summary>
