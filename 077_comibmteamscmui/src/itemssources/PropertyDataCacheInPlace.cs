@@ -29,7 +29,7 @@ namespace com.ibm.team.scm.ui.itemssources
                     // repeated reads do not keep hitting a failing fetch.
                     if ((isException == false) || (isException && isDirty))
                     {
-                        resourcePropertyData = PropertiesGetSetter.GetPropertiesWithProgress(fullPath, false, out isException);
+                        resourcePropertyData = PropertiesGetSetter.GetPropertiesWithProgress(fullPath, computeFully, out isException);
                     }
                 }
 
