@@ -117,7 +117,7 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
             _fileBrowser.Add(RepositoryItemViewModel.PendingNode); //will remove when we are done
             _rootNode.PopulateChildren();
             // Subscribes on the shared mediator instance. Each InitializeTree call reaches this
-            // point and adds a subscription.
+            // point; only one subscription per tree is kept.
             RegisterEventListeners();
 
         }
@@ -127,7 +127,14 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
         // are in the file browser to change.
         private void RegisterEventListeners()
         {
+            UnregisterEventListeners();
             SyncEventsMediator.DefaultInstance.LoadedComponentsEvent += new SyncEventsMediator.LoadedComponentsHandler(OnComponentsLoadedEvent);
+        }
+
+        // Called when the tree is discarded, so the shared mediator no longer holds it.
+        public void UnregisterEventListeners()
+        {
+            SyncEventsMediator.DefaultInstance.LoadedComponentsEvent -= new SyncEventsMediator.LoadedComponentsHandler(OnComponentsLoadedEvent);
         }
 
         // Determine which visible components need to have Isloaded set to true or false
