@@ -1056,9 +1056,8 @@ namespace com.ibm.team.scm.ui.itemssources.filebrowser
                 }
                 else
                 {
-                    // When there is no component name, the contributor name is looked up from the
-                    // cache by contributor id.
-                    String contributorName = lockInfo.ComponentName ?? input.LockedItemsCache.GetContributorName(lockInfo.ContributorId);
+                    // The contributor name is looked up from the cache by contributor id.
+                    String contributorName = input.LockedItemsCache.GetContributorName(lockInfo.ContributorId);
                     return string.Format(SCMUILibraryResources.ResourceLockedDecorator,
                         contributorName, lockInfo.StreamName);
                 }
