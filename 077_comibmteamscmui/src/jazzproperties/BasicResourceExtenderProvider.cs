@@ -95,6 +95,11 @@ namespace com.ibm.team.scm.ui.jazzproperties
                     extender = new BasicResourceExtender(cache);
                 }
             }
+            // Ignored extenders have no cache to mark dirty, so only the others are tracked.
+            if (!(extender is IIgnoredResourceExtender))
+            {
+                trackedExtenders[strFullPath] = extender;
+            }
             return extender;
         }
 
