@@ -35,12 +35,15 @@ namespace com.ibm.team.scm.ui.jazzproperties {
                     MultiLineTextInputDialog multiLineEditor = new MultiLineTextInputDialog();
                     // A null or non-string value opens the dialog with empty text.
                     multiLineEditor.TextValue = (value as String) ?? String.Empty;
-                    editorService.ShowDialog(multiLineEditor);
+                    DialogResult result = editorService.ShowDialog(multiLineEditor);
 
-                    // The dialog's text is used whatever button closed it; the old value is kept
-                    // only when that text is null. With no provider or editor service the value
+                    // The dialog's text is used only when the dialog is accepted; the old value is kept
+                    // when that text is null. With no provider or editor service the value
                     // comes back unchanged.
-                    value = multiLineEditor.TextValue ?? value;
+                    if (result == DialogResult.OK)
+                    {
+                        value = multiLineEditor.TextValue ?? value;
+                    }
                 }
             }
 
