@@ -139,8 +139,8 @@ namespace com.ibm.team.scm.ui.jazzproperties {
             //Check Null value
             if (editValue == null)
             {
-                // A null value gives a one-element array holding null, not an empty array.
-                return new object[1];
+                // A null value gives an empty array.
+                return new object[0];
             }
 
             //Check valid object type
