@@ -125,21 +125,18 @@ namespace com.ibm.team.scm.ui.merges
         public MergeInfo ComputePredecessorRow(ArrayList beforeStatesList, ArrayList afterStatesList, IMergeStates change)
         {
             // With no change, every occupied column simply passes through: for after states {a,
-            // null, b} the branches are {0, 2} and the current branch is -1.
+            // null, b} the branches are {0, -1, 2} and the current branch is -1.
             if (change == null)
             {
-                var branches = new List<int>();
+                var branches = new int[afterStatesList.Count];
                 var index = 0;
                 foreach (var state in afterStatesList)
                 {
-                    if (state != null)
-                    {
-                        branches.Add(index);
-                    }
+                    branches[index] = state != null ? index : -1;
                     index++;
                 }
 
-                return new MergeInfo(this, -1, new int[0], branches.ToArray(), -1);
+                return new MergeInfo(this, -1, new int[0], branches, -1);
             }
 
             // Maps each live state to the column it occupies; free column indexes go into
