@@ -133,6 +133,7 @@ namespace com.ibm.team.scm.ui.searchdata
             catch (Exception e)
             {
                 RTCTrace.Msg(System.Diagnostics.TraceLevel.Warning, "FileSearchData::GetFiles: error " + e);
+                throw;
             }
             finally
             {
