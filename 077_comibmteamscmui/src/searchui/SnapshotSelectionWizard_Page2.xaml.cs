@@ -112,7 +112,10 @@ namespace com.ibm.team.scm.ui.searchui
         {
             SnapshotListControl.IsEnabled = false;
             // Saves the previous override cursor so WorkerCompleted can restore it on every path.
-            oldCursor = Mouse.OverrideCursor;
+            if (Mouse.OverrideCursor != Cursors.Wait)
+            {
+                oldCursor = Mouse.OverrideCursor;
+            }
             Mouse.OverrideCursor = Cursors.Wait;
 
             HiddenProgressViewer viewer = new HiddenProgressViewer();
