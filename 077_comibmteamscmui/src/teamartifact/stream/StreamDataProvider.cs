@@ -852,8 +852,9 @@ namespace com.ibm.team.scm.ui.teamartifact.stream
 								comp.Name = component.DisplayName;
 								comp.SetTooltip();
 							}
-							streamTreeItem.Remove(comp);
-							streamTreeItem.InsertBySortAttribute(comp);
+							TreeItem compParent = comp.Parent;
+							compParent.Remove(comp);
+							compParent.InsertBySortAttribute(comp);
 							streamTreeItem.SetTooltip();
 						}
 					}
