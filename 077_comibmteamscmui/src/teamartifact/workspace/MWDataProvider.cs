@@ -315,6 +315,10 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
         {
             // This overload locks the tree item. The background path locks the item itself before
             // calling the three-argument overload.
+            if (myWorkspaceTreeItem == null)
+            {
+                return; // Nothing to populate.
+            }
             lock (myWorkspaceTreeItem)
             {
                 PopulateChildrenComponentItems(myWorkspaceTreeItem, false, monitor);
@@ -745,8 +749,12 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
         private void WorkspaceGroup_Refreshed(object sender, WorkspaceRepositoryEventArgs e)
         {
             ScmTreeItem workspaceGroupItem = ScmTreeItemUtil.FindWorkspaceGroup(rootItem, e.repository);
-            // The group item is locked, so it must exist. If FindWorkspaceGroup returns null, this
-            // line throws.
+            // The group item is locked, so a repository whose group is not in this tree is
+            // skipped.
+            if (workspaceGroupItem == null)
+            {
+                return;
+            }
             lock (workspaceGroupItem)
             { 
                 TreeView treeView = sender as TreeView;
@@ -780,6 +788,7 @@ namespace com.ibm.team.scm.ui.teamartifact.workspace
                             try
                             {
                                 List<TreeItem> workspaceTreeItems = PopulateInBackground(workspaceGroupItem, new SubProgressMonitor(monitor, 80));
+                                workspaceGroupItem.Clear();
                                 workspaceTreeItems.Sort(new TreeItemComparator());
                                 foreach (TreeItem workspace in workspaceTreeItems)
                                 {
