@@ -181,6 +181,12 @@ namespace com.ibm.team.scm.ui.usercontrols
             {
                 if (!String.IsNullOrEmpty(this.ShareFolder) && Directory.Exists(this.ShareFolder))
                 {
+                    if (SandboxUtil.IsAnExistingSandbox(ResilientPath.GetResilientPath(this.ShareFolder)))
+                    {
+                        TopStackPanel.OnError(SCMUILibraryResources.EXISTING_SANDBOX_NO_SHARE);
+                        ButtonPanel.EnableActionButton = false;
+                        return;
+                    }
                     string absoluteParentFolder = SandboxUtil.FindExistingSandboxInParentHieracrchy(this.ShareFolder);
                     // Under an existing sandbox only that sandbox is offered, so the share stays
                     // inside it.
