@@ -148,9 +148,9 @@ namespace com.ibm.team.scm.ui.usercontrols.baselinepicker
                 operationHintLabel.Text = String.Format(SCMUILibraryResources.ShowingWorksapceBaselines, data.WorkspaceName);
             }
 
-            // Passes the searchData field, not the data argument, so a call with a different
-            // object still fetches with the stored search.
-            opRunner.Run(WorkerRun, searchData, WorkerCompleted);
+            // Stores the data argument as the last search so the filter buttons reuse it.
+            searchData = data;
+            opRunner.Run(WorkerRun, data, WorkerCompleted);
         }
 
         /// <summary>
