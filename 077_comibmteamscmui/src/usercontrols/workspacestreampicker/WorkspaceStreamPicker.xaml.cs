@@ -376,6 +376,7 @@ namespace com.ibm.team.scm.ui.usercontrols.workspacestreampicker
         /// and Login enabled so the user can connect and retry.
         /// </summary>
         private void PerformSearch(String searchCriteria, ITeamRepository repository, SelectionType type) {
+            CancelSearch();
             if (repository == null || ( repository.State != TeamRepositoryState.Connected 
                 && repository.State != TeamRepositoryState.New))
             {
