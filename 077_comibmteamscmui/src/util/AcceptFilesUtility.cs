@@ -88,8 +88,7 @@ namespace com.ibm.team.scm.ui.util {
         }
 
         /// <summary>
-        /// Returns null when no versionables are given; the completion handlers then dereference
-        /// data only when there is no error.
+        /// Returns null when no versionables are given; the completion handlers then do nothing.
         /// </summary>
         internal static AcceptData PreAcceptChanges(AcceptParameters parms, IProgressMonitor monitor) {
             if (parms.versionables != null && parms.versionables.Count > 0) {
@@ -217,7 +216,7 @@ namespace com.ibm.team.scm.ui.util {
             if (error != null) {
                 ExceptionHandler.Handle(SCMUILibraryResources.ACCEPT_TITLE, SCMUILibraryResources.ERROR_RESOURCE_PROPERTIES, error);
             }
-            else {
+            else if (data != null) {
                 FilesystemUtil.AcceptFiles(parms.sandbox, parms.versionables, data.fileSyncData);
             }
         }
@@ -229,7 +228,7 @@ namespace com.ibm.team.scm.ui.util {
             if (error != null) {
                 ExceptionHandler.Handle(SCMUILibraryResources.ACCEPT_TITLE, SCMUILibraryResources.ERROR_RESOURCE_PROPERTIES, error);
             }
-            else {
+            else if (data != null) {
                 // Defaults to accepting; only a No answer to the warning stops the accept, and the
                 // dialog's default button is No.
                 Boolean acceptYesNo = true;
