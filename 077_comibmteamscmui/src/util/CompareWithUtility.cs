@@ -150,15 +150,19 @@ namespace com.ibm.team.scm.ui.util
 			}, null,
 			    delegate(object nulObject, ResourcePropertyData result, bool isCancelled, Exception error) 
 				{
-					// The null-result check runs before the error check, so an error that arrives
-					// with a null result is never reported to the user.
-					if (isCancelled || result == null)
+					// The error check runs before the null-result check, so an error that arrives
+					// with a null result is still reported to the user.
+					if (isCancelled)
 				 	{
 				 		return;
 				 	}
 				 	if (error != null)
 				 	{
 				 		ExceptionHandler.Handle(SCMUILibraryResources.CompareWithRemote, SCMUILibraryResources.ERROR_RESOURCE_PROPERTIES, error);
+				 		return;
+				 	}
+				 	if (result == null)
+				 	{
 				 		return;
 				 	}
 				 	propData = result;
