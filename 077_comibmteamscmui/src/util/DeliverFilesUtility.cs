@@ -63,8 +63,8 @@ namespace com.ibm.team.scm.ui.util
         }
 
         /// <summary>
-        /// Returns null when no versionables are given or when any step throws; the exception is
-        /// only traced, so callers see null rather than an error.
+        /// Returns null when no versionables are given. When any step throws, the exception is
+        /// traced and then passed on to the caller.
         /// </summary>
         public static DeliverData PreDeliverChanges(DeliverParameters parms, IProgressMonitor monitor)
         {
@@ -94,6 +94,7 @@ namespace com.ibm.team.scm.ui.util
                 catch (Exception ex)
                 {
                     RTCTrace.Exception(ex);
+                    throw;
                 }
                 finally
                 {
