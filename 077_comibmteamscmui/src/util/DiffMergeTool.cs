@@ -22,10 +22,9 @@ namespace com.ibm.team.scm.ui.util {
         public string ThreeWayExecutable { get { return @"C:\Program Files\SourceGear\DiffMerge\DiffMerge.exe"; } }
         public string ThreeWayArguments {
             get {
-                // The ancestor is passed in the middle position, yet /title2 names file1 and
-                // /title3 names file2, so panel labels follow this mapping rather than the path
-                // order.
-                return @"/result=""${mergeFilePath}"" /ro2 /title1=""${file1Title}"" /title2=""${file2Title}"" /title3=""${file2Title}"" ""${file1Path}"" ""${ancestorFilePath}"" ""${file2Path}""";
+                // The ancestor is passed in the middle position, so /title2 names the ancestor and
+                // /title3 names file2.
+                return @"/result=""${mergeFilePath}"" /ro2 /title1=""${file1Title}"" /title2=""${ancestorFileTitle}"" /title3=""${file2Title}"" ""${file1Path}"" ""${ancestorFilePath}"" ""${file2Path}""";
             }
         }
     }
