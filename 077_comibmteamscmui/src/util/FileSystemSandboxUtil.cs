@@ -35,7 +35,7 @@ namespace com.ibm.team.scm.ui.util {
         /// <summary>
         /// The dialog blocks and can be cancelled. Only a successful set starts the local and
         /// remote refresh. A failure is reported under the given title, and a cancel without an
-        /// error also goes on to the refresh, because only e is checked.
+        /// error ends without a refresh.
         /// </summary>
         public static void SetSandboxWithRefresh(DependencyObject parent, string sandboxPath, string dialogTitle) {
             ProgressMonitorDialog dialog = new ProgressMonitorDialog(parent, dialogTitle);
@@ -56,7 +56,7 @@ namespace com.ibm.team.scm.ui.util {
                         string.Format(SCMUILibraryResources.SET_SANDBOX_FAILED_MESSAGE, sandboxPath);
                     ExceptionHandler.HandleException(dialogTitle, message, e);
                 }
-                else {
+                else if (!isCancelled) {
                     RefreshSandboxAndRemoteChangesWithProgress(sandboxPath);
                 }
             });
