@@ -1319,6 +1319,13 @@ namespace com.ibm.team.scm.ui.util
                 null,
                 delegate(object nullObj, UndoLocalChangesResultDTO result, bool isCanceled, Exception exception)
                 {               
+                    if (isCanceled)
+                        return;
+                    if (exception != null)
+                    {
+                        ExceptionHandler.HandleException(SCMUILibraryResources.UNDO_TITLE, exception.Message, exception);
+                        return;
+                    }
                     IAutoLockOptions autoLockOptions = ScmClient.DefaultInstance.AutoLockOptions;
                     string undoLockedActionState = autoLockOptions.UndoLockedAction;
                     if (AutoLockDilemma.GetAutoLockAction(undoLockedActionState, true) == null)
