@@ -202,7 +202,7 @@ namespace com.ibm.team.scm.ui.util
             int storedItemsToMove = globalContextData.Count - 1 + defaultGlobalConfiguration.Count;
             List<GlobalContextComboData> removeItems = new List<GlobalContextComboData>();
 
-            int removeItemsCount = storedItemsToMove > MAX_STORED_GC_CONTEXT ? storedItemsToMove - MAX_STORED_GC_CONTEXT : 0;
+            int removeItemsCount = storedItemsToMove > MAX_STORED_GC_CONTEXT ? Math.Min(storedItemsToMove - MAX_STORED_GC_CONTEXT, globalContextData.Count - 1) : 0;
             int count = globalContextData.Count - 1;
             for (int removeItemIndex = 0; removeItemIndex < removeItemsCount; removeItemIndex++)
             {
