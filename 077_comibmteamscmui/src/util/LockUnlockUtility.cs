@@ -137,8 +137,15 @@ namespace com.ibm.team.scm.ui.util
                          catch (System.Exception e)
                          {
                              // Any error from the default-flow lock is captured here. It is
-                             // rethrown only when isBlocking is true, and otherwise dropped.
-                             exception = e;
+                             // rethrown only when isBlocking is true, and otherwise reported.
+                             if (isBlocking)
+                             {
+                                 exception = e;
+                             }
+                             else
+                             {
+                                 ExceptionHandler.Handle(Alias.LOCKING_RESOURCES, Alias.ERROR_LOCKING_RESOURCES, e);
+                             }
                          }
                      }
                      else
