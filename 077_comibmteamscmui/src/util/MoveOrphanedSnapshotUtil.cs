@@ -89,7 +89,7 @@ namespace com.ibm.team.scm.ui.util
                     monitor.Worked(1);
                     monitor.Done();
                 }
-            }, new Object(), null);
+            }, new Object(), MoveCompleted);
         }
 
         private void MoveSnapshots()
