@@ -90,7 +90,10 @@ namespace com.ibm.team.scm.ui.util
 
 				foreach (HierarchicalComponentWorkingCopy component in candidatesForDeletion)
 				{
-					workingCopyItemIds.Add(((ComponentWorkingCopy)component).ItemId);
+					if (component != null)
+					{
+						workingCopyItemIds.Add(((ComponentWorkingCopy)component).ItemId);
+					}
 				}
 				// Sorting groups equal ids together so each id's occurrence count is one run
 				// length, e.g. [a,a,b] gives a=2, b=1.
