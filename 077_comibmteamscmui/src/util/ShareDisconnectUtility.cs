@@ -49,6 +49,10 @@ namespace com.ibm.team.scm.ui.util
 					shareRoots.CopyTo(shareRootsArray, 0);
 					client.RefreshResources(sandbox, shareRootsArray, new SubProgressMonitor(monitor, 5));
 				}
+				catch (WorkspaceOutofSyncException)
+				{
+					throw;
+				}
 				catch (Exception e)
 				{
 					RTCTrace.Msg(TraceLevel.Warning, "ShareDisconnectUtility::RunShareOperation: error sharing: " + e);
