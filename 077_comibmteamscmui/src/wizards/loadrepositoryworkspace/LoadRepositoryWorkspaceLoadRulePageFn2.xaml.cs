@@ -126,6 +126,7 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
             // validated.
             chooseLocalRadio.IsChecked = true;
             data.LocalLoadRuleFile = localPathTextbox.Text;
+            dataValidated = false;
             UpdateButtons();
         }
 
