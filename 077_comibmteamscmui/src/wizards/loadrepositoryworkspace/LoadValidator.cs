@@ -108,6 +108,20 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 
 		protected void ReSyncCompleted(object arg, VerifyInSyncResultDTO result, Boolean isCancelled, Exception error)
 		{
+			if (isCancelled)
+			{
+				return;
+			}
+			if (error != null)
+			{
+				ExceptionHandler.Handle(data.DialogTitle, error.Message, error);
+				IsValidationFailed = true;
+				return;
+			}
+			if (result == null)
+			{
+				return;
+			}
 			// Each path segment of an out-of-sync share becomes both a reported problem and a
 			// folder to reload.
 			if (result.OutOfSyncShares != null && result.OutOfSyncShares.Length > 0)
@@ -258,11 +272,17 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
 							message.Append(string.Format(FilesystemClientResourceUtil.MULTIPLE_SANDBOX_LOAD_DETAIL, multipleLoad.RemoteLoadConflictWorkspaceName, 
                                        multipleLoad.RemoteLoadConflictPath, multipleLoad.RemoteLoadConflictHostName));
 	                        MessageBoxResult reloadChoice = MessageDialog.OkCancel(parent, FilesystemClientResourceUtil.MULTIPLE_SANDBOX_SHARE_TITLE, message.ToString(), MessageBoxResult.Cancel);
-                            // Cancel stops here with canContinueLoad still true and turns the
-                            // check off, so the next validation skips this prompt.
+                            // Cancel stops the load here, keeps the errors found so far, and
+                            // turns the check off, so the next validation skips this prompt.
                             if (reloadChoice == MessageBoxResult.Cancel)
                             {
+                                this.canContinueLoad = false;
                                 data.MultipleSandboxCheckRequired = false;
+                                if (errorProblems.Count > 0)
+                                {
+                                    data.loadProblems = errorProblems;
+                                    data.CanContinueLoadAfterPrompt = false;
+                                }
                                 return;
                             }
                             else
