@@ -243,10 +243,11 @@ namespace com.ibm.team.scm.ui.wizards.loadrepositoryworkspace
                 return;
             }
             List<FilesystemClient.FoldersInComponent> newFoldersToLoad = new List<FilesystemClient.FoldersInComponent>();
-            // If every collision index was chosen, nothing is left to load, so the whole set is
-            // replaced with an empty array. This relies on indicesToRemove holding distinct
-            // indices into FoldersWithCollisions.
-            if (indicesToRemove.Count == FoldersWithCollisions.Count)
+            // If every collision index was chosen and every folder to load is a collision, nothing
+            // is left to load, so the whole set is replaced with an empty array. This relies on
+            // indicesToRemove holding distinct indices into FoldersWithCollisions.
+            if (indicesToRemove.Count == FoldersWithCollisions.Count
+                && FoldersToLoad.All(f => f.FolderItemIds == null || f.FolderItemIds.All(FoldersWithCollisions.Contains)))
             {
                 //we know we don't have anymore folders to load
                 FoldersToLoad = newFoldersToLoad.ToArray();
