@@ -484,8 +484,8 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                             Button_Login.IsEnabled = false;
                             connect2Pa.IsEnabled = true;
 
-                            // Enables Next even when the stream flow has no stream chosen yet.
-                            EnableNextButton(true);
+                            // Enables Next unless the stream flow has no stream chosen yet.
+                            EnableNextButton(!(RadioButton_FlowToStream.IsChecked ?? false) || data.SeedStream != null);
 
                             ObjectDataProvider dataProvider = 
                                 this.LayoutRoot.TryFindResource(STREAM_DATA_PROVIDER) as ObjectDataProvider;
@@ -533,10 +533,11 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
                 {
                     TreeView_ProjectArea.IsEnabled = true;
 
-                    // Next stays off after this until a stream is selected in the tree.
-                    ConnectToProjectAreasToFetchStreams();
-
+                    // Next stays off until a stream is selected in the tree, unless the page
+                    // falls back to the backup flow.
                     EnableNextButton(false);
+
+                    ConnectToProjectAreasToFetchStreams();
                 }
             }
         }
