@@ -119,9 +119,9 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
             }
             else
             {
-                // Here data.MyRepository is read without a null check, so a non-empty stored name
-                // assumes a repository is already set.
-                Button_Next.IsEnabled = (data.MyRepository.State == TeamRepositoryState.LOGGED_IN);
+                // A repository left unset, for example by a cancelled new-connection prompt,
+                // keeps Next disabled.
+                Button_Next.IsEnabled = (data.MyRepository != null) && (data.MyRepository.State == TeamRepositoryState.LOGGED_IN);
             }
 
             if (!data.ShowWorkspaceSourcePage)
@@ -335,10 +335,7 @@ namespace com.ibm.team.scm.ui.wizards.newrepositoryworkspace
 
         private void RepositoryWorkspaceDescription_TextChanged(object sender, TextChangedEventArgs e)
         {
-            if (!String.IsNullOrEmpty(TextBox_RepositoryWorkspaceDescription.Text))
-            {
-                data.WorkspaceDescription = TextBox_RepositoryWorkspaceDescription.Text;
-            }
+            data.WorkspaceDescription = TextBox_RepositoryWorkspaceDescription.Text;
         }
 
         private void ComboBox_Repository_SelectionChanged(object sender, SelectionChangedEventArgs e)
