@@ -76,13 +76,12 @@ namespace com.ibm.team.scm.ui.wizards.newstream
         /// </summary>
         private void InitializeProcessAreas()
         {
-            // Reads SourceRepository without a null check, so the wizard data must carry a source
-            // repository before this page is built.
+            // Without a source repository the first entry in the list is preselected.
             NewStreamWizardData wizardData = this.Controller.WizardData as NewStreamWizardData;
 
             // Repositories are matched by id string because the combo items wrap handles that need
             // not be the same objects as the source repository.
-            string repoId = wizardData.SourceRepository.RepositoryId.ToString();
+            string repoId = wizardData.SourceRepository != null ? wizardData.SourceRepository.RepositoryId.ToString() : null;
 
             //// if there is no selection, initialize with the first valid selection in the list
             if (wizardData.ProjectArea == null)
@@ -94,7 +93,7 @@ namespace com.ibm.team.scm.ui.wizards.newstream
                 {
                     for (int i = 0; i < RepositoryListSource.Count; i++)
                     {
-                        if (repoId.Equals(RepositoryListSource[i].Handle.RepositoryId.ToString()))
+                        if (repoId == null || repoId.Equals(RepositoryListSource[i].Handle.RepositoryId.ToString()))
                         {
                             wizardData.Repository = RepositoryListSource[i].Handle;
                             this.ComboBox_Repository.SelectedItem = RepositoryListSource[i];
@@ -230,6 +229,7 @@ namespace com.ibm.team.scm.ui.wizards.newstream
             }
             else
             {
+                wizardData.TeamArea = null;
                 wizardData.ProjectArea = e.ProjectArea;
                 ButtonPanel.EnableNextButton = true;
             }
