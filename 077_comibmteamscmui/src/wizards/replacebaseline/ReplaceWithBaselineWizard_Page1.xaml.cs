@@ -78,8 +78,9 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
         private void OnClickFinishButton(object sender, RoutedEventArgs e)
         {
             data.SelectedBaseline = baselinePicker.SelectedBaseline;
-            // Finish stores data.ReplaceWithHierarchy, which this page never sets, not the
-            // checkbox state; the checkbox already saved its own value as it changed.
+            // Finish copies the checkbox state into data.ReplaceWithHierarchy and stores it; the
+            // checkbox already saved its own value as it changed.
+            data.ReplaceWithHierarchy = checkbox_replaceHierarchy.IsChecked.Value;
             ScmPreferences.Instance.ReplaceBaselineWithHierarchy = data.ReplaceWithHierarchy;
             this.DeRegisterActionDelegates();
             this.Controller.OnReturn(this, new com.ibm.team.foundation.ui.wizards.WizardReturnEventArgs(com.ibm.team.foundation.ui.wizards.WizardResult.FINISH, this.Controller.WizardData));
@@ -99,6 +100,8 @@ namespace com.ibm.team.scm.ui.wizards.replacebaseline
             // IsChecked.Value is safe only because the checkbox is not three-state; a null value
             // would throw here.
             ScmPreferences.Instance.ReplaceBaselineWithHierarchy = checkbox_replaceHierarchy.IsChecked.Value;
+            if (data != null)
+                data.ReplaceWithHierarchy = checkbox_replaceHierarchy.IsChecked.Value;
         }
 
         private void OnBaselineSelectionChange()
