@@ -114,6 +114,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
                 monitor.Worked(10);
                 if (wizardData.SelectBaselineSetAsSource)
                 {
+                    wizardData.BaselinedComponentsFromSelectedSnapshot.Clear();
                     if (!wizardData.ReplaceComponent)
                     {
                         // For an add, every component of the snapshot is taken. For a replace,
