@@ -117,9 +117,8 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
             newItem.Content = SCMUILibraryResources.NEW_DROPDOWN;
             SearchRepository.Items.Add(newItem);
 
-            // The page starts out pointing at the wizard's own repository, whichever URI ends up
-            // selected.
-            data.RepositoryForSelectedComponent = data.Repository;
+            // The page points at the repository whose URI ends up selected.
+            data.RepositoryForSelectedComponent = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository((SearchRepository.SelectedItem as ComboBoxItem).Content as string);
         }
 
         private void OnRepositorySelectionChanged(object sender, SelectionChangedEventArgs e)
@@ -667,7 +666,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
                 bool found = false;
                 foreach (ComponentOwnerWorkingCopy owner in processAreaOwners)
                 {
-                    if (ownerId.Equals(owner.OwnerId))
+                    if (String.Equals(ownerId, owner.OwnerId))
                     {
                         foundOwner = owner;
                         found = true;
@@ -679,7 +678,7 @@ namespace com.ibm.team.scm.ui.wizards.selectionwizard
 
                     foreach (ComponentOwnerWorkingCopy owner in userOwners)
                     {
-                        if (ownerId.Equals(owner.OwnerId))
+                        if (String.Equals(ownerId, owner.OwnerId))
                         {
                             foundOwner = owner;
                         }
