@@ -69,7 +69,7 @@ namespace com.ibm.team.feeds.view
             this.tbox_max_age.Text = channel.getAgeLimit().ToString();
             this.tbox_max_items.Text = channel.getItemLimit().ToString();
 
-            this.checkbox_auto_update.IsChecked = !channel.isExplicitRefresh();
+            this.checkbox_auto_update.IsChecked = channel.IsAutoUpdate;
             this.checkbox_need_authentication.IsChecked = channel.ExternalAuthenticationNeeded;
             this.tbox_username.Text = channel.Username;
             this.tbox_password.Password = channel.Password;
@@ -347,6 +347,10 @@ namespace com.ibm.team.feeds.view
                 ch.ExternalAuthenticationNeeded = true;
                 ch.Username = tbox_username.Text;
                 ch.Password = tbox_password.Password;
+            }
+            else
+            {
+                ch.ExternalAuthenticationNeeded = false;
             }
 
             //Make sure that username & password are set
