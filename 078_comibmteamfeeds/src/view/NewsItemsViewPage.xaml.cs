@@ -491,6 +491,8 @@ namespace com.ibm.team.feeds.view
             delayTimer.Stop();
             string oldSearchText = tbox_search.Text;
             ((TextToSearchFilter)textFilter.Filter).SearchText = tbox_search.Text;
+            if (filterManager == null)
+                return;
             if (!String.IsNullOrEmpty(oldSearchText))
                 filterManager.AddFilterStatus(textFilter, true);
             else
@@ -567,7 +569,8 @@ namespace com.ibm.team.feeds.view
         {
             if (fChannel != null)
                 FeedHelper.MarkAllNewsRead(fChannel);
-            filterManager.ApplyFilter();
+            if (filterManager != null)
+                filterManager.ApplyFilter();
         }
     }
 }
