@@ -729,7 +729,7 @@ namespace com.ibm.team.feeds.view.javascript {
 
 			body.Append("<img style=\"padding: 0; margin: 0;\" align=\"left\" src=\"" + fSpacerImgUrl + "\" height=\"1\" width=\"1\" />");
 
-			Object item = this.fIdToItemMap[id + ""];
+			Object item = this.fIdToItemMap.ContainsKey(id + "") ? this.fIdToItemMap[id + ""] : null;
 			
 			if (item is NewsItemWrapper) {
 				bool isUnread = !(((NewsItemWrapper) item).IsUnread == true);
