@@ -37,7 +37,16 @@ namespace com.ibm.team.foundation.core.ipc
                     len = ioStream.ReadByte() * 256;
                     len += ioStream.ReadByte();
                     byte[] inBuffer = new byte[len];
-                    ioStream.Read(inBuffer, 0, len);
+                    int offset = 0;
+                    while (offset < len)
+                    {
+                        int read = ioStream.Read(inBuffer, offset, len - offset);
+                        if (read == 0)
+                        {
+                            throw new System.IO.EndOfStreamException();
+                        }
+                        offset += read;
+                    }
                     string inString = streamEncoding.GetString(inBuffer);
                     return inString;
                 }
