@@ -216,7 +216,7 @@ namespace com.ibm.team.foundation.core.preferences
                     CreateOrTruncatePreferencesFile(truncateFlag);
                     // Truncating and then writing from offset 0 leaves no old trailing bytes when
                     // the new content is shorter.
-                    preferenceFileStream = new FileStream(fileName, FileMode.Open);
+                    preferenceFileStream = new FileStream(fileName, FileMode.Create);
                     doc.Save(preferenceFileStream);
                     preferenceFileStream.Flush();
                     preferenceFileStream.Close();
