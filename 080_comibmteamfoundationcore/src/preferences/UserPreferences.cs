@@ -70,8 +70,7 @@ namespace com.ibm.team.foundation.core.preferences
         }
 
         /// <summary>
-        /// Builds a UserPreference tree from a node, recursing through all child nodes, including
-        /// text and comment nodes.
+        /// Builds a UserPreference tree from a node, recursing through all child element nodes.
         /// </summary>
         static private UserPreference CreateUserPreference(XmlNode node)
         {
@@ -120,6 +119,10 @@ namespace com.ibm.team.foundation.core.preferences
             {
                 for (int i = 0; i < list.Count; i++)
                 {
+                    if (list[i].NodeType != XmlNodeType.Element)
+                    {
+                        continue;
+                    }
                     UserPreference child = CreateUserPreference(list[i]);
                     pref.AddChildPreference(child);
                 }
