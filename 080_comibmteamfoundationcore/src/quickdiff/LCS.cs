@@ -43,7 +43,15 @@ namespace com.ibm.team.foundation.core.quickdiff
 		/// Returns the length of the longest common subsequence.
 		/// </summary>
 		public int length() {
-			return result[0].Length;
+			int count = 0;
+			if (result[0] != null) {
+				foreach (int matched in result[0]) {
+					if (matched != -1) {
+						count++;
+					}
+				}
+			}
+			return count;
 		}
 
 		/// <summary>
@@ -66,7 +74,8 @@ namespace com.ibm.team.foundation.core.quickdiff
 		}
 
 		/// <summary>
-		/// Marks the common prefix and suffix of the given sequences as matching.
+		/// Marks the common prefix, the common suffix and a longest common subsequence between them
+		/// as matching.
 		/// </summary>
 		/// <param name="input"> The sequences and compare method. </param>
 		/// <returns></returns>
@@ -125,7 +134,10 @@ namespace com.ibm.team.foundation.core.quickdiff
 				result[1][suffix1] = suffix2;
 			}
 
-			// Elements between the prefix and the suffix are left at -1 by this method.
+			// Elements between the prefix and the suffix are matched by the recursive search.
+			int[,] V = new int[2, 2 * max_differences + 2];
+			int[] snake = new int[3];
+			lcs_rec(input, to, suffix1, to, suffix2, V, snake, result);
 			return result;
 		}
 
@@ -393,6 +405,9 @@ namespace com.ibm.team.foundation.core.quickdiff
 			int len; // count candidates
 
 			int[][] candidates = new int[(Math.Max(Kmax_forward - Kmin_forward, Kmax_backward - Kmin_backward) / 2) + 1][];
+			for (int i = 0; i < candidates.Length; i++) {
+				candidates[i] = new int[3];
+			}
 
 			// forward part of execution: fill candidates throw diagonal K_path (k=path)
 			len = 0;
