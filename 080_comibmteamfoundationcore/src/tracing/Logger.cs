@@ -129,6 +129,8 @@ namespace com.ibm.team.foundation.core.tracing {
             // The handler is attached to the static event, so every log collection offers the
             // default instance's file.
             Logger.FireContributePaths += new EventHandler<EventArgs>(Logger_FireContributePaths);
+            // The switch is set first, so tracing works even when no log file can be opened.
+            this.LastKnownTraceSwitch = new TraceSwitch("RTCTraceLevel", "Controls global trace level for Rational Team Concert");
             try {
                 string specialFolder = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
                 string dir = Path.Combine(specialFolder, APP_DIR);
@@ -147,9 +149,11 @@ namespace com.ibm.team.foundation.core.tracing {
                         Trace.AutoFlush = true;
                         Trace.Listeners.Add(new TextWriterTraceListener(fstream));
                         LogFileProviders.Providers.Add(new LogFileProvider(CoreResources.Logger_log_name, this.FilePath));
-                        this.LastKnownTraceSwitch = new TraceSwitch("RTCTraceLevel", "Controls global trace level for Rational Team Concert");
                         break;
                     } catch {
+                        if (!File.Exists(this.FilePath)) {
+                            throw;
+                        }
                         // Retries append -1, -2 and so on to the timestamp and use the fixed
                         // "trace-" name without FileNamePrefix.
                         Timestamp = String.Format("{0}-{1}", DateTime.Now.ToString("yyyyMMdd-HHmm"), ++i);
