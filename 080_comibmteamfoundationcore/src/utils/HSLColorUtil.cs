@@ -30,7 +30,7 @@ namespace com.ibm.team.foundation.core.utils
                 C = (2 - 2*luminosity)*saturation;
             }
             //Step 3.
-            float X = (int)h%2 == 0 ? 0: C;
+            float X = C * (1 - System.Math.Abs(h % 2 - 1));
             
             // Step 4 and 5 combined.
             float R1,G1,B1;
