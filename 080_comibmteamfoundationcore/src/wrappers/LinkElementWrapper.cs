@@ -48,10 +48,9 @@ namespace com.ibm.team.foundation.core.wrappers
         /// <param name="webUri">Uri</param>
         public LinkElementWrapper(String repoURL, String linkType, String itemId, Uri webUri)
         {
-            // The argument order is reversed, so a null or empty repoURL throws with the repoURL
-            // value itself as the message text.
-            AssertNotNullOrEmpty(repoURL, "Repository Url cannot be null");
-            AssertNotNullOrEmpty(linkType, "Link Type cannot be null");
+            // A null or empty repoURL or linkType throws with the given message text.
+            AssertNotNullOrEmpty("Repository Url cannot be null", repoURL);
+            AssertNotNullOrEmpty("Link Type cannot be null", linkType);
             this.repoURL = repoURL;
             this.LinkType = linkType;
             // itemId and webUri are not checked and may be null.
