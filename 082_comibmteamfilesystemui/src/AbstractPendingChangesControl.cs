@@ -517,6 +517,7 @@ namespace com.ibm.team.filesystem.ui {
 
                 // This handler is removed by Instance_SyncViewEvent itself once a filter becomes
                 // active, or otherwise in Cleanup.
+                SyncEventsMediator.DefaultInstance.SyncViewEvent -= Instance_SyncViewEvent;
                 SyncEventsMediator.DefaultInstance.SyncViewEvent += Instance_SyncViewEvent;
                 storedComponentIds = data.ComponentItemIds;
 
