@@ -159,6 +159,9 @@ namespace com.ibm.team.filesystem.ui
     private const string COMPONENT_RESOURCE_PATH = ";component/";
     private static readonly string IMAGE_PATH_PREFIX = PACK_NAME + ASSEMBLY_PATH + COMPONENT_RESOURCE_PATH;
 
+    [DllImport("user32.dll", SetLastError = true)]
+    private static extern bool DestroyIcon(IntPtr hIcon);
+
     /// <summary>
     /// Gets the image URI of a image from the resource folder. This assuemes no special package needs to be specified to find an image.
     /// </summary>
@@ -222,7 +225,14 @@ namespace com.ibm.team.filesystem.ui
         // SHGFI_ICON with SHGFI_SMALLICON requests the small icon for path, returned in hIcon.
         Win32.SHGetFileInfo(path, 0, ref shfileinfo, (uint) Marshal.SizeOf(shfileinfo), (uint)(Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON));
         // Int32Rect.Empty takes the whole icon, and FromEmptyOptions keeps its native size.
-        return Imaging.CreateBitmapSourceFromHIcon(shfileinfo.hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        try
+        {
+          return Imaging.CreateBitmapSourceFromHIcon(shfileinfo.hIcon, Int32Rect.Empty, BitmapSizeOptions.FromEmptyOptions());
+        }
+        finally
+        {
+          DestroyIcon(shfileinfo.hIcon);
+        }
 
       }
       catch (Exception ex)
