@@ -771,13 +771,16 @@ namespace com.ibm.team.filesystem.ui
         }
 
         /// <summary>
-        /// Does nothing when no handler is attached to this class's PropertyChanged.
+        /// Raises the change on the base PropertyChanged, where interface subscribers are attached,
+        /// and on this class's PropertyChanged when it has handlers.
         /// </summary>
         protected void OnPropertyChanged(string propertyName)
         {
+            PropertyChangedEventArgs args = new PropertyChangedEventArgs(propertyName);
+            base.OnPropertyChanged(args);
             if (PropertyChanged != null)
             {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
+                PropertyChanged(this, args);
             }
         }
 
