@@ -71,7 +71,7 @@ namespace com.ibm.team.filesystem.ui {
         public static string DeleteSnapshot = FilesystemUILibraryResources.SnapshotDeleteCommand;
 
         public static string ExpandChildren = FilesystemUILibraryResources.ExpandChildrenCommand;
-        public static string CollapseChildren = FilesystemUILibraryResources.ExpandChildrenCommand;
+        public static string CollapseChildren = FilesystemUILibraryResources.CollapseChildrenTitle;
 
         public static string RefreshLocalChanges = FilesystemUILibraryResources.RefreshLocalChangesCommand;
         public static string SearchFiles = FilesystemUILibraryResources.SearchFilesCommand;
