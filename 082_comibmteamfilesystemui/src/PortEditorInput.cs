@@ -51,7 +51,14 @@ namespace com.ibm.team.filesystem.ui
 
     public override int GetHashCode()
     {
-      return base.GetHashCode();
+      unchecked
+      {
+        int hash = 17;
+        hash = hash * 31 + ComponentId.GetHashCode();
+        hash = hash * 31 + WorkspaceId.GetHashCode();
+        hash = hash * 31 + RepositoryUrl.GetHashCode();
+        return hash;
+      }
     }
   }
 }
