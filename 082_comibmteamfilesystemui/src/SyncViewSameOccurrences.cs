@@ -101,10 +101,17 @@ namespace com.ibm.team.filesystem.ui
                     // only the last selection made during the one-second delay is queried.
                     Object localDTO = currentDTO;
                     // NOTE: this may take a few seconds
-                    HashSet<Occurrence> matches = GetOccurrences(SyncCache.Instance.GetSyncView(), localDTO, monitor);
-                    // we may need monitor not done when BeginInvoke has finished, so not perform in another thread
-                    uiDispatcher.BeginInvoke(DispatcherPriority.Background, new OnUpdateSameOccurrencesHandler(OnUpdateSameOccurrences),
-                        treeItemRoots, localDTO, matches);
+                    HashSet<Occurrence> matches = null;
+                    try
+                    {
+                        matches = GetOccurrences(SyncCache.Instance.GetSyncView(), localDTO, monitor);
+                    }
+                    finally
+                    {
+                        // we may need monitor not done when BeginInvoke has finished, so not perform in another thread
+                        uiDispatcher.BeginInvoke(DispatcherPriority.Background, new OnUpdateSameOccurrencesHandler(OnUpdateSameOccurrences),
+                            treeItemRoots, localDTO, matches ?? new HashSet<Occurrence>());
+                    }
                     return null;
                 }, null /* cancel */, null /*completed */ );
             }
