@@ -237,7 +237,7 @@ namespace com.ibm.team.filesystem.ui {
                     ComponentSyncDTO comp = child.Handle as ComponentSyncDTO;
                     if (comp != null)
                     {
-                        String origIncomingDecorator = child.Decorator1 ?? (child.Decorator4 ?? (string) null);
+                        String origIncomingDecorator = !string.IsNullOrEmpty(child.Decorator1) ? child.Decorator1 : child.Decorator4;
                         if (!string.IsNullOrEmpty(origIncomingDecorator))
                         {
                             if (defaultIncomingFlowId != null && comp.TargetIncomingWorkspaceItemId != null && comp.TargetIncomingWorkspaceItemId != defaultIncomingFlowId)
