@@ -162,14 +162,14 @@ namespace com.ibm.team.filesystem.ui.data
         //IComparable Implementation
         public int CompareTo(Object obj)
         {
-            // Orders only by name length, so "abc" and "xyz" compare equal. A null or non-node
-            // argument throws.
+            // Orders by name. A null or non-node argument throws.
             ChangesetTreeItem target = (ChangesetTreeItem)obj;
-            if (this.Name.Length < target.Name.Length)
+            int cmp = String.Compare(this.Name, target.Name);
+            if (cmp < 0)
             {
                 return -1;
             }
-            else if (this.Name.Length == target.Name.Length)
+            else if (cmp == 0)
             {
                 return 0;
             }
@@ -480,6 +480,7 @@ namespace com.ibm.team.filesystem.ui.data
             {
                 PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
             }
+            base.OnPropertyChanged(new PropertyChangedEventArgs(propertyName));
         }
 
         /// <summary>
