@@ -165,10 +165,7 @@ namespace com.ibm.team.filesystem.ui.data
                     // Children already present, other than the pending node, are saved under the
                     // parent's ItemId so they can be appended again after the load clears the
                     // node. A null ItemId makes Dictionary throw.
-                    if (!existingNodes.ContainsKey(parent.ItemId))
-                    {
-                        existingNodes.Add(parent.ItemId, new List<ChangesetTreeItem>());
-                    }
+                    existingNodes[parent.ItemId] = new List<ChangesetTreeItem>();
                     foreach (ChangesetTreeItem existingItem in parent.SubItems)
                     {
                         if (!(existingItem is PendingChildrenChangesetTreeItem))
