@@ -483,14 +483,13 @@ namespace com.ibm.team.filesystem.ui.handlers
                     }
                 }
 
-                // resumeResult is used here without the null check made above, so this line
-                // assumes a ResumeOperation always has a result by the time it runs.
-                if (resumeResult.LocksWereHeld != null && resumeResult.LocksWereHeld.Length != 0)
+                // Lock reporting is skipped when the operation produced no result.
+                if (resumeResult != null && resumeResult.LocksWereHeld != null && resumeResult.LocksWereHeld.Length != 0)
                 {
                     (new com.ibm.team.scm.ui.dialogs.LocksHeldDialog(ParentControl,
                         resumeResult.LocksWereHeld, false)).ShowLocksHeldDialog();
                 }
-                else if (!resumeOperation.AutoAcquireLocks.HasValue &&
+                else if (resumeResult != null && !resumeOperation.AutoAcquireLocks.HasValue &&
                         resumeResult.LocksToAcquire != null && resumeResult.LocksToAcquire.Length != 0)
                 {
                     com.ibm.team.scm.client.operations.LockOperation.PromptAndAcquireLocks(this.ParentControl,
