@@ -43,8 +43,8 @@ namespace com.ibm.team.filesystem.ui.handlers
 
         /// <summary>
         /// Works through check-in dilemmas in a fixed order and handles only the first that
-        /// applies, except the non-patch and local-conflict prompts, which can both run and then
-        /// fall through. Returning true means the operation was rerun; false ends the check-in.
+        /// applies, except that a declined non-patch or local-conflict prompt falls through.
+        /// Returning true means the operation was rerun; false ends the check-in.
         /// </summary>
         protected override bool HandleOperationFailure(AbstractOperation operation)
         {
@@ -121,9 +121,9 @@ namespace com.ibm.team.filesystem.ui.handlers
                 return true;
             }
 
-            // Unlike the checks above, the flag is set only when the user accepts, and execution
-            // does not return here, so the local conflict check and the out-of-sync check below
-            // still run after the rerun starts.
+            // Unlike the checks above, the flag is set only when the user accepts; execution
+            // returns here only after a rerun, so when declined the local conflict check and the
+            // out-of-sync check below still run.
             if (!checkInOperation.flagNonPatchShareables && result.CommitDilemma.NonPatchShareables != null)
             {
                 if (WarnForNonPatchShareables(result.CommitDilemma.NonPatchShareables) == MessageBoxResult.Yes)
@@ -131,6 +131,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                     checkInOperation.flagNonPatchShareables = true;
                     checkInOperation.CommitDilemma.NonPatchShareablesInstruction = "continue";
                     this.RunOperationWithProgressViewer(checkInOperation);
+                    return true;
                 }
                 // if result is no, we stay in earlier error state (let user try again with other options)
             }
@@ -142,6 +143,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                     checkInOperation.flagLocalConflictShareables = true;
                     checkInOperation.CommitDilemma.LocalConflictsInstruction = "continue";
                     this.RunOperationWithProgressViewer(checkInOperation);
+                    return true;
                 }
                 // if result is no, we stay in earlier error state (let user try again with other options)
             }
@@ -238,7 +240,7 @@ namespace com.ibm.team.filesystem.ui.handlers
             string[] MESSAGE_BUTTONS = new string[] { FilesystemUILibraryResources.CheckinButtonLabel, 
                                                       FilesystemUILibraryResources.CancelButtonLabel };
             // set default to "cancel"
-            BasicMessageDialog dialog = new BasicMessageDialog(base.ParentControl, this.ActionTitle, FilesystemUILibraryResources.LocalConflictShareablesMessage,
+            BasicMessageDialogWithToggleDetails dialog = new BasicMessageDialogWithToggleDetails(base.ParentControl, this.ActionTitle, FilesystemUILibraryResources.LocalConflictShareablesMessage, fileList,
                 System.Drawing.SystemIcons.Question,
                 BasicMessageDialogWithDetails.Yes_No,
                 MessageBoxResult.No,
