@@ -67,12 +67,15 @@ namespace com.ibm.team.filesystem.ui.handlers
             var textChangedGetData = new OperationRunner<object, Dictionary<string, ContentAcceptComponentData>>(new ProgressMonitorDialog(ParentControl, FilesystemUILibraryResources.AcceptingChanges_Progress));
             textChangedGetData.IsBlocking = true;
 
-            // Add throws on a duplicate key, so the same change set id selected twice fails here
-            // before any server call.
+            // A change set id selected more than once keeps the workspace id of its first
+            // occurrence.
             Dictionary<string, string> changeSetIdWorkspaceIdMap = new Dictionary<string, string>(wrappers.Count);
             foreach (var wrapper in wrappers)
             {
-                changeSetIdWorkspaceIdMap.Add(wrapper.ChangeSetId, wrapper.WorkspaceId);
+                if (!changeSetIdWorkspaceIdMap.ContainsKey(wrapper.ChangeSetId))
+                {
+                    changeSetIdWorkspaceIdMap.Add(wrapper.ChangeSetId, wrapper.WorkspaceId);
+                }
             }
 
             /**
