@@ -23,6 +23,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 	{
 		private AbstractPendingChangesControl control = null;
 		private List<ChangeSetWrapper> changeSetWrapperList;
+		private bool listFromSelection = false;
 
 		public DiscardSuspendedChangeSetHandler(AbstractPendingChangesControl control)
 			:base(control, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.DiscardSuspendedChangeSetsCommand)
@@ -71,17 +72,15 @@ namespace com.ibm.team.filesystem.ui.handlers
 			if (!ConfirmDiscardOnce()) return null;
 
 			// A non-empty list from the constructor is used as is and the selection is ignored.
-			if (changeSetWrapperList == null || changeSetWrapperList.Count == 0)
+			if (listFromSelection || changeSetWrapperList == null || changeSetWrapperList.Count == 0)
 			{
 				if (control != null)
 				{
 					List<PCTreeItem> selectedItems = control.GetSelectedItems();
 					if (selectedItems == null || selectedItems.Count == 0) return null;
 
-					if (changeSetWrapperList == null)
-					{
-						changeSetWrapperList = new List<ChangeSetWrapper>();
-					}
+					changeSetWrapperList = new List<ChangeSetWrapper>();
+					listFromSelection = true;
 
 					foreach (PCTreeItem item in selectedItems)
 					{
@@ -93,8 +92,8 @@ namespace com.ibm.team.filesystem.ui.handlers
 							foreach (com.ibm.team.filesystem.rest.client.sync.ChangeSetSyncDTO csDTO
 								in componentArtifact.component.Suspended)
 							{
-								// The list is kept across runs, so change sets collected here are
-								// reused by later executions instead of re-reading the selection.
+								// Change sets collected here are rebuilt from the selection on
+								// each execution.
 								changeSetWrapperList.Add(createCSWrapper(csDTO, componentArtifact));
 							}
 						}
@@ -164,7 +163,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 		}
 		protected override bool EvaluateCanExecute(object sender, CanExecuteRoutedEventArgs args)
 		{
-			if (changeSetWrapperList == null || changeSetWrapperList.Count == 0)
+			if (listFromSelection || changeSetWrapperList == null || changeSetWrapperList.Count == 0)
 			{
 				// Here control must be non-null, unlike in CreateOperation which checks for it.
 				List<PCTreeItem> selectedItems = control.GetSelectedItems();
@@ -177,7 +176,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 		}
 
 		/// <summary>
-		/// Fires the discard event even on failure or cancel; it needs a non-empty list because the
+		/// Fires the discard event even on failure or cancel, when the list is non-empty, because the
 		/// repository is read from the first wrapper.
 		/// </summary>
 		public override bool PostRun(AbstractOperation operation, bool exceptionOrCancelled)
@@ -187,6 +186,7 @@ namespace com.ibm.team.filesystem.ui.handlers
 			{
 				changeSetIds.Add(wrapper.ChangeSetId);
 			}
+			if (changeSetIds.Count == 0) return true;
 			ScmEventMediator.DefaultInstance.OnSuspendedChangeSetsDiscarded(ParentControl, changeSetWrapperList[0].RepositoryURL, changeSetIds);
 
 			return true;
