@@ -83,7 +83,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                     if (opResult != null)
                     {
                         // Conflicts whose parent is missing need a location from the user first.
-                        // Conflicts not listed here are dropped from the run when at least one
+                        // Conflicts not listed here are kept in the run when at least one
                         // listed conflict is updated.
                         if (opResult.NeedParentForResolution != null && opResult.NeedParentForResolution.Length > 0)
                         {
@@ -152,6 +152,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                             // ends quietly.
                             if (updatedParms.Count > 0)
                             {
+                                updatedParms.AddRange(passedParms.conflictsToResolve.Where(p => !opResult.NeedParentForResolution.Any(n => p.versionableItemId.Equals(n.VersionableItemId))));
                                 passedParms.conflictsToResolve = updatedParms.ToArray();
                                 // The sandbox update instruction is set only on this path. The
                                 // direct run below passes the parms unchanged.
