@@ -192,6 +192,10 @@ namespace com.ibm.team.filesystem.ui.handlers
             }
             // Repository, source workspace and the first argument of the operation all come from
             // the first change. This relies on the one-component check in EvaluateCanExecute.
+            if (changeArtifacts.Count == 0)
+            {
+                return null;
+            }
             client_ops.ChangeArtifact changeArtifact = changeArtifacts[0];
 
             string repositoryUrl = changeArtifact.changeSetArtifact.componentArtifact.workspaceArtifact.contextWorkspace.RepositoryUrl;
