@@ -124,18 +124,26 @@ namespace com.ibm.team.filesystem.ui.handlers
                         }
                         catch (FsClient.OslcLoginFailedException oauthException)
                         {
-                            string cookie = string.Empty;
-                            // The login dialog must run on the UI thread. Invoke blocks this
-                            // worker until the cookie has been captured.
-                            base.ParentControl.Dispatcher.Invoke(DispatcherPriority.Input, new ThreadStart(() => { cookie = showLoginDialog(oauthException.URL); }));
+                            try
+                            {
+                                string cookie = string.Empty;
+                                // The login dialog must run on the UI thread. Invoke blocks this
+                                // worker until the cookie has been captured.
+                                base.ParentControl.Dispatcher.Invoke(DispatcherPriority.Input, new ThreadStart(() => { cookie = showLoginDialog(oauthException.URL); }));
 
-                            var teamRepo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(changeSetDto.RepositoryUrl);
-                            // The cookie is also given to the repository's content interface
-                            // before the tokens are fetched and the removal is tried again.
-                            RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(teamRepo).GetGenericContentInterface().setCookie(cookie);
+                                var teamRepo = TeamPlatform.GetTeamRepositoryClient().GetTeamRepository(changeSetDto.RepositoryUrl);
+                                // The cookie is also given to the repository's content interface
+                                // before the tokens are fetched and the removal is tried again.
+                                RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(teamRepo).GetGenericContentInterface().setCookie(cookie);
 
-                            var oauthTokens = FsClient.ChangeRequestUtils.GetOAuthTokens(oauthException.URL, cookie);
-                            FsClient.ChangeRequestUtils.TryRemoveBackLink(this.ParentControl, changeSetDto.RepositoryUrl, linkDto.TargetUri, changeSetDto.ChangeSetItemId, oauthTokens);
+                                var oauthTokens = FsClient.ChangeRequestUtils.GetOAuthTokens(oauthException.URL, cookie);
+                                FsClient.ChangeRequestUtils.TryRemoveBackLink(this.ParentControl, changeSetDto.RepositoryUrl, linkDto.TargetUri, changeSetDto.ChangeSetItemId, oauthTokens);
+                            }
+                            catch (Exception retryExp)
+                            {
+                                RTCTrace.Msg(TraceLevel.Error, retryExp);
+                                // let the main operation continue even if this fails.
+                            }
                         }
                         catch (Exception exp)
                         {
