@@ -47,7 +47,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         public ContributedMenuItem GetContributedMenuItem()
         {
             ContributedMenuItem item = new ContributedMenuItem();
-            item.Header = FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.ReplaceComponentWithCommand.Text;
+            item.Header = FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.ReplaceWorkspaceWithCommand.Text;
             item.MenuGroup = ContributedMenuItem.GROUP_JAZZ;
             item.Relevance = 8;
             item.CommandBindings.Add(Binding);
