@@ -255,17 +255,42 @@ namespace com.ibm.team.filesystem.ui.handlers
                 }
             }
 
-            // The suspend event reuses treeitems. Its repository URL comes from the first item
-            // only, which relies on the single-workspace check in EvaluateCanExecute.
+            // The suspend event reuses treeitems. Its repository URL comes from the first change
+            // set only, which relies on the single-workspace check in EvaluateCanExecute.
             if (!exceptionOrCancelled)
             {
                 List<String> restUuids = new List<string>();
+                String repositoryUrl = null;
                 foreach (PCTreeItem treeItem in treeitems)
                 {
-                    restUuids.Add(treeItem.Wrapper.GetWrapperData().ItemId);
+                    if (treeItem.Type == PCTreeItemType.WORKITEM || treeItem.Type == PCTreeItemType.NO_ASSOC_WORKITEM_BUCKET)
+                    {
+                        foreach (PCTreeItem child in treeItem)
+                        {
+                            if (child.Type == PCTreeItemType.OUTGOING_CHANGESET)
+                            {
+                                restUuids.Add(child.Wrapper.GetWrapperData().ItemId);
+                                if (repositoryUrl == null)
+                                {
+                                    repositoryUrl = child.Wrapper.RepositoryURL;
+                                }
+                            }
+                        }
+                    }
+                    else if (treeItem.Type == PCTreeItemType.OUTGOING_CHANGESET)
+                    {
+                        restUuids.Add(treeItem.Wrapper.GetWrapperData().ItemId);
+                        if (repositoryUrl == null)
+                        {
+                            repositoryUrl = treeItem.Wrapper.RepositoryURL;
+                        }
+                    }
                 }
 
-                ScmEventMediator.DefaultInstance.OnChangeSetsSuspended(ParentControl, treeitems[0].Wrapper.RepositoryURL, restUuids);
+                if (repositoryUrl != null)
+                {
+                    ScmEventMediator.DefaultInstance.OnChangeSetsSuspended(ParentControl, repositoryUrl, restUuids);
+                }
             }
             return true;
         }
