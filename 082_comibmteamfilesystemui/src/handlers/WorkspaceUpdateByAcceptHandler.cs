@@ -308,7 +308,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
 
         /// <summary>
         /// This runs after a run finishes without cancel or error. It can start another run for gap
-        /// or port-in-progress dilemmas, and it always ends by calling the base class.
+        /// or port-in-progress dilemmas; otherwise it ends by calling the base class.
         /// </summary>
         protected override void RunCompleted(AbstractOperation operation, bool result, bool cancelled, Exception error)
         {
@@ -323,6 +323,10 @@ namespace com.ibm.team.filesystem.ui.handlers {
             }
 
             var gDto = op.Result;
+            if (gDto == null) {
+                base.RunCompleted(operation, result, cancelled, error);
+                return;
+            }
             // Deleted content is only reported; it does not change the result.
             if (gDto != null && gDto.SandboxUpdateDilemma.DeletedContentShareables != null && gDto.SandboxUpdateDilemma.DeletedContentShareables.Length > 0) {
                 HandleDeletedContentUtil.ShowMessageForDeletedContentShareables(
@@ -397,6 +401,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
                     op.flagMergeInGapEditor = false;
                     op.WorkspaceUpdateDilemmaHandler.gapDirection = "no";
                     RunOperationWithProgressViewer(op);
+                    return;
                 }else if (portPatchAsIs)
                 {
                     op.flagAcceptGapFillers = false;
@@ -406,6 +411,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
                     // when the rerun completes.
                     PrepareDataToAutoOpenGapEditor(op, gDto.Gap);
                     RunOperationWithProgressViewer(op);
+                    return;
                 }
 				else
                 {
@@ -428,6 +434,7 @@ namespace com.ibm.team.filesystem.ui.handlers {
                     op.flagPortInProgress = true;
                     op.WorkspaceUpdateDilemmaHandler.portInProgressDirection = "continue";
                     RunOperationWithProgressViewer(op);
+                    return;
                 }
             }
             // Even an otherwise successful run is reported as failed when the change sets were
