@@ -99,9 +99,9 @@ namespace com.ibm.team.filesystem.ui.handlers
 				if (isExpandAll) {
 					return;
 				}
-				// A single baseline is expanded on demand, so its change sets are fetched without
-				// blocking before it is marked expanded.
-				FetchBaseline(control, item, false);
+				// A single baseline is expanded on demand, so its change sets are fetched with
+				// blocking before it is marked expanded, and the fetched children are expanded too.
+				FetchBaseline(control, item, true);
 			} 
 
 			item.Expanded = true;
