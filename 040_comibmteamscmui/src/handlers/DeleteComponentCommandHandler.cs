@@ -81,6 +81,8 @@ namespace com.ibm.team.scm.ui.handlers
                 }
 
                 components.Clear();
+                this.numberOfComponentsOutgoingChanges = 0;
+                this.numberOfComponentsPendingChanges = 0;
                 foreach (object o in items)
                 {
                     if (o is ScmTreeItem)
