@@ -69,6 +69,8 @@ namespace com.ibm.team.scm.ui.handlers
                 List<bool> canDeleteList = new List<bool>();
                 List<bool> hasPendingChangesList = new List<bool>();
                 List<bool> hasOutgoingChangesList = new List<bool>();
+                numberOfWorkspacesOutgoingChanges = 0;
+                numberOfWorkspacesPendingChanges = 0;
                 foreach (object selectedItem in selectedItems)
                 {
                     if (selectedItem is ScmTreeItem)
