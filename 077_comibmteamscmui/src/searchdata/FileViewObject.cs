@@ -347,10 +347,9 @@ namespace com.ibm.team.scm.ui.searchdata
                 }
                 else
                 {
-                    // For a team lock, ComponentName is preferred. When it is null, the
-                    // contributor name from the cache fills the same slot.
-                    String componentName = lockInfo.ComponentName ?? LockedItemsCache.GetContributorName(lockInfo.ContributorId);
-                    return String.Format(ScmUILibraryCommonMessages.ResourceLockedDecorator, componentName, lockInfo.StreamName);
+                    // The contributor name is looked up from the cache by contributor id.
+                    String contributorName = LockedItemsCache.GetContributorName(lockInfo.ContributorId);
+                    return String.Format(ScmUILibraryCommonMessages.ResourceLockedDecorator, contributorName, lockInfo.StreamName);
                 }
             }
 
