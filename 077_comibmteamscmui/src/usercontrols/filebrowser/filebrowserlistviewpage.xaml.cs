@@ -99,6 +99,10 @@ namespace com.ibm.team.scm.ui.usercontrols.filebrowser
         public void LoadResult( ParmsRepositoryFileBrowser input )
         {
             this.currentInput = input;
+            if( repositoryTree != null )
+            {
+                repositoryTree.UnregisterEventListeners();
+            }
             this.repositoryTree = new RepositoryFileTree();
             repositoryTree.InitializeTree( input );
 
