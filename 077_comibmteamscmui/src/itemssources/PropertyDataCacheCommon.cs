@@ -214,9 +214,9 @@ namespace com.ibm.team.scm.ui.itemssources
             }
 
             bool ignore;
-            // Always refetches without full computation, whatever computeFully was, and ignores
-            // whether that fetch failed.
-            resourcePropertyData = PropertiesGetSetter.GetPropertiesWithProgress(path,false, out ignore);
+            // Refetches as fully as the cache was asked to compute, and ignores whether that
+            // fetch failed.
+            resourcePropertyData = PropertiesGetSetter.GetPropertiesWithProgress(path, computeFully, out ignore);
         }
     }
 }
