@@ -8,6 +8,8 @@ using com.ibm.team.scm.client;
 using com.ibm.team.scm.dto;
 using com.ibm.team.scm.rest.dto;
 using com.ibm.team.scm.rich.rest.dto;
+using com.ibm.team.scm.service.rest;
+using com.ibm.team.scm.ui.searchdata;
 using Tests.core;
 using Xunit;
 
@@ -106,6 +108,14 @@ namespace Tests.scm
             ContributorLocks byBob = Assert.Single(Assert.Single(locks.ComponentLocks).ContributorLocks);
             Assert.Equal(standIns.Server.GetUserItemId("bob"), byBob.Contributor.ItemId);
             Assert.Single(byBob.Versionables);
+        }
+
+        [Fact]
+        public void AFileSearchTheServerFailsIsReportedNotShownAsAResult()
+        {
+            // The search view shows the error it is handed; an empty list would read as "no files".
+            FileSearchData search = new FileSearchData("Files", new ParmsFileSearchCriteria { locationItemId = "_NoSuchWorkspace00000000" }, standIns.Repository);
+            Assert.Throws<TeamRepositoryException>(() => search.Compute(null));
         }
 
         private static string[] Names(WorkspaceListDTO list)
