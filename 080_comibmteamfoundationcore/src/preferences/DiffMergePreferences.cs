@@ -19,17 +19,17 @@ namespace com.ibm.team.foundation.core.preferences {
         private const bool   DEFAULT_SUPPORTS_THREE_WAY_COMPARE        = true;
         private const string DEFAULT_THREE_WAY_COMPARE_EXECUTABLE      = @"C:\Program Files\SourceGear\DiffMerge\DiffMerge.exe";
         /// <summary>
-        /// The ancestor is passed in the middle, between file1 and file2, and /ro2 locks it. title3
-        /// repeats file2Title, so the third pane is labelled like file2.
+        /// The ancestor is passed in the middle, between file1 and file2, and /ro2 locks it; title2
+        /// names the ancestor.
         /// </summary>
-        private const string DEFAULT_THREE_WAY_COMPARE_ARGS            = @"/result=""${mergeFilePath}"" /ro2 /title1=""${file1Title}"" /title2=""${file2Title}"" /title3=""${file2Title}"" ""${file1Path}"" ""${ancestorFilePath}"" ""${file2Path}""";
+        private const string DEFAULT_THREE_WAY_COMPARE_ARGS            = @"/result=""${mergeFilePath}"" /ro2 /title1=""${file1Title}"" /title2=""${ancestorFileTitle}"" /title3=""${file2Title}"" ""${file1Path}"" ""${ancestorFilePath}"" ""${file2Path}""";
         private const bool   DEFAULT_SUPPORTS_AUTO_RESOLVE             = true;
         private const string DEFAULT_AUTO_RESOLVE_EXECUTABLE           = @"C:\Program Files\SourceGear\DiffMerge\DiffMerge.exe";
         /// <summary>
         /// The auto-resolve arguments match three-way exactly, so this mode behaves like an
         /// interactive three-way merge.
         /// </summary>
-        private const string DEFAULT_AUTO_RESOLVE_ARGS                 = @"/result=""${mergeFilePath}"" /ro2 /title1=""${file1Title}"" /title2=""${file2Title}"" /title3=""${file2Title}"" ""${file1Path}"" ""${ancestorFilePath}"" ""${file2Path}""";
+        private const string DEFAULT_AUTO_RESOLVE_ARGS                 = @"/result=""${mergeFilePath}"" /ro2 /title1=""${file1Title}"" /title2=""${ancestorFileTitle}"" /title3=""${file2Title}"" ""${file1Path}"" ""${ancestorFilePath}"" ""${file2Path}""";
         
         public override string KeySuffix() {
         	return "dm";
