@@ -28,7 +28,7 @@ namespace com.ibm.team.foundation.core.explorer.preferences
         /// The ancestor is passed in the middle, between the two sides, and the result goes to the
         /// merge file; only the middle pane gets /ro2.
         /// </summary>
-        private const string DEFAULT_THREE_WAY_COMPARE_ARGS = "/result=\"${mergeFilePath}\" /ro2 /title1=\"${file1Title}\" /title2=\"${file2Title}\" /title3=\"${file2Title}\" \"${file1Path}\" \"${ancestorFilePath}\" \"${file2Path}\"";
+        private const string DEFAULT_THREE_WAY_COMPARE_ARGS = "/result=\"${mergeFilePath}\" /ro2 /title1=\"${file1Title}\" /title2=\"${ancestorFileTitle}\" /title3=\"${file2Title}\" \"${file1Path}\" \"${ancestorFilePath}\" \"${file2Path}\"";
 
         #endregion
 
