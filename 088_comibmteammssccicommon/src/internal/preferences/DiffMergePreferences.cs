@@ -41,7 +41,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
         /// The merge result goes to ${mergeFilePath}. The files are passed as file1, ancestor,
         /// file2, with /ro2 on the ancestor; title3 uses file2's title.
         /// </summary>
-        private const string DEFAULT_THREE_WAY_COMPARE_ARGS = "/result=\"${mergeFilePath}\" /ro2 /title1=\"${file1Title}\" /title2=\"${file2Title}\" /title3=\"${file2Title}\" \"${file1Path}\" \"${ancestorFilePath}\" \"${file2Path}\"";
+        private const string DEFAULT_THREE_WAY_COMPARE_ARGS = "/result=\"${mergeFilePath}\" /ro2 /title1=\"${file1Title}\" /title2=\"${ancestorFileTitle}\" /title3=\"${file2Title}\" \"${file1Path}\" \"${ancestorFilePath}\" \"${file2Path}\"";
 
         /// <summary>
         /// DiffMerge preferences constructor
