@@ -1,5 +1,6 @@
 using System.IO;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.repository;
 using com.ibm.team.scm.ui.operationparms;
 using com.ibm.team.scm.ui.util;
 using Tests.core;
@@ -38,6 +39,33 @@ namespace Tests.ScmUi
 
                     DeliverData both = DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme, main }, options, null);
                     Assert.False(both.AffectsMoreThanInput);
+                }
+                finally
+                {
+                    SyncCache.Instance.UnsetCurrentCopyFileArea(null);
+                }
+            }
+        }
+
+        [Fact]
+        public void DeliverWhileTheServerIsDownReportsTheFailure()
+        {
+            using (ScmStandIns standIns = new ScmStandIns())
+            {
+                string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+                string sandbox = standIns.NewSandbox("deliver");
+                FilesystemClient.DefaultInstance.LoadWorkspace(sandbox, standIns.Repository, workspace, null, null);
+                string readme = Path.Combine(sandbox, "App", "readme.txt");
+                File.WriteAllText(readme, "Changed\n");
+                FilesystemClient.DefaultInstance.CheckInChanges(sandbox, Path.Combine(sandbox, "App"), null);
+                SyncCache.Instance.SetCurrentCopyFileArea(sandbox, null);
+                try
+                {
+                    standIns.Server.Stop();
+                    DeliverScmPreferences options = new DeliverScmPreferences(true, DeliverScmPreferences.PendingChangesOption.UseDefault);
+
+                    // The failure reaches the caller, which reports it, instead of a null result.
+                    Assert.ThrowsAny<TeamRepositoryException>(() => DeliverFilesUtility.PreDeliverChanges(sandbox, new[] { readme }, options, null));
                 }
                 finally
                 {
