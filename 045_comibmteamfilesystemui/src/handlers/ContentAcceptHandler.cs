@@ -63,10 +63,12 @@ namespace com.ibm.team.filesystem.ui.handlers {
         protected override com.ibm.team.foundation.core.operations.AbstractOperation CreateOperation(object sender, ExecutedRoutedEventArgs ea) {
             var runner = new OperationRunner<object, Dictionary<string, ContentAcceptComponentData>>(new ProgressMonitorDialog(base.ParentControl, resources.FilesystemUIResources.AcceptingChanges_Progress));
             runner.IsBlocking = true;
-            // Dictionary.Add throws if the same change set id is selected twice.
+            // A change set id selected more than once keeps the workspace id of its first occurrence.
             var csIdToWsIdMap = new Dictionary<string, string>(wrappers.Count);
             foreach (ChangeSetWrapper wrapper in wrappers) {
-                csIdToWsIdMap.Add(wrapper.ChangeSetId, wrapper.WorkspaceId);
+                if (!csIdToWsIdMap.ContainsKey(wrapper.ChangeSetId)) {
+                    csIdToWsIdMap.Add(wrapper.ChangeSetId, wrapper.WorkspaceId);
+                }
             }
             // Blocking run: the fetch and the workspace prompts in PostGetContentAcceptData both
             // finish before the result is used below.
