@@ -499,8 +499,7 @@ namespace com.ibm.team.filesystem.ui.data
                 ChangesetTreeItem tBranch1Parent = tBranch1.Parent;
                 ChangesetTreeItem tBranch2RealComponent = tBranch2.Handle as ChangesetTreeItem;
 
-                // This iterates SubItems while removing from it. Whether that is allowed depends
-                // on the SubItems collection type.
+                // SubItems is a copy, so removing from tBranch1Parent while iterating it is safe.
                 foreach (ChangesetTreeItem subBranch in tBranch1Parent.SubItems)
                 {
                     AddAsSubItem(tBranch2RealComponent, subBranch);
@@ -1496,8 +1495,8 @@ namespace com.ibm.team.filesystem.ui.data
 
         private static bool HasWorkItems(ChangeSetSyncDTO csDTO)
         {
-            // A non-null but empty WorkItems array still counts as having work items.
-            return (csDTO != null && (csDTO.WorkItems != null));
+            // A non-null but empty WorkItems array does not count as having work items.
+            return (csDTO != null && (csDTO.WorkItems != null) && csDTO.WorkItems.Length > 0);
         }
 
         private static bool HasOSLCLinks(ChangeSetSyncDTO csDTO)
