@@ -1501,7 +1501,7 @@ namespace com.ibm.team.filesystem.ui.data
 
         private static bool HasOSLCLinks(ChangeSetSyncDTO csDTO)
         {
-            return ((csDTO != null) && (csDTO.OslcLinks != null));
+            return ((csDTO != null) && (csDTO.OslcLinks != null) && csDTO.OslcLinks.Length > 0);
         }
 
         private static void SetFolderGlph(ChangesetTreeItem folder, bool isIncoming, ChangeSyncDTO cfsDTO)
