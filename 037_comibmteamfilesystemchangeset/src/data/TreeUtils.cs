@@ -799,12 +799,12 @@ namespace com.ibm.team.filesystem.changeset.data
 
         private static bool HasWorkItems(ChangeSetSyncDTO csDTO)
         {
-            return (csDTO != null && csDTO.WorkItems != null);
+            return (csDTO != null && csDTO.WorkItems != null && csDTO.WorkItems.Length > 0);
         }
 
         private static bool HasOSLCLinks(ChangeSetSyncDTO csDTO)
         {
-            return (csDTO != null && csDTO.OslcLinks != null);
+            return (csDTO != null && csDTO.OslcLinks != null && csDTO.OslcLinks.Length > 0);
         }
 
         private static void SetFolderGlph(ChangesetTreeItem folder, bool isIncoming, ChangeSyncDTO cfsDTO)
