@@ -251,7 +251,7 @@ namespace com.ibm.team.filesystem.ui {
                                 child.Decorator4 = string.Empty;
                             }
                         }
-                        String origOutgoingDecorator = child.Decorator9 ?? (child.Decorator10 ?? (string) null);
+                        String origOutgoingDecorator = !string.IsNullOrEmpty(child.Decorator9) ? child.Decorator9 : child.Decorator10;
                         if (!string.IsNullOrEmpty(origOutgoingDecorator))
                         {
                             if (defaultOutgoingFlowId != null && comp.TargetOutgoingWorkspaceItemId != null && comp.TargetOutgoingWorkspaceItemId != defaultOutgoingFlowId)
