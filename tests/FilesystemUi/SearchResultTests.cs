@@ -39,5 +39,12 @@ namespace Tests.FilesystemUi
             Assert.Equal("12: Fix", ChangeSetSearchData.GetChangeSetComment(new ChangeSetSyncDTO { WorkItems = workItem, ChangeSetComment = null }));
             Assert.Equal("tidy", ChangeSetSearchData.GetChangeSetComment(new ChangeSetSyncDTO { ChangeSetComment = "tidy" }));
         }
+
+        [Fact]
+        public void ChangeSetLabelHasNoWorkItemOrLinkWhenTheirListsAreEmpty()
+        {
+            var dto = new ChangeSetSyncDTO { WorkItems = new WorkItemSyncDTO[0], OslcLinks = new OslcLinkDTO[0] };
+            Assert.Null(com.ibm.team.filesystem.ui.data.TreeUtils.GetWorkItemString(dto));
+        }
     }
 }
