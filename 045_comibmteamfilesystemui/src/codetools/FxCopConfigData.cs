@@ -24,7 +24,7 @@ namespace com.ibm.team.filesystem.ui.codetools
         }
 
         /// <summary>
-        /// Reads attributes from the first node of the XML. On error it only traces, and the
+        /// Reads attributes from the root element of the XML. On error it only traces, and the
         /// remaining fields stay null.
         /// </summary>
         private void ParseXML()
@@ -33,7 +33,7 @@ namespace com.ibm.team.filesystem.ui.codetools
             {
                 XmlDocument docXpath = new XmlDocument();
                 docXpath.InnerXml = configXML;
-                System.Xml.XPath.XPathNavigator docXpathNavigator = docXpath.FirstChild.CreateNavigator();
+                System.Xml.XPath.XPathNavigator docXpathNavigator = docXpath.DocumentElement.CreateNavigator();
 
                 toolName = docXpathNavigator.GetAttribute("name", docXpath.NamespaceURI);
                 toolHome = docXpathNavigator.GetAttribute("home", docXpath.NamespaceURI);
