@@ -33,7 +33,7 @@ namespace com.ibm.team.filesystem.ui.codetools
             {
                 XmlDocument docXpath = new XmlDocument();
                 docXpath.InnerXml = configXML;
-                System.Xml.XPath.XPathNavigator docXpathNavigator = docXpath.FirstChild.CreateNavigator();
+                System.Xml.XPath.XPathNavigator docXpathNavigator = docXpath.DocumentElement.CreateNavigator();
                 
                 toolHome = docXpathNavigator.GetAttribute("home", docXpath.NamespaceURI);
                 // The components attribute is kept as raw text here and is not split.
