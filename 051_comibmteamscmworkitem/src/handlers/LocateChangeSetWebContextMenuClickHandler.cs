@@ -219,9 +219,8 @@ namespace com.ibm.team.scm.workitem.handlers
                 changeSetID = url.Substring(serviceIndex + SCM_CS_SERVICE.Length);
                 return;
             }
-            // The string is split only on '&', so the first token still holds the path and '?'.
-            // The workspace value is found only when "workspace" starts a token after an '&'.
-            string[] tokens = url.Split('&');
+            // Only the query after the '?' is split on '&' when there is one.
+            string[] tokens = (pramIndex != -1 ? url.Substring(pramIndex + 1) : url).Split('&');
             foreach (string token in tokens)
             {
                 if (token.StartsWith(SCM_WS_TOKEN) && token.Length > SCM_WS_TOKEN.Length)
