@@ -88,6 +88,10 @@ namespace com.ibm.team.filesystem.ui.searchui
                     List<LocksViewObject> locksToDelete = new List<LocksViewObject>(resourcesUnlocked.ResourceList.Count);
                     foreach (LocksViewObject lvO in locksList)
                     {
+                        if (lvO.Wrapper == null)
+                        {
+                            continue;
+                        }
                         String key = String.Format("{0}{1}{2}{3}", lvO.Wrapper.RepositoryURL, lvO.Wrapper.FileItemId, lvO.Wrapper.ComponentItemId, lvO.Wrapper.StreamItemId);
                         if (resKeys.Contains(key))
                         {
