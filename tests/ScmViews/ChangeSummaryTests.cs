@@ -29,5 +29,15 @@ namespace Tests.ScmViews
             Assert.Equal(new[] { "c", "a", "b" }, sorted.Select(c => c.ChangeSetId));
             Assert.Null(ChangeSummaryUtil.SortChangeSets(new ScmConsolidatedItemChanges(), changeSets));
         }
+
+        [Fact]
+        public void AComponentReportWithoutItemChangesOrChangeSetsGivesEmptyPathRequestLists()
+        {
+            string[] parentIds, changeSetIds, changedParentIds;
+            Assert.True(ChangeSummaryUtil.ExtractParentPathInputInfo(new ScmConsolidatedChangesComponentReport(), out parentIds, out changeSetIds, out changedParentIds));
+            Assert.Empty(parentIds);
+            Assert.Empty(changeSetIds);
+            Assert.Empty(changedParentIds);
+        }
     }
 }

@@ -5,6 +5,7 @@ using System.Net;
 using System.Text;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.client.operations;
+using com.ibm.team.filesystem.ui.handlers.web;
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.repository;
 using com.ibm.team.repository.service.rest.internalimpl;
@@ -130,6 +131,15 @@ namespace Tests.scm
                 Assert.Single(standIns.Server.Scm.ChangeRequestsOf(changeSet));
                 Assert.Single(standIns.Server.ChangeRequests.BackLinks(changeRequest));
             }
+        }
+
+        [Fact]
+        public void AChangeSetWebLinkWhoseQueryStartsWithTheWorkspaceGivesTheWorkspace()
+        {
+            string changeSetId, workspaceId;
+            WebMenuUtil.GetParametersFromURL("https://host/ccm/resource/itemOid/com.ibm.team.scm.ChangeSet/_cs1?workspace=_ws1", out changeSetId, out workspaceId);
+            Assert.Equal("_cs1", changeSetId);
+            Assert.Equal("_ws1", workspaceId);
         }
 
         private static string SignIn(string url)
