@@ -94,7 +94,7 @@ namespace com.ibm.team.filesystem.client
                 {
 
                     //Instansiate.
-                    ContributeLogPaths.instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(localFileArea, null);
+                    ContributeLogPaths.Instance.client = FSServiceInterfaceManager.DefaultInstance.GetDebugRestClient(localFileArea, null);
                     //Now publish the debug install paths to the server.
                     ContributeLogPaths.instance.client.postInstall(null);
                     bInitialized = true;
