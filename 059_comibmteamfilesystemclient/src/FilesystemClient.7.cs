@@ -472,6 +472,12 @@ namespace com.ibm.team.filesystem.client
 							}
 						}
 					}
+					// A stream whose owner is neither the project area nor a fetched team area is
+					// left out.
+					if (swc == null)
+					{
+						continue;
+					}
 
 					WorkspaceDetailsDTO wdDTO;
 					wdDTOMap.TryGetValue(workspace.ItemId, out wdDTO);
