@@ -127,6 +127,15 @@ namespace Tests.scm
         }
 
         [Fact]
+        public void AFlatComponentListLeavesOutAComponentWithoutABaseline()
+        {
+            WorkspaceComponentDTO noBaseline = new WorkspaceComponentDTO { ItemId = "_NoBaseline0000000000000", Name = "New" };
+
+            Assert.Empty(SubcomponentsUtil.CreateComponentHierarchy(standIns.Repository, main.Workspace,
+                new List<WorkspaceComponentDTO> { noBaseline }, null));
+        }
+
+        [Fact]
         public void DeletingAnUnknownWorkspaceFails()
         {
             Assert.Throws<TeamRepositoryException>(() =>
