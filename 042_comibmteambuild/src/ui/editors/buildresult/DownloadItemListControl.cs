@@ -227,9 +227,8 @@ namespace com.ibm.team.build.ui.editors.buildresult
                     result = x.Name == null ? 1 : x.Name.CompareTo(y.Name);
                     break;
                 case "SizeInternal":
-                    // The long difference is cast to int, so for sizes 1 and 2^32 + 1 the
-                    // difference is 2^32 and the cast gives 0, which ranks them as tied.
-                    result = (int)(x.SizeInternal - y.SizeInternal);
+                    // Sizes are compared directly, so sizes far apart keep their order.
+                    result = x.SizeInternal.CompareTo(y.SizeInternal);
                     if (result == 0)
                         result = x.Name == null ? 1 : x.Name.CompareTo(y.Name);
                     break;
