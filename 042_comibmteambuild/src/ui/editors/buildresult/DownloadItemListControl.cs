@@ -239,15 +239,12 @@ namespace com.ibm.team.build.ui.editors.buildresult
                         result = x.Name == null ? 1 : x.Name.CompareTo(y.Name);
                     break;
                 default:
-                    // An unknown or missing column falls back to label then name, and a null label
-                    // keeps the initial result of 1.
-                    if (x.Label != null)
+                    // An unknown or missing column falls back to label then name; a null sorts
+                    // before any non-null value.
+                    result = string.Compare(x.Label, y.Label);
+                    if (result == 0)
                     {
-                        result = x.Label.CompareTo(y.Label);
-                        if (result == 0)
-                        {
-                            result = x.Name == null ? 1 : x.Name.CompareTo(y.Name);
-                        }
+                        result = string.Compare(x.Name, y.Name);
                     }
                     break;
 
