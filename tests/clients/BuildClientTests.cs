@@ -160,5 +160,23 @@ namespace Tests.clients
             builds.PostBuildRequest(Repository, "release", false, new List<BuildPropertyData>(), new List<BuildPropertyData>());
             Assert.Equal("NOT_STARTED", Assert.Single(Server.Builds.Results(release)).State);
         }
+
+        [Fact]
+        public void DownloadsWithoutALabelSortFirstAndEqualToThemselves()
+        {
+            // The editor's download list sorts by label, then by name, when no sort column is set.
+            com.ibm.team.build.data.DownloadItem unlabelled = Download("setup.log", null), app = Download("app.zip", "a"), log = Download("build.log", "b");
+            var sorter = new com.ibm.team.build.ui.editors.buildresult.DownloadItemSorter();
+            Assert.Equal(0, sorter.Compare(unlabelled, unlabelled));
+
+            var downloads = new List<com.ibm.team.build.data.DownloadItem> { log, unlabelled, app };
+            downloads.Sort(sorter);
+            Assert.Equal(new[] { "setup.log", "app.zip", "build.log" }, downloads.Select(d => d.Name).ToArray());
+        }
+
+        private static com.ibm.team.build.data.DownloadItem Download(string name, string label)
+        {
+            return new com.ibm.team.build.data.DownloadItem("https://server/ccm", name, null, label, null, 1, 0, null, com.ibm.team.build.data.URLType.ContentURI);
+        }
     }
 }
