@@ -114,14 +114,16 @@ namespace com.ibm.team.build.ui.editors.buildresult
         }
 
         /// <summary>
-        /// A canceled or failed fetch returns here without enabling the tab or raising
-        /// OnTabCompletedLoadingEvent.
+        /// A canceled or failed fetch is handled like an empty result, so the header is reset
+        /// and OnTabCompletedLoadingEvent is still raised.
         /// </summary>
         private void FinishTestsDataFetch(TestsContributionTab tab, List<JUnitTestComponentWrapper> testComponentWrappers, bool isCanceled, Exception exception)
         {
+            if (exception != null)
+                RTCTrace.Exception(exception);
             if (isCanceled || exception != null)
             {
-                return;
+                testComponentWrappers = null;
             }
 
             if (this.BeData == null || tab == null)
