@@ -824,7 +824,7 @@ namespace com.ibm.team.feeds.view.javascript {
 			} else if (CALLBACK_GROUP_COLLAPSED.Equals(id)) {
 				fExpandedGroups.Remove(value);
 			} else if (CALLBACK_MARK_READ.Equals(id)) {
-				Object nItem = this.fIdToItemMap[value];
+				Object nItem = this.fIdToItemMap.ContainsKey(value) ? this.fIdToItemMap[value] : null;
 
 				if (nItem is NewsItemWrapper) {
 					NewsItemWrapper nItemWrapper = (NewsItemWrapper) nItem;
