@@ -211,5 +211,15 @@ namespace Tests.process
 
             Assert.Null(processClient.GetConnectedProjectArea(repository, "_noSuchProjectArea0000"));
         }
+
+        [Fact]
+        public void AnAreaAddedToTheCustomFilterFirstIsListed()
+        {
+            TANFilterManager filters = TANFilterManager.GetInstance();
+
+            filters.AddProcessAreaFilter(repository.RepositoryId, projectOne, teamB, true);
+
+            Assert.Contains(teamB, filters.GetFilterProcessAreaFlatList());
+        }
     }
 }
