@@ -63,6 +63,14 @@ namespace Tests.scm
         }
 
         [Fact]
+        public void AnnotatesALineKeptBetweenTwoLocalChanges()
+        {
+            // "Hello" is neither in the common prefix nor in the common suffix.
+            string[] blame = { "initial", "changeSet", "initial" };
+            Assert.Equal(new[] { null, "initial", null, "changeSet", "initial" }, new BlameCalculator().processChange("New\nHello\nMore\nWorld\n", "Hello\nWorld\n", blame));
+        }
+
+        [Fact]
         public void RenamesAndMovesInTheSandboxAndChecksThemIn()
         {
             filesystemClient.Rename(sandbox, readme, Path.Combine(sandbox, "App", "README.md"), null);
