@@ -37,6 +37,25 @@ namespace Tests.msscci
         }
 
         [Fact]
+        public void APreferenceHoldingACommentIsUpdated()
+        {
+            string folder = System.IO.Path.Combine(ClientTestEnvironment.DataFolder, "preferences");
+            System.IO.Directory.CreateDirectory(folder);
+            System.IO.File.WriteAllText(System.IO.Path.Combine(folder, "comment.prefs"),
+                "<?xml version=\"1.0\" standalone=\"yes\"?><jazz><group key=\"a\"><!-- edited by hand --><entry id=\"x\" /></group></jazz>");
+
+            var prefs = com.ibm.team.foundation.core.preferences.UserPreferences.GetCurrentPreferences("comment.prefs");
+            var group = prefs.GetPreferences("group")[0];
+            group.Put("key", "b");
+            prefs.UpdatePreference(group);
+            prefs.Save();
+
+            var next = com.ibm.team.foundation.core.preferences.UserPreferences.ReloadCurrentPreferences("comment.prefs").GetPreferences("group")[0];
+            Assert.Equal("b", next.Get("key"));
+            Assert.Equal("entry", Assert.Single(next.GetAllChildPreferences()).Type);
+        }
+
+        [Fact]
         public void TheChosenCompareToolBecomesTheCompareOptions()
         {
             ExternalCompareToolPreferences session = MsScciPreferenceManager.DefaultInstance.ExternalCompareToolPreferences;
