@@ -949,7 +949,8 @@ namespace com.ibm.team.scm.ui.handlers
                 {
                     ParmsVersionable parmsVersionable = new ParmsVersionable();
                     parmsVersionable.itemId = arg.versionables[index].ItemID;
-                    if (arg.versionables[index].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase))
+                    if (arg.versionables[index].Type.Equals(VERSIONABLE_FILE_TYPE, StringComparison.InvariantCultureIgnoreCase) ||
+                        arg.versionables[index].Type.Equals(VERSIONABLE_FILE_ITEM_TYPE, StringComparison.InvariantCultureIgnoreCase))
                     {
                         parmsVersionable.versionableItemType = VERSIONABLE_FILE_TYPE.ToLower();
                     }
