@@ -490,9 +490,9 @@ namespace com.ibm.team.workitem.ui.editors.utils {
                     list.Insert(index, returnItem);
                 }
             }
-            // Returns the entry already in the list when the id was present, and null when the
-            // item was newly inserted or item is null.
-            return returnItem;
+            // Returns the entry already in the list when the id was present, otherwise item
+            // itself (null when item is null).
+            return returnItem ?? item;
         }
 
         internal static string GetHtmlStringForScriptType(string scriptID, ValueProviderType providerType) {

@@ -476,7 +476,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             {
                 // The returned instance replaces CurrentCategory so that it refers to the object
                 // that now sits in the list.
-                CurrentCategory = EditorWorkItemUtils.InsertUIItemToList(cleansedValues, 0, CurrentCategory) ?? CurrentCategory;
+                CurrentCategory = EditorWorkItemUtils.InsertUIItemToList(cleansedValues, 0, CurrentCategory);
             }
 
             // The cap is applied before "more" is added, so the sentinel is never cut off. The

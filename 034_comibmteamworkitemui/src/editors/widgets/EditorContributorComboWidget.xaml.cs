@@ -662,7 +662,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             if (currentContributor != null)
             {
                 //Insert the currentLoaded owner to front.
-                currentContributor = EditorWorkItemUtils.InsertUIItemToList(comboResultList, 0, currentContributor) ?? currentContributor;
+                currentContributor = EditorWorkItemUtils.InsertUIItemToList(comboResultList, 0, currentContributor);
             }
             //Only display MaxDisplayedComboBox items.
             if (comboResultList.Count > MaxDisplayedComboBox)

@@ -715,7 +715,7 @@ namespace com.ibm.team.workitem.ui.editors.widgets
             {
                 // The current target is inserted last at index 0, so it is always the first entry.
                 // The entry already in the list, if one matched, is used from then on as the current target.
-                UIItemDTO target = EditorWorkItemUtils.InsertUIItemToList(final, 0, this.currentTarget) ?? this.currentTarget;
+                UIItemDTO target = EditorWorkItemUtils.InsertUIItemToList(final, 0, this.currentTarget);
                 if (target is IterationDTO)
                 {
                     currentTarget = target as IterationDTO;

@@ -955,8 +955,9 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots
                     list.Insert(index, matched);
                 }
             }
-            // Returns the instance already in the list, or null when the item was new or null.
-            return matched;
+            // Returns the instance already in the list, otherwise item itself (null when item
+            // is null).
+            return matched ?? item;
         }
 
         /// <summary>
@@ -1000,7 +1001,7 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots
                         {
                             // currentCategory is replaced by the instance held in the list if
                             // one matched.
-                            currentCategory = InsertUIItemToList(values, 0, currentCategory) ?? currentCategory;
+                            currentCategory = InsertUIItemToList(values, 0, currentCategory);
                         }
                     }
                     else
@@ -1012,7 +1013,7 @@ namespace com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor.slots
                         }
                         if (currentIteration != null)
                         {
-                            currentIteration = InsertUIItemToList(values, 0, currentIteration) ?? currentIteration;
+                            currentIteration = InsertUIItemToList(values, 0, currentIteration);
                         }
                     }
                     //Display only 5 entries
