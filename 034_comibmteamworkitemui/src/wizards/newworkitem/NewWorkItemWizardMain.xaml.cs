@@ -42,8 +42,7 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
             noDefaultArea = ConnectedProjectAreas.DefaultInstance.GetDefaultProjectArea(true) == null;
             // With no area given, the first connected area is used, or null if none. When
             // restrictToRepository is set, only that repository's areas are considered.
-            List<ProjectAreaWorkingCopy> fallBackAreas = projectArea == null ? GetConnectedProjectAreas() : null;
-            this.projectArea = projectArea ?? (fallBackAreas != null && fallBackAreas.Count > 0 ? fallBackAreas[0] : null);
+            this.projectArea = projectArea ?? GetFallBackProjectArea();
 
             var wizardLauncher = new NewWorkItemWizardLauncher(this);
             wizardLauncher.WizardReturn += wizardLauncher_WizardReturn;
@@ -124,11 +123,12 @@ namespace com.ibm.team.workitem.ui.wizards.newworkitem
         }
 
         /// <summary>
-        /// Returns the first connected project area, or null if there is none.
+        /// Returns the first connected project area (of restrictToRepository when it is set), or
+        /// null if there is none.
         /// </summary>
-        private static ProjectAreaWorkingCopy GetFallBackProjectArea()
+        private ProjectAreaWorkingCopy GetFallBackProjectArea()
         {
-            List<ProjectAreaWorkingCopy> projectAreaWorkingCopies = ProjectAreaPicker.GetAllConnectedProjectAreas(false);
+            List<ProjectAreaWorkingCopy> projectAreaWorkingCopies = GetConnectedProjectAreas();
             if (projectAreaWorkingCopies != null && projectAreaWorkingCopies.Count > 0)
             {
                 return projectAreaWorkingCopies[0];
