@@ -221,17 +221,11 @@ namespace com.ibm.team.workitem.ui.workitemhistory.data
         private void InsertHistoryEntryByTime(List<WorkItemHistoryWrapper> historyList, WorkItemHistoryWrapper data)
         {
             int i = historyList.Count;
-            if (i == 0)
-            {
-                historyList.Add(data);
-                return;
-            }
             while (i > 0 && String.Compare(historyList[i - 1].TimeStamp, data.TimeStamp) < 0)
             {
                 i--;
             }
             historyList.Insert(i, data);
-            return;
         }
 
         internal void StoreWorkItemHistoryEntry(WorkItemHistoryWrapper entry)
