@@ -22,12 +22,6 @@ namespace com.ibm.team.plans.util
             try
             {
                 // Sort attributes carry a group prefix, so they also order items of different types.
-                if (x.Type == y.Type)
-                {
-                    return String.Compare(x.SortAttribute, y.SortAttribute);
-                }
-
-                // Items of different types are ordered by their group-prefixed sort attributes
                 return String.Compare(x.SortAttribute, y.SortAttribute);
             }
             catch (Exception e)
