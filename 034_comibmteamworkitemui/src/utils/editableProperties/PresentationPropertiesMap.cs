@@ -448,9 +448,10 @@ namespace com.ibm.team.workitem.ui.utils.editableProperties
                     }
                     // The entry is keyed by type label plus state label. A later state with the
                     // same label keeps the first state's list.
-                    if (!stateIdToActionValuesMap.ContainsKey(type.Label + state.Label))
+                    string key = type.Label + state.Label;
+                    if (!stateIdToActionValuesMap.ContainsKey(key))
                     {
-                        stateIdToActionValuesMap.Add(type.Label + state.Label, actionValueList);
+                        stateIdToActionValuesMap.Add(key, actionValueList);
                     }
                 }
             }
