@@ -66,8 +66,7 @@ namespace com.ibm.team.workitem.ui.usercontrols
         /// </summary>
         private void MonthPickerItemTextBoxSelectionChanged(object sender, RoutedEventArgs e)
         {
-            string monthPickerText = MonthPickerItemTextBox.Text;
-            if (!string.IsNullOrEmpty(monthPickerText) && !string.IsNullOrEmpty(Value))
+            if (!string.IsNullOrEmpty(Value))
             {
                 RaiseValidValueEnteredEvent();
             }
