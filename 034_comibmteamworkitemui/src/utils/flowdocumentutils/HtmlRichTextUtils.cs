@@ -118,7 +118,6 @@ namespace com.ibm.team.workitem.ui.utils.flowdocumentutils
             string name = tag.Trim();
             string opening = HtmlTags.OpeningToken.ToString();
             string slash = HtmlTags.TagCloseSlash.ToString();
-            string closing = HtmlTags.ClosingToken.ToString();
             if (name.StartsWith(opening))
             {
                 name = name.Substring(opening.Length);
@@ -129,7 +128,7 @@ namespace com.ibm.team.workitem.ui.utils.flowdocumentutils
             }
             int end = 0;
             while (end < name.Length && !char.IsWhiteSpace(name[end])
-                && name[end].ToString() != closing && name[end].ToString() != slash)
+                && name[end] != HtmlTags.ClosingToken && name[end] != HtmlTags.TagCloseSlash)
             {
                 end++;
             }
