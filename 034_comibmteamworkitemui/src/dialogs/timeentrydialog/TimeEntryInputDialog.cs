@@ -73,64 +73,36 @@ namespace com.ibm.team.workitem.ui.dialogs.timeentrydialog {
         }
         /// <summary>
         /// The flag is set on any edit, even one that restores the original value, and it stays
-        /// set. Only flagged days are sent or copied back. A non-empty box is validated; an empty
-        /// box disables the action button.
+        /// set. Only flagged days are sent or copied back. Every edit validates all seven boxes, so
+        /// an empty box disables the action button.
         /// </summary>
         private void Sunday_Text_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
             this.isSundayChanged = true;
-            if (!string.IsNullOrEmpty(Sunday_Text.Text)) {
-                this.EnableActionButton();
-            } else {
-                this.DisableActionButton();
-            }
+            this.EnableActionButton();
         }
         private void Monday_Text_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
             this.isMondayChanged = true;
-            if (!string.IsNullOrEmpty(Monday_Text.Text)) {
-                this.EnableActionButton();
-            } else {
-                this.DisableActionButton();
-            }
+            this.EnableActionButton();
         }
         private void Tuesday_Text_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
             this.isTuesdayChanged = true;
-            if (!string.IsNullOrEmpty(Tuesday_Text.Text)) {
-                this.EnableActionButton();
-            } else {
-                this.DisableActionButton();
-            }
+            this.EnableActionButton();
         }
         private void Wednesday_Text_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
             this.isWednesdayChanged = true;
-            if (!string.IsNullOrEmpty(Wednesday_Text.Text)) {
-                this.EnableActionButton();
-            } else {
-                this.DisableActionButton();
-            }
+            this.EnableActionButton();
         }
         private void Thursday_Text_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
             this.isThursdayChanged = true;
-            if (!string.IsNullOrEmpty(Thursday_Text.Text)) {
-                this.EnableActionButton();
-            } else {
-                this.DisableActionButton();
-            }
+            this.EnableActionButton();
         }
         private void Friday_Text_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
             this.isFridayChanged = true;
-            if (!string.IsNullOrEmpty(Friday_Text.Text)) {
-                this.EnableActionButton();
-            } else {
-                this.DisableActionButton();
-            }
+            this.EnableActionButton();
         }
         private void Saturday_Text_TextChanged(object sender, System.Windows.Controls.TextChangedEventArgs e) {
             this.isSatdayChanged = true;
-            if (!string.IsNullOrEmpty(Saturday_Text.Text)) {
-                this.EnableActionButton();
-            } else {
-                this.DisableActionButton();
-            }
+            this.EnableActionButton();
         }
         private void SubscribeEvents(){
             this.Sunday_Text.TextChanged += new System.Windows.Controls.TextChangedEventHandler(this.Sunday_Text_TextChanged);
