@@ -70,7 +70,6 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
         /// when that widget changes.
         /// </summary>
         private IWorkItemEditorWidget previousMandatoryCheckFailedWidget = null;
-        private bool attributeValidationFailed = false;
 
         public LightWeightEditorControl()
         {
@@ -160,8 +159,7 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
                     List<string> linksValueList = new List<string>();
                     List<string> approvalsValueList = new List<string>();
 
-                    CollectAdditionalSaveInformation(attributeIdList, attributeValueList, linksValueList, approvalsValueList);
-                    if (this.attributeValidationFailed)
+                    if (!CollectAdditionalSaveInformation(attributeIdList, attributeValueList, linksValueList, approvalsValueList))
                     {
                         return null;
                     }
@@ -324,10 +322,12 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
             }
         }
 
-        private void CollectAdditionalSaveInformation(List<string> attributeIdList, List<string> attributeValueList, List<string> linksValueList, List<string> approvalsValueList)
+        /// <summary>
+        /// Returns false when attribute validation fails, otherwise true.
+        /// </summary>
+        private bool CollectAdditionalSaveInformation(List<string> attributeIdList, List<string> attributeValueList, List<string> linksValueList, List<string> approvalsValueList)
         {
             Dictionary<string, string> dictionary;
-            this.attributeValidationFailed = false;
             // Attribute ids and values are added before validation, so an over-large description
             // is still in the lists.
             if (viewController.GetSaveAttributeData(out dictionary))
@@ -344,8 +344,7 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
                 // does not go ahead.
                 if (!this.ValidateAttributeValues(dictionary))
                 {
-                    this.attributeValidationFailed = true;
-                    return;
+                    return false;
                 }
             }
 
@@ -366,6 +365,7 @@ namespace com.ibm.team.workitem.ui.editors.lightweighteditor
             {
                 linksValueList.AddRange(data);
             }
+            return true;
         }
 
         private bool ValidateAttributeValues(Dictionary<string, string> dictionary)
