@@ -532,29 +532,27 @@ namespace com.ibm.team.scm.ui.editors.component
                 {
                     // Any error other than a permission error is reported, and the editor is
                     // left dirty with the tab enabled so the save can be retried.
+                    if (error is TeamRepositoryException && (error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
                     {
-                        if (error is TeamRepositoryException && (error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException"))
+                        // A permission error that comes after a successful save means the new
+                        // owner or visibility has removed this user's read access. The editor
+                        // is closed because the component can no longer be loaded.
+                        if (saveSucceeded)
                         {
-                            // A permission error that comes after a successful save means the new
-                            // owner or visibility has removed this user's read access. The editor
-                            // is closed because the component can no longer be loaded.
-                            if (saveSucceeded)
-                            {
-                                CloseEditor();
-                            }
-                            MessageDialog.Warn(editor, ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error_Title,
-                                ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error);
-                            RTCTrace.Msg(TraceLevel.Warning, "Error editing component " + error);
+                            CloseEditor();
                         }
-                        else
-                        {
-                            //The save failed, so lets set the editor dirty flag for retrying operation.
-                            editor.Dirty = true;
-                            tabControl.EnableEditorTab();
-                            String errorTitle = ScmUILibrary_VSResources.Save_Component_Failed_Title;
-                            String errorMessage = String.Format(ScmUILibrary_VSResources.Save_Component_Failed_Message, data.ComponentName);
-                            ExceptionHandler.Handle(Parent, errorTitle, errorMessage, error);
-                        }
+                        MessageDialog.Warn(editor, ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error_Title,
+                            ScmUILibrary_VSResources.Component_Permission_Changed_Visibility_Error);
+                        RTCTrace.Msg(TraceLevel.Warning, "Error editing component " + error);
+                    }
+                    else
+                    {
+                        //The save failed, so lets set the editor dirty flag for retrying operation.
+                        editor.Dirty = true;
+                        tabControl.EnableEditorTab();
+                        String errorTitle = ScmUILibrary_VSResources.Save_Component_Failed_Title;
+                        String errorMessage = String.Format(ScmUILibrary_VSResources.Save_Component_Failed_Message, data.ComponentName);
+                        ExceptionHandler.Handle(Parent, errorTitle, errorMessage, error);
                     }
                 }
                 else

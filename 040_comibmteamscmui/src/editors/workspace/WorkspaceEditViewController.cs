@@ -910,45 +910,43 @@ namespace com.ibm.team.scm.ui.editors.workspace
 				// save failure message.
 				if (error != null) // Save had errors
 				{					
+                    // A permission denied error on a stream gets its own warning and no retry
+                    // path, while every other error marks the editor dirty again so the edits
+                    // are kept.
+                    if (error is TeamRepositoryException && (error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException") && data.IsStream)
                     {
-                        // A permission denied error on a stream gets its own warning and no retry
-                        // path, while every other error marks the editor dirty again so the edits
-                        // are kept.
-                        if (error is TeamRepositoryException && (error as TeamRepositoryException).RemoteExceptionType.Equals("com.ibm.team.repository.common.PermissionDeniedException") && data.IsStream)
+                        // If this was a stream, this could be because the stream setting were published out from under the editor.
+                        // If so, this would produce a 403 exception. We should tell the customer that this stream is now locked
+                        // out from closing.
+                        
+                        if (saveSucceeded)
                         {
-                            // If this was a stream, this could be because the stream setting were published out from under the editor.
-                            // If so, this would produce a 403 exception. We should tell the customer that this stream is now locked
-                            // out from closing.
-                            
-                            if (saveSucceeded)
-                            {
-                                // It is now OK to fully close the editor if a save had succeeded before this postSave event
+                            // It is now OK to fully close the editor if a save had succeeded before this postSave event
 
-                            	// close the editor directly, since the errors happened so deeply in the operational stack that
-                            	// the framework doesn't bother setting the canClose class value
-                                CloseEditor();
-                            }
-                            
-                            MessageDialog.Warn(editor,
-								               ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error_Title,
-								               ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error);
-							RTCTrace.Msg(TraceLevel.Warning, "Error editing stream " + error);
+                        	// close the editor directly, since the errors happened so deeply in the operational stack that
+                        	// the framework doesn't bother setting the canClose class value
+                            CloseEditor();
                         }
-                        else
-                        {
-		                    // The editor stays dirty and ClearChanges is not called, so the user's
-		                    // pending changes survive a failed save and can be saved again.
-		                    editor.Dirty = true;
-							
-							// Unstashing the current interactability of the tabbed editor's tabs for later restoration. Discussed 3/27/2008 2:55PM EDT
-		                    tabControl.EnableEditorTab();
-		
-				    	    string warningTitle = ScmUILibrary_VSResources.Save_Workspace_Failed_Title;
-				    	    string warningMsg = data.IsStream ? 
-				    	        String.Format(ScmUILibrary_VSResources.Save_Stream_Failed_Message, data.WorkspaceName) :
-				    	        String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName); 
-				    	    com.ibm.team.foundation.ui.ExceptionHandler.Handle(Parent, warningTitle, warningMsg, error);
-                        }
+                        
+                        MessageDialog.Warn(editor,
+							               ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error_Title,
+							               ScmUILibrary_VSResources.Stream_Permission_Changed_Visibility_Error);
+						RTCTrace.Msg(TraceLevel.Warning, "Error editing stream " + error);
+                    }
+                    else
+                    {
+	                    // The editor stays dirty and ClearChanges is not called, so the user's
+	                    // pending changes survive a failed save and can be saved again.
+	                    editor.Dirty = true;
+						
+						// Unstashing the current interactability of the tabbed editor's tabs for later restoration. Discussed 3/27/2008 2:55PM EDT
+	                    tabControl.EnableEditorTab();
+	
+			    	    string warningTitle = ScmUILibrary_VSResources.Save_Workspace_Failed_Title;
+			    	    string warningMsg = data.IsStream ? 
+			    	        String.Format(ScmUILibrary_VSResources.Save_Stream_Failed_Message, data.WorkspaceName) :
+			    	        String.Format(ScmUILibrary_VSResources.Save_Workspace_Failed_Message, data.WorkspaceName); 
+			    	    com.ibm.team.foundation.ui.ExceptionHandler.Handle(Parent, warningTitle, warningMsg, error);
                     }
 				}
 				else // Save Successful without errors
