@@ -855,9 +855,9 @@ namespace com.ibm.team.scm.ui.editors.workspace
                 // We need to fetch the component owner details again, especially for the new components
 				SetComponentDetails(new SubProgressMonitor(monitor, 20));
 
-				// This reads the id from the details returned by the save call, so a new item is
-				// found by the id the server assigned.
-				WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(data.Repository, data.WorkspaceDetails != null ? data.WorkspaceDetails.ItemId : data.WorkspaceId, new SubProgressMonitor(monitor, 20));
+				// The WorkspaceDetails setter above copied the id from the details returned by the
+				// save call into data.WorkspaceId, so a new item is found by the id the server assigned.
+				WorkspaceDTO workspaceDTO = ScmClient.DefaultInstance.GetWorkspace(data.Repository, data.WorkspaceId, new SubProgressMonitor(monitor, 20));
 				if (workspaceDTO != null)
 				{
 					data.Workspace = workspaceDTO.Workspace;
