@@ -513,33 +513,24 @@ namespace com.ibm.team.scm.ui.editors.workspace
             
             foreach (ListBox_FlowTargetDetailItem existingDetailedItem in FlowTargetListSource)
             {
-                // With a null or empty existing list every displayed item is dropped, so the
-                // list is cleared. When at least one
-                // existing target is present, items with a null Handle never match and are
-                // dropped.
-                if (existingFlowTargets != null && existingFlowTargets.Count!=0)
+                // An item whose Handle matches no existing target is dropped: every item when
+                // the existing list is empty, and any item with a null Handle.
+                bool flowDetailsFound = false;
+                foreach (FlowTargetWorkingCopy temp in existingFlowTargets)
                 {
-                    bool flowDetailsFound = false;
-                    foreach (FlowTargetWorkingCopy temp in existingFlowTargets)
+                    if (existingDetailedItem.Handle != null && temp.ItemId.Equals(existingDetailedItem.Handle.ItemId))
                     {
-                        if (existingDetailedItem.Handle != null && temp.ItemId.Equals(existingDetailedItem.Handle.ItemId))
-                        {
-                            flowDetailsFound = true;
-                            existingDetailedItem.Handle = temp;
-                            //the name could be changed by someone else - and that needs to get updated here
-                            existingDetailedItem.Name = temp.DisplayName;
-                            existingDetailedItem.UpdateCurrentFlow(temp.CurrentIncomingFlow, temp.CurrentOutgoingFlow);
-                            existingDetailedItem.UpdateDefaultFlow(temp.DefaultIncomingFlow, temp.DefaultOutgoingFlow);
-                            existingDetailedItem.UpdateFlowDirection(temp.IncomingFlow, temp.OutgoingFlow);
-                            break;
-                        }
-                    }
-                    if (!flowDetailsFound)
-                    {
-                        to_remove.Add(existingDetailedItem);
+                        flowDetailsFound = true;
+                        existingDetailedItem.Handle = temp;
+                        //the name could be changed by someone else - and that needs to get updated here
+                        existingDetailedItem.Name = temp.DisplayName;
+                        existingDetailedItem.UpdateCurrentFlow(temp.CurrentIncomingFlow, temp.CurrentOutgoingFlow);
+                        existingDetailedItem.UpdateDefaultFlow(temp.DefaultIncomingFlow, temp.DefaultOutgoingFlow);
+                        existingDetailedItem.UpdateFlowDirection(temp.IncomingFlow, temp.OutgoingFlow);
+                        break;
                     }
                 }
-                else
+                if (!flowDetailsFound)
                 {
                     to_remove.Add(existingDetailedItem);
                 }
