@@ -82,9 +82,7 @@ namespace com.ibm.team.foundation.ui
                     dialogMessage = dialogMessage + "\n\n" + coreException.InnerException.Message;
                 }
             }
-            // A CoreException with a Status takes its severity from that Status. Every other
-            // exception is shown as ERROR.
-            Severity severity = e is CoreException && ((CoreException)e).Status != null ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = SeverityOf(e);
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
@@ -150,7 +148,7 @@ namespace com.ibm.team.foundation.ui
             {
                 dialogMessage = e.Message;
             }
-            Severity severity = e is CoreException && ((CoreException)e).Status != null ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = SeverityOf(e);
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
         }
 
@@ -164,8 +162,17 @@ namespace com.ibm.team.foundation.ui
             {
                 dialogMessage = e.Message;
             }
-            Severity severity = e is CoreException && ((CoreException)e).Status != null ? ((CoreException)e).Status.Severity : Severity.ERROR;
+            Severity severity = SeverityOf(e);
             DisplayErrorWarningSevereException(parentWindow, dialogTitle, severity, dialogMessage, e);
+        }
+
+        /// <summary>
+        /// A CoreException with a Status takes its severity from that Status. Every other
+        /// exception is shown as ERROR.
+        /// </summary>
+        private static Severity SeverityOf(Exception e)
+        {
+            return e is CoreException && ((CoreException)e).Status != null ? ((CoreException)e).Status.Severity : Severity.ERROR;
         }
 
         /// <summary>
