@@ -14,12 +14,7 @@ namespace com.ibm.team.foundation.ui {
 	public class CheckboxTreeView : TreeView {
 
 		/// <summary>
-		/// The binding of each node's check state to the bound item's property.
-		/// </summary>
-		private readonly Binding isCheckedBinding;
-
-		/// <summary>
-		/// The name of the bound item's property that holds the check state.  Updating it re-targets the binding.
+		/// The name of the bound item's property that holds the check state.  Updating it gives the nodes a new binding.
 		/// </summary>
 		public string IsCheckedBindingName {
 			get { return isCheckedBindingName; }
@@ -43,10 +38,6 @@ namespace com.ibm.team.foundation.ui {
 		/// binding with a default binding with a one of false.
 		/// </summary>
 		public CheckboxTreeView() {
-			// The binding is built before the style so the setter can reference it. It uses
-			// "IsChecked" because the field initializer has already run.
-			isCheckedBinding = new Binding(IsCheckedBindingName);
-			
 			Style itemContainerStyle = new Style();
 			itemContainerStyle.TargetType = typeof(TreeViewItem);
 			// Every node starts collapsed, and this style replaces any ItemContainerStyle set
@@ -56,8 +47,9 @@ namespace com.ibm.team.foundation.ui {
 			// as a toggle key.
 			itemContainerStyle.Setters.Add(new Setter(KeyboardNavigation.AcceptsReturnProperty, true));
 			// Each container's check state binds to the data item's property named by
-			// IsCheckedBindingName. It is two-way by default through the property metadata.
-			itemContainerStyle.Setters.Add(new Setter(IsItemCheckedProperty, isCheckedBinding));
+			// IsCheckedBindingName, "IsChecked" here as the field initializer has already run. It
+			// is two-way by default through the property metadata.
+			itemContainerStyle.Setters.Add(new Setter(IsItemCheckedProperty, new Binding(IsCheckedBindingName)));
 			// Setting this to true attaches the mouse and key handlers through
 			// OnToggleBehaviourChanged.
 			itemContainerStyle.Setters.Add(new Setter(ToggleBehaviourProperty, true));
