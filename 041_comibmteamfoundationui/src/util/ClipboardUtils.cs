@@ -123,7 +123,7 @@ namespace com.ibm.team.foundation.ui.util
 
                 temp.Append(POSTHEADER_FOR_HTML_FORMAT);
 
-                int endMainTag = Encoding.UTF8.GetByteCount(temp.ToString());
+                int endMainTag = endHtml + Encoding.UTF8.GetByteCount(POSTHEADER_FOR_HTML_FORMAT);
 
                 // Each placeholder is eight characters and formatString pads to exactly eight, so
                 // replacing does not shift any offset already measured. Offsets above eight digits
@@ -285,7 +285,7 @@ namespace com.ibm.team.foundation.ui.util
 
                 temp.Append(POSTHEADER_FOR_HTML_FORMAT);
 
-                int endMainTag = Encoding.UTF8.GetByteCount(temp.ToString());
+                int endMainTag = endHtml + Encoding.UTF8.GetByteCount(POSTHEADER_FOR_HTML_FORMAT);
 
                 temp.Replace("11111111", formatString(startmainTag));
                 temp.Replace("22222222", formatString(endMainTag));
