@@ -79,7 +79,7 @@ namespace com.ibm.team.foundation.ui.util
         /// </summary>
         public static bool AreAllOfSameType(System.Object[] items)
         {
-            Type itemType, itemCompType;
+            Type itemType;
 
             if (items != null && items.Length > 1 && items[0] != null)
             {
@@ -87,8 +87,7 @@ namespace com.ibm.team.foundation.ui.util
 
                 foreach (Object item in items)
                 {
-                    itemCompType = (item != null) ? item.GetType() : null;
-                    if (item == null || !itemType.IsInstanceOfType(item) || itemType != itemCompType)
+                    if (item == null || item.GetType() != itemType)
                     {
                         return false;
                     }
