@@ -139,9 +139,9 @@ namespace com.ibm.team.process.ui.web
         private void PostDocumentCompleted()
         {
             var doc = WebBrowser.Document;
-            // ClickEventAdded and clickEventDocument make the click handler attach at most once
-            // per loaded document.
-            if (doc != null && (!ClickEventAdded || doc != clickEventDocument))
+            // clickEventDocument makes the click handler attach at most once per loaded document;
+            // ClickEventAdded only records that it has been attached to one.
+            if (doc != null && doc != clickEventDocument)
             {
                 ClickEventAdded = true;
                 clickEventDocument = doc;
