@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Windows.Input;
 
 using com.ibm.team.filesystem.ui.sandboxexplorer.commands;
@@ -61,23 +62,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 } 
             
                 // The collected paths are grouped by share root and each group is unignored under its own root.
-                List<string> shareRoots = new List<string>();
-                List<List<string>> rootPaths = new List<List<string>>();
-                foreach (string itemPath in paths)
+                foreach (IGrouping<string, string> group in paths.GroupBy(path => SandboxUtil.GetShareRoot(path)))
                 {
-                    string shareRoot = SandboxUtil.GetShareRoot(itemPath);
-                    int index = shareRoots.FindIndex(r => String.Equals(r, shareRoot));
-                    if (index < 0)
-                    {
-                        shareRoots.Add(shareRoot);
-                        rootPaths.Add(new List<string>());
-                        index = shareRoots.Count - 1;
-                    }
-                    rootPaths[index].Add(itemPath);
-                }
-                for (int i = 0; i < shareRoots.Count; i++)
-                {
-                    IgnoreUnignoreUtility.Unignore(sandbox, shareRoots[i], rootPaths[i]);
+                    IgnoreUnignoreUtility.Unignore(sandbox, group.Key, group.ToList());
                 }
             }
         }
