@@ -314,16 +314,8 @@ namespace com.ibm.team.filesystem.common.preferences
 		/// </summary>
 		private void InsertHistoryEntryByTime(List<SandboxWorkingCopy> historyList, SandboxWorkingCopy data)
 		{
-			int total = historyList.Count;
-			//if list is empty, add it
-			if (total == 0)
-			{
-				historyList.Add(data);
-				return;
-			}
-
 			//insert before the first entry that is older than the current data
-			for (int i = 0; i < total; i++)
+			for (int i = 0; i < historyList.Count; i++)
 			{
 				if (String.Compare(historyList[i].LastUsedTime, data.LastUsedTime) < 0)
 				{
