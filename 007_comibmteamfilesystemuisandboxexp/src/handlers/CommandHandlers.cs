@@ -529,9 +529,10 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         override
         protected void PerformExecute(Object sender, ExecutedRoutedEventArgs e)
         {
-            if (fileOrFolderFullName != null)
+            String path = fileOrFolderFullName;
+            if (path != null)
             {
-                CompareWithUtility.Compare(fileOrFolderFullName);
+                CompareWithUtility.Compare(path);
             }
         }
     }
@@ -559,9 +560,10 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
         override
         protected void PerformExecute(Object sender, ExecutedRoutedEventArgs e)
         {
-            if (fileOrFolderFullName != null)
+            String path = fileOrFolderFullName;
+            if (path != null)
             {
-                CompareWithUtility.CompareWithRemote(fileOrFolderFullName);
+                CompareWithUtility.CompareWithRemote(path);
             }
         }
     }
