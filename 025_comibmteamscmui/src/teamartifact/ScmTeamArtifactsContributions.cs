@@ -278,11 +278,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                             // Assumes a provider was already registered for this project area when
                             // its node was first expanded; if it was removed on disconnect or
                             // logout, the indexer throws KeyNotFoundException.
-                            StreamDataProvider provider;
-                            lock (streamDataProviders)
-                            {
-                                provider = streamDataProviders[pa];
-                            }
+                            StreamDataProvider provider = GetProvider(pa);
                             //indicates we need to refetch components
                             items = provider.RepopulateStream(tItem, new SubProgressMonitor(monitor, 100));
                         }
@@ -320,11 +316,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                                 {
                                     // The indexer throws if no provider was registered for this
                                     // project area.
-                                    StreamDataProvider p;
-                                    lock (streamDataProviders)
-                                    {
-                                        p = streamDataProviders[proj];
-                                    }
+                                    StreamDataProvider p = GetProvider(proj);
                                     items = p.PopulateComponentsForFolder(tItem, new SubProgressMonitor(monitor, 100));
                                 }
                             }
@@ -343,11 +335,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                         ProjectAreaWorkingCopy pa = tItem.Parent.Handle as ProjectAreaWorkingCopy;
                         if (pa != null)
                         {
-                            StreamDataProvider p;
-                            lock (streamDataProviders)
-                            {
-                                p = streamDataProviders[pa];
-                            }
+                            StreamDataProvider p = GetProvider(pa);
                             //indicates we need to refetch components
                             items = p.RepopulateStreamsAndComponents(tItem, new SubProgressMonitor(monitor, 100));
                         }
@@ -361,6 +349,18 @@ namespace com.ibm.team.scm.ui.teamartifact
                 ProgressMonitorUtil.Done(monitor);
             }
             return items;
+        }
+
+        /// <summary>
+        /// Reads the provider registered for the project area under the streamDataProviders lock;
+        /// the indexer throws KeyNotFoundException if none is registered.
+        /// </summary>
+        private StreamDataProvider GetProvider(ProjectAreaWorkingCopy pa)
+        {
+            lock (streamDataProviders)
+            {
+                return streamDataProviders[pa];
+            }
         }
 
         // <summary>
