@@ -54,6 +54,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 CustomTreeView view = (CustomTreeView)treeObj;
 
                 List<object> selectedFiles = view.GetSelectedItems();
+                SandboxItemWrapper firstWrapper = null;
 
                 foreach (object obj in selectedFiles)
                 {
@@ -64,6 +65,10 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                         if (itemHandle is SandboxItemWrapper)
                         {
                             SandboxItemWrapper wrapper = itemHandle as SandboxItemWrapper;
+                            if (firstWrapper == null)
+                            {
+                                firstWrapper = wrapper;
+                            }
                             string fileId = wrapper.FileId;
                             string path = GetSandboxItemPath(wrapper, sandbox);
                             SandboxItemSyncInfo syncInfo = SandboxInformatonCache.DefaultInstance.GetSandboxItemSyncInfo(path);
@@ -82,14 +87,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
                 // The share root comes from the first selected SandboxTreeItem whose handle is a
                 // SandboxItemWrapper, even if that item was filtered out above.
-                SandboxTreeItem sandBoxItem = selectedFiles.Find(o => o is SandboxTreeItem && ((SandboxTreeItem)o).Handle is SandboxItemWrapper) as SandboxTreeItem;
-                object itemHandle1 = sandBoxItem != null ? sandBoxItem.Handle : null;
-
                 // When no selected item has a SandboxItemWrapper handle, nothing is undone for
                 // any of the selection.
-                if (itemHandle1 is SandboxItemWrapper)
+                if (firstWrapper != null)
                 {
-                    FileSystemInfo file = (itemHandle1 as SandboxItemWrapper).Handle;
+                    FileSystemInfo file = firstWrapper.Handle;
                     string fullName = file.FullName;
                     string shareRoot = SandboxUtil.GetShareRoot(fullName);
                     CheckinUndoUtility.Undo(sandbox, shareRoot, paths, ids);
