@@ -14,6 +14,7 @@ using com.ibm.team.workitem.client.internalimpl;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.workitem.ui.editors.utils;
+using com.ibm.team.filesystem.ui.handlers.web;
 
 namespace com.ibm.team.scm.workitem.handlers
 {
@@ -25,8 +26,6 @@ namespace com.ibm.team.scm.workitem.handlers
     {
         private static readonly Object lockInstance = new Object();
         private static LocateChangeSetWebContextMenuClickHandler instance;
-        private const String SCM_CS_SERVICE = "resource/itemOid/com.ibm.team.scm.ChangeSet/";
-        private const String SCM_WS_TOKEN = "workspace";
 
         /// <summary>
         /// Touching DefaultInstance forces construction, which is what subscribes the handler; call
@@ -82,7 +81,7 @@ namespace com.ibm.team.scm.workitem.handlers
                             string workspaceId;
                             // A link that matches none of the formats yields null item and
                             // workspace ids, and ChangeSetData is still built from those nulls.
-                            GetParametersFromURL(link, out itemId, out workspaceId);
+                            WebMenuUtil.GetParametersFromURL(link, out itemId, out workspaceId);
                             ChangeSetData csData = new ChangeSetData(args.RepoUrl, workspaceId, itemId, null);
                             changeSetData.Add(csData);
                         }
@@ -183,56 +182,6 @@ namespace com.ibm.team.scm.workitem.handlers
                         Dispatcher dispatcher = args.Dispatcher ?? Dispatcher.CurrentDispatcher;
                         dispatcher.BeginInvoke(DispatcherPriority.Send, command);
                     }
-                }
-            }
-        }
-
-        // Utility function used to pull out the changeset id and workspace id from the change set url
-        // There are three kinds of formats for the url in different cases
-        // Format 1 - url = <server>/resource/itemOid/com.ibm.team.scm.ChangeSet/<changeSetId>?resolve=true&workspace=<workspaceId>&cwEnabled=true
-        // Format 2 - url = <server>/resource/itemOid/com.ibm.team.scm.ChangeSet/<changeSetId>
-        // Format 3 - url = <server>/resource/itemName/com.ibm.team.scm.ChangeSet/<name>?resolve=true&workspace=<workspaceId>&cwEnabled=true
-        public static void GetParametersFromURL(string url, out string changeSetID, out string workspaceID)
-        {
-            // Both outputs start as null so every early return leaves them defined.
-            changeSetID = null;
-            workspaceID = null;
-            if (String.IsNullOrEmpty(url))
-            {
-                return;
-            }
-            int serviceIndex = url.IndexOf(SCM_CS_SERVICE);
-            int pramIndex = url.IndexOf("?");
-            //If format is Format 1
-            if (serviceIndex != -1 && pramIndex != -1)
-            {
-                // Format 1: the id is the text between the service segment and the '?'. The '?' is
-                // not checked to come after the segment, so a '?' earlier in the URL makes length
-                // negative and Substring throws.
-                int length = pramIndex - (serviceIndex + SCM_CS_SERVICE.Length);
-                changeSetID = url.Substring(serviceIndex + SCM_CS_SERVICE.Length, length);
-            }
-            else if(pramIndex == -1 && serviceIndex != -1 && url.Length > serviceIndex)
-            {
-                // Format 2: everything after the service segment is the id, and with no query
-                // string there is no workspace to read.
-                changeSetID = url.Substring(serviceIndex + SCM_CS_SERVICE.Length);
-                return;
-            }
-            // Only the query after the '?' is split on '&' when there is one.
-            string[] tokens = (pramIndex != -1 ? url.Substring(pramIndex + 1) : url).Split('&');
-            foreach (string token in tokens)
-            {
-                if (token.StartsWith(SCM_WS_TOKEN) && token.Length > SCM_WS_TOKEN.Length)
-                {
-                    // Skips the name and the one character after it, assumed to be '='. For
-                    // example, "workspace=_abc" gives "_abc".
-                    workspaceID = token.Substring(SCM_WS_TOKEN.Length + 1);
-                }
-                // if already have cs and ws, escape loop to save time
-                if (!String.IsNullOrEmpty(workspaceID))
-                {
-                    break;
                 }
             }
         }
