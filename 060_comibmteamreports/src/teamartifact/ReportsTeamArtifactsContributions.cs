@@ -231,15 +231,14 @@ namespace com.ibm.team.reports.teamartifact
                     ReportsTreeViewDataProvider provider;
                     lock (reportsDataProviders)
                     {
-                        reportsDataProviders.TryGetValue(key, out provider);
+                        if (reportsDataProviders.TryGetValue(key, out provider))
+                        {
+                            reportsDataProviders.Remove(key);
+                        }
                     }
                     if (provider != null)
                     {
                         provider.ClearData();
-                        lock (reportsDataProviders)
-                        {
-                            reportsDataProviders.Remove(key);
-                        }
                     }
                 }
             }
