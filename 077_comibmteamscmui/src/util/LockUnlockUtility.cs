@@ -67,6 +67,17 @@ namespace com.ibm.team.scm.ui.util
             // callback has set them.
             System.Exception exception = null;
             bool returnResult = false;
+            Action<System.Exception> keepOrReport = (System.Exception e) =>
+            {
+                if (isBlocking)
+                {
+                    exception = e;
+                }
+                else
+                {
+                    ExceptionHandler.Handle(Alias.LOCKING_RESOURCES, Alias.ERROR_LOCKING_RESOURCES, e);
+                }
+            };
 
             operationRunnerGetResource.Run((object nullObj, IProgressMonitor monitor) =>
             {
@@ -94,14 +105,7 @@ namespace com.ibm.team.scm.ui.util
                      }
                      if (error != null)
                      {
-                         if (isBlocking)
-                         {
-                             exception = error;
-                         }
-                         else
-                         {
-                             ExceptionHandler.Handle(Alias.LOCKING_RESOURCES, Alias.ERROR_LOCKING_RESOURCES, error);
-                         }
+                         keepOrReport(error);
                          return;
                      }
 
@@ -138,14 +142,7 @@ namespace com.ibm.team.scm.ui.util
                          {
                              // Any error from the default-flow lock is captured here. It is
                              // rethrown only when isBlocking is true, and otherwise reported.
-                             if (isBlocking)
-                             {
-                                 exception = e;
-                             }
-                             else
-                             {
-                                 ExceptionHandler.Handle(Alias.LOCKING_RESOURCES, Alias.ERROR_LOCKING_RESOURCES, e);
-                             }
+                             keepOrReport(e);
                          }
                      }
                      else
