@@ -32,9 +32,6 @@ namespace com.ibm.team.scm.ui
         /// </summary>
         private const string PACK_URI = "pack://application:,,,/{0};component/images/{1}";
 
-        [DllImport("user32.dll", SetLastError = true)]
-        private static extern bool DestroyIcon(IntPtr hIcon);
-
         /// <summary>
         /// This method converts the path object to a corresponding BitmapImage.
         /// If the path is a folder, we are using our folder image
@@ -72,7 +69,7 @@ namespace com.ibm.team.scm.ui
                     {
                         if (shinfo.hIcon != IntPtr.Zero)
                         {
-                            DestroyIcon(shinfo.hIcon);
+                            Win32.DestroyIcon(shinfo.hIcon);
                         }
                     }
                 }

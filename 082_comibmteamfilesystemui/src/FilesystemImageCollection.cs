@@ -159,9 +159,6 @@ namespace com.ibm.team.filesystem.ui
     private const string COMPONENT_RESOURCE_PATH = ";component/";
     private static readonly string IMAGE_PATH_PREFIX = PACK_NAME + ASSEMBLY_PATH + COMPONENT_RESOURCE_PATH;
 
-    [DllImport("user32.dll", SetLastError = true)]
-    private static extern bool DestroyIcon(IntPtr hIcon);
-
     /// <summary>
     /// Gets the image URI of a image from the resource folder. This assuemes no special package needs to be specified to find an image.
     /// </summary>
@@ -231,7 +228,7 @@ namespace com.ibm.team.filesystem.ui
         }
         finally
         {
-          DestroyIcon(shfileinfo.hIcon);
+          Win32.DestroyIcon(shfileinfo.hIcon);
         }
 
       }

@@ -32,6 +32,11 @@ namespace com.ibm.team.filesystem.ui
                                                   uint cbSizeFileInfo,
                                                   uint uFlags);
 
+        private const string USER32_DLL = "user32.dll";
+
+        [DllImport(USER32_DLL, SetLastError = true)]
+        public static extern bool DestroyIcon(IntPtr hIcon);
+
         private const string KERNEL32_DLL = "kernel32.dll";
 
         /// <summary>
