@@ -81,14 +81,28 @@ namespace com.ibm.team.filesystem.ui.handlers
             this.OperationContext.SetContext(treeitems);
 
             List<ChangeSetArtifact> artifacts = new List<ChangeSetArtifact>();
+            foreach (PCTreeItem changeSet in GetOutgoingChangeSets())
+            {
+                artifacts.Add(changeSet.ToArtifact() as ChangeSetArtifact);
+            }
+
+
+            return new SuspendOperation(artifacts);
+        }
+
+        /// <summary>
+        /// The outgoing change sets of treeitems, in order. Only outgoing change sets are
+        /// collected. A work item or the no-work-item bucket contributes its outgoing change set
+        /// children, one level deep, and every other item type is skipped.
+        /// </summary>
+        private List<PCTreeItem> GetOutgoingChangeSets()
+        {
+            List<PCTreeItem> changeSets = new List<PCTreeItem>();
             foreach (PCTreeItem treeitem in treeitems)
             {
-                // Only outgoing change sets are collected. A work item or the no-work-item bucket
-                // contributes its outgoing change set children, one level deep, and every other
-                // item type is skipped.
                 if (treeitem.Type == PCTreeItemType.OUTGOING_CHANGESET)
                 {
-                    artifacts.Add(treeitem.ToArtifact() as ChangeSetArtifact);
+                    changeSets.Add(treeitem);
                 }
                 else if (treeitem.Type == PCTreeItemType.WORKITEM || treeitem.Type == PCTreeItemType.NO_ASSOC_WORKITEM_BUCKET)
                 {
@@ -96,14 +110,12 @@ namespace com.ibm.team.filesystem.ui.handlers
                     {
                         if (child.Type == PCTreeItemType.OUTGOING_CHANGESET)
                         {
-                            artifacts.Add(child.ToArtifact() as ChangeSetArtifact);
+                            changeSets.Add(child);
                         }
                     }
                 }
             }
-
-
-            return new SuspendOperation(artifacts);
+            return changeSets;
         }
 
         protected override bool HandleOperationFailure(AbstractOperation operation)
@@ -261,29 +273,12 @@ namespace com.ibm.team.filesystem.ui.handlers
             {
                 List<String> restUuids = new List<string>();
                 String repositoryUrl = null;
-                foreach (PCTreeItem treeItem in treeitems)
+                foreach (PCTreeItem changeSet in GetOutgoingChangeSets())
                 {
-                    if (treeItem.Type == PCTreeItemType.WORKITEM || treeItem.Type == PCTreeItemType.NO_ASSOC_WORKITEM_BUCKET)
+                    restUuids.Add(changeSet.Wrapper.GetWrapperData().ItemId);
+                    if (repositoryUrl == null)
                     {
-                        foreach (PCTreeItem child in treeItem)
-                        {
-                            if (child.Type == PCTreeItemType.OUTGOING_CHANGESET)
-                            {
-                                restUuids.Add(child.Wrapper.GetWrapperData().ItemId);
-                                if (repositoryUrl == null)
-                                {
-                                    repositoryUrl = child.Wrapper.RepositoryURL;
-                                }
-                            }
-                        }
-                    }
-                    else if (treeItem.Type == PCTreeItemType.OUTGOING_CHANGESET)
-                    {
-                        restUuids.Add(treeItem.Wrapper.GetWrapperData().ItemId);
-                        if (repositoryUrl == null)
-                        {
-                            repositoryUrl = treeItem.Wrapper.RepositoryURL;
-                        }
+                        repositoryUrl = changeSet.Wrapper.RepositoryURL;
                     }
                 }
 
