@@ -317,18 +317,14 @@ namespace com.ibm.team.filesystem.ui.handlers {
                 return;
             }
             var op = operation as WorkspaceUpdateOperation;
-            if (op == null) {
+            if (op == null || op.Result == null) {
                 base.RunCompleted(operation, result, cancelled, error);
                 return;
             }
 
             var gDto = op.Result;
-            if (gDto == null) {
-                base.RunCompleted(operation, result, cancelled, error);
-                return;
-            }
             // Deleted content is only reported; it does not change the result.
-            if (gDto != null && gDto.SandboxUpdateDilemma.DeletedContentShareables != null && gDto.SandboxUpdateDilemma.DeletedContentShareables.Length > 0) {
+            if (gDto.SandboxUpdateDilemma.DeletedContentShareables != null && gDto.SandboxUpdateDilemma.DeletedContentShareables.Length > 0) {
                 HandleDeletedContentUtil.ShowMessageForDeletedContentShareables(
                     ParentControl,
                     gDto.SandboxUpdateDilemma.DeletedContentShareables,
