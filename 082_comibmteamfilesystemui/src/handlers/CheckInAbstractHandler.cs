@@ -208,18 +208,7 @@ namespace com.ibm.team.filesystem.ui.handlers
                 string filePath = PathUtil.GetResourcePath(s.RelativePath);
                 fileList.Add(filePath);
             }
-            string[] MESSAGE_BUTTONS = new string[] { FilesystemUILibraryResources.CheckinButtonLabel, 
-                                                      FilesystemUILibraryResources.CancelButtonLabel };
-            
-            // set default to "cancel"
-            BasicMessageDialogWithToggleDetails dialog = new BasicMessageDialogWithToggleDetails(base.ParentControl, this.ActionTitle, FilesystemUILibraryResources.NonPatchShareablesMessage, fileList,
-                System.Drawing.SystemIcons.Question,
-                BasicMessageDialogWithDetails.Yes_No,
-                MessageBoxResult.No,
-                MESSAGE_BUTTONS);
-            WPFUtil.ShowModalDialog(dialog);
-
-            return dialog.Result;
+            return ShowShareablesDialog(FilesystemUILibraryResources.NonPatchShareablesMessage, fileList);
         }
 
         private MessageBoxResult WarnForLocalConflictShareables(ShareableDTO[] shareablesList)
@@ -236,11 +225,20 @@ namespace com.ibm.team.filesystem.ui.handlers
                 }
                 fileList.Add(filePath);
             }
+            return ShowShareablesDialog(FilesystemUILibraryResources.LocalConflictShareablesMessage, fileList);
+        }
 
+        /// <summary>
+        /// Shows the message with the paths in a details dialog, with No (cancel) as the default
+        /// answer, and returns the user's answer.
+        /// </summary>
+        private MessageBoxResult ShowShareablesDialog(string message, List<string> fileList)
+        {
             string[] MESSAGE_BUTTONS = new string[] { FilesystemUILibraryResources.CheckinButtonLabel, 
                                                       FilesystemUILibraryResources.CancelButtonLabel };
+            
             // set default to "cancel"
-            BasicMessageDialogWithToggleDetails dialog = new BasicMessageDialogWithToggleDetails(base.ParentControl, this.ActionTitle, FilesystemUILibraryResources.LocalConflictShareablesMessage, fileList,
+            BasicMessageDialogWithToggleDetails dialog = new BasicMessageDialogWithToggleDetails(base.ParentControl, this.ActionTitle, message, fileList,
                 System.Drawing.SystemIcons.Question,
                 BasicMessageDialogWithDetails.Yes_No,
                 MessageBoxResult.No,
