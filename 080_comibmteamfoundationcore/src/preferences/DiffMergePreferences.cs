@@ -26,10 +26,10 @@ namespace com.ibm.team.foundation.core.preferences {
         private const bool   DEFAULT_SUPPORTS_AUTO_RESOLVE             = true;
         private const string DEFAULT_AUTO_RESOLVE_EXECUTABLE           = @"C:\Program Files\SourceGear\DiffMerge\DiffMerge.exe";
         /// <summary>
-        /// The auto-resolve arguments match three-way exactly, so this mode behaves like an
+        /// The auto-resolve arguments are the three-way arguments, so this mode behaves like an
         /// interactive three-way merge.
         /// </summary>
-        private const string DEFAULT_AUTO_RESOLVE_ARGS                 = @"/result=""${mergeFilePath}"" /ro2 /title1=""${file1Title}"" /title2=""${ancestorFileTitle}"" /title3=""${file2Title}"" ""${file1Path}"" ""${ancestorFilePath}"" ""${file2Path}""";
+        private const string DEFAULT_AUTO_RESOLVE_ARGS                 = DEFAULT_THREE_WAY_COMPARE_ARGS;
         
         public override string KeySuffix() {
         	return "dm";
