@@ -729,7 +729,8 @@ namespace com.ibm.team.feeds.view.javascript {
 
 			body.Append("<img style=\"padding: 0; margin: 0;\" align=\"left\" src=\"" + fSpacerImgUrl + "\" height=\"1\" width=\"1\" />");
 
-			Object item = this.fIdToItemMap.ContainsKey(id + "") ? this.fIdToItemMap[id + ""] : null;
+			Object item;
+			this.fIdToItemMap.TryGetValue(id + "", out item);
 			
 			if (item is NewsItemWrapper) {
 				bool isUnread = !(((NewsItemWrapper) item).IsUnread == true);
@@ -824,7 +825,8 @@ namespace com.ibm.team.feeds.view.javascript {
 			} else if (CALLBACK_GROUP_COLLAPSED.Equals(id)) {
 				fExpandedGroups.Remove(value);
 			} else if (CALLBACK_MARK_READ.Equals(id)) {
-				Object nItem = this.fIdToItemMap.ContainsKey(value) ? this.fIdToItemMap[value] : null;
+				Object nItem;
+				this.fIdToItemMap.TryGetValue(value, out nItem);
 
 				if (nItem is NewsItemWrapper) {
 					NewsItemWrapper nItemWrapper = (NewsItemWrapper) nItem;
