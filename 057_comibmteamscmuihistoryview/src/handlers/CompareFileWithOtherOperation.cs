@@ -107,9 +107,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
 
                         // The label always comes from the selected change set, even when the state
                         // was taken from another one. Only the first work item or link is used.
-                        fileData[0].Label = GetLabel(changeSetDTOs[0].WorkItems != null ? changeSetDTOs[0].WorkItems.FirstOrDefault() : null,
-                            changeSetDTOs[0].OslcLinks != null ? changeSetDTOs[0].OslcLinks.FirstOrDefault() : null,
-                            changeSetDTOs[0].ChangeSetComment);
+                        fileData[0].Label = GetLabel(changeSetDTOs[0]);
                     }
 
                     if(String.IsNullOrEmpty(fileData[1].StateId))
@@ -143,9 +141,7 @@ namespace com.ibm.team.scm.ui.historyview.handlers
                         // change set or from the closest one found in the search.
                         fileData[1].StateId = change.AfterStateId;
                         fileData[1].PathHint = change.PathHint;
-                        fileData[1].Label = GetLabel(changeSetDTOs[0].WorkItems != null ? changeSetDTOs[0].WorkItems.FirstOrDefault() : null,
-                            changeSetDTOs[0].OslcLinks != null ? changeSetDTOs[0].OslcLinks.FirstOrDefault() : null,
-                            changeSetDTOs[0].ChangeSetComment);
+                        fileData[1].Label = GetLabel(changeSetDTOs[0]);
                     }
 
                     OpenCompareEditor.OpenOnRawChange(fileRepositoryUrl, copyFileArea, fileItem.FileItemId,
@@ -163,10 +159,13 @@ namespace com.ibm.team.scm.ui.historyview.handlers
         /// <summary>
         /// Label rules: a work item label comes first; otherwise the resolved link description,
         /// then the local one. The result is "label - comment" when both are present, otherwise
-        /// whichever one is non-empty.
+        /// whichever one is non-empty. Only the first work item or link of the change set is used.
         /// </summary>
-        private static string GetLabel(WorkItemSyncDTO workitem, OslcLinkDTO oslcLink, string changeSetComment)
+        private static string GetLabel(ChangeSetSyncDTO changeSet)
         {
+            WorkItemSyncDTO workitem = changeSet.WorkItems != null ? changeSet.WorkItems.FirstOrDefault() : null;
+            OslcLinkDTO oslcLink = changeSet.OslcLinks != null ? changeSet.OslcLinks.FirstOrDefault() : null;
+            string changeSetComment = changeSet.ChangeSetComment;
             string label = string.Empty;
 
             if(workitem != null)
