@@ -59,18 +59,16 @@ namespace com.ibm.team.scm.ui.historyview.view
             else
             {
                 this.input = historyInput as OperationHistoryInput;
-                // Inputs of any other type leave this.input null, detach the navigation handler and
-                // leave the page otherwise untouched, so a later call cannot be treated as the same input.
+                // The navigation handler is detached first. Inputs of any other type leave
+                // this.input null, the handler detached and the page otherwise untouched, so a
+                // later call cannot be treated as the same input.
+                this.OperationHistory.Navigating -= webBrowser_Navigating;
                 if (this.input == null)
-                {
-                    this.OperationHistory.Navigating -= webBrowser_Navigating;
                     return;
-                }
 
                 this.OperationHistory.RepositoryURL = this.input.RepositoryURL;
                 // Removing before adding keeps exactly one handler attached when the input changes
                 // more than once.
-                this.OperationHistory.Navigating -= webBrowser_Navigating;
                 this.OperationHistory.Navigating += webBrowser_Navigating;
                 EmbeddedScriptingMediator scriptingMediator = null;
                 IScriptingMediatorProvider scriptingMediatorProvider = ScmClientUIEnvironment.ScriptingMediatorProvider;
