@@ -199,17 +199,7 @@ namespace com.ibm.team.build.ui.editors.buildresult
             // Without preference keys, items sort ascending by label then by name.
             if (string.IsNullOrEmpty(sortColumnKey) || string.IsNullOrEmpty(sortOrderKey))
             {
-                if (x.Label != null || y.Label != null)
-                {
-                    result = string.Compare(x.Label, y.Label);
-                    if (result == 0)
-                    {
-                        // A null name sorts before any non-null name.
-                        return string.Compare(x.Name, y.Name);
-                    }
-                    return result;
-                }
-                return string.Compare(x.Name, y.Name);
+                return CompareLabelThenName(x, y);
             }
 
             string sortColumn = BuildPreferenceManager.GetPreferenceValue(sortColumnKey);
@@ -239,13 +229,8 @@ namespace com.ibm.team.build.ui.editors.buildresult
                         result = x.Name == null ? 1 : x.Name.CompareTo(y.Name);
                     break;
                 default:
-                    // An unknown or missing column falls back to label then name; a null sorts
-                    // before any non-null value.
-                    result = string.Compare(x.Label, y.Label);
-                    if (result == 0)
-                    {
-                        result = string.Compare(x.Name, y.Name);
-                    }
+                    // An unknown or missing column falls back to label then name.
+                    result = CompareLabelThenName(x, y);
                     break;
 
             }
@@ -255,6 +240,20 @@ namespace com.ibm.team.build.ui.editors.buildresult
             // Any value other than a true value, including a missing preference, gives descending
             // order.
             return result * -1;
+        }
+
+        /// <summary>
+        /// Compares by label, then by name when the labels are equal; a null sorts before any
+        /// non-null value.
+        /// </summary>
+        private static int CompareLabelThenName(DownloadItem x, DownloadItem y)
+        {
+            int result = string.Compare(x.Label, y.Label);
+            if (result == 0)
+            {
+                result = string.Compare(x.Name, y.Name);
+            }
+            return result;
         }
        
     }   
