@@ -78,8 +78,6 @@ namespace com.ibm.team.process.ui.web
         public static extern bool InternetSetCookie(string lpszUrlName, string lbszCookieName,
                                                      string lpszCookieData);
 
-        private bool ClickEventAdded { get; set; }
-
         private HtmlDocument clickEventDocument;
 
         public WebUIWFControl()
@@ -91,7 +89,6 @@ namespace com.ibm.team.process.ui.web
             // Registering the browser in components makes Dispose(true) dispose it along with this
             // control.
             components.Add(webBrowser1);
-            this.ClickEventAdded = false;
             this.Controls.Add(WebBrowser);
             WebBrowser.ScriptErrorsSuppressed = true;
             WebBrowser.DocumentCompleted += new WebBrowserDocumentCompletedEventHandler(WebBrowser_DocumentCompleted);
@@ -139,11 +136,9 @@ namespace com.ibm.team.process.ui.web
         private void PostDocumentCompleted()
         {
             var doc = WebBrowser.Document;
-            // clickEventDocument makes the click handler attach at most once per loaded document;
-            // ClickEventAdded only records that it has been attached to one.
+            // clickEventDocument makes the click handler attach at most once per loaded document.
             if (doc != null && doc != clickEventDocument)
             {
-                ClickEventAdded = true;
                 clickEventDocument = doc;
                 doc.Click += new HtmlElementEventHandler(doc_Click);
             }
