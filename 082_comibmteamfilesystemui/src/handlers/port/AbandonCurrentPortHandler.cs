@@ -155,6 +155,10 @@ namespace com.ibm.team.filesystem.ui.handlers.port
                     }                    
                 }
             }
+            else
+            {
+                base.RunCompleted(operation, result, cancelled, error);
+            }
         }
 
         private bool IsOutOfSync(AbortCurrentPatchResultDTO result)
@@ -193,7 +197,7 @@ namespace com.ibm.team.filesystem.ui.handlers.port
                 if (operation is AbandonCurrentPortOperation)
                 {
                     AbandonCurrentPortOperation op = operation as AbandonCurrentPortOperation;
-                    if (!"discard_current".Equals(op))
+                    if (!"discard_current".Equals(op.action))
                     {
                         return false;
                     }
