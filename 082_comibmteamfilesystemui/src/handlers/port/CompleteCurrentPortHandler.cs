@@ -145,11 +145,12 @@ namespace com.ibm.team.filesystem.ui.handlers.port
                 if (hasChanged)
                 {
                     RunOperationWithProgressViewer(currentOperation);
+                    return;
                 }
             }
 
-            // Reached for success and for a failure handled by the questions above; on a re-run
-            // this reports the first, failed result.
+            // Reached for success and for a failure handled by the questions above; a re-run
+            // returns above and reports its own result when it completes.
             base.RunCompleted(operation, result, cancelled, error);
         }
 
