@@ -898,7 +898,7 @@ namespace com.ibm.team.filesystem.ui.handlers.port
                         }
                     }
                 }
-                else if (beforeName.Equals(fileName) || afterName.Equals(fileName))
+                if (beforeName.Equals(fileName) || afterName.Equals(fileName))
                 {
                     return CreateResolveWithProposedOperation(changeToResolve);
                 }
