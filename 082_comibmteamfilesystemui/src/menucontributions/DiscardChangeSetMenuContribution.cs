@@ -15,8 +15,8 @@ namespace com.ibm.team.filesystem.ui.menucontributions
     public class DiscardChangeSetMenuContribution : MenuContribution
     {
         /// <summary>
-        /// This field can be overwritten on each call below, so after a component change-set menu
-        /// the default instance stays for later calls.
+        /// This field is set by the constructor; a component change-set menu uses the default
+        /// instance for that call only.
         /// </summary>
         private FilesystemOperationContextManager contextManager;
         public DiscardChangeSetMenuContribution(FilesystemOperationContextManager contextManager)
@@ -88,13 +88,14 @@ namespace com.ibm.team.filesystem.ui.menucontributions
             
             // The first qualifying change set decides which context manager is used for all of
             // them.
+            FilesystemOperationContextManager operationContextManager = contextManager;
             if (changeSets[0].ViewHint == WrapperViewContext.COMPONENT_CHANGE_SETS)
             {
                 //for suspended change sets a separate context manager should be passed in
-                contextManager = FilesystemOperationContextManager.DefaultInstance;
+                operationContextManager = FilesystemOperationContextManager.DefaultInstance;
             }
             DiscardChangeSetHandler DiscardChangeSetHandler =
-                new DiscardChangeSetHandler(selection.ParentView, contextManager, repoURL, workspaceId, handles);
+                new DiscardChangeSetHandler(selection.ParentView, operationContextManager, repoURL, workspaceId, handles);
                 
             deleteInWSCmd.Command = DiscardChangeSetHandler.Command;
             deleteInWSCmd.CommandBindings.Add(DiscardChangeSetHandler.Binding);
