@@ -425,6 +425,7 @@ namespace com.ibm.team.filesystem.ui.portui
                     {
                         unresolvedCount++;
                     }                 
+                    continue;
                 }
 
                 //Check if the change is already resolved
