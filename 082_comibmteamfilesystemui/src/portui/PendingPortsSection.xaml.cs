@@ -301,7 +301,7 @@ namespace com.ibm.team.filesystem.ui.portui {
             // The placeholder row has a null Handle, so dropping onto it would fail at the next
             // step.
             var target = ((ListBoxItem)(sender)).DataContext as PortDisplayItem;
-            if (selectedItems == null || selectedItems.Count == 0 || target == null) {
+            if (selectedItems == null || selectedItems.Count == 0 || target == null || target.Handle == null) {
                 RTCTrace.Msg(TraceLevel.Info, "Reordering of pending ports failed: ");
                 RTCTrace.Msg(TraceLevel.Info, "Is selectedItem null: " + (selectedItems == null));
                 RTCTrace.Msg(TraceLevel.Info, "SelectedCount: " + (selectedItems != null? selectedItems.Count : 0));
