@@ -265,6 +265,7 @@ namespace com.ibm.team.filesystem.ui.portui
             {
                 // With no port changes to compare, every output item counts as added.
                 added += items.Count;
+                return;
             }
             else
             {
