@@ -137,9 +137,8 @@ namespace  com.ibm.team.filesystem.ui.sandboxexplorer
                         monitor.Worked(2);
                         List<string> pathsToRefreshFolders = new List<string>(); //Collect dirs of all the items which are locked or ignored
                         List<string> lockedItems = new List<string>();
-                        // When locks are not being updated, lockedItems stays empty. Every
-                        // previously locked item is then refreshed and the lock cache ends up
-                        // cleared.
+                        // When locks are not being updated, lockedItems keeps the previously
+                        // cached locks, so the lock cache is left as it was.
                         if (e.updateLocks)
                         {
                             //Get the locks.
@@ -169,6 +168,10 @@ namespace  com.ibm.team.filesystem.ui.sandboxexplorer
                                     }
                                 }
                             }
+                        }
+                        else
+                        {
+                            lockedItems.AddRange(this.LockedItemsCache);
                         }
 
                         if (e.ignoredResources != null)
@@ -1365,10 +1368,9 @@ namespace  com.ibm.team.filesystem.ui.sandboxexplorer
             SandboxItemSyncInfo sis = new SandboxItemSyncInfo();
             if (syncInfos.ContainsKey(path))
             {
-                // When a cached entry exists, it is the same object stored in syncInfos. The
-                // assignments below therefore change the cached entry as well as the returned
-                // value.
-                sis = syncInfos[path];
+                // When a cached entry exists, a copy of it is taken, so the assignments below
+                // change only the returned value and not the cached entry.
+                sis = CopySyncInfo(syncInfos[path]);
             }
             // This makes a remote properties call for every folder. Ignored, Shared and Unresolved
             // always come from this call, not from the sync view.
@@ -1397,6 +1399,28 @@ namespace  com.ibm.team.filesystem.ui.sandboxexplorer
                 }
             }
             return sis;
+        }
+
+        private static SandboxItemSyncInfo CopySyncInfo(SandboxItemSyncInfo source)
+        {
+            SandboxItemSyncInfo copy = new SandboxItemSyncInfo();
+            copy.Ignored = source.Ignored;
+            copy.Shared = source.Shared;
+            // Conflict and LocalConflict go before Unresolved, Incoming and Outgoing, because
+            // their setters change those flags too.
+            copy.Conflict = source.Conflict;
+            copy.LocalConflict = source.LocalConflict;
+            copy.Unresolved = source.Unresolved;
+            copy.Incoming = source.Incoming;
+            copy.Outgoing = source.Outgoing;
+            copy.Locked = source.Locked;
+            copy.PotentialConflict = source.PotentialConflict;
+            copy.Added = source.Added;
+            copy.Deleted = source.Deleted;
+            copy.Moved = source.Moved;
+            copy.StructuralChanges = source.StructuralChanges;
+            copy.DeepStructuralChanges = source.DeepStructuralChanges;
+            return copy;
         }
 
         //Sync info for self and all its children
