@@ -154,7 +154,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.dialogs
                             SandboxTreeItem item = new SandboxTreeItem(folder.Name, SandboxTreeItemType.FOLDER, parent, itemWrapper);
                             // Each child gets a placeholder so it shows an expander before its own
                             // children are loaded.
-                            item.Add(new UnresolvedChildrenPlaceholderItem(parent));
+                            item.Add(new UnresolvedChildrenPlaceholderItem(item));
                             items.Add(item);
 
                         }
