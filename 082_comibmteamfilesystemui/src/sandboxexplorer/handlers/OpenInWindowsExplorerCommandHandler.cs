@@ -41,7 +41,12 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
         /// <param name="args">Event argument.  containing the parameter indicating the source of the command</param>
         /// <returns>whether the command can be executed</returns>
         protected override bool EvaluateCanExecute(object sender, CanExecuteRoutedEventArgs args) {
-            Object commandSource = args.Parameter;
+            return ResolveFolder(args.Parameter);
+        }
+
+        private bool ResolveFolder(Object parameter) {
+            folder = null;
+            Object commandSource = parameter;
             if (commandSource is CommandSource && ((CommandSource)commandSource) == CommandSource.BUTTON) {
                 // The button uses the copy file area, and the command is disabled when that area
                 // is null or empty.
@@ -49,13 +54,13 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
                 if (string.IsNullOrEmpty(folder)) {
                     return false;
                 }
-            } else if (args.Parameter is TreeView) {
-                TreeItem treeItem = (args.Parameter as TreeView).SelectedItem as TreeItem;
+            } else if (parameter is TreeView) {
+                TreeItem treeItem = (parameter as TreeView).SelectedItem as TreeItem;
                 if (treeItem != null) {
                     if (treeItem.Handle is SandboxWorkingCopy) {
                         SandboxWorkingCopy sandbox = treeItem.Handle as SandboxWorkingCopy;
-                        // The folder is captured during CanExecute, so PerformExecute opens
-                        // whatever the last evaluation stored.
+                        // The folder is resolved again from the parameter when the command
+                        // is performed.
                         folder = sandbox.DisplayName;
                     } else if (treeItem.Handle is SandboxItemWrapper) {
                         SandboxItemWrapper item = treeItem.Handle as SandboxItemWrapper;
@@ -68,9 +73,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
                     }
                 }
             }
-            // A selection that is not a sandbox or a sandbox item still enables the command, and
-            // the folder keeps its earlier value.
-            return true;
+            // A selection that is not a sandbox or a sandbox item leaves no folder, which
+            // disables the command.
+            return !string.IsNullOrEmpty(folder);
         }
 
         /// <summary>
@@ -79,7 +84,9 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
         /// <param name="sender">command sender</param>
         /// <param name="args">Event argument.  containing the parameter indicating the source of the command</param>
         protected override void PerformExecute(object sender, ExecutedRoutedEventArgs args) {
-            Shell32.OpenFolder(folder);
+            if (ResolveFolder(args.Parameter)) {
+                Shell32.OpenFolder(folder);
+            }
         }
 
         /// <summary>
