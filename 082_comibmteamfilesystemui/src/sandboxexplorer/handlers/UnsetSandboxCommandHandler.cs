@@ -32,8 +32,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
         public UnsetSandboxCommandHandler(TreeView parentUI, ICommand command)
             : base(parentUI, command) {
             this.parent = parentUI;
-            // The sandbox is captured when the handler is built. A current sandbox that changes
-            // later is not picked up, but it still names the progress message.
+            // The sandbox is captured when the handler is built and again each time the command
+            // runs, so the progress message names the sandbox current at that time.
             this.sandbox = SyncCache.Instance.CurrentSandbox;
         }
 
@@ -57,6 +57,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers {
                 }
 
                 string dialogTitle = IsBasicModeOfOperation() ? FilesystemUILibraryResources.UNSET_WORKAREA_DIALOG_TITLE : FilesystemUILibraryResources.UNSET_SANDBOX_DIALOG_TITLE;
+                this.sandbox = SyncCache.Instance.CurrentSandbox;
 
                 new OperationRunner<TreeItem, Object>(new ProgressMonitorDialog(parent, dialogTitle)) {
                     // IsBlocking keeps the UI waiting until the unset finishes, so no other
