@@ -267,19 +267,22 @@ namespace com.ibm.team.filesystem.ui.searchdata {
                 // These two scopes name a process area, so the group name comes from the process
                 // area map. The access group scope uses the access group map.
                 if (readScope.Equals(VisibilityData.CONTRIBUTOR_OWNED_PROJECT_SCOPE) || readScope.Equals(VisibilityData.TEAM_AREA_OWNED_PRIVATE_SCOPE)) {
-                    ProcessAreaDTO processArea = processAreas[defersToItemId];
+                    ProcessAreaDTO processArea;
+                    processAreas.TryGetValue(defersToItemId, out processArea);
                     if (processArea != null) {
                         groupName = processArea.Name;
                     }
                 } else if (readScope.Equals(VisibilityData.ACCESS_GROUP_SCOPE)) {
-                    ScmAccessGroup searchGroup = accessGroups[defersToItemId];
+                    ScmAccessGroup searchGroup;
+                    accessGroups.TryGetValue(defersToItemId, out searchGroup);
                     if (searchGroup != null) {
                         groupName = searchGroup.Name;
                     }
                 }
             } else if (owner != null && readScope.Equals(VisibilityData.PROCESS_AREA_OWNED_PROJECT_SCOPE)) {
                 if (owner.ItemType == ProcessAreaWorkingCopy.PROJECT_AREA || owner.ItemType == ProcessAreaWorkingCopy.TEAM_AREA) {
-                    ProcessAreaDTO processArea = processAreas[owner.ItemId];
+                    ProcessAreaDTO processArea;
+                    processAreas.TryGetValue(owner.ItemId, out processArea);
                     if (processArea != null) {
                         groupName = processArea.Name;
                     }
@@ -301,13 +304,15 @@ namespace com.ibm.team.filesystem.ui.searchdata {
             OwnerType ownerType = GetOwnerType(owner.ItemType);
             switch (ownerType) {
                 case OwnerType.OWNER_CONTRIBUTOR:
-                    ScmContributor contributor = contributors[owner.ItemId];
+                    ScmContributor contributor;
+                    contributors.TryGetValue(owner.ItemId, out contributor);
                     if (contributor != null) {
                         return contributor.Name;
                     }
                     break;
                 case OwnerType.OWNER_PROJECT:
-                    ProcessAreaDTO processArea = processAreas[owner.ItemId];
+                    ProcessAreaDTO processArea;
+                    processAreas.TryGetValue(owner.ItemId, out processArea);
                     if (processArea != null) {
                         return processArea.Name;
                     }
@@ -315,7 +320,8 @@ namespace com.ibm.team.filesystem.ui.searchdata {
                 case OwnerType.OWNER_TEAM:
                     // An entry that is not a TeamAreaDTO2 falls through to Unknown. With a
                     // development line, the result looks like "Core [Main]", in square brackets.
-                    TeamAreaDTO2 teamArea = processAreas[owner.ItemId] as TeamAreaDTO2;
+                    ProcessAreaDTO teamAreaDto;
+                    TeamAreaDTO2 teamArea = processAreas.TryGetValue(owner.ItemId, out teamAreaDto) ? teamAreaDto as TeamAreaDTO2 : null;
                     if (teamArea != null) {
                         // Append the development line to the name in parentheses if a link exists
                         return teamArea.DevelopmentLine != null
