@@ -327,8 +327,8 @@ namespace com.ibm.team.filesystem.ui.uiutil
         {
             var fetchRunner = new OperationRunner<WorkspaceWrapper, System.Collections.Generic.List<WorkspaceComponentDTO>>(ProgressBar);
 
-            // Advanced and OK stay disabled until WorkerCompleted's finally block turns them back
-            // on, whether the fetch succeeds, fails or is cancelled.
+            // Advanced and OK stay disabled until WorkerCompleted's finally block, which turns
+            // Advanced back on whatever the outcome, and OK only with no error and a name.
             Button_Advanced1.IsEnabled = false;
             Button_OK.IsEnabled = false;
             ProgressBar.Visibility = System.Windows.Visibility.Visible;
@@ -400,9 +400,9 @@ namespace com.ibm.team.filesystem.ui.uiutil
             {
                 ProgressBar.Visibility = System.Windows.Visibility.Collapsed;
                 Button_Advanced1.IsEnabled = true;
-                // This runs even after ShowError in the failure path, so OK ends up enabled while
-                // the error text is still shown.
-                Button_OK.IsEnabled = true;
+                // OK is enabled only when no error is shown and a snapshot name is present.
+                Button_OK.IsEnabled = StackPanel_Error.Visibility != System.Windows.Visibility.Visible &&
+                                      !String.IsNullOrEmpty(TextBox_Name.Text);
             }
         }
 
