@@ -50,8 +50,8 @@ namespace com.ibm.team.filesystem.ui.uiutil
 		private void _textBlock_LayoutUpdated(object sender, EventArgs e)
 		{
 			// Runs on every layout pass. Only one of the two elements is visible at a time, so the
-			// visible one keeps focus.
-			if (_textBlock.Visibility == Visibility.Visible && !_textBlock.IsFocused)
+			// visible one keeps focus while focus is inside this node.
+			if (_textBlock.Visibility == Visibility.Visible && !_textBlock.IsFocused && this.IsKeyboardFocusWithin)
 			{
 				_textBlock.Focus();
 			}
@@ -397,9 +397,8 @@ namespace com.ibm.team.filesystem.ui.uiutil
 							if (cs.WorkItems != null)
 							{
 								// Each label becomes the text before its first colon. For example,
-								// "123: Fix build" gives "123". A label with no colon gives "0",
-								// and a non-numeric prefix makes Int32.Parse throw a
-								// FormatException, which the catch below does not handle.
+								// "123: Fix build" gives "123". A label with no colon or with a
+								// non-numeric prefix gives "0".
 								workItems.AddRange(cs.WorkItems.Select(wi => GetIdfromLabel(wi.Label).ToString()));
 							}
 							PCExternalDropToChangesetArgs args = new PCExternalDropToChangesetArgs(cs.RepositoryUrl, cs.ChangeSetItemId, workspace.WorkspaceItemId, data, workItems);
@@ -417,9 +416,10 @@ namespace com.ibm.team.filesystem.ui.uiutil
 
 		private int GetIdfromLabel(string label)
 		{
-			if (!String.IsNullOrEmpty(label) && label.Contains(":"))
+			int id;
+			if (!String.IsNullOrEmpty(label) && label.Contains(":") && Int32.TryParse(label.Substring(0, label.IndexOf(":")), out id))
 			{
-				return Int32.Parse(label.Substring(0, label.IndexOf(":")));
+				return id;
 			}
 			else
 			{
