@@ -27,9 +27,9 @@ namespace com.ibm.team.filesystem.ui.uiutil
     public partial class MoveRenameResourceDialog : RTCDialog
     {
         /// <summary>
-        /// Set once when the user picks a parent folder that differs from the conflict's current
-        /// parent. It is only read by the rename checks below, to decide whether a move is already
-        /// pending.
+        /// Set when the user picks a parent folder that differs from the conflict's current
+        /// parent, and cleared when the current parent is picked again. It is only read by the
+        /// rename checks below, to decide whether a move is already pending.
         /// </summary>
         private readonly string sandbox;
         private readonly string repositoryUrl;
@@ -135,9 +135,9 @@ namespace com.ibm.team.filesystem.ui.uiutil
                     // Segments are joined with '/', so ["a","b","c.txt"] gives "a/b/c.txt".
                     FullPath = String.Join("" + Path.AltDirectorySeparatorChar, dto.Path.Segments);
                     // Drops everything from the last '/' onward, so "a/b/c.txt" gives the parent
-                    // "a/b". A single segment has no '/', and then LastIndexOf returns -1 and
-                    // Remove throws.
-                    ParentPath = FullPath.Remove(FullPath.LastIndexOf(Path.AltDirectorySeparatorChar));
+                    // "a/b". A single segment has no '/', and then the parent is empty.
+                    int separatorIndex = FullPath.LastIndexOf(Path.AltDirectorySeparatorChar);
+                    ParentPath = separatorIndex < 0 ? String.Empty : FullPath.Remove(separatorIndex);
                     Name = dto.Path.Segments[dto.Path.Segments.Length - 1];
                     DisplayName = this.FullPath;
                 }
@@ -177,8 +177,12 @@ namespace com.ibm.team.filesystem.ui.uiutil
                         // stays enabled.
                         if (ResilientPath.Equals(selectedParent, data.ParentPath))
                         {
+                            newParent = null;
+                            newParentFolderId = null;
+                            data.DisplayName = data.FullPath;
                             if (!String.IsNullOrEmpty(newName) && !newName.Equals(data.Name))
                             {
+                                data.Decorator = String.Format(FilesystemUILibraryResources.ConflictedResourceMoveDecorator, ResilientPath.CombineRepositoryPath(data.ParentPath, newName));
                                 TopStackPanel.OnWarning(FilesystemUILibraryResources.ConflictedResourceMove_Message_1);
                                 this.ButtonPanel.EnableActionButton = true;
                             }
@@ -190,8 +194,8 @@ namespace com.ibm.team.filesystem.ui.uiutil
                         }
                         else
                         {
-                            // newParent and its id are only updated here. An invalid or unchanged
-                            // pick keeps whatever earlier choice was accepted.
+                            // newParent and its id are set here and cleared when the current parent
+                            // is picked. An invalid pick keeps whatever earlier choice was accepted.
                             newParent = selectedParent;
                             newParentFolderId = ((com.ibm.team.repository.Item)dialog.SelectedResource).ItemId;
                             data.DisplayName = selectedParent;
@@ -252,8 +256,10 @@ namespace com.ibm.team.filesystem.ui.uiutil
                     // already pending.
                     if (newName.Equals(data.Name))
                     {
+                        this.newName = null;
                         if (!String.IsNullOrEmpty(newParent) && !ResilientPath.Equals(newParent, data.ParentPath))
                         {
+                            this.data.Decorator = String.Format(FilesystemUILibraryResources.ConflictedResourceMoveDecorator, ResilientPath.CombineRepositoryPath(newParent, data.Name));
                             TopStackPanel.OnWarning(FilesystemUILibraryResources.ConflictedResourceMove_Message_6);
                             this.ButtonPanel.EnableActionButton = true;
                         }
