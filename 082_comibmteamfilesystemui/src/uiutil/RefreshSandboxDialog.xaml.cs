@@ -92,7 +92,7 @@ namespace com.ibm.team.filesystem.ui.uiutil
                             }
                             // Every child folder gets a placeholder so it can be expanded, and its
                             // own children load lazily.
-                            childNode.Add(new UnresolvedChildrenPlaceholderItem(parent));
+                            childNode.Add(new UnresolvedChildrenPlaceholderItem(childNode));
                             childrenList.Add(childNode);
                         }
                     }
