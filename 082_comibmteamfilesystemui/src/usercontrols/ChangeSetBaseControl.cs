@@ -68,10 +68,15 @@ namespace com.ibm.team.filesystem.ui.usercontrols
             // computes for pending nodes can be filtered and marshalled back to the UI thread.
             pendingChildrenComputer = new PendingChildrenComputer(ApplyFilter, this.Dispatcher);
             pendingChildrenComputer.ChildrenProviders += ComputeChildrenForPendingNodes;
-            // The handler is attached to the shared default mediator and is never detached here,
-            // so the mediator keeps this control reachable and refreshes run for as long as it
-            // lives.
+            // The handler is attached to the shared default mediator, detached when the control
+            // is unloaded and attached again when it is loaded.
             ScmEventMediator.DefaultInstance.ChangeSetsRefreshed += HandleChangeSetsRefreshEvent;
+            Loaded += (s, args) =>
+            {
+                ScmEventMediator.DefaultInstance.ChangeSetsRefreshed -= HandleChangeSetsRefreshEvent;
+                ScmEventMediator.DefaultInstance.ChangeSetsRefreshed += HandleChangeSetsRefreshEvent;
+            };
+            Unloaded += (s, args) => ScmEventMediator.DefaultInstance.ChangeSetsRefreshed -= HandleChangeSetsRefreshEvent;
         }
 
         protected TreeView TreeViewItem
