@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
+using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using com.ibm.team.filesystem.client;
 using com.ibm.team.filesystem.common.wrappers;
@@ -646,9 +647,30 @@ namespace com.ibm.team.filesystem.ui.usercontrols
             if (selected != null)
             {
                 // ContainerFromItem returns null when the row's container has not been generated
-                // yet, and tvi is used without a check.
+                // yet, so the selection then waits until the containers exist.
                 TreeViewItem tvi = TreeView_ChangeSets.ItemContainerGenerator.ContainerFromItem(selected) as TreeViewItem;
-                tvi.IsSelected = selected.Type != PCTreeItemType.UNKNOWN;
+                if (tvi != null)
+                {
+                    tvi.IsSelected = selected.Type != PCTreeItemType.UNKNOWN;
+                }
+                else
+                {
+                    EventHandler handler = null;
+                    handler = (s, args) =>
+                    {
+                        if (TreeView_ChangeSets.ItemContainerGenerator.Status != GeneratorStatus.ContainersGenerated)
+                        {
+                            return;
+                        }
+                        TreeView_ChangeSets.ItemContainerGenerator.StatusChanged -= handler;
+                        TreeViewItem generated = TreeView_ChangeSets.ItemContainerGenerator.ContainerFromItem(selected) as TreeViewItem;
+                        if (generated != null)
+                        {
+                            generated.IsSelected = selected.Type != PCTreeItemType.UNKNOWN;
+                        }
+                    };
+                    TreeView_ChangeSets.ItemContainerGenerator.StatusChanged += handler;
+                }
             }
         }
 
