@@ -154,7 +154,7 @@ namespace com.ibm.team.filesystem.ui.util
         /// </summary>
         private static void RunCompleted(RenameFileParms parms, object result, bool isCancelled, Exception error)
         {
-            if (isCancelled || error != null)
+            if (error != null)
             {
                 if (error != null)
                 {
