@@ -265,9 +265,9 @@ namespace com.ibm.team.repository.client.internalimpl
             {
                 if (ConnectionInfo.AuthType == ConnectionInformation.AuthenticationType.SMARTCARD)
                 {
-                    // A smart card whose info is already provided reports false here, which is the
-                    // opposite of how the PKI and BASIC branches treat provided credentials.
-                    if (ConnectionInfo.IsSmartCardInfoProvided())
+                    // A smart card whose info is not provided reports false here, in the same way
+                    // as the PKI and BASIC branches treat missing credentials.
+                    if (!ConnectionInfo.IsSmartCardInfoProvided())
                         return false;
                 }
                 else if (ConnectionInfo.AuthType == ConnectionInformation.AuthenticationType.PKI)
