@@ -116,7 +116,7 @@ namespace com.ibm.team.repository.client.internalimpl {
 							string alias = prefs[ i ].Get( SMARTCARDALIAS );
 							// An empty alias is stored as a plain empty string rather than
 							// encrypted, so it is not passed to decryption.
-							if ( !alias.Equals( String.Empty ) ) {
+							if ( !String.IsNullOrEmpty( alias ) ) {
 								decryptedAlias = DataEncryption.DecryptRijndael( prefs[ i ].Get( SMARTCARDALIAS ) );
 							}
 
