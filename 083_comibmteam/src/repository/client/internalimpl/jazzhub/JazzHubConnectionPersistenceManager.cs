@@ -121,8 +121,8 @@ namespace com.ibm.team.repository.client.internalimpl.jazzhub
 
             pref.Put(AUTOLOGIN, conn.AutoLogin.ToString());
             pref.Put(SAVEPASSWORD, conn.SavePassword.ToString());
-            // Turning SavePassword off does not remove a password stored earlier; it stays in the
-            // file. A null result from encryption leaves any previous value in place.
+            // Turning SavePassword off clears a password stored earlier. A null result from
+            // encryption leaves any previous value in place.
             if (conn.SavePassword)
             {
                 String encryptedPassword = DataEncryption.EncryptRijndael(conn.Password);
@@ -130,6 +130,10 @@ namespace com.ibm.team.repository.client.internalimpl.jazzhub
                 {
                     pref.Put(PASSWORD, encryptedPassword);
                 }
+            }
+            else
+            {
+                pref.Remove(PASSWORD);
             }
             pref.Put(USERNAME, conn.LoginDisplayName);
             jazzHubConnectionPreferences.UpdatePreference(pref);
