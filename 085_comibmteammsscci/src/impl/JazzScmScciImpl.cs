@@ -1372,10 +1372,10 @@ namespace com.ibm.team.msscci.impl
 
                 if (checkinList.Count > 0)
                 {
-                    // All filePaths go into the check-in, not only checkinList, along with the
+                    // Only the files in checkinList go into the check-in, along with the
                     // change sets the share step just committed.
                     CheckInDeliverOperation executeCheckin = new CheckInDeliverOperation(
-                        Dispatcher.CurrentDispatcher, m_sessionData, filePaths, comment, JazzScmScciResourcesUtil.SharingFiles, true, String.Empty, changeSetsCommitted);
+                        Dispatcher.CurrentDispatcher, m_sessionData, checkinList.ToArray(), comment, JazzScmScciResourcesUtil.SharingFiles, true, String.Empty, changeSetsCommitted);
 
                     resultCode = executeCheckin.Execute(null);
                     if (resultCode == CheckInDeliverOperation.CHECKINDELIVER_ERR_CHECKIN_FAILED ||
@@ -1733,12 +1733,9 @@ namespace com.ibm.team.msscci.impl
                         }
                     }
 
-                    // Once forceOverwrite is true it stays true for every later item, so a single
-                    // Yes (or a single created file) covers the rest.
-                    if (!forceOverwrite)
-                    {
-                        forceOverwrite = addedFiles.Contains(item);
-                    }
+                    // Each item starts again from the overwrite-local setting, so a Yes (or a
+                    // created file) applies only to that item, unless 'Do not ask again' was ticked.
+                    forceOverwrite = overwriteLocal || addedFiles.Contains(item);
 
                     if (!forceOverwrite)
                     {
@@ -1755,6 +1752,8 @@ namespace com.ibm.team.msscci.impl
                         WPFUtil.ShowModalDialog(overwriteLocal_BasicMessageDialog);
 
                         forceOverwrite = (overwriteLocal_BasicMessageDialog.Result == MessageBoxResult.Yes);
+                        // A Yes with 'Do not ask again' ticked covers the rest of this Get too.
+                        overwriteLocal = forceOverwrite && doNotAskAgainCheckbox.DoNotShowAgain();
                     }
 
                     if (forceOverwrite)
@@ -2969,14 +2968,15 @@ namespace com.ibm.team.msscci.impl
 
                 switch (sccExCap)
                 {
-                    // The capabilities listed here return OK; every other one returns
-                    // OPNOTSUPPORTED. pbSupported itself is never written.
+                    // The capabilities listed here return OK and set pbSupported; every other
+                    // one returns OPNOTSUPPORTED.
                     case 1:
                     case 3:
                     case 4:
                     case 7:
                     case 8:
                     case 9:
+                        pbSupported = true;
                         break;
                     default:
                         resultCode = SCC_E_OPNOTSUPPORTED;
