@@ -134,6 +134,7 @@ namespace com.ibm.team.msscci.operations
                 // Passed by reference and may be changed by the validation; when it comes back
                 // false the properties are fetched again below.
                 bool doLock = true;
+                int validateRet;
 
                 // This is the first step that involves a client/server talk; this sets up the connection to the remote item as well
                 if (!MsscciUtil.ValidateRepositoryConnections(TheDispatcher,
@@ -144,11 +145,12 @@ namespace com.ibm.team.msscci.operations
                                                                 ref doLock,
                                                                 out sharedRepo,
                                                                 out stream17ConsumerRepo,
-                                                                out ret,
+                                                                out validateRet,
                                                                 new SubProgressMonitor(monitor, workPerItem)))
                 {
-                    // The validation sets ret through its out parameter, so a skipped file leaves
+                    // The validation's code is copied into ret, so a skipped file leaves
                     // its own error code.
+                    ret = validateRet;
                     continue;
                 }
 
@@ -241,7 +243,7 @@ namespace com.ibm.team.msscci.operations
                         {
                             TraceLogUtil.TraceWarning(String.Format("CheckoutOperation.Run(): Resource '{0}' is already locked; skipping it", resourcePath));
                         }
-                        else if (!doCancel)
+                        else
                         {
                             // A file with incoming changes is not locked.
                             if (incomingSyncInfo == null || incomingSyncInfo.Length <= 0)
