@@ -128,6 +128,7 @@ namespace com.ibm.team.msscci.operations
                 String vPath = m_resourcePaths[i];
                 ResourcePropertyData resourceProperties = null;
                 ITeamRepository currRepo = null, partnerRepo = null;
+                int pathResult;
                 bool quickCheckPass = alwaysFetchEffective;
 
                 monitor.Subtask = String.Format(JazzScmScciResourcesUtil.GettingResourceProperties_Subtask, vPath);
@@ -142,7 +143,7 @@ namespace com.ibm.team.msscci.operations
                     // Try to infer some stuff
                     String itemSBRoot = SandboxUtil.GetShareRoot2(SessionDataCache.SandboxPath, vPath, new SubProgressMonitor(monitor, 5));
                     m_status[i] = SCC_STATUS_NOTCONTROLLED;
-                    if (MsscciUtil.ValidateRepositoryConnections(TheDispatcher, itemSBRoot, SessionDataCache.SandboxPath, false, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out result, new SubProgressMonitor(monitor, 5)))
+                    if (MsscciUtil.ValidateRepositoryConnections(TheDispatcher, itemSBRoot, SessionDataCache.SandboxPath, false, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out pathResult, new SubProgressMonitor(monitor, 5)))
                     {
                         com.ibm.team.scm.rich.rest.dto.ScmVersionable remoteInfo = FilesystemClient.DefaultInstance.GetRemoteItemInfo(partnerRepo, vPath, SessionDataCache.SandboxPath,
                     resourceProperties.WorkspaceId, resourceProperties.TargetWorkspaceId, resourceProperties.TargetRepositoryURI,
@@ -155,21 +156,29 @@ namespace com.ibm.team.msscci.operations
                         }
                     }
 
+                    if (pathResult != OPERATION_OK)
+                    {
+                        result = pathResult;
+                    }
                     continue;
                 }
 
                 // When validation fails, a property set with no repository URI or no target
-                // repository URI means the item is simply unshared; that case resets result to OK,
-                // and any other failure keeps the error code from validation.
-                if (!MsscciUtil.ValidateRepositoryConnections(TheDispatcher, vPath, SessionDataCache.SandboxPath, false, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out result, new SubProgressMonitor(monitor, 20)))
+                // repository URI means the item is simply unshared; that case counts as OK, and
+                // any other failure keeps the error code from validation.
+                if (!MsscciUtil.ValidateRepositoryConnections(TheDispatcher, vPath, SessionDataCache.SandboxPath, false, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out pathResult, new SubProgressMonitor(monitor, 20)))
                 {
                     if (resourceProperties != null && (String.IsNullOrEmpty(resourceProperties.RepositoryURI) || String.IsNullOrEmpty(resourceProperties.TargetRepositoryURI)))
                     {
                         // It's not a shared item
                         m_status[i] = SCC_STATUS_NOTCONTROLLED;
-                        result = OPERATION_OK;
+                        pathResult = OPERATION_OK;
                     }
 
+                    if (pathResult != OPERATION_OK)
+                    {
+                        result = pathResult;
+                    }
                     continue;
                 }
             
