@@ -116,9 +116,10 @@ namespace com.ibm.team.msscci.operations
             try
             {
                 int workItemDone = (int)((double)100 / (double)m_resourcePaths.Length);
-                // Declared outside the loop; the checkin after the loop uses the repository from
-                // the last path that passed validation.
+                // Declared outside the loop; the checkin after the loop uses the repository
+                // recorded for each workspace, and the work item association the last of them.
                 ITeamRepository currRepo = null, partnerRepo = null;
+                IDictionary<String, ITeamRepository> ws2RepoMap = new Dictionary<String, ITeamRepository>();
                 for (int i = 0; i < m_resourcePaths.Length; i++)
                 {
                     String vPath = m_resourcePaths[i];
@@ -127,9 +128,11 @@ namespace com.ibm.team.msscci.operations
 
                     monitor.Subtask = String.Format(JazzScmScciResourcesUtil.GettingResourceProperties_Subtask, vPath);
 
-                    if (!MsscciUtil.ValidateRepositoryConnections(TheDispatcher, vPath, SessionDataCache.SandboxPath, true, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out result, new SubProgressMonitor(monitor, workItemDone)))
+                    int validateResult;
+                    if (!MsscciUtil.ValidateRepositoryConnections(TheDispatcher, vPath, SessionDataCache.SandboxPath, true, out resourceProperties, ref quickCheckPass, out currRepo, out partnerRepo, out validateResult, new SubProgressMonitor(monitor, workItemDone)))
                     {
                         // Non-fatal error; just try to summarize it at the end
+                        result = validateResult;
                         continue;
                     }
                     // When the quick check does not pass, the properties are read again directly,
@@ -195,6 +198,7 @@ namespace com.ibm.team.msscci.operations
                         m_ws2CompListMap[resourceProperties.WorkspaceId] = new List<String>();
                     }
                     List<String> l = m_ws2CompListMap[resourceProperties.WorkspaceId];
+                    ws2RepoMap[resourceProperties.WorkspaceId] = currRepo;
                     if (!l.Contains(resourceProperties.ComponentId))
                     {
                         l.Add(resourceProperties.ComponentId);
@@ -228,6 +232,7 @@ namespace com.ibm.team.msscci.operations
                     foreach (String workspaceId in m_ws2CompListMap.Keys)
                     {
                         List<String> componentIds = m_ws2CompListMap[workspaceId];
+                        currRepo = ws2RepoMap[workspaceId];
                         foreach (String componentId in componentIds)
                         {
                             List<String> removedItemIds = m_comp2ItemListMap[componentId];
@@ -274,11 +279,13 @@ namespace com.ibm.team.msscci.operations
 
                         DeliverResultDTO deliverResult = MsscciUtil.Deliver(SessionDataCache.SandboxPath, outgoingSyncInfo, new SubProgressMonitor(monitor, 20)
                             );
-                        // ValidatePostDeliver overwrites result, which can replace an earlier
-                        // checkin or associate error code.
-                        if (!MsscciUtil.ValidatePostDeliver(deliverResult, TheDispatcher, out result)
+                        // ValidatePostDeliver sets result only when delivery fails, so an earlier
+                        // checkin or associate error code is kept.
+                        int deliverCode;
+                        if (!MsscciUtil.ValidatePostDeliver(deliverResult, TheDispatcher, out deliverCode)
                             )
                         {
+                            result = deliverCode;
                             TraceLogUtil.TraceError("RemoveOperation.Run(): Error during delivery; Result = " + result);
                         }
                         else
@@ -310,6 +317,12 @@ namespace com.ibm.team.msscci.operations
                         if (File.Exists(dest))
                         {
                             // This is the best thing to do right now. We could skip but can't really re-assign resource id to the server passed in.
+                            continue;
+                        }
+
+                        if (Directory.Exists(src))
+                        {
+                            Directory.Move(src, dest);
                             continue;
                         }
 
