@@ -91,6 +91,7 @@ namespace com.ibm.team.msscci.operations
                 String resourcePath = m_resourcePaths[i];
                 ITeamRepository sourceRepo = null, desktopRepo = null;
                 bool forceFetch = true;
+                int validateResult;
                 ResourcePropertyData sourceProperties = null;
                 monitor.Subtask =
                   String.Format(JazzScmScciResourcesUtil.GettingResourceProperties_Subtask, resourcePath);
@@ -99,9 +100,10 @@ namespace com.ibm.team.msscci.operations
                 if (!MsscciUtil.ValidateRepositoryConnections(TheDispatcher, resourcePath,
                                                               SessionDataCache.SandboxPath,
                                                               true, out sourceProperties,
-                                                              ref forceFetch, out sourceRepo, out desktopRepo, out result,
+                                                              ref forceFetch, out sourceRepo, out desktopRepo, out validateResult,
                                                               new SubProgressMonitor(monitor, perResourceWorkedUnit)))
                 {
+                    result = validateResult;
                     continue;
                 }
                 // Properties are fetched again here only when validation did not already force a
