@@ -440,7 +440,7 @@ namespace com.ibm.team.msscci.util {
                     itemInfo.Versionable.ItemId, itemInfo.Versionable.StateId, fileName, null);
                     // A read-only local copy would make File.Copy with overwrite throw, so the
                     // attribute is cleared first.
-                    if (!UpdateReadOnlyAttribute(resourcePath, false))
+                    if (ResilientPath.Exists(resourcePath) && !UpdateReadOnlyAttribute(resourcePath, false))
                     {
                         RTCTrace.Msg(System.Diagnostics.TraceLevel.Error, String.Format("Failed to unset read-only attribute of {0}", resourcePath));
                         return false;
