@@ -200,7 +200,7 @@ namespace com.ibm.team.msscci.trayapplication
             while (!s_Exit)
             {
                 Socket socket = s_tcpListener.AcceptSocket();
-                MessageBox.Show("Incoming Request... Queueing it..");
+                RTCTrace.Msg(TraceLevel.Verbose, "Incoming Request... Queueing it..");
                 lock (s_queueLock)
                 {
                     s_requestQueue.Enqueue(socket);
@@ -223,16 +223,17 @@ namespace com.ibm.team.msscci.trayapplication
         {
             while (!s_Exit)
             {
+                Socket s;
                 lock (s_queueLock)
                 {
                     while (s_requestQueue.Count == 0)
                     {
                         Monitor.Wait(s_queueLock, 100);
                     }
+                    s = s_requestQueue.Dequeue();
                 }
 
-                MessageBox.Show("Dequeueing Message for processing...");
-                Socket s = s_requestQueue.Dequeue();
+                RTCTrace.Msg(TraceLevel.Verbose, "Dequeueing Message for processing...");
                 Thread contentHandler = new Thread(HandlerThread);
                 contentHandler.SetApartmentState(ApartmentState.STA);
                 contentHandler.Start(s);                
@@ -258,12 +259,12 @@ namespace com.ibm.team.msscci.trayapplication
                 IDictionary<String, String> properties = null;
                 try
                 {
-                    MessageBox.Show("Handling Message...");
+                    RTCTrace.Msg(TraceLevel.Verbose, "Handling Message...");
                     inputStream = new NetworkStream(socket);
                     reader = new StreamReader(inputStream);
                     String streamContent = reader.ReadToEnd();
 
-                    MessageBox.Show("Received Message: " + streamContent);
+                    RTCTrace.Msg(TraceLevel.Verbose, "Received Message: " + streamContent);
                     properties = ParseStreamContent(streamContent);
 
                     ICommandHandler cmdHandler = CommandHandlerRegistry.GetCommandHandler(properties);
@@ -271,7 +272,7 @@ namespace com.ibm.team.msscci.trayapplication
 
                     String response = ConcatProperties(properties);
 
-                    MessageBox.Show("Sending Message: " + response);
+                    RTCTrace.Msg(TraceLevel.Verbose, "Sending Message: " + response);
                     writer = new StreamWriter(inputStream);
                     writer.AutoFlush = true;
                     writer.Write(response);
@@ -283,7 +284,7 @@ namespace com.ibm.team.msscci.trayapplication
                 }
                 finally
                 {
-                    MessageBox.Show("Closing stream and socket");
+                    RTCTrace.Msg(TraceLevel.Verbose, "Closing stream and socket");
                     if (inputStream != null)
                     {
                         inputStream.Close();
