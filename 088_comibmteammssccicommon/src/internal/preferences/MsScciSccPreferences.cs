@@ -150,7 +150,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
 
         /// <summary>
         /// Every property follows one pattern. The getter reloads the whole file before returning,
-        /// so changes written by another instance show up on the next read. The setter stores the
+        /// so changes written by another instance show up on the next read. The setter reloads, stores the
         /// field, saves, then notifies, so a handler that reads the property back gets the saved
         /// value.
         /// </summary>
@@ -163,6 +163,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
 			}
 			set
 			{
+				LoadPreferences();
 				m_keepLocalAfterRename = value;
 				// SavePreferences writes every field, not only this one, so the other settings go
 				// back to the file with whatever the last load or set left in them.
@@ -180,6 +181,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
 			}
 			set
 			{
+				LoadPreferences();
 				m_deliverFilesAfterRename = value;
 				SavePreferences();
 				NotifyPropertyChanged(PREFERENCE_RENAME_DELIVERFILES);
@@ -195,6 +197,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
 			}
 			set
 			{
+				LoadPreferences();
 				m_keepLocalAfterRemove = value;
 				SavePreferences();
 				NotifyPropertyChanged(PREFERENCE_REMOVE_KEEPLOCALFILE);
@@ -210,6 +213,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
 			}
 			set
 			{
+				LoadPreferences();
 				m_deliverFilesAfterRemove = value;
 				SavePreferences();
 				NotifyPropertyChanged(PREFERENCE_REMOVE_DELIVERFILES);
@@ -225,6 +229,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
 			set
 			{
+				LoadPreferences();
 				m_globalTraceLevel = value;
 				SavePreferences();
 				// Applies the new level to the logger at once; a level only read from the file is
@@ -243,6 +248,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_alwaysFetchPropertiesFromServer = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_MISCELLANEOUS_ALWAYSFETCHPROPERTIESFROMSERVER);
@@ -258,6 +264,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_getOverwriteLocals = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_GET_OVERWRITELOCAL);
@@ -273,6 +280,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_lockFileOnCheckout = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_CHECKOUT_LOCKFILE);
@@ -288,6 +296,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_unlockFileOnUndoCheckout = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_UNDOCHECKOUT_UNLOCKFILE);
@@ -303,6 +312,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_deliverChangesOnCheckin = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_CHECKIN_DELIVERCHANGES);
@@ -318,6 +328,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_unlockFileOnDeliver = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_CHECKIN_UNLOCKFILEAFTERDELIVERING);
@@ -333,6 +344,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_autoOpenPendingChangesOnStartup = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_PENDINGCHANGES_AUTOOPENATSTARTUP);
@@ -348,6 +360,7 @@ namespace com.ibm.team.msscci.common.@internal.preferences
             }
             set
             {
+                LoadPreferences();
                 m_associateWorkItemOnCheckin = value;
                 SavePreferences();
                 NotifyPropertyChanged(PREFERENCE_ASSOCIATE_WORKITEM_CHECKIN);
