@@ -477,7 +477,7 @@ namespace com.ibm.team.msscci.common.util
 
                     // The read-only flag is cleared first so that File.Copy can overwrite a
                     // checked-in copy. The copied file is left writable.
-                    if (!UpdateReadOnlyAttribute(resourcePath, false))
+                    if (ResilientPath.Exists(resourcePath) && !UpdateReadOnlyAttribute(resourcePath, false))
                     {
                         RTCTrace.Msg(TraceLevel.Error, String.Format("Failed to unset read-only attribute of {0}", resourcePath));
                         return false;
