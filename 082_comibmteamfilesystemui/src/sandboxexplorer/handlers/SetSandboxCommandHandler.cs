@@ -111,8 +111,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 }
                 catch (Exception e)
                 {
-                    // Any other failure is wrapped in a CoreException. RunCompleted traces it, but
-                    // the user is shown no dialog.
+                    // Any other failure is wrapped in a CoreException, which RunCompleted shows to
+                    // the user.
                     throw new CoreException(new Status(Severity.ERROR, FilesystemUILibraryResources.Error_Setting_Sandbox), e);
                 }
                 finally
@@ -126,11 +126,11 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
 
         protected void RunCompleted(object arg, object result, bool isCancelled, Exception error)
         {
-            // Only repository errors stop completion. Cancellation and other errors still reach
-            // SwitchSandboxCompleted.
+            // Only repository and core errors stop completion. Cancellation and other errors
+            // still reach SwitchSandboxCompleted.
             if (isCancelled || null != error)
             {
-                if (error is com.ibm.team.repository.TeamRepositoryException)
+                if (error is com.ibm.team.repository.TeamRepositoryException || error is CoreException)
                 {
                     com.ibm.team.foundation.ui.ExceptionHandler.Handle(ParentControl, FilesystemUILibraryResources.SET_SANDBOX_FAILED_TITLE, this.ErrorMessage, error);
                     return;
