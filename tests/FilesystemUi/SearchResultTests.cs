@@ -1,6 +1,7 @@
 using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.scm.common.rest;
+using com.ibm.team.scm.rich.rest.dto;
 using Xunit;
 
 namespace Tests.FilesystemUi
@@ -29,6 +30,15 @@ namespace Tests.FilesystemUi
             parms.SetOwner(null, OwnerType.TEAM_AREA);
             Assert.Null(parms.ownerItemId);
             Assert.Null(parms.ownerType);
+        }
+
+        [Fact]
+        public void AnOwnerTheServerDidNotReturnIsNamedUnknown()
+        {
+            // The server sent back no contributor or team area for these owners.
+            var provider = new ProcessInfoProvider(null, new ScmItemQueryResult { Items = new com.ibm.team.repository.dtos.Value[0] }, null);
+            Assert.Equal("Unknown", provider.GetName(new ScmHandle { ItemId = "gone", ItemType = "contributor" }));
+            Assert.Equal("Unknown", provider.GetName(new ScmHandle { ItemId = "gone", ItemType = "teamarea" }));
         }
 
         [Fact]
