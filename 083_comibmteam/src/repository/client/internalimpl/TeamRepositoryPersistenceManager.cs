@@ -222,6 +222,9 @@ namespace com.ibm.team.repository.client.internalimpl {
 						prefs.Put( PASSWORD , password );
 					}
 				}
+				else {
+					prefs.Remove( PASSWORD );
+				}
 				prefs.Put( USERNAME , connInfo.LoginDisplayName );
 			}
 			else if ( connInfo.AuthType == ConnectionInformation.AuthenticationType.CertificateAuth ) {
@@ -230,6 +233,9 @@ namespace com.ibm.team.repository.client.internalimpl {
 					if ( password != null ) {
 						prefs.Put( CERTIFICATE_PASSWORD , password );
 					}
+				}
+				else {
+					prefs.Remove( CERTIFICATE_PASSWORD );
 				}
 				prefs.Put( CERTIFICATE_LOCATION , connInfo.CertificateLocation );
 
