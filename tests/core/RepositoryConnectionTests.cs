@@ -8,8 +8,10 @@ using com.ibm.team.foundation.core.operationrunner;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
+using com.ibm.team.repository.client.internalimpl.jazzhub;
 using com.ibm.team.repository.common;
 using com.ibm.team.repository.common.exception;
+using com.ibm.team.repository.common.jazzhub;
 using com.ibm.team.repository.service.rest.internalimpl;
 using RepositoryServerStub;
 using Xunit;
@@ -236,6 +238,39 @@ namespace Tests.core
             Assert.Null(client.GetCurrentLoggedInContributor(repository));
 
             Assert.Throws<RepositoryConnectionException>(() => RepositoryRestServiceProxy.DefaultInstance.Login(repository, new NullProgressMonitor()));
+        }
+
+        [Fact]
+        public void TurningPasswordSavingOffRemovesTheSavedPassword()
+        {
+            string saved = DataEncryption.EncryptRijndael("secret");
+            AddConnection("secret");
+            Assert.Equal(saved, SavedConnection(RepositoryUri).GetAttribute("password"));
+            client.CreateNewRepositoryConnection(new TeamRepositoryConnectionInfo
+            {
+                RepositoryURI = RepositoryUri,
+                LoginDisplayName = "alice",
+                Password = "secret",
+                SavePassword = false,
+            });
+            Assert.False(SavedConnection(RepositoryUri).HasAttribute("password"));
+
+            // The same for a JazzHub connection, saved in a file of its own.
+            string file = "jazzhub-" + Guid.NewGuid().ToString("N") + ".prefs";
+            string path = Path.Combine(Path.GetDirectoryName(PreferencesFile), file);
+            JazzHubConnectionPersistenceManager hub = new JazzHubConnectionPersistenceManager(file, null);
+            JazzHubConnection connection = new JazzHubConnection(new JazzHubConnectionInfo
+            {
+                RepositoryURI = RepositoryUri,
+                LoginDisplayName = "alice",
+                Password = "secret",
+                SavePassword = true,
+            });
+            hub.StoreRepository(connection);
+            Assert.Contains(saved, File.ReadAllText(path));
+            connection.ConnectionInfo.SavePassword = false;
+            hub.StoreRepository(connection);
+            Assert.DoesNotContain(saved, File.ReadAllText(path));
         }
 
         private static string PreferencesFile
