@@ -5,6 +5,7 @@ using System.Linq;
 using System.Xml;
 using com.ibm.team.foundation.core.encryption;
 using com.ibm.team.foundation.core.operationrunner;
+using com.ibm.team.foundation.core.preferences;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.client.internalimpl;
@@ -271,6 +272,28 @@ namespace Tests.core
             connection.ConnectionInfo.SavePassword = false;
             hub.StoreRepository(connection);
             Assert.DoesNotContain(saved, File.ReadAllText(path));
+        }
+
+        [Fact]
+        public void SavedSmartCardEntryWithoutAnAliasDoesNotStopTheLoadOfTheOthers()
+        {
+            string file = "load-" + Guid.NewGuid().ToString("N") + ".prefs";
+            UserPreferences store = UserPreferences.GetCurrentPreferences(file);
+            foreach (string authType in new[] { "2", "0" })
+            {
+                // Auth type 2 is a smart card; its alias key is missing.
+                UserPreference entry = new UserPreference("repository", RepositoryUri + authType + "/");
+                entry.Put("autologin", "False");
+                entry.Put("savepassword", "True");
+                entry.Put("connectiontimeout", "480");
+                entry.Put("authtype", authType);
+                store.AddPreference(entry);
+            }
+
+            ITeamRepository[] loaded = new TeamRepositoryPersistenceManager(file, (TeamRepositoryClient)client).LoadRepositoriesFromPreferences();
+            added.AddRange(loaded);
+
+            Assert.Equal(2, loaded.Length);
         }
 
         private static string PreferencesFile
