@@ -37,6 +37,23 @@ namespace Tests.msscci
         }
 
         [Fact]
+        public void SettingOnAFreshInstanceKeepsTheOtherStoredPreferences()
+        {
+            MsScciSccPreferences session = MsScciPreferenceManager.DefaultInstance.SccPreferences;
+            bool lockFile = session.LockFileOnCheckout;
+            try
+            {
+                session.LockFileOnCheckout = !MsScciSccPreferences.DEFAULT_PREFERENCE_CHECKOUT_LOCKFILE;
+                new MsScciSccPreferences().GetOverwriteLocal = session.GetOverwriteLocal;
+                Assert.Equal(!MsScciSccPreferences.DEFAULT_PREFERENCE_CHECKOUT_LOCKFILE, session.LockFileOnCheckout);
+            }
+            finally
+            {
+                session.LockFileOnCheckout = lockFile;
+            }
+        }
+
+        [Fact]
         public void APreferenceHoldingACommentIsUpdated()
         {
             string folder = System.IO.Path.Combine(ClientTestEnvironment.DataFolder, "preferences");
