@@ -127,6 +127,7 @@ namespace com.ibm.team.filesystem.ui.handlers.port
                     // The re-run comes back through this method, and the stored instruction
                     // prevents another prompt.
                     RunOperationWithProgressViewer(acceptOperation);
+                    return;
                 }
             }
 
