@@ -150,9 +150,9 @@ namespace com.ibm.team.msscci.common.@internal.preferences
 
         /// <summary>
         /// Every property follows one pattern. The getter reloads the whole file before returning,
-        /// so changes written by another instance show up on the next read. The setter reloads, stores the
-        /// field, saves, then notifies, so a handler that reads the property back gets the saved
-        /// value.
+        /// so changes written by another instance show up on the next read. The setter reloads,
+        /// stores the field, saves, then notifies, so a handler that reads the property back gets
+        /// the saved value.
         /// </summary>
         public bool KeepLocalFileAfterRename
 		{
