@@ -1686,6 +1686,8 @@ namespace com.ibm.team.msscci.impl
                 bool resultStatus = itemsNotInSync.Count > 0;
                 bool overwriteLocal = MsScciPreferenceManager.DefaultInstance.SccPreferences.GetOverwriteLocal || ((flags & 0x04) != 0);
                 bool forceOverwrite = overwriteLocal;
+                // Set by a Yes with 'Do not ask again' ticked; covers the rest of this Get only.
+                bool overwriteRest = false;
                 // Tri-state: null means the incoming-changes question has not been asked yet. It
                 // is asked at most once per call and the answer applies to every item.
                 bool? userCancelledIncomingCS = null;
@@ -1735,7 +1737,7 @@ namespace com.ibm.team.msscci.impl
 
                     // Each item starts again from the overwrite-local setting, so a Yes (or a
                     // created file) applies only to that item, unless 'Do not ask again' was ticked.
-                    forceOverwrite = overwriteLocal || addedFiles.Contains(item);
+                    forceOverwrite = overwriteLocal || overwriteRest || addedFiles.Contains(item);
 
                     if (!forceOverwrite)
                     {
@@ -1752,8 +1754,7 @@ namespace com.ibm.team.msscci.impl
                         WPFUtil.ShowModalDialog(overwriteLocal_BasicMessageDialog);
 
                         forceOverwrite = (overwriteLocal_BasicMessageDialog.Result == MessageBoxResult.Yes);
-                        // A Yes with 'Do not ask again' ticked covers the rest of this Get too.
-                        overwriteLocal = forceOverwrite && doNotAskAgainCheckbox.DoNotShowAgain();
+                        overwriteRest = forceOverwrite && doNotAskAgainCheckbox.DoNotShowAgain();
                     }
 
                     if (forceOverwrite)
