@@ -1370,7 +1370,7 @@ namespace  com.ibm.team.filesystem.ui.sandboxexplorer
             {
                 // When a cached entry exists, a copy of it is taken, so the assignments below
                 // change only the returned value and not the cached entry.
-                sis = CopySyncInfo(syncInfos[path]);
+                sis = syncInfos[path].Copy();
             }
             // This makes a remote properties call for every folder. Ignored, Shared and Unresolved
             // always come from this call, not from the sync view.
@@ -1399,28 +1399,6 @@ namespace  com.ibm.team.filesystem.ui.sandboxexplorer
                 }
             }
             return sis;
-        }
-
-        private static SandboxItemSyncInfo CopySyncInfo(SandboxItemSyncInfo source)
-        {
-            SandboxItemSyncInfo copy = new SandboxItemSyncInfo();
-            copy.Ignored = source.Ignored;
-            copy.Shared = source.Shared;
-            // Conflict and LocalConflict go before Unresolved, Incoming and Outgoing, because
-            // their setters change those flags too.
-            copy.Conflict = source.Conflict;
-            copy.LocalConflict = source.LocalConflict;
-            copy.Unresolved = source.Unresolved;
-            copy.Incoming = source.Incoming;
-            copy.Outgoing = source.Outgoing;
-            copy.Locked = source.Locked;
-            copy.PotentialConflict = source.PotentialConflict;
-            copy.Added = source.Added;
-            copy.Deleted = source.Deleted;
-            copy.Moved = source.Moved;
-            copy.StructuralChanges = source.StructuralChanges;
-            copy.DeepStructuralChanges = source.DeepStructuralChanges;
-            return copy;
         }
 
         //Sync info for self and all its children

@@ -94,5 +94,13 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer
         public bool Added;
         public bool Deleted;
         public bool Moved;
+
+        /// <summary>
+        /// A field-by-field copy; the setters are not run, so no flag changes another.
+        /// </summary>
+        public SandboxItemSyncInfo Copy()
+        {
+            return (SandboxItemSyncInfo)MemberwiseClone();
+        }
     }
 }
