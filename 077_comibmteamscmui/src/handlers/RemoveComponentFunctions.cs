@@ -102,7 +102,7 @@ namespace com.ibm.team.scm.ui.handlers
              }
              if (error != null)
              {
-                 ExceptionHandler.Handle(parent, SCMUILibraryResources.UNLOAD_FAILED_TITLE, string.Format(SCMUILibraryResources.UNLOAD_COMPONENT_FAILED_MESSAGE, (componentWC ?? (input as ComponentWorkingCopy)).Name), error);
+                 ExceptionHandler.Handle(parent, SCMUILibraryResources.UNLOAD_FAILED_TITLE, string.Format(SCMUILibraryResources.UNLOAD_COMPONENT_FAILED_MESSAGE, ((ComponentWorkingCopy)input).Name), error);
              }
              else
              {
