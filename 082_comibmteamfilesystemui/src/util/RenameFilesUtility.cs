@@ -156,10 +156,7 @@ namespace com.ibm.team.filesystem.ui.util
         {
             if (error != null)
             {
-                if (error != null)
-                {
-                    RTCTrace.Msg(TraceLevel.Warning, "Error renaming file or folder " + error);
-                }
+                RTCTrace.Msg(TraceLevel.Warning, "Error renaming file or folder " + error);
 
                 if (error is WorkspaceOutofSyncException)
                 {
