@@ -157,7 +157,7 @@ namespace com.ibm.team.explorer.extensions.propertysheet
 				// was created.
 				dispatcher.Invoke(new System.Threading.ThreadStart(delegate
 				{
-					if (container != m_Container || container.IsDisposed) return;
+					if (container != m_Container || !IsFormValid()) return;
 					container.SetChildContent(extenderProvider, extender);
 					// A failed run shows its error in the container, which also logs it.
 					if (exp != null) container.ShowUnhandledException(exp.Message, exp);
