@@ -321,7 +321,8 @@ namespace com.ibm.team.filesystem.ui.searchdata {
                     // An entry that is not a TeamAreaDTO2 falls through to Unknown. With a
                     // development line, the result looks like "Core [Main]", in square brackets.
                     ProcessAreaDTO teamAreaDto;
-                    TeamAreaDTO2 teamArea = processAreas.TryGetValue(owner.ItemId, out teamAreaDto) ? teamAreaDto as TeamAreaDTO2 : null;
+                    processAreas.TryGetValue(owner.ItemId, out teamAreaDto);
+                    TeamAreaDTO2 teamArea = teamAreaDto as TeamAreaDTO2;
                     if (teamArea != null) {
                         // Append the development line to the name in parentheses if a link exists
                         return teamArea.DevelopmentLine != null
