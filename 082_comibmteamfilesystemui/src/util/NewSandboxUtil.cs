@@ -162,7 +162,7 @@ namespace com.ibm.team.filesystem.ui.util
             {
                 return;
             }
-            if ((error is TeamRepositoryException) || (error is FSDaemonConnectionException) || (error is CoreException))
+            if ((error is CoreException) || (error is FSDaemonConnectionException))
             {
                 string setErrorTitle = IsBasicModeOfOperation() ? FilesystemUILibraryResources.SET_WORKAREA_FAILED_TITLE
                     : FilesystemUILibraryResources.SET_SANDBOX_FAILED_TITLE;

@@ -130,7 +130,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
             // still reach SwitchSandboxCompleted.
             if (isCancelled || null != error)
             {
-                if (error is com.ibm.team.repository.TeamRepositoryException || error is CoreException)
+                if (error is CoreException)
                 {
                     com.ibm.team.foundation.ui.ExceptionHandler.Handle(ParentControl, FilesystemUILibraryResources.SET_SANDBOX_FAILED_TITLE, this.ErrorMessage, error);
                     return;
