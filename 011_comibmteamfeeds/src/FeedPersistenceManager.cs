@@ -545,7 +545,7 @@ namespace com.ibm.team.feeds
             this.feedPreferences.GetPreferences(REPOSITORY);
             foreach (UserPreference pref in this.feedPreferences.GetPreferences(REPOSITORY)) {
                 String repoId = pref.Get(ITEMID);
-                if (pref.Get(ITEMID).Trim().Equals(repositoryId)) {
+                if (repoId.Trim().Equals(repositoryId)) {
                     return pref;
                 }
             }
