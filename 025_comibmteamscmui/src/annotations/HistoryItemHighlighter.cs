@@ -31,7 +31,6 @@ namespace com.ibm.team.scm.ui.annotations
             if (source != null)
             {
                 HistoryView historyView = historyViewPackage.GetHistoryView();
-                historyView?.GetCurrentInput();
                 if (ShouldHandle(historyView))
                 {
                     List<HistoryViewItem> items = historyView.GetAllItems();
