@@ -307,7 +307,7 @@ namespace com.ibm.team.process.ui.favorites
                                 // in are collected; otherwise every item is taken.
                                 if (checkRepository)
                                 {
-                                    if (repo != null && repo.State == TeamRepositoryState.LOGGED_IN)
+                                    if (RepositoryConnectionUtils.IsRepoLoggedIn(repo))
                                     {
                                         AddToMap(treeItem, data, typeTreeMap);
                                     }
