@@ -16,9 +16,9 @@ namespace Tests.core
     /// <summary>
     /// The next start of the program, in an application domain of its own: the host sets the
     /// preferences store, the client reloads the saved connections, and the saved connection logs
-    /// in with the program's login step. <c>RepositoryConnectionUtils.AutologinAll</c> (064) runs
+    /// in with the program's login step. <c>RepositoryConnectionUtils.AutologinAll</c> runs
     /// that step in <c>RepositoryConnectionDialog.PerformLogin</c>, a WPF window class, which can't
-    /// be loaded under Mono; the program's other login, <c>CommonLoginUtils.PerformLogin</c> (018),
+    /// be loaded under Mono; the program's other login, <c>CommonLoginUtils.PerformLogin</c>,
     /// takes the same steps and loads: the login with the authentication dialog as login handler
     /// (the saved credentials are used, no one is asked), then the server licence's expiry check.
     /// </summary>

@@ -15,8 +15,8 @@ namespace Tests.msscci
     public class BrowserProgramTests
     {
         [Theory]
-        [InlineData("033_com/src/com/ibm/team/process/ui/web/bin/Debug/net48/WinFormsBrowser.exe", "WinFormProcess")]
-        [InlineData("066_comibmteam/src/workitem/ui/web/bin/Debug/net48/WIFormsBrowser.exe", "WIBrowserProcess")]
+        [InlineData("src/com/ibm/team/process/ui/web/bin/Debug/net48/WinFormsBrowser.exe", "WinFormProcess")]
+        [InlineData("src/com/ibm/team/workitem/ui/web/bin/Debug/net48/WIFormsBrowser.exe", "WIBrowserProcess")]
         public void ServesTheHostsPipesUnderItsKeyAndClosesWithTheHost(string exe, string logName)
         {
             using (Process host = Process.Start(new ProcessStartInfo("sleep", "300") { UseShellExecute = false }))
@@ -41,8 +41,8 @@ namespace Tests.msscci
         }
 
         [Theory]
-        [InlineData("033_com/src/com/ibm/team/process/ui/web/bin/Debug/net48/WinFormsBrowser.exe")]
-        [InlineData("066_comibmteam/src/workitem/ui/web/bin/Debug/net48/WIFormsBrowser.exe")]
+        [InlineData("src/com/ibm/team/process/ui/web/bin/Debug/net48/WinFormsBrowser.exe")]
+        [InlineData("src/com/ibm/team/workitem/ui/web/bin/Debug/net48/WIFormsBrowser.exe")]
         public void ExitsWithoutAWindowWhenTheHostIsMissingOrGone(string exe)
         {
             string home = Path.Combine(ClientTestEnvironment.DataFolder, "browser-" + Guid.NewGuid().ToString("N"));
