@@ -144,7 +144,7 @@ namespace FilesystemDaemonStub
             foreach (KeyValuePair<string, ICollection<string>> request in requests)
             {
                 string workspaceId = request.Key;
-                foreach (KeyValuePair<ShareRecord, int> changes in HasUncheckedInChanges(state, workspaceId, request.Value))
+                foreach (KeyValuePair<ShareRecord, int> changes in SharesWithUncheckedInChanges(state, workspaceId, request.Value))
                 {
                     result.Add(new JObject(
                         new JProperty("changeCount", changes.Value),

@@ -121,7 +121,7 @@ namespace FilesystemDaemonStub
         }
 
         /// <summary>The shares of a workspace (its given components) that have unchecked-in changes, with their counts.</summary>
-        private static Dictionary<ShareRecord, int> HasUncheckedInChanges(DaemonState state, string workspaceId, ICollection<string> componentIds)
+        private static Dictionary<ShareRecord, int> SharesWithUncheckedInChanges(DaemonState state, string workspaceId, ICollection<string> componentIds)
         {
             Dictionary<ShareRecord, int> result = new Dictionary<ShareRecord, int>();
             foreach (Sandbox sandbox in state.KnownSandboxes())

@@ -163,7 +163,7 @@ namespace FilesystemDaemonStub
             if ((string)parms.SelectToken("pendingChangesDilemmaHandler.pendingChangesInstruction") == "continue")
                 return null;
             string workspaceId = RequireToken(parms, "workspace.workspaceItemId");
-            JArray uncheckedIn = new JArray(HasUncheckedInChanges(state, workspaceId, new[] { (string)parms["componentItemId"] }).Select(c => new JObject(
+            JArray uncheckedIn = new JArray(SharesWithUncheckedInChanges(state, workspaceId, new[] { (string)parms["componentItemId"] }).Select(c => new JObject(
                 new JProperty("changeCount", c.Value),
                 new JProperty("configuration", new JObject(
                     new JProperty("componentItemId", c.Key.ComponentId),
