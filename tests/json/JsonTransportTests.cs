@@ -8,7 +8,7 @@ using Xunit;
 
 namespace Tests.json
 {
-    // Replies and failure bodies in the shape the server stand-in writes (tools/WIRE.md), decoded
+    // Replies and failure bodies in the shape the server stand-in writes (stubs/RepositoryServer/Wire.cs), decoded
     // into the return type a REST interface method declares, as the HTTP engine does.
     public class JsonTransportTests
     {
