@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests.msscci
 {
-    // The browser programs (X1 WinFormsBrowser, X2 WIFormsBrowser), run under Mono and Xvfb and
+    // The browser programs (WinFormsBrowser, WIFormsBrowser), run under Mono and Xvfb and
     // started as OutOfProcessWebBrowserControl starts them: host process id, pipe key, log prefix,
     // trace level. The test takes the host's side of the named pipes.
     public class BrowserProgramTests

@@ -8,7 +8,7 @@ using CompareConstants = com.ibm.team.foundation.core.preferences.ExternalCompar
 
 namespace Tests.msscci
 {
-    // The MSSCCI preferences (V9): what the preference dialogs set is stored in the host's
+    // The MSSCCI preferences: what the preference dialogs set is stored in the host's
     // preferences folder and read back by the next session, and the compare tool chosen there
     // becomes the compare options the provider hands to the compare editor.
     [Collection(RepositoryClientCollection.Name)]

@@ -4,7 +4,7 @@ using Xunit;
 
 namespace Tests.msscci
 {
-    // The socket server's protocol (V11): a request is key=value lines starting with Command, the
+    // The socket server's protocol: a request is key=value lines starting with Command, the
     // reply is the same properties with Result added. JazzTrayApplication is a WPF application,
     // which Mono can't load, so the test hands the parsed request to the handlers the server
     // looks up, as its handler thread does.
