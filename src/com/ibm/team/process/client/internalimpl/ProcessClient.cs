@@ -459,18 +459,18 @@ namespace com.ibm.team.process.client.internalimpl
         /// <summary>
         /// The team areas directly below the team area, read from the server.
         /// </summary>
-        public List<TeamAreaWorkingCopy> GetTeamAreaHierarchyForTeamArea(TeamAreaWorkingCopy ProjectArea, IProgressMonitor monitor)
+        public List<TeamAreaWorkingCopy> GetTeamAreaHierarchyForTeamArea(TeamAreaWorkingCopy teamArea, IProgressMonitor monitor)
         {
             monitor = ProgressMonitorUtil.BeginWork(monitor, ProcessClientResources.FETCHING_TEAM_AREA_HIERARCHY_MESSAGE, 100);
             try
             {
                 monitor.Worked(10);
-                ProcessAreaDTO root = ProcessClientProxy.DefaultInstance.GetHierarchyForTeamArea(ProjectArea.Repository, ProjectArea.ItemId);
+                ProcessAreaDTO root = ProcessClientProxy.DefaultInstance.GetHierarchyForTeamArea(teamArea.Repository, teamArea.ItemId);
                 monitor.Worked(80);
                 List<TeamAreaWorkingCopy> result = new List<TeamAreaWorkingCopy>();
-                ProcessAreaDTO teamArea = FindProcessArea(root, ProjectArea.ItemId);
-                if (teamArea != null)
-                    AddTeamAreas(teamArea.Children, ProjectArea.Parent, false, result);
+                ProcessAreaDTO teamAreaNode = FindProcessArea(root, teamArea.ItemId);
+                if (teamAreaNode != null)
+                    AddTeamAreas(teamAreaNode.Children, teamArea.Parent, false, result);
                 return result;
             }
             finally
