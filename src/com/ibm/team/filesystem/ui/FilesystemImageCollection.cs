@@ -220,7 +220,7 @@ namespace com.ibm.team.filesystem.ui
         SHFILEINFO shfileinfo = new SHFILEINFO();
 
         // SHGFI_ICON with SHGFI_SMALLICON requests the small icon for path, returned in hIcon.
-        Win32.SHGetFileInfo(path, 0, ref shfileinfo, (uint) Marshal.SizeOf(shfileinfo), (uint)(Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON));
+        Win32.SHGetFileInfo(path, 0, ref shfileinfo, (uint) Marshal.SizeOf(shfileinfo), Win32.SHGFI_ICON | Win32.SHGFI_SMALLICON);
         // Int32Rect.Empty takes the whole icon, and FromEmptyOptions keeps its native size.
         try
         {
