@@ -57,7 +57,7 @@ namespace com.ibm.team.foundation.core.utils
                 R1 = 0; G1 = 0; B1 = 0;
             }
             //Step 6.
-            float m =  luminosity - (float)C/2;
+            float m =  luminosity - C/2;
             // The cast truncates and does not clamp, so input outside the documented ranges gives
             // values outside 0 to 255.
             R = (int)(255 * (R1 + m));
