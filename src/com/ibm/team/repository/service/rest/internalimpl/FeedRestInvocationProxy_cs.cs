@@ -110,7 +110,7 @@ namespace com.ibm.team.repository.service.rest.internalimpl
                 return String.Empty;
             }
 
-            System.Type parmType = (System.Type)methodParms[0].ParameterType;
+            System.Type parmType = methodParms[0].ParameterType;
 
             //funnel into request exception
             if (!(typeof(IParameterWrapper).IsAssignableFrom(parmType)))
