@@ -511,7 +511,7 @@ namespace com.ibm.team.scm.ui.teamartifact
                 {
                     if (streamDataProviders.ContainsKey(project))
                     {
-                        StreamDataProvider dataProvider = streamDataProviders[project] as StreamDataProvider;
+                        StreamDataProvider dataProvider = streamDataProviders[project];
                         dataProvider.RemoveSubscriptions();
                         streamDataProviders.Remove(project);
                         WorkspaceRegistry.DefaultInstance.RemoveProjectArea(project);
