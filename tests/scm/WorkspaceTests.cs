@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.client.registry;
 using com.ibm.team.filesystem.rest.client.core;
 using com.ibm.team.repository;
 using com.ibm.team.scm;
@@ -133,6 +134,20 @@ namespace Tests.scm
 
             Assert.Empty(SubcomponentsUtil.CreateComponentHierarchy(standIns.Repository, main.Workspace,
                 new List<WorkspaceComponentDTO> { noBaseline }, null));
+        }
+
+        [Fact]
+        public void RefreshingComponentsRefillsTheListACallerHolds()
+        {
+            string workspace = standIns.Server.Scm.AddWorkspace("alice", "Alice Dev", standIns.Stream);
+            WorkspaceWorkingCopy copy = new WorkspaceWorkingCopy(standIns.Repository, ScmClient.DefaultInstance.GetWorkspace(standIns.Repository, workspace, null).Workspace);
+            MyWorkspacesData data = new MyWorkspacesData(null);
+            List<IHierarchicalComponentWorkingCopy> held = data.GetHierarchicalComponentList(copy, false, null);
+
+            data.RefreshComponentsForWorkspace(copy, null);
+
+            Assert.Same(held, data.GetComponentHierarchyFromCache(copy));
+            Assert.Equal(new[] { "Core" }, held.Select(c => c.Name).ToArray());
         }
 
         [Fact]

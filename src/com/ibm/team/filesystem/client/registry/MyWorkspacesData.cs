@@ -480,9 +480,8 @@ internal class MyWorkspacesData
 		try
 		{
 			thisMonitor.Worked(10);
-			// The cached entry is dropped first, so RefreshComponentsCacheForWorkspace creates a
-			// fresh list. Callers holding the old list see it emptied, not refilled.
-			RemoveAllComponentsFromWorkspace(workspace);
+			// The cached list is cleared and refilled in place, so callers holding it see the
+			// refreshed components.
 			RefreshComponentsCacheForWorkspace(workspace, workspace.Parent, new SubProgressMonitor(thisMonitor, 80));
 		}
 		finally
