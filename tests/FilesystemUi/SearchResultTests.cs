@@ -2,6 +2,8 @@ using com.ibm.team.filesystem.rest.client.sync;
 using com.ibm.team.filesystem.ui.searchdata;
 using com.ibm.team.scm.common.rest;
 using com.ibm.team.scm.rich.rest.dto;
+using System;
+using System.Runtime.InteropServices;
 using Xunit;
 
 namespace Tests.FilesystemUi
@@ -55,6 +57,13 @@ namespace Tests.FilesystemUi
         {
             var dto = new ChangeSetSyncDTO { WorkItems = new WorkItemSyncDTO[0], OslcLinks = new OslcLinkDTO[0] };
             Assert.Null(com.ibm.team.filesystem.ui.data.TreeUtils.GetWorkItemString(dto));
+        }
+
+        [Fact]
+        public void ShellFileInfoKeepsTheNativeLayout()
+        {
+            // The shell's struct: an icon handle, then a 4-byte icon index and 4-byte attributes.
+            Assert.Equal(IntPtr.Size + 4, (int)Marshal.OffsetOf(typeof(com.ibm.team.filesystem.ui.SHFILEINFO), "dwAttributes"));
         }
     }
 }

@@ -31,7 +31,7 @@ namespace com.ibm.team.filesystem.ui
     public struct SHFILEINFO
     {
         public IntPtr hIcon;
-        public IntPtr iIcon;
+        public int iIcon;
         public uint dwAttributes;
         /// <summary>
         /// Fixed 260-char and 80-char buffers; longer names are truncated.
