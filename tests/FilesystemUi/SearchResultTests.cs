@@ -59,6 +59,14 @@ namespace Tests.FilesystemUi
             Assert.Null(com.ibm.team.filesystem.ui.data.TreeUtils.GetWorkItemString(dto));
         }
 
+        [Theory]
+        [InlineData(typeof(com.ibm.team.filesystem.client.rest.parameters.ParmsGetAllStructuralChangesCE))]
+        public void ParametersGoOutUnderTheirOwnServiceTypeName(Type parms)
+        {
+            var name = (com.ibm.team.foundation.dtos.RestServiceNameAttribute)Attribute.GetCustomAttribute(parms, typeof(com.ibm.team.foundation.dtos.RestServiceNameAttribute));
+            Assert.Equal(parms.FullName, name.Name);
+        }
+
         [Fact]
         public void ShellFileInfoKeepsTheNativeLayout()
         {

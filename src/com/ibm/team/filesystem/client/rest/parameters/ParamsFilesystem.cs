@@ -15,7 +15,7 @@ namespace com.ibm.team.filesystem.client.rest.parameters
         public String[] linkTypeIds;
     }
 
-    [RestServiceName("com.ibm.team.filesystem.client.rest.parameters.ParmsAllGetStructuralChangesCE")]
+    [RestServiceName("com.ibm.team.filesystem.client.rest.parameters.ParmsGetAllStructuralChangesCE")]
     public class ParmsGetAllStructuralChangesCE : IValidatingParameterWrapper
     {
         public String inputId;
