@@ -61,6 +61,7 @@ namespace Tests.FilesystemUi
 
         [Theory]
         [InlineData(typeof(com.ibm.team.filesystem.client.rest.parameters.ParmsGetAllStructuralChangesCE))]
+        [InlineData(typeof(com.ibm.team.filesystem.client.rest.parameters.ParmsExternalTool))]
         public void ParametersGoOutUnderTheirOwnServiceTypeName(Type parms)
         {
             var name = (com.ibm.team.foundation.dtos.RestServiceNameAttribute)Attribute.GetCustomAttribute(parms, typeof(com.ibm.team.foundation.dtos.RestServiceNameAttribute));

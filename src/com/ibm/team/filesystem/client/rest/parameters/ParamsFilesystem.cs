@@ -26,11 +26,7 @@ namespace com.ibm.team.filesystem.client.rest.parameters
         public ParmsResolveChangeSet settings;
     }
 
-    /// <summary>
-    /// The attribute names ParmsAutoMerge although the class is ParmsExternalTool; the attribute
-    /// value is what the service sees.
-    /// </summary>
-    [RestServiceName("com.ibm.team.filesystem.client.rest.parameters.ParmsAutoMerge")]
+    [RestServiceName("com.ibm.team.filesystem.client.rest.parameters.ParmsExternalTool")]
     public class ParmsExternalTool : IValidatingParameterWrapper
     {
         public String externalTool;
