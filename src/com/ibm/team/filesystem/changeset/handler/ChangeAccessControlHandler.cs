@@ -122,7 +122,7 @@ namespace com.ibm.team.filesystem.changeset.handler
                 VersionableInfo versionableInfo = new VersionableInfo();
                 versionableInfo.ItemID = change.VersionableItemId;
                 versionableInfo.Type = change.VersionableItemType;
-                versionableInfo.TypeNamespace = change.VersionableName;
+                versionableInfo.TypeNamespace = selected.Type == ChangesetTreeItemType.FOLDER ? "com.ibm.team.scm" : "com.ibm.team.filesystem";
                 // Each argument set holds exactly one versionable, taken from the change.
                 arguments.versionables = new List<VersionableInfo>() { versionableInfo };
                 arguments.repositoryURL = repositoryURL;
