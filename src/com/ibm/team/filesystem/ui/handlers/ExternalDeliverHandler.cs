@@ -17,7 +17,7 @@ namespace com.ibm.team.filesystem.ui.handlers
         private readonly List<PCTreeItem> treeitems = null;
 
         public ExternalDeliverHandler(AbstractPendingChangesControl control, List<PCTreeItem> changeSets)
-            : base(control, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.SuspendChangeSetsCommand)
+            : base(control, FilesystemClientUIEnvironment.CurrentPendingChangesCommandsProvider.DeliverCommand)
         {
             this.treeitems = changeSets;
         }
