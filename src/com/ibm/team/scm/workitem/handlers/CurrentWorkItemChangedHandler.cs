@@ -27,9 +27,9 @@ namespace com.ibm.team.scm.workitem.handlers
     {
         public CurrentWorkItemChangedHandler()
         {
-            // Only the new change set event is wired here, so the two current work handlers below
-            // run only if subscribed elsewhere.
             FilesystemEventMediator.DefaultInstance.NewChangeSetAdded += new EventHandler<NewChangeSetAddedEventArgs>(OnNewChangeSetAdded);
+            WorkItemEventMediator.DefaultInstance.OnCurrentWorkItemChanged += new EventHandler(OnCurrentWorkItemChanged);
+            WorkItemEventMediator.DefaultInstance.OnCurrentWorkStatusChanged += new EventHandler(OnCurrentWorkStatusChanged);
         }
         
         private void OnCurrentWorkItemChanged(object sender, EventArgs e)
