@@ -38,19 +38,17 @@ namespace com.ibm.team.filesystem.ui.searchui
         }
 
         /// <summary>
-        /// The wait cursor set here is cleared only in WorkerCompleted, so every path must end
-        /// there.
+        /// The wait cursor is set only when a fetch runs, and WorkerCompleted clears it.
         /// </summary>
         public override void LoadResults(ISearchInput input)
         {
-            searchView.Cursor = Cursors.Wait;
-
             // A fresh empty collection clears old results at once, before the fetch finishes.
             baselineListView.DataContext = new ObservableCollection<BaselineViewObject>();
 
             // Only inputs described as baseline searches are fetched; others leave the list empty.
             if (input.Description.Equals(ID))
             {
+                searchView.Cursor = Cursors.Wait;
                 FetchAndLoadResults(input);
             }
         }

@@ -43,13 +43,13 @@ namespace com.ibm.team.filesystem.ui.searchui {
     }
 
     public override void LoadResults(com.ibm.team.foundation.ui.search.data.ISearchInput input) {
-      searchView.Cursor = Cursors.Wait;
       // A fresh collection is bound before the fetch starts, so results from an earlier search
       // never show while the new one runs. WorkerCompleted fills this same instance.
       changesetListView.DataContext = new ObservableCollection<ChangesetViewObject>();
       // Results are fetched only when the input's description matches this view's ID. Any other
       // input leaves the list bound to a new empty collection.
       if (input.Description.Equals(ID)) {
+        searchView.Cursor = Cursors.Wait;
         FetchAndLoadResults(input);
       }
     }

@@ -109,15 +109,14 @@ namespace com.ibm.team.filesystem.ui.searchui
 
         public override void LoadResults(ISearchInput input)
         {
-            // The wait cursor is reset only in WorkerCompleted, so it stays on when the input
-            // description does not match ID.
-            this.searchView.Cursor = System.Windows.Input.Cursors.Wait;
             // A fresh empty list is set before the search runs, so earlier results are gone even
             // when the input is not for components and nothing is fetched.
             this.componentListView.DataContext = new ObservableCollection<ComponentViewObject>();
 
             if (input.Description.Equals(ID))
             {
+                // The wait cursor is set only for a fetch; WorkerCompleted resets it.
+                this.searchView.Cursor = System.Windows.Input.Cursors.Wait;
                 FetchAndLoadResults(input);
             }
         }

@@ -91,15 +91,15 @@ namespace com.ibm.team.filesystem.ui.searchui
 
         public override void LoadResults(ISearchInput input)
         {
-            this.searchView.Cursor = Cursors.Wait;
             // A fresh empty collection is bound before the description check, so an input with
-            // another description leaves the list empty and the wait cursor is still set.
+            // another description leaves the list empty.
             this.locksListView.DataContext = new ObservableCollection<LocksViewObject>();
 
-            // Only inputs whose description equals ID are fetched; the wait cursor is reset in
-            // WorkerCompleted, which runs only after a fetch.
+            // Only inputs whose description equals ID are fetched; the wait cursor is set only
+            // then and reset in WorkerCompleted, which runs only after a fetch.
             if (input.Description.Equals(ID))
             {
+                this.searchView.Cursor = Cursors.Wait;
                 FetchAndLoadResults(input);
             }
         }

@@ -289,13 +289,13 @@ namespace com.ibm.team.filesystem.ui.searchui
 
         public override void LoadResults(ISearchInput input)
         {
-            searchView.Cursor = Cursors.Wait;
             // The list is reset before the Description check. An input with a different
-            // Description therefore leaves the view empty with the wait cursor set.
+            // Description therefore leaves the view empty.
             locksListView.DataContext = new ObservableCollection<LocksViewObject>();
 
             if (input.Description.Equals(LocksResultsListView.ID))
             {
+                searchView.Cursor = Cursors.Wait;
                 FetchAndLoadResults(input);
             }
         }

@@ -42,14 +42,13 @@ namespace com.ibm.team.filesystem.ui.searchui
 		
 		public override void LoadResults(ISearchInput input)
 		{
-			// The wait cursor set here is cleared only in WorkerCompleted, so an input whose
-			// Description is not ID leaves it showing.
-			searchView.Cursor = System.Windows.Input.Cursors.Wait;
 			// A fresh empty collection is bound before the search runs, so results from the
 			// previous input are never shown alongside the new ones.
 			snapshotListView.DataContext = new ObservableCollection<SnapshotViewObject>();
 			if(input.Description.Equals(ID))
 			{
+				// The wait cursor is set only for a fetch; WorkerCompleted clears it.
+				searchView.Cursor = System.Windows.Input.Cursors.Wait;
 				FetchAndLoadResults(input);
 			}
 		}

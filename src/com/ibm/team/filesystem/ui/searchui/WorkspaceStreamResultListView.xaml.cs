@@ -48,10 +48,6 @@ namespace com.ibm.team.filesystem.ui.searchui
 
         public override void LoadResults(ISearchInput input)
         {
-            // The wait cursor stays on until WorkerCompleted resets it in its finally block. If
-            // the input's description does not match ID, nothing resets it here.
-            searchView.Cursor = Cursors.Wait;
-
             // A fresh empty collection replaces the old results right away, so stale rows never
             // show while the search runs.
             workspaceStreamListView.DataContext = new ObservableCollection<WorksapceStreamViewObject>();
@@ -60,7 +56,9 @@ namespace com.ibm.team.filesystem.ui.searchui
             if (input.Description.Equals(ID))
             {
                 // The search only runs when the input's description equals ID, so input meant for
-                // another result view does not get fetched into this list.
+                // another result view does not get fetched into this list. The wait cursor is set
+                // only then, and WorkerCompleted resets it in its finally block.
+                searchView.Cursor = Cursors.Wait;
                 FetchAndLoadResults(input);
             }
         }

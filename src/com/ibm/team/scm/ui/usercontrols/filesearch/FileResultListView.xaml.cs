@@ -68,7 +68,6 @@ namespace com.ibm.team.scm.ui.usercontrols.filesearch
 
         public override void LoadResults(ISearchInput input)
         {
-            searchView.Cursor = Cursors.Wait;
             // Replace any earlier results before the fetch so they never show while a new search
             // runs, or at all when the input is for another result type.
             fileListView.DataContext = new ObservableCollection<FileViewObject>(); // clean Results
@@ -76,6 +75,7 @@ namespace com.ibm.team.scm.ui.usercontrols.filesearch
             // empty.
             if (input.Description.Equals(ID))
             {
+                searchView.Cursor = Cursors.Wait;
                 FetchAndLoadResults(input);
             }
         }
