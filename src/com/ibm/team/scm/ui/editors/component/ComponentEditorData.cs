@@ -60,8 +60,8 @@ namespace com.ibm.team.scm.ui.editors.component
         {
             get { return this.componentWorkingCopy; }
             set {
-                Notify("ComponentWorkingCopy"); 
                 this.componentWorkingCopy = value;
+                Notify("ComponentWorkingCopy"); 
                 // Sets both the current and the existing name to the display name, so a newly
                 // assigned copy starts with no pending rename. Requires value and its Owner to be
                 // non-null.
