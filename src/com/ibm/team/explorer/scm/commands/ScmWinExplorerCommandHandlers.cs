@@ -453,11 +453,10 @@ namespace com.ibm.team.explorer.scm.commands {
                 if (ti == null) {
                     return;
                 }
-                // A selected stream opens the ordinary repository-workspace wizard for that
-                // stream. Only other nodes open the workspace-rule wizard.
+                // A selected stream also opens the workspace-rule wizard, where the stream is
+                // picked, because the rule wizard takes no seed stream.
                 if (ti.Handle is StreamWorkingCopy) {
-                    StreamWorkingCopy wc = ti.Handle as StreamWorkingCopy;
-                    NewRepositoryWorkspaceWizardController c = new NewRepositoryWorkspaceWizardController(tree, wc);
+                    NewRepositoryWorkspaceWizardController c = new CreateRepositoryWorkspaceRuleWizardController(tree);
                     c.Show();
                 } else {
                     //Show workspace wizard
