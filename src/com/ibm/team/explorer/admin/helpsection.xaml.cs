@@ -13,10 +13,9 @@ namespace com.ibm.team.explorer.admin
     public HelpSection(string helpText)
     {
       InitializeComponent();
+      HelpText = helpText;
       // The markup binds its TextBlock to HelpText, so this control is its own data context.
       DataContext = this;
-
-      HelpText = helpText;
     }
   }
 }
