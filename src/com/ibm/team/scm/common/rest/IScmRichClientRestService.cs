@@ -69,6 +69,8 @@ namespace com.ibm.team.scm.common.rest
 
         ScmChangeSetLocationsResult getChangeSetLocations(ParmsGetChangeSetLocations parms, IProgressMonitor monitor);
 
+        ScmLocateChangeSetResult getLocateChangeSet(ParmsGetLocateChangeSet parms, IProgressMonitor monitor);
+
         ScmGapFillingChangeSetsReportList getChangeSetsFillingGap(ParmsFillGapChangeSets parms, IProgressMonitor monitor);
 
         ScmConsolidatedChangesReport postGetConsolidatedChanges(ParmsGetConsolidatedChanges parms, IProgressMonitor monitor);

@@ -136,7 +136,7 @@ namespace com.ibm.team.scm.ui.wizards.selectchangesetsource
             // targets.
             parms.findInWorkspaceFlows = data.SelectContributedAsSource;
 
-            ScmLocateChangeSetResult resultDto = null;
+            ScmLocateChangeSetResult resultDto = com.ibm.team.repository.service.rest.internalimpl.RepositoryRestServiceProxy.DefaultInstance.GetServiceInterfaceManagerForRepository(repo).GetModeledRestServiceInterface<IScmRichClientRestService>().getLocateChangeSet(parms, monitor);
 
             operationResult.contextType = contextType;
             operationResult.location = contextName;
