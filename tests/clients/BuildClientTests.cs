@@ -142,6 +142,16 @@ namespace Tests.clients
         }
 
         [Fact]
+        public void ARowOfAPersonalBuildGivesBackTheDefinitionId()
+        {
+            BuildResultWrapper personal = builds.GetBuildResultsWithReducedProfile(Repository, nightly, true)[0];
+            personal.PersonalBuild = true;
+            var row = com.ibm.team.build.data.BuildResultViewObject.UpdateBuildResultViewObject(personal, new com.ibm.team.build.data.BuildResultViewObject());
+
+            Assert.Equal("nightly", row.GetBuildResultWrapper().BuildDefinitonId);
+        }
+
+        [Fact]
         public void ARequestNoActiveEngineCanTakeIsRefused()
         {
             BuildRequestCheckingResultDTO idle = builds.BuildRequestCheck(Repository, release);

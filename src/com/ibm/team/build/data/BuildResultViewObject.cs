@@ -615,7 +615,6 @@ namespace com.ibm.team.build.data
             BuildResultWrapper result = new BuildResultWrapper(RepositoryURL);
             result.BuildDefinitonItemId = this.BuildDefItemId;
             result.BuildDefinitonId = this.BuildDefId;
-            result.BuildDefinitonId = this.Build;
             result.Label = this.Label;
             result.ItemId = this.ItemId;
             result.BuildResultContributionsItemId = this.BuildResultContributionsItemId;

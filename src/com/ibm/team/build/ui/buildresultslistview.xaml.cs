@@ -363,9 +363,6 @@ namespace com.ibm.team.build.ui {
                     BuildResultWrapper buildResultWrapper = new BuildResultWrapper(buildResult.RepositoryURL);
                     buildResultWrapper.BuildDefinitonItemId = buildResult.BuildDefItemId;
                     buildResultWrapper.BuildDefinitonId = buildResult.BuildDefId;
-                    // The second assignment overwrites the first, so the wrapper ends up with the
-                    // Build value as its definition id.
-                    buildResultWrapper.BuildDefinitonId = buildResult.Build;
                     buildResultWrapper.Label = buildResult.Label;
                     buildResultWrapper.ItemId = buildResult.ItemId;
                     buildResultWrapper.BuildResultContributionsItemId = buildResult.BuildResultContributionsItemId;
