@@ -287,18 +287,17 @@ namespace com.ibm.team.workitem.build.commands
                     return;
                 }
 
-                // A null result, for example after a failure, is handled here before the exception
-                // check, so it shows "no work items" rather than the error. A null URL list falls
-                // through to the display call.
-                if ((result == null) || ((result.WorkitemUrlList != null) && (result.WorkitemUrlList.Count == 0)))
-                {
-                    MessageDialog.Info(null, WorkItemUIResourceUtil.ShowWorkItems, WorkItemUIResourceUtil.NoWorkItemsToDisplay);
-                    return;
-                }
-
                 if (exception != null)
                 {
                     ExceptionHandler.Handle(WorkItemUIResourceUtil.ShowWorkItems, WorkItemUIResourceUtil.ErrorFetchingWorkItems, exception);
+                    return;
+                }
+
+                // A failure is reported above, before the null result it leaves. A null URL list
+                // falls through to the display call.
+                if ((result == null) || ((result.WorkitemUrlList != null) && (result.WorkitemUrlList.Count == 0)))
+                {
+                    MessageDialog.Info(null, WorkItemUIResourceUtil.ShowWorkItems, WorkItemUIResourceUtil.NoWorkItemsToDisplay);
                     return;
                 }
 
