@@ -40,11 +40,11 @@ namespace com.ibm.team.workitem.ui.dialogs.browserdialog
             // handler each time.
             FormBrowserControl.Navigated += new Forms.WebBrowserNavigatedEventHandler(browser_Navigated);
             localstring = url;
+            // Set before the modal dialog opens, so the navigation that completes during the modal
+            // loop meets this condition.
+            isCloseOnNavigateTrue = true;
             FormBrowserControl.Navigate(url);
             WPFUtil.ShowModalDialog(this);
-            // Set only after the modal dialog returns, so navigations during the modal loop do not
-            // meet this condition.
-            isCloseOnNavigateTrue = true;
         }
 
         private void browser_Navigated(object sender, Forms.WebBrowserNavigatedEventArgs e)
