@@ -92,14 +92,14 @@ namespace com.ibm.team.workitem.ui.dialogs.valuesetPicker
         }
 
         /// <summary>
-        /// Stores the item's Id, not its displayed Label, which is what GetSelectedLabel returns.
+        /// Stores the item's displayed Label, which is what GetSelectedLabel returns.
         /// </summary>
         private void FilteredList_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             UIItemDTO dto = FilteredList.SelectedItem as UIItemDTO;
             if (dto != null)
             {
-                selectedLabel = dto.Id;
+                selectedLabel = dto.Label;
             }
         }
 
