@@ -4,6 +4,8 @@ using com.ibm.team.workitem.client.operations;
 using com.ibm.team.workitem.query.rest.dto;
 using com.ibm.team.workitem.rest.dto;
 using com.ibm.team.workitem.ui.dialogs.lightweightworkitemeditor;
+using com.ibm.team.workitem.ui.explorer;
+using com.ibm.team.workitem.ui.explorer.attributes;
 using Tests.clients;
 using Tests.core;
 using Xunit;
@@ -38,6 +40,24 @@ namespace Tests.workitemui
             context.Description = new ContentDTO { Content = "New text" };
 
             Assert.Equal("New text", context.GetModifiedAttributeStringValues()["description"]);
+        }
+    }
+
+    // A work item row of the query results: the custom attribute values it keeps.
+    public class WorkItemListViewItemTests
+    {
+        [Fact]
+        public void IgnoresANumberAttributeWithNoValueAndKeepsOneWithAValue()
+        {
+            WorkItemListViewItem item = new WorkItemListViewItem();
+
+            item.UpdateCustomAttributes(new AttributeValue(new Attribute("count", "integer"), "", null), null);
+            item.UpdateCustomAttributes(new AttributeValue(new Attribute("done", "boolean"), "", null), null);
+            item.UpdateCustomAttributes(new AttributeValue(new Attribute("size", "integer"), "7", null), null);
+
+            Assert.False(item.IsCustomAttribute("count"));
+            Assert.False(item.IsCustomAttribute("done"));
+            Assert.Equal(7, item.CustomAttributes["size"]);
         }
     }
 }

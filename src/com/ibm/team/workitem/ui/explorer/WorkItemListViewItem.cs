@@ -290,14 +290,13 @@ namespace com.ibm.team.workitem.ui.explorer
             string identifier = attributeValue.Attribute.Id;
             string labelValue = attributeValue.Label;
             Uri image = attributeValue.IconUrl;
-            // The value is formatted before the check below, so a bad number label throws here
-            // even when the value would be dropped.
-            object labelObject = GetFormattedAttribute(attributeValue, projectArea);
 
             // A value with neither a label nor an icon is ignored, which leaves any earlier value
             // for this id in place.
             if (!string.IsNullOrEmpty(labelValue) || image != null)
             {
+                // Formatted only once the value is kept, so an ignored empty label is never parsed.
+                object labelObject = GetFormattedAttribute(attributeValue, projectArea);
                 // Adding or Updating the custom attributes queried.
                 if (!customAttributes.ContainsKey(identifier))
                 {
