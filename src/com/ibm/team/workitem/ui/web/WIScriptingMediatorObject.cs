@@ -431,15 +431,16 @@ namespace com.ibm.team.workitem.ui.web
                     new OperationRunner<MenuRequestedInput, List<MenuItem>>(new ThreadBlockingHiddenProgressViewer(dispatcher));
                 menuRunTask.IsBlocking = true;
 
+                // Reset to initial state before the request, so a menu handed back while the event
+                // is raised is kept.
+                this.contributedMenu = new MenuRequestedOutput();
+
                 //This call is required to update WIScriptingMediatorObject.contributedMenu object via RaiseMenuRequestedEvent. The context menu from IDE is received in
                 //conjunction with RaiseMenuRequestedEvent event.
                 RaiseMenuRequestedEvent(input);
 
                 menuRunTask.Run((requestMenuParms, monitor) =>
                 {
-                    // Reset to initial state
-                    this.contributedMenu = new MenuRequestedOutput();
-
                     // Polls up to 99 times at 50 ms, about 4.95 seconds, before giving up and
                     // returning null.
                     int count = 1;
