@@ -163,10 +163,13 @@ namespace com.ibm.team.feeds.impl
             // Clearing first means repeated loads always leave exactly one child.
             this.Children.Clear();
             this.Children.Add(child);
+            // The load is done, so the node takes expand and collapse requests again.
+            isOpComplete = true;
         }
 
         protected override void UnloadChildItems()
         {
+            isOpComplete = true;
         }
 
         /// <summary>
