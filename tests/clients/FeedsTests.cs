@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using com.ibm.team.feeds;
 using com.ibm.team.feeds.events;
+using com.ibm.team.feeds.impl;
 using com.ibm.team.feeds.model;
 using com.ibm.team.process.common;
 using RepositoryServerStub;
@@ -166,6 +168,21 @@ namespace Tests.clients
 
             Assert.Null(feeds.getChannel(channel.getUrl()));
             Assert.Empty(channel.getAllItems());
+        }
+
+        [Fact]
+        public void ANewsNodeCollapsesAndExpandsAgainAfterItsFirstExpand()
+        {
+            Subscribe();
+            WaitForNews(2);
+            NewsItemWrapper node = new NewsItemWrapper(null, "news", NewsItemType.NEWSITEM, null, channel.getAllItems()[0], true);
+
+            node.IsExpanded = true;
+            node.IsExpanded = false;
+            Assert.False(node.IsExpanded);
+            node.IsExpanded = true;
+            Assert.True(node.IsExpanded);
+            File.Delete(((NewsItemWrapper)Assert.Single(node.Children)).FileName);
         }
     }
 }

@@ -87,10 +87,11 @@ namespace com.ibm.team.feeds.model
 
                     if (value)
                     {
-                        // Children are already loaded, so there is nothing to do and _isExpanded
-                        // is left as it was.
+                        // Children are already loaded, so there is nothing to load and only
+                        // _isExpanded changes.
                         if (HasRealChildren())
                         {
+                            _isExpanded = value;
                             return ;
                         } else if (HasDummyChild()) 
                         {
