@@ -182,6 +182,7 @@ namespace com.ibm.team.foundation.ui.dialogs
 
             Title = dialogTitle;
             InitializeContent(icon, buttons, defaultButton, null);
+            dialogResult = closeButton;
         }
 
         private void InitializeContent(System.Drawing.Icon icon, MessageBoxResult[] buttons,
