@@ -32,8 +32,8 @@ namespace com.ibm.team.scm.ui.handlers
     {
         /// <summary>
         /// Instance state persists across retries. The dilemma instructions and "already asked"
-        /// flags carry each user answer into the next CreateNewBaselines call. compWCs and the
-        /// flags are reset at the start of each invocation.
+        /// flags carry each user answer into the next CreateNewBaselines call. compWCs, the flags
+        /// and the dilemma instructions are reset at the start of each invocation.
         /// </summary>
         private DependencyObject parent;
         private bool hasConflictChanges;
@@ -100,6 +100,8 @@ namespace com.ibm.team.scm.ui.handlers
                 CustomTreeView parentUI = (CustomTreeView)o;
                 compWCs.Clear();
                 this.flagInaccessibleSubcomponents = this.flagConfigurationsWithUnCheckedInChanges = this.flagConfigurationsWithUncheckedInChangesInSubcomponents = this.flagActiveChangeSetsInSubcomponents = this.flagNotFoundConfigurationsInSubcomponents = false;
+                this.createBaselineDilemma = com.ibm.team.filesystem.client.dilemma.CreateBaselineDilemma.DefaultInstance;
+                this.pendingChangesDilemma = new PendingChangesDilemma();
                 List<object> items = parentUI.GetSelectedItems();                
                 foreach(object i in items)
                 {
