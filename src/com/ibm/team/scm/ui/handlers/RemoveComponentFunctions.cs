@@ -293,14 +293,14 @@ namespace com.ibm.team.scm.ui.handlers
                                  {
                                      ScmEventMediator.DefaultInstance.OnRefreshComponentsForWorkspace(this, workspaceWC);
                                  }
-                                 // For workspaces DeleteComponent runs once more on the first
-                                 // component of each pair only; its own completion raises the
-                                 // deleted event and another sync-cache event.
-                                 DeleteComponent(componentWC);
+                                 // The components are already deleted above, so for workspaces
+                                 // only the deleted event is raised, for the first component of
+                                 // each pair.
+                                 ScmEventMediator.DefaultInstance.OnComponentDeleted(repository, workspace, new List<String> { componentWC.ItemId });
                              }
 
                              // The pair is recorded after handling, so later components of the
-                             // same workspace skip both the refresh and the second delete.
+                             // same workspace skip both the refresh and the deleted event.
                              visitedSet.Add(aTuple);
                          }
                      }                    
