@@ -421,9 +421,7 @@ namespace com.ibm.team.scm.ui.handlers
            String message = SCMUILibraryResources.CONFIRM_DELETE_COMPONENT_OUTGOING_CHANGES;
            if (numberOfSelectedComponents > 1)
            {
-               // This compares the pending-changes count, not the outgoing one, when choosing
-               // between the two texts.
-               message = numberOfComponentsPendingChanges < numberOfSelectedComponents ?
+               message = numberOfComponentsOutgoingChanges < numberOfSelectedComponents ?
                    SCMUILibraryResources.CONFIRM_DELETE_SOME_COMPONENTS_OUTGOING_CHANGES :
                    SCMUILibraryResources.CONFIRM_DELETE_COMPONENTS_OUTGOING_CHANGES;
            }
