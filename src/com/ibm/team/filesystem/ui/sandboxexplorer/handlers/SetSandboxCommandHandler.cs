@@ -97,8 +97,8 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                 catch (TargetInvocationException e)
                 {
                     // A TargetInvocationException is logged and the switch is tried once more. A
-                    // failure on that retry is only traced, and the operation still counts as
-                    // successful.
+                    // failure on that retry is wrapped in a CoreException, which RunCompleted shows
+                    // to the user.
                     RTCTrace.Msg(TraceLevel.Error, ErrorMessage + ":" + e);
                     try
                     {
@@ -107,6 +107,7 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.handlers
                     catch (Exception ex)
                     {
                         RTCTrace.Msg(TraceLevel.Error, "error on retry set sandbox is " + ex);
+                        throw new CoreException(new Status(Severity.ERROR, FilesystemUILibraryResources.Error_Setting_Sandbox), ex);
                     }
                 }
                 catch (Exception e)
