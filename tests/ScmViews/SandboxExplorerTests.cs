@@ -1,10 +1,13 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using com.ibm.team.filesystem.client;
+using com.ibm.team.filesystem.common;
 using com.ibm.team.filesystem.common.wrappers;
 using com.ibm.team.filesystem.ui.sandboxexplorer;
 using com.ibm.team.filesystem.ui.sandboxexplorer.events;
+using com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact;
 using com.ibm.team.foundation.core.operationrunner;
 using Tests.core;
 using Tests.scm;
@@ -55,6 +58,21 @@ namespace Tests.ScmViews
             children = Expand(sandbox);
             Assert.Equal(new[] { "App", "loose.txt" }, children.Select(c => c.Name));
             Assert.Null(children[1].Overlay1);
+        }
+
+        [Fact]
+        public void SandboxHistoryItemsUsedTodaySortMostRecentFirst()
+        {
+            SandboxHistoryTreeItem recent = HistoryItem("recent", TimeSpan.FromSeconds(9));
+            SandboxHistoryTreeItem older = HistoryItem("older", TimeSpan.FromHours(2));
+
+            Assert.True(string.Compare(recent.SortAttribute, older.SortAttribute) < 0);
+        }
+
+        private static SandboxHistoryTreeItem HistoryItem(string name, TimeSpan sinceLastUse)
+        {
+            SandboxWorkingCopy copy = new SandboxWorkingCopy(name, DateTime.UtcNow.Subtract(sinceLastUse).ToBinary().ToString());
+            return new SandboxHistoryTreeItem(name, SandboxHistoryTreeItemType.SANDBOX_HISTORY_ITEM, null, copy);
         }
 
         private static List<SandboxTreeItem> Expand(string folder)

@@ -124,13 +124,12 @@ namespace com.ibm.team.filesystem.ui.sandboxexplorer.teamartifact
                         sandboxHistoryTreeItem.GroupOrder = "1";
                         // LastUsedTime must be a string holding a long in the same
                         // DateTime.ToBinary encoding. Otherwise long.Parse throws during
-                        // construction. The difference between the two values is compared as a
-                        // string, so keys whose elapsed times have different digit counts sort
-                        // lexically, not numerically.
+                        // construction. The difference between the two values is zero-padded to
+                        // 19 digits, so the keys sort by elapsed time, most recent first.
                         long usedTime = long.Parse((sandboxHistoryTreeItem.Handle as SandboxWorkingCopy).LastUsedTime);
                         long currentTime = DateTime.UtcNow.ToBinary();
                         long timeDifference = currentTime - usedTime;
-                        sandboxHistoryTreeItem.SortAttribute = sandboxHistoryTreeItem.GroupOrder + timeDifference.ToString() + sandboxHistoryTreeItem.Name;
+                        sandboxHistoryTreeItem.SortAttribute = sandboxHistoryTreeItem.GroupOrder + timeDifference.ToString("D19") + sandboxHistoryTreeItem.Name;
                     }
                     break;
 
