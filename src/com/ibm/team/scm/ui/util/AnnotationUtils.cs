@@ -386,14 +386,12 @@ namespace com.ibm.team.scm.ui.util
             catch (Exception e)
             {
                 RTCTrace.Msg(TraceLevel.Error, "Exception in InvokeBlameCalculator: " + e);
+                throw;
             }
             finally
             {
                 monitor.Done();
             }
-            // Also reached after an exception, which has already been logged; the caller then gets
-            // null.
-            return null;
         }
 
         private BlameItem[] GetBlameItemsFromChangeSetIDs(ITeamRepository repository, ICollection<string> changeSetIDs, IProgressMonitor monitor)
