@@ -871,7 +871,7 @@ namespace com.ibm.team.filesystem.changeset.ui {
         // Returns inside try still run the finally, so the busy state and cursor are reset on
         // every path.
         if (isCanceled) { return; }
-        if (result == null || result.Length == 0) {
+        if (error == null && (result == null || result.Length == 0)) {
           return;
         }
         if (error != null) {
