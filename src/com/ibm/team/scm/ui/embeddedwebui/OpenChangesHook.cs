@@ -127,14 +127,16 @@ namespace com.ibm.team.scm.ui.embeddedwebui
 			{
 				containingWSID = containingWS.ItemId;
 			}
-            // Only plain ids, states and dates go into the run context. The same dictionary feeds
+            // Only plain ids, states and dates go into the run context, plus an empty list in which
+            // the summary step keeps the compare ids it allocates. The same dictionary feeds
             // whichever pre-open step runs next.
             Dictionary<String, Object> runCtxInput = new Dictionary<String, Object>() {
 				{ KEY_SELECTED_OPERATIONS, selectedStates },
 				{ KEY_SELECTED_CHANGE_SETS, csIds },
                 { KEY_CONTAINING_WORKSPACE, containingWSID },
                 { KEY_DATES, dates },
-				{ KEY_COMPONENT_IDS, componentIds }
+				{ KEY_COMPONENT_IDS, componentIds },
+				{ KEY_TO_DEALLOCATE, new List<String>() }
 			};
 
 			// check for unresolved changesets - warn, but continue
@@ -328,48 +330,57 @@ namespace com.ibm.team.scm.ui.embeddedwebui
 		}
 		
 		/// <summary>
-		/// Unlike the explorer callback, this ignores cancel and exception and checks only for a
-		/// null output.
+		/// Unlike the explorer callback, this ignores cancel. An error is reported, and a null output
+		/// shows nothing. The compare ids the background step allocated, which it keeps in the
+		/// input, are released on every path, after the summary when one is shown.
 		/// </summary>
 		private void OpenChangeSummary( Dictionary<String, object> input, Dictionary<String, object> output, bool isCanceled, Exception exception )
 		{
-			if ( output == null )
+			List<String> idsToDeal = (List<String>) input[KEY_TO_DEALLOCATE];
+			try
 			{
-				return;
-			}
-			
-			ChangeSetWrapper[] cssInput = (ChangeSetWrapper[]) output[KEY_CHANGE_SET_WRAPPERS];
-			List<String> idsToDeal = (List<String>) output[KEY_TO_DEALLOCATE];
+				if ( exception != null )
+				{
+					ExceptionHandler.Handle( ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_SUMMARY, exception.Message, exception );
+					return;
+				}
+				if ( output == null )
+				{
+					return;
+				}
+				
+				ChangeSetWrapper[] cssInput = (ChangeSetWrapper[]) output[KEY_CHANGE_SET_WRAPPERS];
 
-			// With no change sets it returns here, and the compare ids are not deallocated.
-			if (cssInput.Length == 0)
-			{
-				// no changesets found
-				return;
+				if (cssInput.Length == 0)
+				{
+					// no changesets found
+					return;
+				}
+				if ( !ChangeSummaryUtil.ValidateInputChangeSets( cssInput ) )
+				{
+					RTCTrace.Msg( TraceLevel.Error, "OpenChangesHook.OpenChangeSummary(): One or more data is invalid" );
+					return;
+				}
+				
+                IChangeSummaryViewProvider provider = ChangeSummaryUtil.GetChangeSummaryViewProvider();
+                ChangeSummaryView changeSummary = (provider == null) ? null : provider.GetChangeSummaryView();
+				
+				if ( changeSummary == null )
+				{
+					RTCTrace.Msg( TraceLevel.Error, "OpenChangesHook.OpenChangeSummary(): Provider or view is not available; Cannot open the Change Summary." );
+					return;
+				}
+				
+				changeSummary.ShowChangeSummary( cssInput );
 			}
-			if ( !ChangeSummaryUtil.ValidateInputChangeSets( cssInput ) )
+			finally
 			{
-				RTCTrace.Msg( TraceLevel.Error, "OpenChangesHook.OpenChangeSummary(): One or more data is invalid" );
-				return;
+				// The server-side compare results are released in a second blocking operation.
+                IProgressViewer progressDialog = new ProgressMonitorDialog( (DependencyObject)null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_SUMMARY );
+                OperationRunner<List<String>, object> operation = new OperationRunner<List<String>, object>( progressDialog );
+                operation.IsBlocking = true;
+                operation.Run( Deallocate, idsToDeal, null );
 			}
-			
-            IChangeSummaryViewProvider provider = ChangeSummaryUtil.GetChangeSummaryViewProvider();
-            ChangeSummaryView changeSummary = (provider == null) ? null : provider.GetChangeSummaryView();
-			
-			if ( changeSummary == null )
-			{
-				RTCTrace.Msg( TraceLevel.Error, "OpenChangesHook.OpenChangeSummary(): Provider or view is not available; Cannot open the Change Summary." );
-				return;
-			}
-			
-			// The server-side compare results are released only after the summary is shown, in a
-			// second blocking operation.
-			changeSummary.ShowChangeSummary( cssInput );
-
-            IProgressViewer progressDialog = new ProgressMonitorDialog( (DependencyObject)null, ScmUILibrary_VSResources.PROGRESS_OPENING_CHANGE_SUMMARY );
-            OperationRunner<List<String>, object> operation = new OperationRunner<List<String>, object>( progressDialog );
-            operation.IsBlocking = true;
-            operation.Run( Deallocate, idsToDeal, null );
         }
 
 		/// <summary>
@@ -394,7 +405,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
                 }
 			}
 			// Store list to deallocate to be deallocated after the CS are run
-			List<String> idsToDeallocate = new List<String>();
+			List<String> idsToDeallocate = (List<String>) args[KEY_TO_DEALLOCATE];
 
 			// run engine against each WorkspaceComponentState
 			if ( states.Count > 0 )
