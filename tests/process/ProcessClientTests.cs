@@ -5,6 +5,7 @@ using com.ibm.team.process;
 using com.ibm.team.process.client;
 using com.ibm.team.process.common;
 using com.ibm.team.process.common.events;
+using com.ibm.team.process.ui.usercontrols.processareapicker;
 using com.ibm.team.repository;
 using com.ibm.team.repository.client;
 using com.ibm.team.repository.common;
@@ -154,6 +155,22 @@ namespace Tests.process
             {
                 ProcessEventMediator.DefaultInstance.ProjectAreasConnected -= onConnected;
             }
+        }
+
+        [Fact]
+        public void ExpandingATeamAreaInThePickerShowsItsUsers()
+        {
+            ProjectAreaWorkingCopy projectArea = processClient.GetProjectAreaByUUID(repository, projectOne, null);
+            processClient.ConnectProjectAreas(new List<ProjectAreaWorkingCopy> { projectArea });
+            TeamAreaWorkingCopy teamArea = processClient.GetTeamAreaHierarchyForProjectArea(projectArea, null)[0];
+            ProcessAreaDataProvider provider = new ProcessAreaDataProvider { ShowUsers = true };
+
+            List<ProcessAreaTreeItem> children = provider.PopulateChildrenTeamAreas(
+                new ProcessAreaTreeItem(teamArea.Name, ProcessAreaTreeItemType.TEAMAREA, teamArea), null).Cast<ProcessAreaTreeItem>().ToList();
+
+            Assert.Equal(new[] { "Team A1", "Alice Arden" }, children.Select(c => c.Name).ToArray());
+            Assert.Equal(ProcessAreaTreeItemType.CONTRIBUTOR, children[1].Type);
+            Assert.Equal("alice", ((ContributorWorkingCopy)children[1].Handle).UserId);
         }
 
         [Fact]

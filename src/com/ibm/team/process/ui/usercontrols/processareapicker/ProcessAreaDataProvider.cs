@@ -197,6 +197,12 @@ namespace com.ibm.team.process.ui.usercontrols.processareapicker
                     // Inserted by name, so the returned children are already ordered.
                     TreeItem.InsertByName( items, teamAreaItem );
                 }
+
+                // Users come after the team areas, ordered by name among themselves.
+                foreach ( ContributorWorkingCopy user in users )
+                {
+                    TreeItem.InsertByName( items, new ProcessAreaTreeItem( user.Name, ProcessAreaTreeItemType.CONTRIBUTOR, null, user ), teamAreas.Count );
+                }
                 return items;
             }
             finally
