@@ -443,11 +443,11 @@ namespace com.ibm.team.foundation.core.preferences
                 UserPreference[] prefs = repositoryPreferences.GetPreferences(type);
                 if (prefs != null && prefs.Length > 0)
                 {
-                    // The key is added to the newest preference of the type. UpdatePreference then
-                    // removes all top-level preferences of that type and keeps only this one.
+                    // The key is added in place to the newest preference of the type, so the other
+                    // preferences of that type are kept.
                     pref = prefs[0];
                     pref.Put(key, initialValue);
-                    repositoryPreferences.UpdatePreference(pref);
+                    repositoryPreferences.document.DocumentElement[type].SetAttribute(key, initialValue);
                 }
                 else
                 {
@@ -578,9 +578,8 @@ namespace com.ibm.team.foundation.core.preferences
         }
 
         /// <summary>
-        /// Sets the given key to the given value on the UserPreference of the given type
-        /// that holds the key (creating it when missing), replaces the stored preference
-        /// of that type and saves the preferences.
+        /// Sets the given key to the given value, in place, on the UserPreference of the given
+        /// type that holds the key (creating it when missing) and saves the preferences.
         /// </summary>
         /// <param name="repositoryPreferences">The preferences store to update</param>
         /// <param name="type">The type of the UserPreference to set</param>
@@ -588,11 +587,10 @@ namespace com.ibm.team.foundation.core.preferences
         /// <param name="value">The value to store</param>
         public static void SetPreference(UserPreferences repositoryPreferences, String type, String key, String value)
         {
-            // Only the first top-level preference of the type survives the update, because
-            // UpdatePreference removes every top-level node of that type first.
+            // The other preferences of the type are kept: only the node holding the key changes.
             UserPreference srcPref = GetPreference(repositoryPreferences, type, key, value);
             srcPref.Put(key, value);
-            repositoryPreferences.UpdatePreference(srcPref);
+            ((XmlElement)repositoryPreferences.document.DocumentElement.SelectSingleNode(".//" + type + "[@" + key + "]")).SetAttribute(key, value);
             repositoryPreferences.Save();
         }
 
