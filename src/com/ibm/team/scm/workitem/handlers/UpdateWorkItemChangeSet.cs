@@ -27,20 +27,24 @@ namespace com.ibm.team.scm.workitem.handlers {
             // null here.
             WorkItemHistoryWrapper[] workItemsResults = sender as WorkItemHistoryWrapper[];
             List<string> workItemItemIds = new List<string>();
+            bool syncCacheEventRaised = false;
             foreach (WorkItemHistoryWrapper wiw in workItemsResults) {
                 workItemItemIds.Add(wiw.WorkItemItemID);
+                // One sync-cache event is enough for every item, so after the first match the
+                // remaining items are only added to workItemItemIds.
+                if (syncCacheEventRaised) {
+                    continue;
+                }
                 List<PCTreeItem> treeItems = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wiw.WorkItemItemID, PCTreeItemType.OUTGOING_CHANGESET);
                 if (treeItems != null && treeItems.Count > 0) {
                     PendingChangesSynchronizer.RaiseSyncCacheEvent();
-                    // One sync-cache event is enough for every item, so the loop stops at the
-                    // first match. Items after that match are therefore not added to
-                    // workItemItemIds.
-                    break;
+                    syncCacheEventRaised = true;
+                    continue;
                 }
                 treeItems = PendingChangesView.GetChangeSetsAssociatedWithWorkitem(wiw.WorkItemItemID, PCTreeItemType.INCOMING_CHANGESET);
                 if (treeItems != null && treeItems.Count > 0) {
                     PendingChangesSynchronizer.RaiseSyncCacheEvent();
-                    break;
+                    syncCacheEventRaised = true;
                 }
             }
             if (workItemItemIds.Count > 0)
