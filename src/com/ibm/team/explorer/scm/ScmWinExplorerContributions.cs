@@ -256,7 +256,10 @@ namespace com.ibm.team.explorer.scm
             ErrorEventArgs argument = (ErrorEventArgs)e.Arguments;
             if (argument != null && argument.GetException() is InternalBufferOverflowException)
             {
-                autolockNotification["WatcherError"] = e;
+                lock (watcherInstanceLock)
+                {
+                    autolockNotification["WatcherError"] = e;
+                }
                 ResetWatcher(e.Watcher.Path);
 
             }
@@ -362,24 +365,28 @@ namespace com.ibm.team.explorer.scm
             {
                 return;
             }
-            // The first event for a path adds a null entry, so the lookups below find the key
-            // unless the batch tick clears the map meanwhile.
-            if (!autolockNotification.ContainsKey(path))
+            // The first event for a path adds a null entry. The map is shared with other watcher
+            // events, the batch tick and the lock callbacks, so it is only touched under
+            // watcherInstanceLock.
+            lock (watcherInstanceLock)
             {
-                autolockNotification.Add(path, null);
-            }
-            // Later events for a path already locked in this batch do nothing. This stops one
-            // attribute change from locking the same file twice.
-            if (Equals(autolockNotification[path], LOCKED))
-            {
-                return;
-            }
-            // A "manualock" entry is consumed by exactly one event: the entry is removed and that
-            // change is skipped. The next change to the same path is handled normally.
-            if (Equals(autolockNotification[path], "manualock"))
-            {
-                autolockNotification.Remove(path);
-                return;
+                if (!autolockNotification.ContainsKey(path))
+                {
+                    autolockNotification.Add(path, null);
+                }
+                // Later events for a path already locked in this batch do nothing. This stops one
+                // attribute change from locking the same file twice.
+                if (Equals(autolockNotification[path], LOCKED))
+                {
+                    return;
+                }
+                // A "manualock" entry is consumed by exactly one event: the entry is removed and that
+                // change is skipped. The next change to the same path is handled normally.
+                if (Equals(autolockNotification[path], "manualock"))
+                {
+                    autolockNotification.Remove(path);
+                    return;
+                }
             }
             // Serialises lock attempts, so only one event at a time queries properties and starts
             // a lock operation.
@@ -441,7 +448,10 @@ namespace com.ibm.team.explorer.scm
                                 RTCTrace.Msg(TraceLevel.Error, "Error in auto-lock: " + exception.Message);
                                 // ERROR set here must survive the completion callback, which would
                                 // otherwise overwrite it with LOCKED.
-                                autolockNotification[path] = ERROR;
+                                lock (watcherInstanceLock)
+                                {
+                                    autolockNotification[path] = ERROR;
+                                }
                             }
                         });
                         UIThreadManager.DefaultInstance.RunAsyncOperationInUIThread
@@ -484,18 +494,21 @@ namespace com.ibm.team.explorer.scm
         /// </summary>
         private void DelayTimerTick(object sender, EventArgs e)
         {
-            try
+            lock (watcherInstanceLock)
             {
-                _delayTimer.Enabled = false;
-                RaiseAutoLockNotification();
-            }
-            catch (Exception exception)
-            {
-                RTCTrace.Msg(TraceLevel.Error, exception.Message);
-            }
-            finally
-            {
-                autolockNotification.Clear();
+                try
+                {
+                    _delayTimer.Enabled = false;
+                    RaiseAutoLockNotification();
+                }
+                catch (Exception exception)
+                {
+                    RTCTrace.Msg(TraceLevel.Error, exception.Message);
+                }
+                finally
+                {
+                    autolockNotification.Clear();
+                }
             }
         }
 
