@@ -1,4 +1,9 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Runtime.Remoting.Messaging;
+using System.Runtime.Remoting.Proxies;
+using com.ibm.team.msscci;
+using com.ibm.team.msscci.impl;
 using com.ibm.team.msscci.socketserver;
 using Xunit;
 
@@ -28,6 +33,47 @@ namespace Tests.msscci
             Assert.False(Send("Command=SccGetVersion").ContainsKey("Result"));
             Assert.Equal("-15", Send("Command=SccCheckout", "ContextId=4711")["Result"]);
             Assert.Equal("-15", Send("Command=SccCloseProject")["Result"]);
+        }
+
+        // The native shim hands the file names over in a list file, one path per line; a user
+        // folder with an accented letter must reach the provider as written.
+        [Fact]
+        public void PassesTheListedPathsToTheProviderAsWritten()
+        {
+            string path = "C:\\Users\\Jos\u00e9\\Documents\\Report.doc";
+            string list = Path.GetTempFileName();
+            HistoryProvider provider = new HistoryProvider();
+            JazzScmScciFactory.s_instances[4712] = (IJazzScmScci)provider.GetTransparentProxy();
+            try
+            {
+                File.WriteAllLines(list, new[] { path });
+                Dictionary<string, string> request = new Dictionary<string, string> {
+                    { "Command", "SccHistory" }, { "ContextId", "4712" }, { "NumFiles", "1" }, { "FileOfFiles", list } };
+                JazzScciCommandHandler.DefaultInstance.HandleCommand(request);
+                Assert.Equal("0", request["Result"]);
+                Assert.Equal(new[] { path }, provider.Files);
+            }
+            finally
+            {
+                JazzScmScciFactory.s_instances.Remove(4712);
+                File.Delete(list);
+            }
+        }
+
+        // Stands in for the provider the shim opened: records the files SccHistory is given.
+        private sealed class HistoryProvider : RealProxy
+        {
+            public string[] Files;
+
+            public HistoryProvider() : base(typeof(IJazzScmScci)) { }
+
+            public override IMessage Invoke(IMessage msg)
+            {
+                IMethodCallMessage call = (IMethodCallMessage)msg;
+                if (call.MethodName == "SccHistory")
+                    Files = (string[])call.Args[2];
+                return new ReturnMessage(0, null, 0, call.LogicalCallContext, call);
+            }
         }
 
         internal static IDictionary<string, string> Send(params string[] lines)

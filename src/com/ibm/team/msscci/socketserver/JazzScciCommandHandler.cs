@@ -744,7 +744,7 @@ namespace com.ibm.team.msscci.socketserver
                 properties[CommandHandlerRegistry.KEY_RESULT] = SCC_E_NONSPECIFICERROR.ToString();
                 return;
             }
-            // One path per line, read as ASCII. Any non-ASCII character in a path becomes '?'.
+            // One path per line, read as UTF-8 like the request itself.
             // Zero lines is rejected, as is a count mismatch such as NumFiles 3 against 2 lines.
             string[] fofFiles = ReadLinesFromFile(fofPath);
             if (fofFiles == null || fofFiles.Length <= 0 || fofFiles.Length != numFiles)
@@ -1250,8 +1250,9 @@ namespace com.ibm.team.msscci.socketserver
             string[] outElements = null;
             try
             {
-                // The text is decoded as ASCII, so paths with other characters do not round-trip.
-                outElements = File.ReadAllLines(fofPath, Encoding.ASCII);
+                // The text is decoded as UTF-8, the encoding the server reads the request in (a
+                // byte order mark selects its own encoding), so non-ASCII paths arrive intact.
+                outElements = File.ReadAllLines(fofPath);
             }
             catch (Exception e)
             {
