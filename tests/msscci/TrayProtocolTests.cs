@@ -42,7 +42,7 @@ namespace Tests.msscci
         {
             string path = "C:\\Users\\Jos\u00e9\\Documents\\Report.doc";
             string list = Path.GetTempFileName();
-            HistoryProvider provider = new HistoryProvider();
+            Provider provider = new Provider();
             JazzScmScciFactory.s_instances[4712] = (IJazzScmScci)provider.GetTransparentProxy();
             try
             {
@@ -60,19 +60,45 @@ namespace Tests.msscci
             }
         }
 
-        // Stands in for the provider the shim opened: records the files SccHistory is given.
-        private sealed class HistoryProvider : RealProxy
+        // The status of a project folder comes from the provider's directory query, which
+        // reports shared folders as 1 rather than with file status bits.
+        [Fact]
+        public void AsksTheProviderForTheStatusOfTheListedFolders()
         {
+            string list = Path.GetTempFileName();
+            Provider provider = new Provider();
+            JazzScmScciFactory.s_instances[4713] = (IJazzScmScci)provider.GetTransparentProxy();
+            try
+            {
+                File.WriteAllLines(list, new[] { "C:\\Projects\\App" });
+                Dictionary<string, string> request = new Dictionary<string, string> {
+                    { "Command", "SccDirQueryInfo" }, { "ContextId", "4713" }, { "NumFiles", "1" }, { "FileOfFiles", list } };
+                JazzScciCommandHandler.DefaultInstance.HandleCommand(request);
+                File.Delete(request["OutputFile"]);
+                Assert.Contains("SccDirQueryInfo", provider.Calls);
+            }
+            finally
+            {
+                JazzScmScciFactory.s_instances.Remove(4713);
+                File.Delete(list);
+            }
+        }
+
+        // Stands in for the provider the shim opened: records the calls it is given.
+        private sealed class Provider : RealProxy
+        {
+            public readonly List<string> Calls = new List<string>();
             public string[] Files;
 
-            public HistoryProvider() : base(typeof(IJazzScmScci)) { }
+            public Provider() : base(typeof(IJazzScmScci)) { }
 
             public override IMessage Invoke(IMessage msg)
             {
                 IMethodCallMessage call = (IMethodCallMessage)msg;
+                Calls.Add(call.MethodName);
                 if (call.MethodName == "SccHistory")
                     Files = (string[])call.Args[2];
-                return new ReturnMessage(0, null, 0, call.LogicalCallContext, call);
+                return new ReturnMessage(0, call.Args, call.ArgCount, call.LogicalCallContext, call);
             }
         }
 

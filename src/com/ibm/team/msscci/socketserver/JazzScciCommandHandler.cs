@@ -888,9 +888,9 @@ namespace com.ibm.team.msscci.socketserver
                 statusList[i] = -1;
             }
 
-            // SccQueryInfo is called here rather than a directory-specific call. A directory
-            // request and a file request on the same context write the same output file.
-            int result = jazzScmScci.SccQueryInfo(fofFiles.Length, fofFiles, ref statusList);
+            // A directory request and a file request on the same context write the same output
+            // file.
+            int result = jazzScmScci.SccDirQueryInfo(fofFiles.Length, fofFiles, ref statusList);
             properties[CommandHandlerRegistry.KEY_RESULT] = result.ToString();
 
             // Transfer the status to a string array so we can write it to a file
