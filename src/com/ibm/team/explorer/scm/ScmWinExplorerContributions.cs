@@ -387,11 +387,8 @@ namespace com.ibm.team.explorer.scm
                     autolockNotification.Remove(path);
                     return;
                 }
-            }
-            // Serialises lock attempts, so only one event at a time queries properties and starts
-            // a lock operation.
-            lock (watcherInstanceLock)
-            {
+                // Serialises lock attempts, so only one event at a time queries properties and
+                // starts a lock operation.
                 var sandbox = SyncCache.Instance.GetCopyFileArea();
                 ResourcePropertiesDTO dto = FilesystemClient.DefaultInstance.GetResourceProperties(sandbox, path, new NullProgressMonitor());
                 if (dto != null)

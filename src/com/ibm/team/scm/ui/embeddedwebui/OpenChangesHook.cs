@@ -444,8 +444,7 @@ namespace com.ibm.team.scm.ui.embeddedwebui
 				}
 			}
             return new Dictionary<String, Object>() {
-					{ KEY_CHANGE_SET_WRAPPERS, changeSet.ToArray() },
-					{ KEY_TO_DEALLOCATE, idsToDeallocate }
+					{ KEY_CHANGE_SET_WRAPPERS, changeSet.ToArray() }
 				};
 		}
 
